@@ -1,0 +1,216 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Lost cat event: a stranger searches until the cat reaches them, thanks the player and leaves
+/// with it, or gives up on timeout.
+/// </summary>
+public class AIlostCat : AIsearch
+{
+	public AIlostCat() {}
+	
+	private enum LostCatStages : int
+	{
+		eventHint,
+		searching,
+		aborted,
+		canceled,
+		waitForCat,
+		thanksPlayer,
+		leaveTribe
+	}
+	
+	Cat cat;
+	FriendInfoObject friend;
+	float endTime;
+	
+	LostCatStages stage;
+	public CoroutineUtility.Trigger tapCat = new CoroutineUtility.Trigger();
+	
+	bool giveUp = true;
+	
+	
+	public override void begin(float duration, params object[] param)
+	{
+		base.begin(duration, param);
+		
+		cat = param[0] as Cat;
+		friend = param[1] as FriendInfoObject;
+		endTime = Time.time + duration;
+		
+		UIEventListener listener = GetComponent<UIEventListener>();
+		listener.OnTapDelegateList.Insert(0, onTap);
+		StartCoroutine("update");
+	}
+	
+	public override string getGossipGroupName()
+	{
+		switch (stage) {
+			case LostCatStages.eventHint:
+				aiCtrl.gossipParams = new string[] { friend.name };
+				return "AIlostCat";
+			case LostCatStages.searching:
+			case LostCatStages.canceled:
+				return "AIsearch(Cat)";
+			case LostCatStages.aborted:
+				return "AIlostCat(Abort)";
+			case LostCatStages.thanksPlayer:
+				return "AIthanks";
+			case LostCatStages.waitForCat:
+			case LostCatStages.leaveTribe:
+				return "AIlostCat(Leave)";
+		}
+		
+		return string.Empty;
+	}
+	
+	IEnumerator update()
+	{
+		tapCat.reset();
+		slgDrager.dragLock = true;
+		eventIssueing = true;
+		while (true) {
+			// Set every frame so the stage stays searching until the cat is tapped.
+			stage = LostCatStages.searching;
+			if (tapCat.isOn()) {
+				duration = -1;
+				break;
+			}
+			yield return null;
+		}
+		
+		stopSearching = true;
+		slgWalker.stop();
+		eventIssueing = false;
+		
+		slgTalker.clear();
+		
+		// face to cat
+		Vector3 newScale = villager.transform.localScale;
+		if (cat.transform.position.x < transform.position.x) {
+			newScale.x = -1 * Mathf.Abs(newScale.x);
+		} else {
+			newScale.x = Mathf.Abs(newScale.x);
+		}
+		villager.transform.localScale = newScale;
+		if (sAnim.state.GetCurrent(0) == null || sAnim.state.GetCurrent(0).ToString() != "idle_village")
+			sAnim.state.SetAnimation(0, "idle_village", true);
+		
+		stage = LostCatStages.waitForCat;
+		while (true) {
+			// The cat must come within 0.31 units before the thanks.
+			if (Mathf.Abs(cat.transform.position.x - transform.position.x) < 0.31f) {
+				break;
+			}
+			yield return null;
+		}
+		
+		stage = LostCatStages.thanksPlayer;
+		
+		aiCtrl.disgustLevel -= 3;
+		slgWalker.stop();
+		
+		sAnim.state.SetAnimation(0, "action_touch_animal_02", false);
+		// Negative delay starts the idle 1.15 seconds before the touch animation ends.
+		sAnim.state.AddAnimation(0, "idle_village", true, -1.15f);
+		yield return new WaitForSeconds(0.85f);
+		slgPeople.startGossiping(gameObject);
+		slgTribalManager.completeEvent(friend.memberId, false, 1);
+		// Cleared after completion so ending does not also report a give-up.
+		giveUp = false;
+		
+		yield return new WaitForSeconds(2f);
+		stage = LostCatStages.leaveTribe;
+		// Target is 20 units past the left tribe boundary so the villager walks offscreen.
+		slgWalker.setTarget(tribalManager.tribalBoundary.xMin - 20f, -1);
+		cat.leaveWithOwner();
+	}
+	
+	protected override void Update()
+	{
+		base.Update();
+		// Timeout path: releases the cat and sends the villager off left, then ends once
+		// offscreen.
+		if (duration > 0 && Time.time > endTime) {
+			StopCoroutine("update");
+			stage = LostCatStages.aborted;
+			slgTribalManager.giveUpEvent();
+			eventIssueing = false;
+			cat.setEventIssuer(null);
+			targetPosX = tribalManager.tribalBoundary.xMin - 20f;
+			slgPeople.startGossiping(gameObject);
+			// Disabled so the timeout runs once.
+			duration = -1;
+			stage = LostCatStages.canceled;
+		}
+		
+		if (stage == LostCatStages.canceled || stage == LostCatStages.leaveTribe) {
+			// Only ends after leaving the screen by a 3 unit margin, so the exit is seen.
+			if (!CameraControl.isInScreen(villager.transform.position, 3f)) {
+				ending();
+			}
+		}
+	}
+	
+	public override void ending()
+	{
+		if (giveUp) {
+			cat.setEventIssuer(null);
+			slgTribalManager.giveUpEvent();
+		}
+		GetComponent<UIEventListener>().OnTapDelegateList -= new VoidDelegate(onTap);
+		StopCoroutine("update");
+		aiCtrl.addAI("AIfadeout", -1);
+		base.ending();
+	}
+	
+	public void onTap(GameObject go)
+	{
+		if (stage == LostCatStages.searching) {
+			stage = LostCatStages.eventHint;
+			// Tapping while searching shows the hint and turns off the timeout.
+			currentMovement = 2;
+			duration = -1;
+		}
+	}
+	
+	public static bool isBootable(OneShotMerchant reward, SLGpeopleManager slgPeopleManager, SocialHub socialHub)
+	{
+		// Needs item 4 at zero cost and at least one friend to name as the owner.
+		if (reward.itemID == 4 && reward.cost == 0) {
+			if (socialHub.myFriendList.Count <= 0) {
+				return false;
+			} else {
+				return true;
+			}
+		} else {
+			return false;
+		}
+	}
+	
+	public static SLGpeople startEvent(DatabaseManager dbManager, SLGtribalManager slgTribalManager, SLGpeopleManager slgPeopleManager, OneShotMerchant reward)
+	{
+		FriendInfoObject friend = dbManager.socialHub.myFriendList[Random.Range(0, dbManager.socialHub.myFriendList.Count)];
+		People temp = new People(null, null, null);
+		temp.rollAName();
+		temp.rollAvatar();
+		// Created far left at -500 then moved to a random offscreen point left of the camera.
+		SLGpeople slgCat = slgPeopleManager.instantiateSLGPeople(temp, -500f, friend.country).slgPeople;
+		slgCat.villager.attachRandomBackpack();
+		
+		Vector3 newPos = slgCat.villager.transform.position;
+		if (Camera.main.transform.position.x < 0) {
+			newPos.x = Random.Range(slgTribalManager.GetComponent<TribalManager>().tribalBoundary.xMin, Camera.main.transform.position.x - 2);
+		} else {
+			newPos.x = Random.Range(slgTribalManager.GetComponent<TribalManager>().tribalBoundary.xMin, 0);
+		}
+		newPos = CameraControl.nearestOffscreenPosition(newPos, 7);
+		slgCat.villager.transform.position = newPos;
+		
+		Cat cat = slgTribalManager.spawnCat();
+		cat.setEventIssuer(slgCat);
+		// setAI replaces current behaviours; the extra 1f is passed after the cat and friend.
+		slgCat.aiCtrl.setAI("AIlostCat", 30f, cat, friend, 1f);
+		return slgCat;
+	}
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class AIstayAtZoo : AIidle
+{
+    private Vector3 targetZooPos;
+
+    public AIstayAtZoo()
+    {
+    }
+
+    public override void begin(float duration, params object[] param)
+    {
+        base.begin(duration, param);
+
+        // param[0] must be a Zoo; the villager faces its origin.
+        this.targetZooPos = (param[0] as Zoo).transform.position;
+    }
+
+    public override string getGossipGroupName()
+    {
+        // The gossip group depends on whether the zoo currently holds a dino.
+        if (param[0] != null && (param[0] as Zoo).dino != null)
+            return "AIstayAtZoo(wDino)";
+        else
+            return "AIstayAtZoo(woDino)";
+    }
+
+    void Update()
+    {
+        if (slgPeople.isInAir() || slgPeople.isWalking())
+            return;
+
+        faceToTarget(targetZooPos);
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Closes the result dialog on its parent, if there is one, then asks the game manager to retry the
+/// stage.
+/// </summary>
+public class PVERetryButton : MonoBehaviour {
+
+	private PVPGameManager gameManager;
+	
+	// Use this for initialization
+	void Start () {
+		gameManager = PVPGameManager.getRuntime();
+		
+		UIEventListener	listener = gameObject.GetComponent<UIEventListener>();
+		listener.OnTapDelegateList += backButtonPress;
+	}
+	
+	public void	backButtonPress(GameObject gameObj)
+	{
+		BattleResultDialog result = transform.parent.GetComponent<BattleResultDialog>();
+		if (result != null)
+		{
+			result.closeResult();
+		}
+
+		gameManager.retryPvEStage(gameObj);
+	}
+}

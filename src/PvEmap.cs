@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+/// <summary>
+/// One chapter map and the stage buttons on it.
+/// </summary>
+public class PvEmap : MonoBehaviour
+{
+    public int chapter;
+    public PvEstageButtons[] buttons;
+}
