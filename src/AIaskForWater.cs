@@ -164,7 +164,7 @@ public class AIaskForWater : AIbase
         yield return new WaitForSeconds(3.35f);
 
         //complete event
-        slgTribalManager.completeEvent(friend.memberId);
+        slgTribalManager.completeEvent(friend.memberId, false, 1);
 
         stage = AskForWaterStages.leaveTribe;
         slgWalker.setTarget(-100, -1);

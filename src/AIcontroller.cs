@@ -316,7 +316,7 @@ public class AIcontroller : MonoBehaviour
 		return 5 - distance;
 	}
 
-	public static int normalSelect(int mean, float deviation, int[] levels)
+	public static int normalSelect(int mean, float deviation, params int[] levels)
 	{
 		if (levels.Length == 0)
 			return 0;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using endagaSim;
-using dataEncryption;
 
 /// <summary>
 /// 迷路雙胞胎

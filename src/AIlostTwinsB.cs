@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using endagaSim;
 
 /// <summary>
 /// 迷路雙胞胎

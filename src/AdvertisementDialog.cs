@@ -1,5 +1,4 @@
 using UnityEngine;
-using Mothership;
 
 /// <summary>
 /// Paged announcement viewer; the switch suppresses the announcements until the daily reset time.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Mothership;
 
 /// <summary>
 /// One announcement page; tapping it opens the dialog linked by its portal value.

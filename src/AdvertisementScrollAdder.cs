@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Mothership;
 
 /// <summary>
 /// Holds one display per active announcement, showing only the current page.

@@ -1,4 +1,3 @@
-using FastBuilder;
 
 public class AnkyProtection:ProtectionState
 {

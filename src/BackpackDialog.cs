@@ -1,5 +1,4 @@
 using UnityEngine;
-using Mothership;
 
 /// <summary>
 /// Backpack browser filtering owned items by the selected category button.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Mothership;
 
 /// <summary>
 /// Grid of backpack items, itemInRow per row, reusing created displays.

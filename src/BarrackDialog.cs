@@ -1,5 +1,4 @@
 using UnityEngine;
-using Mothership;
 
 /// <summary>
 /// Barracks roster for one house, with sorting, soldier info bubble and slot unlocking.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Mothership;
 
 /// <summary>
 /// Horizontal roster of soldier slots: one per unlocked living-area slot plus one unlock slot when

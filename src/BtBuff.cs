@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using enumSPEF;
 
 /// <summary>
 /// One buff instance on a BtBuffKeeper: tracks remaining frames, per-ability cooldowns, enchant

@@ -977,7 +977,7 @@ public class BtEventManager
     private BtEvent.AbilityEffectInfo checkShare(enumOrder type, BtEvent.ISender target, BtEvent eventCache)
     {
         BtEvent.AbilityEffectInfo share = new BtEvent.AbilityEffectInfo();
-        share.abilityType = type == enumOrder.Damage ? enumAbility.Damage_Share : enumAbility.Heal_Share;
+        share.abilityType = type == enumOrder.Damage ? enumAbility.ShareDamage : enumAbility.ShareHeal;
         List<BtBuff> finalBuffs = new List<BtBuff>();
         List<BuffStaticInfoObject.Ability> finalAbilities = new List<BuffStaticInfoObject.Ability>();
         BtBuffKeeper targetKeeper = BtConst.GetSenderKeeper(target);

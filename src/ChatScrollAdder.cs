@@ -1,5 +1,4 @@
 using UnityEngine;
-using Mothership;
 
 /// <summary>
 /// Scrolling chat text that follows new lines only when the view was already at the bottom.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityConstants;
 
 /// <summary>
 /// Card in the build-choice dialog for one house type; show() works out one of the status codes

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using UnityConstants;
 
 /// <summary>
 /// Rune crafting page. The player drags a recipe onto the merge area, which sets currentRecipe and

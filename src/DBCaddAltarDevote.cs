@@ -11,7 +11,7 @@ public static class DBCaddAltarDevoteExt  {
 		// Any non-empty message is treated as the devote-limit case, so every server error shows
 		// that same dialog.
 		if (!string.IsNullOrEmpty(addAltarDevote.result.message)) {
-			yield return dbm.StartCoroutine(SystemDialog.confirmDialog(dbm.localeString("dialog", "altarDevoteMax", "description"), ""));
+			yield return dbm.StartCoroutine(SystemDialog.confirmDialog(dbm.localeString("dialogs", "altarDevoteMax", "description"), ""));
 		}
 		// The dialog finishes before the callback, so the caller reacts only after it is
 		// dismissed.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 
-[APItype(APItype.InformServerWithoutACK)]
+[APItype.InformServerWithoutACK]
 public static class DBCbuyNationWarExt{
     /// <summary>
     /// Only queues the command and returns after one frame; it does not wait for the server or

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using LitJson;
 
-[APItype(APItype.InformServerWithoutACK)]
+[APItype.InformServerWithoutACK]
 public static class DBCbuyPvpRaidNumberExt
 {
     /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 
-[APItype(APItype.InformServerWithoutACK)]
+[APItype.InformServerWithoutACK]
 public static class DBCendNationWarExt
 {
     public static IEnumerator endNationWar(this DatabaseManager dbm, int station, long[] memberIDs, int[] dinoIDs, int[] results, bool skip = false)

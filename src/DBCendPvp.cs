@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 
-[APItype(APItype.InformServerWithACK)]
+[APItype.InformServerWithACK]
 public static class DBCendPvpExt{
     /// <summary>
     /// Unlike the other report commands this one waits for completion, and on failure shows the

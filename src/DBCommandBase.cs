@@ -22,8 +22,8 @@ public class DBCommandBase {
     protected JsonData data;
 
     // Static Variables
-    private static ICryptoTransform encryptor = null;
-    private static ICryptoTransform decryptor = null;
+    [System.ThreadStatic] private static ICryptoTransform encryptor; // the in-process server stand-in ciphers on its own thread
+    [System.ThreadStatic] private static ICryptoTransform decryptor;
     private const string keyString = "YOUR_AES_KEY_16B";
 
     // Public Properties
@@ -68,9 +68,9 @@ public class DBCommandBase {
 
         // priority에 따라, 후처리 진행
         if (priority < loginOptPriority) {	// Class 0: 로그인관련 이전에 실행되는 함수들
-            if (result.type == (int)ResponseType.ErrorType.INVALID_REQUEST
+            if (result.type == (int)ResponseType.ErrorType.systemError
                 || result.type == 100
-                || result.type == (int)ResponseType.ErrorType.NO_LOGIN_INFO
+                || result.type == (int)ResponseType.ErrorType.loginAgain
                 || result.type == 101
                 || result.type == 1000) {
 
@@ -81,7 +81,7 @@ public class DBCommandBase {
 
         } else if (priority < chattingPriority) {	// Class 1: 로그인 및 게임 초기화
 
-            if (result.type == (int)ResponseType.ErrorType.INVALID_REQUEST
+            if (result.type == (int)ResponseType.ErrorType.systemError
                 || result.type == 100
                 || result.type == 101) {
 
@@ -91,7 +91,7 @@ public class DBCommandBase {
 
             }
             
-            if (result.type == (int)ResponseType.ErrorType.NO_LOGIN_INFO) {
+            if (result.type == (int)ResponseType.ErrorType.loginAgain) {
                 // Login Error Handle
                 yield return dbm.StartCoroutine(DBCloginExt.login(dbm));
 
@@ -100,14 +100,14 @@ public class DBCommandBase {
             
             }
             
-            if (result.type == (int)ResponseType.ErrorType.GAME_VERSION_MISMATCH) {
+            if (result.type == (int)ResponseType.ErrorType.versionError) {
                 // Refresh
                 yield return dbm.StartCoroutine(SystemDialog.confirmDialog(getErrorMessage(), string.Empty));
                 DatabaseManager.softRestart();
             
             }
             
-            if (result.type == (int)ResponseType.ErrorType.INVALID_DEVICE_INFO) {
+            if (result.type == (int)ResponseType.ErrorType.sessionFail) {
                 DatabaseManager.reboot();
             }
         }
@@ -237,7 +237,7 @@ public class DBCommandBase {
         MemoryStream ms = new MemoryStream(bytes);
         CryptoStream decStream = new CryptoStream(ms, decryptor, CryptoStreamMode.Read);
         byte[] resultBytes = new byte[bytes.Length];
-        decStream.Read(resultBytes, 0, resultBytes.Length);
+        decStream.ReadAtLeast(resultBytes, resultBytes.Length, false); // .NET's Read may stop a block short
 
         string result = Encoding.UTF8.GetString(resultBytes);
         result = result.TrimEnd(('\0'));

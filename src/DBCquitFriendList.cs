@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 
-[APItype(APItype.InformServerWithoutACK)]
+[APItype.InformServerWithoutACK]
 public static class DBCquitFriendListExt {
     public static IEnumerator quitFriendList(this DatabaseManager dbm){
         DBCquitFriendList quitFriendList = new DBCquitFriendList(dbm);

@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using LitJson;
 
-[APItype(APItype.InformServerWithoutACK)]
+[APItype.InformServerWithoutACK]
 public static class DBCquitFriendPVPExt
 {
     public static IEnumerator quitFriendPvP(this DatabaseManager dbm)

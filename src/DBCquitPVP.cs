@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 
-[APItype(APItype.InformServerWithACK)]
+[APItype.InformServerWithACK]
 public static class DBQuitPVPExt{
     /// <summary>
     /// Waits for the server and hard-restarts after showing the error when the quit fails.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-[APItype(APItype.RequestingData)]
+[APItype.RequestingData]
 public static class DBCreadFriendlyPvpListExt{
     public static IEnumerator readFriendlyPvpList(this DatabaseManager dbm, long friendID){
         DBCreadFriendlyPvpList readFriendlyPvpList = new DBCreadFriendlyPvpList(dbm, friendID);

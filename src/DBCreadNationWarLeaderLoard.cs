@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 
-[APItype(APItype.RequestingData)]
+[APItype.RequestingData]
 public static class DBCreadNationWarLeaderLoardExt{
     public static IEnumerator getNationWarRankingList(this DatabaseManager dbm){
         DBCreadNationWarLeaderLoard readLeaderBoard = new DBCreadNationWarLeaderLoard(dbm);

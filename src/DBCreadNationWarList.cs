@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using LitJson;
 
-[APItype(APItype.RequestingData)]
+[APItype.RequestingData]
 public static class DBCreadNationWarListExt{
     public static IEnumerator readNationWarList(this DatabaseManager dbm, int station, bool refresh){
         //毎回新規に作ること．

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 
-[APItype(APItype.RequestingData)]
+[APItype.RequestingData]
 public static class DBCreadNationWarStatusExt{
     public static IEnumerator readNationWarStatus(this DatabaseManager dbm){
         DBCreadNationWarStatus readNationWarStatus = new DBCreadNationWarStatus(dbm);

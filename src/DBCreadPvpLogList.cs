@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using LitJson;
 
-[APItype(APItype.RequestingData)]
+[APItype.RequestingData]
 public static class DBCreadPvpLogListExt{
     public static IEnumerator readPvpLogList(this DatabaseManager dbm){
         DBCreadPvpLogList command = new DBCreadPvpLogList(dbm);

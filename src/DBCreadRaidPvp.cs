@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using LitJson;
 
-[APItype(APItype.RequestingData)]
+[APItype.RequestingData]
 public static class DBCreadRaidPvpExt{
     public static IEnumerator readRaidPvp(this DatabaseManager dbm, int resourceType, bool isTest = false){
         //毎回新規に作ること．

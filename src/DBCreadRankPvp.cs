@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using LitJson;
 
-[APItype(APItype.RequestingData)]
+[APItype.RequestingData]
 public static class DBCreadRankPvpExt{
     public static IEnumerator readRankPvp(this DatabaseManager dbm, bool isTest = false){
         //毎回新規に作ること．

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using LitJson;
 
-[APItype(APItype.RequestingData)]
+[APItype.RequestingData]
 public static class DBCreadReplayExt{
     public static IEnumerator readReplay(this DatabaseManager dbm, PvPlogSummaryInfoObject activatedLogInfo){
         DBCreadReplay command = new DBCreadReplay(dbm, activatedLogInfo);

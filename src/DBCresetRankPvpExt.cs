@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-[APItype(APItype.RequestingData)]
+[APItype.RequestingData]
 public static class DBCresetRankPvpExt{
     /// <summary>
     /// A failed reset shows the error and soft-restarts.

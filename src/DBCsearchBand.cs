@@ -41,7 +41,7 @@ public class DBCsearchBand : DBCommandBase {
             }else{
                 // Old results are cleared before the dialog, so the search view never shows stale
                 // matches.
-                dbm.socialHub.searchResult.Clear();
+                dbm.searchGuildList.Clear();
                 // The dialog is awaited inside execute, so the command completes only after the
                 // player dismisses it.
                 yield return dbm.StartCoroutine(SystemDialog.confirmDialog(string.Format( dbm.localeString("dialogs", "guildRecommand", "guildNoFound"), tagName), string.Empty));

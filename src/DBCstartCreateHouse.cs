@@ -15,6 +15,7 @@ public static class DBCstartCreateHouseExt {
     }
 }
 
+#if false // a second copy that sends less: DBCstartCreateHosue.cs holds the one built
 public class DBCstartCreateHosue : DBCommandBase {
     
     public DBCstartCreateHosue(DatabaseManager dbm, Tower tower)
@@ -28,3 +29,4 @@ public class DBCstartCreateHosue : DBCommandBase {
         data["house"]["id"] = tower.id;
     }
 }
+#endif

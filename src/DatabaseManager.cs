@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using LitJson;
 
-public class DatabaseManager : MonoBehaviour {
+public partial class DatabaseManager : MonoBehaviour {
     public const int pvpTimesAmount = 1;
     public const int maxConnection = 1;
 

@@ -553,6 +553,8 @@ public enum HouseType : int
 	apiary,
 	HealingShrine,
 
+	// No house the server sends has these numbers; older checks still name them.
+	well, thatch, cage, incarceration, arrowTowerPersp,
 };
 /// <summary>
 /// ActorType

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ProtocolDef;
-using Midenor;
 
 /// <summary>
 /// Controller for the dinosaur screens. Each entry runs as a coroutine that opens one dialog, polls

@@ -118,7 +118,7 @@ public class DinoDpsInfoPage : UIIcon
 
             int runeType = dbManager.itemSettings[dynamicData.runeID[i]].type;
             // Only attack stones count; other rune types add nothing here.
-            if (runeType == (int)DatabaseManager.ItemType.attackStone)
+            if (runeType == (int)ItemStaticInfoObject.ItemType.AttackRune)
             {
                 runeSum += dbManager.itemSettings[dynamicData.runeID[i]].parameter;
             }

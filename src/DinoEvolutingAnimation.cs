@@ -54,7 +54,7 @@ public class DinoEvolutingAnimation : MonoBehaviour {
             // Only relic kinds with a nonzero requirement get an orbiting icon; with none, step
             // divides by zero and evoItems[0] below fails.
             if (requirements.relics[i] != 0)
-                itemTypes.Add(DatabaseManager.ItemType.Relic1_Herbivore + i);
+                itemTypes.Add(DatabaseManager.ItemType.boneRelic + i);
         }
 
         // Prepare EVO items animation

@@ -50,7 +50,7 @@ public class DinoLevelInfoPage : UIIcon
 		// Items //
 		for (int i = 0; i < growthItems.Length; i++)
 		{
-			growthItems[i].initialize (alwaysShowCount: true, useProgressBar: false);
+			growthItems[i].initialize (alwaysShowAmount: true);
 		}
 		
 		// Localization //

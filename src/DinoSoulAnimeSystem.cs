@@ -360,7 +360,7 @@ public class DinoSoulAnimeSystem : MonoBehaviour
                     suitsSfxRenderer.gameObject.SetActive(true);
                     suitsSfxRenderer.sprite = suitsSfxStartSequence[0];
                     CCActionInterval action = CCSpawn.Create(
-                        CCActionTween.Create(sfxDelay, gameObject, "setIconRoundSpeedRate", 1, targetValue: 4),
+                        CCActionTween.Create(sfxDelay, gameObject, "setIconRoundSpeedRate", 1, 4.0),
                         createPlayAction(ANIME_SUITS_SFX_START, suitsSfxRenderer));
                     // A momentary cast ends the group effect right after its start animation. A
                     // duration cast switches to the endless loop, which only DurationEnd or
@@ -396,7 +396,7 @@ public class DinoSoulAnimeSystem : MonoBehaviour
         CocosAction.StopAllActions(suitsSfxRenderer.gameObject);
         CocosAction.RunAction(suitsSfxRenderer.gameObject, CCSequence.Create(
             CCSpawn.Create(
-                CCActionTween.Create(delay, gameObject, "setIconRoundSpeedRate", startRate, targetValue: 1),
+                CCActionTween.Create(delay, gameObject, "setIconRoundSpeedRate", startRate, 1),
                     createPlayAction(ANIME_SUITS_SFX_END, suitsSfxRenderer)
                 ),
                 CCSetActive.Create(suitsSfxRenderer.gameObject, false)

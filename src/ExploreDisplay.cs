@@ -79,10 +79,9 @@ public class ExploreDisplay : UIIcon {
             new UIDisplayState(FSMStateID.Locked, onLocked)
         );
 
-        exploreFSM.addState(
-            new UIDisplayState(FSMStateID.Processing, onProducing, onProducing, updateTimeBar)
-            .setTransition( checkIfProducingEnding)
-        );
+        UIDisplayState processingState = new UIDisplayState(FSMStateID.Processing, onProducing, onProducing, updateTimeBar);
+        processingState.setTransition(checkIfProducingEnding);
+        exploreFSM.addState(processingState);
 
         exploreFSM.addState(
             new UIDisplayState(FSMStateID.Collecting, onCollecting)

@@ -63,8 +63,8 @@ public class FormulaScrollAdder : UIScrollFieldAdder{
 	void getRecipeList(){
 		recipeList.Clear();
 
-		// The General option lists no recipes.
-		if(manufacturePage.sortingOption == ManufacturePage.SortingOption.General){
+		// The none option lists no recipes.
+		if(manufacturePage.sortingOption == ManufacturePage.SortingCatalog.none){
 			return;
 		}
 

@@ -72,7 +72,7 @@ public class GuildAltarDevoteRewardScrollAdder : UIScrollFieldAdder
 	{
 		Transform itemObj = Instantiate(guildAltarDevoteItemPrefab) as Transform;
 		// Prefab needs both ItemDisplay and RewardDisplay components.
-		itemObj.GetComponent<ItemDisplay>().initialize(altarRewardDialog, false);
+		itemObj.GetComponent<ItemDisplay>().initialize(true, false);
 		items.Add(itemObj);
 		content.addChild(itemObj.GetComponent<UIComponent>());
 

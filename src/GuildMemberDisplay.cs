@@ -1,5 +1,4 @@
 using UnityEngine;
-using TextEx;
 using System;
 
 /// <summary>

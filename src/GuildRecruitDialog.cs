@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using TextEx;
 
 /// <summary>
 /// Join request dialog: lists candidates and lets the leader accept or decline them, with a refresh

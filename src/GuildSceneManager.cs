@@ -163,7 +163,7 @@ public class GuildSceneManager : MonoBehaviour
 
             if (dbManager.combatResult.result == 2) //defeat
             {
-                dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.battleFailed);
+                dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.battleFailed, 1);
             }
         }
 

@@ -4,7 +4,9 @@ using UnityEngine;
 /// Hit listeners get the object that was hit and the signed amount: positive for damage, negative
 /// for healing.
 /// </summary>
+#if false // a second copy: Define.cs holds IntDelegate
 public delegate void IntDelegate(GameObject targetObject, int value);
+#endif
 
 /// <summary>
 /// A <see cref="HPController"/> is used to manage the HP for any GameObject.

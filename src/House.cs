@@ -47,7 +47,7 @@ public class House : MonoBehaviour {
     {
         get
         {
-            return dynamicData.profitType == (int)DatabaseManager.ProfitType.Construction;
+            return dynamicData.profitType == (int)DatabaseManager.ProfitType.constructing;
         }
     }
 

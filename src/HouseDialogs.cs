@@ -348,7 +348,7 @@ public class HouseDialogs : DialogEntries{
         }else if(param[0] is EvoWorkshop){
             houseNaviBar.setCurNaviSection(HouseNaviBar.NaviBuildingSectionID.EvoWorkshop, param[0]);
             // With no page given, the workshop opens on the evo-product page.
-            StartCoroutine(evoWorkshopDialogFlowControl(param.Length>1?(EvoWorkshopDialog.WorkshopPages)(int)param[1]:EvoWorkshopDialog.WorkshopPages.evoProduct));
+            StartCoroutine(evoWorkshopDialogFlowControl(param.Length>1?(EvoWorkshopDialog.WorkshopPages)(int)param[1]:EvoWorkshopDialog.WorkshopPages.productEvoItem));
         }else if(param[0] is Zoo){
             // A zoo's flow depends on its state. An empty zoo goes to dino placement. An idle zoo
             // opens the editor, or the watchtower when a second param is present. A processing zoo
@@ -817,8 +817,8 @@ public class HouseDialogs : DialogEntries{
                     result = x;
                 }));
             if(result == SystemDialog.SystemDialogButtonID.YES){
-                // The child object found by name must exist on the tower, or GetComponent throws.
-                yield return StartCoroutine(slgHouseManager.speedUpBuilding(target.transform.Find("SLGHouse(Clone)").GetComponent<SLGTower>()));
+                // The overlay is the child "SLGTower(Clone)" that SLGHouseManager creates.
+                yield return StartCoroutine(slgHouseManager.speedUpBuilding(target.transform.Find("SLGTower(Clone)").GetComponent<SLGTower>()));
                 yield return StartCoroutine(dbManager.shop.updateStoreEventWithUI(false, requiredSoulGem));
             }
             windowManager.clearStack();

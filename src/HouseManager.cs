@@ -154,7 +154,7 @@ public class HouseManager : MonoBehaviour
 			// empty plots and thatch huts are skipped.
 			Instantiate(hint).GetComponent<HouseAbilityHint>().initialize(tower, tribalManager);
 
-			int damageLevel = Tower.getDamagedLevel(tower.dynamicData, tower.dbManager);
+			float damageLevel = Tower.getDamagedLevel(tower.dynamicData, tower.dbManager);
 			tower.showDamagedAnime(damageLevel);
 
 			var hp = Instantiate(hpBar);
@@ -209,7 +209,7 @@ public class HouseManager : MonoBehaviour
 			if (tower.type == (int)HouseType.thatch) // 茅草屋
 				continue;
 
-			int damageLevel = Tower.getDamagedLevel(tower.dynamicData, tower.dbManager);
+			float damageLevel = Tower.getDamagedLevel(tower.dynamicData, tower.dbManager);
 			tower.showDamagedAnime(damageLevel);
 		}
 	}

@@ -82,7 +82,7 @@ public class InboxPage : UIIcon
 		// Ids are collected first and deleted after the loop, because removing from the dictionary
 		// while enumerating it would throw.
 		foreach(KeyValuePair<int, Mail> current in mailbox.mails){
-			if (current.Value.type==(int)Mail.Types.RequestCloverPayback || current.Value.type==(int)Mail.Types.RequestManyCloverPayback){
+			if (current.Value.type==(int)Mailbox.MailType.giveClover || current.Value.type==(int)Mailbox.MailType.returnClover){
 				ids.Add(current.Value.id);
 			}
 		}
@@ -105,7 +105,7 @@ public class InboxPage : UIIcon
 		// both lists are built together.
 		List<long> tribalIds = new List<long>();
 		foreach(KeyValuePair<int, Mail> current in mailbox.mails){
-			if (current.Value.type==(int)Mail.Types.RequestCloverGive){
+			if (current.Value.type==(int)Mailbox.MailType.requestClover){
 				ids.Add(current.Value.id);
 				tribalIds.Add((long)current.Value.senderShowID);
 			}
@@ -124,7 +124,7 @@ public class InboxPage : UIIcon
 		//delete message
 		ids.Clear();
 		foreach(KeyValuePair<int, Mail> current in mailbox.mails){
-			if (current.Value.type==(int)Mail.Types.InviteBreak){
+			if (current.Value.type==(int)Mailbox.MailType.helpEvent){
 				ids.Add(current.Value.id);
 			}
 		}

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CallbackDefs;
-using DatabaseEntries;
 /// <summary>
 /// Scroll list of what the newly reached tribal level unlocks; each row is a LevelUpUnlockDisplay
 /// made from levelUnlockPrefab and revealed one by one by showUnlockListAnim.

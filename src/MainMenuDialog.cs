@@ -1,5 +1,4 @@
 using UnityEngine;
-using CallbackDefs;
 
 /// <summary>
 /// Main menu with shortcut buttons that each switch on one of the MenuDialogs entries.

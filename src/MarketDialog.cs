@@ -1,5 +1,4 @@
 using UnityEngine;
-using CallbackDefs;
 
 /// <summary>
 /// Market with four tabs; each tab sets the currency in the status bar, dims its own button and

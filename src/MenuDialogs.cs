@@ -1277,7 +1277,7 @@ public class MenuDialogs : DialogEntries
 				}
 
                 SystemDialog.showConnectingSplash();
-				MarketItemInfoObject item = this.marketDialog.dinoPieceReadyToExchange;
+				ItemInfoObject item = this.marketDialog.dinoPieceReadyToExchange;
 
                 // The market stores dino pieces as item type 1000 + dino ID, so type 1007
                 // exchanges into dino 7.

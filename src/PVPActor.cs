@@ -1045,7 +1045,7 @@ public class PVPActor : MonoBehaviour, BtBuffKeeper.IActor, BtEvent.ISender
         {
             actor = (actor as Projectile).projectileLauncher;
         }
-        ActorType type = actor.actorType == ActorType.None ? actorType : actor.actorType;
+        ActorType type = actor.actorType == ActorType.Normal ? actorType : actor.actorType;
 
         CreatHitFloatTextController.FloatTextType floatType = CreatHitFloatTextController.FloatTextType.DEFAULT;
         bool isHaveBuff = actor.isHaveActorHavePositivityBuff();
@@ -1139,7 +1139,7 @@ public class PVPActor : MonoBehaviour, BtBuffKeeper.IActor, BtEvent.ISender
     public virtual void onHealed(BtEvent eventCache, float heal)
     {
         PVPActor actor = eventCache.sender as PVPActor;
-        ActorType type = actor.actorType == ActorType.None ? actorType : actor.actorType;
+        ActorType type = actor.actorType == ActorType.Normal ? actorType : actor.actorType;
         bool isHaveBuff = actor.isHaveActorHavePositivityBuff();
 
         BtEvent.AbilityEffectInfo ae = eventCache.getAbilityEffectInfo(enumAbility.Increase);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common;
 using System.Collections.Generic;
 
 public class PVPBattleItemManager : MonoBehaviour {

@@ -44,7 +44,7 @@ public class PVPDino : PVPActor, IHitTarget {
     public AttackerState state = AttackerState.idle;
     bool skillUseing = false;
     bool deaded = false;
-    public DinoSpecialAttackType specialAttack = DinoSpecialAttackType.Dino_normal_sp;
+    public DinoSpecialAttackType specialAttack; // 0 until PVPDinoCreateManager sets the dino's ability
     
     EffectMaker[] effectMakers;
 

@@ -541,7 +541,7 @@ public class PVPHouse : PVPActor, IHitTarget
         {
             sAnim.state.SetAnimation(0, "shake", false);
         }
-        hpController.onHit(_damge, type, Element.none, PVPActor.enumElementRelation.None);
+        hpController.onHit(_damge, type, Element.none, enumElementRelation.None);
     }
 
     /// <summary>

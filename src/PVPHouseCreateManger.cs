@@ -247,7 +247,7 @@ public class PVPHouseCreateManger : MonoBehaviour
 
         // Blessing IDs from 101 up have flag children that each collapse separately. Children
         // whose name contains "A" collapse in the other direction.
-        if (target.id >= 101)
+        if ((int)target.id >= 101)
         {
             //子物件含有旗子
             foreach (Transform child in effect)
@@ -536,7 +536,7 @@ public class PVPHouseCreateManger : MonoBehaviour
             int treasurenum = 0;
             // Treasure is only shown in normal mode, counting both the extra and the regular win
             // rewards.
-            if(dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.normal)
+            if(dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.PvE)
             {
                 if(dbManager.pvpSetInfoObject.extraWinRewards.Count != 0)
                 {

@@ -375,7 +375,7 @@ public class PvPOpponentSelectDialog : UIDialog
 		// were.
 		if(tribalManager != null)
 		{
-			miniMap.init(tribalManager.houseManager, isCrossPvp: true);
+			miniMap.init(tribalManager.houseManager);
 			float miniMapWidth = miniMap.getMiniMapWidth;
 			Vector3 pos;
 			pos = investigateTitleBarLeft.transform.localPosition;

@@ -169,7 +169,7 @@ public class PVPSkillUI : MonoBehaviour {
         // Any other case shows them, with retreat starting unusable.
         int stageID = dbManager.missionCenter.getTutorialStage();
 
-        if(  dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.tutorial && stageID < 1025)
+        if(  dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.PvE && stageID < 1025)
         {
             soldier_01_btn.gameObject.SetActive(false);
             soldier_02_btn.gameObject.SetActive(false);

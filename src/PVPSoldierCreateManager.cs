@@ -380,7 +380,7 @@ public class PVPSoldierCreateManager : MonoBehaviour
     int currentStageID = dbManager.missionCenter.getTutorialStage();
 
     // Early tutorial PvE stages hide the HP icons.
-    if (dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.pve && currentStageID < 1025) {
+    if (dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.PvE && currentStageID < 1025) {
       soldierHPIconCreater.gameObject.SetActive(false);
     }
   }
@@ -670,9 +670,9 @@ public class PVPSoldierCreateManager : MonoBehaviour
     Transform _soldier = eb.transform.Find("Soldier");
     SkeletonAnimation DinoAnimation = _soldier.GetComponent<SkeletonAnimation>();
     _protectingMask.localPosition = new Vector3(0, 0, -0.1f);
-    ProtectingMaskAnimation _scripts = _protectingMask.GetComponent<ProtectingMaskAnimation>();
-    _scripts.setAnimationPostion(DinoAnimation);
-    eb.protectingMask = _scripts;
+    ProtectingMaskAnimation _maskScripts = _protectingMask.GetComponent<ProtectingMaskAnimation>();
+    _maskScripts.setAnimationPostion(DinoAnimation);
+    eb.protectingMask = _maskScripts;
 
     // Incremented last, so the soldier's name and depth use the number from before this spawn.
     peopleID++;

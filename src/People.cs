@@ -601,9 +601,7 @@ public class People
 			ret ["element"]           = (LitJson.JsonData) (int) element;
 			ret ["ivHp"]              = (LitJson.JsonData) ivHp;
 			ret ["ivDps"]             = (LitJson.JsonData) ivDps;
-			// This writes the key "ivProductivity", but the Json constructor reads "ivProd", so a
-			// round trip through ToObject loses that value, which becomes -1.
-			ret ["ivProductivity"]    = (LitJson.JsonData) ivProductivity;
+			ret ["ivProd"]            = (LitJson.JsonData) ivProductivity;
 			ret ["ivLuck"]            = (LitJson.JsonData) ivLuck;
 			ret ["equipmentLevel"]    = (LitJson.JsonData) iLv;
 			// The array is converted by serializing it to a Json string and parsing it back, which
@@ -777,8 +775,8 @@ public class People
 	/// <returns>The element.</returns>
 	public Element element {
 		get {
-			// An element of noElement is reported as fire, but the stored value is left unchanged.
-			return (data.element == Element.noElement ? Element.fire : data.element);
+			// An element of none is reported as fire, but the stored value is left unchanged.
+			return (data.element == Element.none ? Element.fire : data.element);
 		}
 	}
 
@@ -935,7 +933,7 @@ public class People
 	{
 		if (dino == null || filter == BuffFilter.prod || filter == BuffFilter.luck)
 			return 0f;
-		DinoSkinSkillType type = (DinoSkinSkillType) (filter == BuffFilter.hp ? (int) DinoSkinSkillType.People_hp : (int) DinoSkinSkillType.People_dps);
+		DinoSkinSkillType type = (DinoSkinSkillType) (filter == BuffFilter.hp ? (int) DinoSkinSkillType.HP : (int) DinoSkinSkillType.ATK);
 		return DinoSkinStaticInfoObject.getSkillsEffect (dino, dbm, (int) profession, type);
 	}
 
@@ -943,7 +941,7 @@ public class People
 	{
 		if (guild == null || filter == BuffFilter.prod || filter == BuffFilter.luck)
 			return 0f;
-		GuildSkillList type = (GuildSkillList) (filter == BuffFilter.hp ? (int) GuildSkillList.ahp : (int) GuildSkillList.adps);
+		GuildSkillList type = (GuildSkillList) (filter == BuffFilter.hp ? (int) GuildSkillList.SoilderDef : (int) GuildSkillList.SoilderAtk);
 		return GuildStaticSkillInfoObject.getGuildStaticSkillInfo (type, dbm, guild).effect;
 	}
 
@@ -1086,10 +1084,10 @@ public class People
 			// Only these house types have defended areas; a person listed in another house type is
 			// never reported as defending.
 			if (house != null)
-				if ((int) house.type == (int) HouseType.offenceTower ||
-					(int) house.type == (int) HouseType.shieldTower ||
-					(int) house.type == (int) HouseType.specialCage ||
-					(int) house.type == (int) HouseType.specialShield)
+				if ((int) house.type == (int) HouseType.arrowTower ||
+					(int) house.type == (int) HouseType.wall ||
+					(int) house.type == (int) HouseType.eggTower ||
+					(int) house.type == (int) HouseType.voodooTower)
 					for (int i = 0; i < house.defendedAreaPeopleSequence.Count; ++i)
 						if (id == house.defendedAreaPeopleSequence[i]) {
 							index = i;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using CocosActionTween;
 
 /// <summary>
 /// Horizontal list of a house's villagers, empty slots and, if one exists, a final card for

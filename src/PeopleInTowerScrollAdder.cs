@@ -73,8 +73,8 @@ public class PeopleInTowerScrollAdder : UIScrollFieldAdder
     {
         // The range for targetType is the start point and the other range is the end, so t = 0
         // keeps the current type's layout and t = 1 gives the opposite type's layout.
-        Rect beginRange = ((targetType == PeopleInfoDisplay.Type.COMPLETE) ? completeScrollRange : simpleScrollRange);
-        Rect endRange = ((targetType == PeopleInfoDisplay.Type.COMPLETE) ? simpleScrollRange : completeScrollRange);
+        Rect beginRange = ((targetType == PeopleInfoDisplay.Type.Complete) ? completeScrollRange : simpleScrollRange);
+        Rect endRange = ((targetType == PeopleInfoDisplay.Type.Complete) ? simpleScrollRange : completeScrollRange);
 
         transform.localPosition = new Vector3(Mathf.Lerp(beginRange.x, endRange.x, t), Mathf.Lerp(beginRange.y, endRange.y, t), transform.localPosition.z);
         scrollField.width = Mathf.Lerp(beginRange.width, endRange.width, t);

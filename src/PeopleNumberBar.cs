@@ -34,7 +34,7 @@ public class PeopleNumberBar : MonoBehaviour
 		// not show
 		hide();
 
-		if(house != null && house.type != House.Type.Outside)
+		if(house != null && house.type != (int)HouseType.space)
 			show();
 	}
 

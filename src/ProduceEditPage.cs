@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using Holoville.HOTween.Plugins;
-using Dialog;
 
 /// <summary>
 /// Production page of a house dialog. Villagers are dragged from the scroll list onto a slot, paid
@@ -635,7 +634,7 @@ public class ProduceEditPage : UIIcon {
 		}
 		infoTooltip += "<p>";
 		// The element bonus line is added only when the slot has an element.
-		if(element != Element.None)
+		if(element != Element.none)
 		{
 			infoTooltip += dbManager.localeString("dialogs", "produceElementUp", "des");
 		}

@@ -1,10 +1,12 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+#if false // a second copy: Define.cs holds ProtectionStateID
 public enum ProtectionStateID
 {
     AnkyProtection, DoubleProtection, RankProtection, RaidProtection, NullProtection
 };
+#endif
 
 public abstract class ProtectionState
 {

@@ -273,7 +273,7 @@ public class Purchaser : IStoreListener
             {
                 // No listener means the purchase was replayed outside a Buy call, so the player is
                 // told through a locale dialog instead.
-                yield return EmptyGameObject.Instance.StartCoroutine(dbManager.localeString("dialogs", "purchase", "reissue"));                
+                yield return EmptyGameObject.Instance.StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "purchase", "reissue"), string.Empty));                
             }
 		} else {
 			if (onPurchaseFinish != null) {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UIExtension;
 
 /// <summary>
 /// Drives every PvP dialog flow as a coroutine: buttons in the child dialogs turn on the public

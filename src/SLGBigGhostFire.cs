@@ -6,6 +6,9 @@ using System.Collections;
 /// </summary>
 public class SLGBigGhostFire : MonoBehaviour {
 
+	// The server's battle results (1: the attacker won); also the flame's type, 1 hiding the flame.
+	public static class BattleResult { public const int Win = 1, Lose = 2; }
+
 	SLGtribalManager slgTribalManager;
 	
 	Transform ghostfire;

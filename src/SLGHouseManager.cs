@@ -222,7 +222,7 @@ public class SLGHouseManager : MonoBehaviour {
 		tribalManager.tribe.stone -= dbManager.houseSettings[(int)newType][1].requiredStone;
 
 		target.tower.resetType(newType);
-		target.tower.profitType = (int)DatabaseManager.ProfitType.building;
+		target.tower.profitType = (int)DatabaseManager.ProfitType.constructing;
 		target.tower.profitStartTime = DatabaseManager.now;
 
 		// under the hood start a new coroutine without waiting result
@@ -241,7 +241,7 @@ public class SLGHouseManager : MonoBehaviour {
 
 		tribalManager.gainExp (DatabaseManager.EventType.createHouse);
 		target.tower.newConstructed = true;
-		target.tower.profitType = (int)DatabaseManager.ProfitType.eat;
+		target.tower.profitType = (int)DatabaseManager.ProfitType.coin;
 		target.tower.profitStartTime = DatabaseManager.now;
 		target.tower.profit = 0;
 		target.finishConstructionAnim ();
@@ -275,7 +275,7 @@ public class SLGHouseManager : MonoBehaviour {
 
 		tribalManager.gainExp (DatabaseManager.EventType.createHouse);
 		target.tower.newConstructed = true;
-		target.tower.profitType = (int)DatabaseManager.ProfitType.eat;
+		target.tower.profitType = (int)DatabaseManager.ProfitType.coin;
 		target.tower.profitStartTime = DatabaseManager.now;
 		target.tower.profit = 0;
 
@@ -293,7 +293,7 @@ public class SLGHouseManager : MonoBehaviour {
 			// Only types 1 to 4 gain profit from blessings, and only while eating, not while under
 			// construction.
 			if (slgTower.tower.type == 1 || slgTower.tower.type == 2 || slgTower.tower.type == 3 || slgTower.tower.type == 4) { // not squirrel nor construction site
-				if (slgTower.tower.profitType == (int)DatabaseManager.ProfitType.eat) {
+				if (slgTower.tower.profitType == (int)DatabaseManager.ProfitType.coin) {
 					slgTower.changeProfitSpeed();
 				}
 			}
@@ -314,7 +314,7 @@ public class SLGHouseManager : MonoBehaviour {
 	/// </summary>
 	public Tower getUpgardeableHouse() {
 		foreach (Tower house in tribalManager.houseManager.towers) {
-			if (house.profitType != (int)DatabaseManager.ProfitType.building && house.type != 9 && !isMaxLevel(house.type, house.level)) { // can not be construction site
+			if (house.profitType != (int)DatabaseManager.ProfitType.constructing && house.type != 9 && !isMaxLevel(house.type, house.level)) { // can not be construction site
 				HouseStaticInfoObject info = dbManager.houseSettings[house.type][house.level + 1];
 				int wood = Mathf.FloorToInt(info.requiredWood * (1 - GuildStaticSkillInfoObject.getGuildStaticSkillInfo(GuildSkillList.UpgradeHouseDiscount, dbManager, dbManager.guildSummary).effect));
 				int stone = Mathf.FloorToInt(info.requiredStone * (1 - GuildStaticSkillInfoObject.getGuildStaticSkillInfo(GuildSkillList.UpgradeHouseDiscount, dbManager, dbManager.guildSummary).effect));
@@ -354,7 +354,7 @@ public class SLGHouseManager : MonoBehaviour {
 	/// Checks only tribal level and build state, not wood or stone, unlike getUpgardeableHouse.
 	/// </summary>
 	public bool isUpgradable(Tower house) {
-		if (house.profitType == (int)DatabaseManager.ProfitType.building ||
+		if (house.profitType == (int)DatabaseManager.ProfitType.constructing ||
 			isMaxLevel(house.type, house.level)
 			) { // can not be construction site
 			return false;

@@ -267,7 +267,7 @@ public class SLGpeopleManager : MonoBehaviour {
         backpackerMailIDs.Clear();
 
         foreach (KeyValuePair<int, Mail> pair in dbManager.mailbox.mails) {
-            if (pair.Value.type == Mail.Type.needBackpacker) {
+            if (pair.Value.type == (int)Mailbox.MailType.helpEvent) {
                 backpackerMailIDs.Add(pair.Key);
             }
         }

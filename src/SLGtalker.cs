@@ -70,7 +70,7 @@ public class SLGtalker : MonoBehaviour {
 	/// </summary>
 	/// <param name="contentName">Content name.</param>
 	/// <param name="duration">Duration.</param>
-	public void say(string contentName, float duration){
+	public void say(string contentName, float duration = -1f){
 		// if same content, return
 		if(currentTalkingContent==contentName) return;
 		// Emotes never interrupt gossip speech.

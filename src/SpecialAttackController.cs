@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using enumSPEF;
 
 /// <summary>
 /// Spawns each special attack's effect at a named child point of this object and gives it either a

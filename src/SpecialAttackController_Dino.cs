@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using enumSPEF;
 
 /// <summary>
 /// Dino-side counterpart: caches one ability prefab and spawns it at the StatusEffectPoint child.

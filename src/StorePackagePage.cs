@@ -259,7 +259,7 @@ public class StorePackagePage : UIIcon, IStorePage
 			dynamicInfo.personalFinishCount++;
 			setLimit();
 		}
-		else if (orderResult == (int)Purchaser.PurchaseResult.Cancel)	//purchase_cancel
+		else if (orderResult == (int)Purchaser.PurchaseResult.UserCancelled)	//purchase_cancel
 		{
 			yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "purchase", "cancel"), ""));
 		}

@@ -108,7 +108,7 @@ public class StoreSoulGemPage : UIIcon, IStorePage
 
             yield return base.StartCoroutine(dbManager.shop.updateStoreEventWithUI(true, info.gifts[0].offer));
         }
-        else if (orderResult == (int)Purchaser.PurchaseResult.CANCELED)
+        else if (orderResult == (int)Purchaser.PurchaseResult.UserCancelled)
         {
             yield return base.StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "purchase", "cancel"), String.Empty));
         }

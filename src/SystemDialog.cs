@@ -20,6 +20,10 @@ public class SystemDialog : MonoBehaviour
   private static RankLevelDialog rankLevelDialogTransform;
   private static TextInfoDialog textInfoDialogTransform;
   private static CameraFilter cameraFilter = null;
+  // The answers that the dialogs hand to their callbacks (YesNoDialog, ReadMailDialog).
+  public static class SystemDialogButtonID { public const int NO = 0, YES = 1, DELETE = 2; }
+  public enum ConfirmResult { no = 0, yes = 1 }
+  public enum DialogResult { No = 0, Yes = 1 }
 
   public void initialize()
   {
@@ -335,7 +339,7 @@ public class SystemDialog : MonoBehaviour
         dbmanager.rankLevelLatestTier = tier;
         dbmanager.updateMemberData();
 
-        RankLevelDialog.Type dlgType = isWeeklyReset ? RankLevelDialog.Type.WeeklyResult : isRankUpNotification ? RankLevelDialog.Type.RankUp : RankLevelDialog.Type.RankDown;
+        RankLevelDialog.Type dlgType = isWeeklyReset ? RankLevelDialog.Type.Update : isRankUpNotification ? RankLevelDialog.Type.LevelUp : RankLevelDialog.Type.LevelDown;
 
         if (rankLevelDialogTransform == null)
         {

@@ -264,20 +264,20 @@ public class Tower : House
 		
 		float multiplier = 1.0f;
 		// Types outside the four listed cases keep the arrow tower guild skill.
-		Guild.GuildSkillList guildSkillType = Guild.GuildSkillList.ArrowTowerStrengthen;
+		GuildSkillList guildSkillType = GuildSkillList.ArrowTowerStrengthen;
 		switch((HouseType)staticData.type)
 		{
 		case HouseType.voodooTower:
-			guildSkillType = Guild.GuildSkillList.VoodooTowerStrengthen;
+			guildSkillType = GuildSkillList.VoodooTowerStrengthen;
 			break;
 		case HouseType.arrowTower:
-			guildSkillType = Guild.GuildSkillList.ArrowTowerStrengthen;
+			guildSkillType = GuildSkillList.ArrowTowerStrengthen;
 			break;
 		case HouseType.eggTower:
-			guildSkillType = Guild.GuildSkillList.EggTowerStrengthen;
+			guildSkillType = GuildSkillList.EggTowerStrengthen;
 			break;
 		case HouseType.wall:
-			guildSkillType = Guild.GuildSkillList.WallStrengthen;
+			guildSkillType = GuildSkillList.WallStrengthen;
 			break;
 		}
 		multiplier += GuildStaticSkillInfoObject.getGuildStaticSkillInfo(guildSkillType, dbManager, guildSummaryInfoObject).effect;
@@ -305,20 +305,20 @@ public class Tower : House
 		// Blessing, guild and tier bonuses add into one multiplier rather than compounding on each
 		// other.
 		multiplier += TribalInfoObject.getBlessingParameter(tribalInfoObject, dbManager, DatabaseManager.BlessingEffect.houseAtk, 0, 0f);
-		Guild.GuildSkillList guildSkillType = Guild.GuildSkillList.ArrowTowerStrengthen;
+		GuildSkillList guildSkillType = GuildSkillList.ArrowTowerStrengthen;
 		switch((HouseType)staticData.type)
 		{
 		case HouseType.voodooTower:
-			guildSkillType = Guild.GuildSkillList.VoodooTowerStrengthen;
+			guildSkillType = GuildSkillList.VoodooTowerStrengthen;
 			break;
 		case HouseType.arrowTower:
-			guildSkillType = Guild.GuildSkillList.ArrowTowerStrengthen;
+			guildSkillType = GuildSkillList.ArrowTowerStrengthen;
 			break;
 		case HouseType.eggTower:
-			guildSkillType = Guild.GuildSkillList.EggTowerStrengthen;
+			guildSkillType = GuildSkillList.EggTowerStrengthen;
 			break;
 		case HouseType.wall:
-			guildSkillType = Guild.GuildSkillList.WallStrengthen;
+			guildSkillType = GuildSkillList.WallStrengthen;
 			break;
 		}
 		multiplier += GuildStaticSkillInfoObject.getGuildStaticSkillInfo(guildSkillType, dbManager, guildSummaryInfoObject).effect;

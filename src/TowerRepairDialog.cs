@@ -167,10 +167,10 @@ public class TowerRepairDialog : MonoBehaviour {
 	bool hasNeedRepairTower() {
 		for (int i = 0;i < dbManager.tribeInfo.houses.Count;i++) {
 			var house = dbManager.tribeInfo.houses[i];
-			if (house.type == HouseType.deffenceTower ||
-				house.type == HouseType.specialTower ||
-				house.type == HouseType.arrowTower ||
-				house.type == HouseType.magicTower) {
+			if ((HouseType)house.type == HouseType.wall ||
+				(HouseType)house.type == HouseType.eggTower ||
+				(HouseType)house.type == HouseType.arrowTower ||
+				(HouseType)house.type == HouseType.voodooTower) {
 				if (house.damaged) {
 					return true;
 				}

@@ -2,6 +2,7 @@ using UnityEngine;
 
 [RequireComponent(typeof(UIEventListener))]
 public abstract class DialogEntries : MonoBehaviour {
+	public const int DEFAULT = -1;
 	public abstract void open(params object[] param);
 }
 

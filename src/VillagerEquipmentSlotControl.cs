@@ -162,7 +162,7 @@ public class VillagerEquipmentSlotControl : UIIcon
     public void onTapOnSlot(GameObject go)
     {
         // Slot taps are ignored while the status dialog is in any other mode.
-        if (villagerStatusDialog.peopleStatus != enumVillagerStatusDialogType.None) {
+        if (villagerStatusDialog.peopleStatus != VillagerStatusDialog.PeopleStatus.idle) {
             return;
         }
 

@@ -1,5 +1,4 @@
 using System;
-using FenvoVan.MyAnimation;
 using UnityEngine;
 
 public class WarriorDropPanel : UIIcon
@@ -260,8 +259,8 @@ public class WarriorDropPanel : UIIcon
 
     public void onPressRefillStaminaBtn(GameObject go)
     {
-        // Refill, info and detail act only in SearchingPath mode.
-        if (warriorSelectionDialog.displayType == WarriorSelectionDialog.DisplayType.SearchingPath)
+        // Refill, info and detail act only while the list is Simple (folded).
+        if (warriorSelectionDialog.displayType == PeopleInfoDisplay.Type.Simple)
         {
             warriorSelectionDialog.onRefillStamina(people);
         }
@@ -269,7 +268,7 @@ public class WarriorDropPanel : UIIcon
 
     public void onShowingInfo(GameObject go)
     {
-        if (people != null && !isShowingInfo && warriorSelectionDialog.displayType == WarriorSelectionDialog.DisplayType.SearchingPath)
+        if (people != null && !isShowingInfo && warriorSelectionDialog.displayType == PeopleInfoDisplay.Type.Simple)
         {
             infoBubble.show();
             isShowingInfo = true;
@@ -278,7 +277,7 @@ public class WarriorDropPanel : UIIcon
 
     public void onDetailBtnPressed(GameObject go)
     {
-        if (warriorSelectionDialog.displayType == WarriorSelectionDialog.DisplayType.SearchingPath)
+        if (warriorSelectionDialog.displayType == PeopleInfoDisplay.Type.Simple)
         {
             warriorSelectionDialog.onDetailBtnPressed(people);
         }

@@ -114,7 +114,7 @@ public class ZooEditDialog : UIDialog
         animatedStaminaBar.initialize();
 
         feedPanel.initialize(houseDialogs);
-        dinoAbilityDesc.initialize(hideWhenCreate: true);
+        dinoAbilityDesc.initialize();
 
         dinoSoulDisplay.initialize();
         runeDisplay.initialize();
@@ -367,7 +367,7 @@ public class ZooEditDialog : UIDialog
         lockBtn.normal = dino.isLock ? lockBTNSprite : unlockBTNSprite;
         lockBtn.pressed = dino.isLock ? lockBTNDownSprite : unlockBTNDownSprite;
 
-        dinoSoulDisplay.show(dino.equipDinoIds);
+        dinoSoulDisplay.show(dino.equipDinoIds, SoulEquipDialog.FilterType.dino);
 
         lv.text = "LV:" + (dino.level >= dino.maxLevel ? dino.maxLevel.ToString() + "(MAX)" :
                                                          dino.level.ToString() + "/" + dino.curLevelCap.ToString());
@@ -518,7 +518,7 @@ public class ZooEditDialog : UIDialog
     /// </summary>
     public IEnumerator close()
     {
-        yield return StartCoroutine(feedPanel.batchFeed(hideThroughZooEditDialogClose: true));
+        yield return StartCoroutine(feedPanel.batchFeed(true));
 
         dino = null;
         hide();

@@ -12,7 +12,7 @@ namespace LitJson
 		/// <returns>The raw.</returns>
 		/// <param name="json">JSON.</param>
 		/// <param name="key">Key.</param>
-		public static JsonData Raw( JsonData json, string key)
+		public static JsonData Raw(this JsonData json, string key)
 		{
 			// Unlike the other readers this does not check IsObject first, so json must already be
 			// an object; a missing key gives an empty JsonData, not null.
@@ -32,7 +32,7 @@ namespace LitJson
 		/// <param name="json">JSON.</param>
 		/// <param name="key">Key.</param>
 		/// <param name="defaultValue">Default value.</param>
-		public static bool Bool( JsonData json, string key, bool defaultValue = false)
+		public static bool Bool(this JsonData json, string key, bool defaultValue = false)
 		{
 			if (!json.IsObject)
 				return defaultValue;
@@ -68,7 +68,7 @@ namespace LitJson
 		/// <param name="json">JSON.</param>
 		/// <param name="key">Key.</param>
 		/// <param name="defaultValue">Default value.</param>
-		public static int Int( JsonData json, string key, int defaultValue = -1)
+		public static int Int(this JsonData json, string key, int defaultValue = -1)
 		{
 			if (!json.IsObject)
 				return defaultValue;
@@ -104,7 +104,7 @@ namespace LitJson
 		/// <param name="json">JSON.</param>
 		/// <param name="key">Key.</param>
 		/// <param name="defaultValue">Default value.</param>
-		public static long Long( JsonData json, string key, long defaultValue = -1)
+		public static long Long(this JsonData json, string key, long defaultValue = -1)
 		{
 			if (!json.IsObject)
 				return defaultValue;
@@ -140,7 +140,7 @@ namespace LitJson
 		/// <param name="json">JSON.</param>
 		/// <param name="key">Key.</param>
 		/// <param name="defaultValue">Default value.</param>
-		public static float Float( JsonData json, string key, float defaultValue = -1)
+		public static float Float(this JsonData json, string key, float defaultValue = -1)
 		{
 			if (!json.IsObject)
 				return defaultValue;
@@ -176,7 +176,7 @@ namespace LitJson
 		/// <param name="json">JSON.</param>
 		/// <param name="key">Key.</param>
 		/// <param name="defaultValue">Default value.</param>
-		public static string String( JsonData json, string key, string defaultValue = "")
+		public static string String(this JsonData json, string key, string defaultValue = "")
 		{
 			if (!json.IsObject)
 				return defaultValue;
@@ -211,7 +211,7 @@ namespace LitJson
 		/// </summary>
 		/// <returns>The int array.</returns>
 		/// <param name="json">JSON.</param>
-		public static int[] IntArray(JsonData json, int[] defaultValue = null)	{
+		public static int[] IntArray(this JsonData json, int[] defaultValue = null)	{
 
 			// An array is built only when json itself is a list; anything else yields the default,
 			// or a new empty array when none is given.
@@ -231,7 +231,7 @@ namespace LitJson
 		/// <returns>The int array.</returns>
 		/// <param name="json">JSON.</param>
 		/// <param name="key">Key.</param>
-		public static int[] IntArray(JsonData json, string key, int[] defaultValue = null)
+		public static int[] IntArray(this JsonData json, string key, int[] defaultValue = null)
 		{
 			if (!json.IsObject)
 				return defaultValue == null? new int[]{} : defaultValue;
@@ -263,7 +263,7 @@ namespace LitJson
 		/// <param name="json">JSON.</param>
 		/// <param name="key">Key.</param>
 		/// <param name="defaultValue">Default value.</param>
-		public static float[] FloatArray(JsonData json, string key, float[] defaultValue = null)
+		public static float[] FloatArray(this JsonData json, string key, float[] defaultValue = null)
 		{
 			if (!json.IsObject)
 				return defaultValue == null? new float[]{} : defaultValue;
@@ -290,7 +290,7 @@ namespace LitJson
 		/// <returns>The string array.</returns>
 		/// <param name="json">JSON.</param>
 		/// <param name="key">Key.</param>
-		public static string[] StringArray(JsonData json, string key, string[] defaultValue = null)
+		public static string[] StringArray(this JsonData json, string key, string[] defaultValue = null)
 		{
 			if (!json.IsObject)
 				return defaultValue == null? new string[]{} : defaultValue;

@@ -1,0 +1,7 @@
+/// <summary>
+/// Shared numeric constants.
+/// </summary>
+public static class Consts
+{
+    public const int VALUE_ONE = 1;
+}

@@ -1,0 +1,194 @@
+// Stand-in for the game's server: the members it knows, each one's state kept in memory.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using LitJson;
+
+namespace GameServer
+{
+    public class Member
+    {
+        public long id;
+        public long loginHash = -1;
+        public string name = string.Empty;
+        public string token;
+        public string language;
+        public string pushToken;
+        public int platform;
+        public long lastConnectionTime;
+        // Null until the member has registered a tribe (country chosen).
+        public JsonData tribe;
+        public List<long> friends = new List<long>();
+        public bool fbLinked;
+        public int fbShareCount;
+        public JsonData raidLogs = State.array();
+        public JsonData rankLogs = State.array();
+        public JsonData mails = State.array();
+        public JsonData gifts = State.array();
+        public JsonData storeEvents = State.array();
+        public JsonData cashInfo = State.array();
+        public JsonData closeBox = State.array();
+        // Species ever owned, battle item formulas learnt, skins bought.
+        public JsonData dinoBook = State.array();
+        public JsonData formulas = State.array();
+        public JsonData dinoSkins = State.array();
+
+        public bool registered { get { return tribe != null; } }
+
+        public int country { get { return registered ? (int)tribe["country"] : 0; } }
+
+        public int tribalLevel { get { return registered ? (int)tribe["tribalLevel"] : 0; } }
+
+        // The member as FriendInfoObject reads it.
+        public JsonData info(bool fbFriend)
+        {
+            JsonData info = new JsonData();
+            info["memberId"] = id;
+            info["showId"] = id;
+            info["country"] = country;
+            info["tribalLevel"] = tribalLevel;
+            info["totem"] = registered ? (int)tribe["totem"] : 0;
+            info["name"] = name;
+            info["fbFriend"] = fbFriend;
+            info["bandName"] = string.Empty;
+            info["bandShortName"] = string.Empty;
+            info["lastConnectionTime"] = lastConnectionTime;
+            info["rank"] = registered ? (int)tribe["rank"] : 0;
+            info["fbId"] = string.Empty;
+            info["fbName"] = string.Empty;
+            // "-1": no picture, as the client reads it.
+            info["img"] = "-1";
+            info["lastSendCloverTime"] = 0;
+            info["lastAskCloverTime"] = 0;
+            return info;
+        }
+
+        // Gives an item as the tribe holds it: the tribe's field of the item type's name (coin,
+        // soulGem, wood, ...), else the backpack.
+        public void give(int type, int amount)
+        {
+            string field = ((DatabaseManager.ItemType)type).ToString();
+            if (tribe.ContainsKey(field))
+            {
+                tribe[field] = (int)tribe[field] + amount;
+                return;
+            }
+            foreach (JsonData item in tribe["backpack"])
+            {
+                if ((int)item["type"] == type)
+                {
+                    item["amount"] = (int)item["amount"] + amount;
+                    return;
+                }
+            }
+            JsonData newItem = new JsonData();
+            newItem["type"] = type;
+            newItem["amount"] = amount;
+            tribe["backpack"].Add(newItem);
+        }
+    }
+
+    // All members, the sign-in tokens that map to them, and the data files.
+    public class State
+    {
+        public readonly Dictionary<long, Member> members = new Dictionary<long, Member>();
+        readonly Dictionary<string, Member> byToken = new Dictionary<string, Member>();
+        readonly string dataDir;
+        readonly Random random = new Random();
+        long lastId;
+
+        public State(string dataDir)
+        {
+            this.dataDir = dataDir;
+        }
+
+        public static JsonData array()
+        {
+            JsonData a = new JsonData();
+            a.SetJsonType(JsonType.Array);
+            return a;
+        }
+
+        public JsonData readData(string name)
+        {
+            return JsonMapper.ToObject(File.ReadAllText(Path.Combine(dataDir, name)));
+        }
+
+        // The text of a static sheet, or null when the server has none by that name.
+        public string staticSheet(string name)
+        {
+            string path = Path.Combine(dataDir, "static", name + ".json");
+            return File.Exists(path) ? File.ReadAllText(path) : null;
+        }
+
+        public Member find(long id)
+        {
+            Member m;
+            return members.TryGetValue(id, out m) ? m : null;
+        }
+
+        public Member create()
+        {
+            Member m = new Member();
+            m.id = ++lastId;
+            members.Add(m.id, m);
+            return m;
+        }
+
+        // The member that a sign-in token belongs to; a new token gets a new member.
+        public Member signIn(string token)
+        {
+            Member m;
+            if (!byToken.TryGetValue(token, out m))
+            {
+                m = create();
+                m.token = token;
+                byToken.Add(token, m);
+            }
+            return m;
+        }
+
+        public long newLoginHash()
+        {
+            return random.NextInt64(1, long.MaxValue);
+        }
+
+        // The country with the fewest tribes, so new members even them out.
+        public int recommendCountry()
+        {
+            int[] counts = new int[4];
+            foreach (Member m in members.Values)
+            {
+                if (m.registered) counts[m.country]++;
+            }
+            int best = 1;
+            for (int c = 2; c <= 3; c++)
+            {
+                if (counts[c] < counts[best]) best = c;
+            }
+            return best;
+        }
+
+        // Makes the member's tribe from the new member's data file.
+        public void register(Member m, int country, bool haveGift)
+        {
+            JsonData newMember = readData("newMember.json");
+            m.name = (string)newMember["name"] + m.id;
+            m.tribe = newMember["tribe"];
+            m.tribe["memberId"] = m.id;
+            m.tribe["country"] = country;
+            foreach (JsonData dino in m.tribe["dinos"])
+            {
+                m.dinoBook.Add((int)dino["staticDataID"]);
+            }
+            if (haveGift)
+            {
+                foreach (JsonData gift in newMember["gifts"])
+                {
+                    m.give((int)gift["type"], (int)gift["amount"]);
+                }
+            }
+            m.loginHash = newLoginHash();
+        }
+    }
+}
