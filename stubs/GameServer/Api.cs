@@ -37,7 +37,7 @@ namespace GameServer
         }
     }
 
-    public static class Api
+    public static partial class Api
     {
         public const int systemError = 998;
 
@@ -69,6 +69,20 @@ namespace GameServer
             { "BandAction/readBandSummary", readBandSummary },
             { "BandAction/readAltarDevoteCloseBox", readAltarDevoteCloseBox },
         };
+
+        // Each job's APIs are added by its own file (Api.Village.cs, Api.Dinos.cs, Api.Battle.cs, Api.Social.cs).
+        static partial void addVillage(Dictionary<string, Func<Call, JsonData>> h);
+        static partial void addDinos(Dictionary<string, Func<Call, JsonData>> h);
+        static partial void addBattle(Dictionary<string, Func<Call, JsonData>> h);
+        static partial void addSocial(Dictionary<string, Func<Call, JsonData>> h);
+
+        static Api()
+        {
+            addVillage(handlers);
+            addDinos(handlers);
+            addBattle(handlers);
+            addSocial(handlers);
+        }
 
         public static long now { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
 
