@@ -28,10 +28,11 @@ public class HouseDynamicInfoObject
 	public bool damaged;
 	public long startDamagedTime;
 
+	// An empty plot, as ExpandSign buys one: its soul slots locked.
 	public HouseDynamicInfoObject()
 	{
-		init(Database.INVALID, Database.INVALID, 1, Database.INVALID, (int)DatabaseManager.ProfitType.nothing, Database.INVALID, 0, 1, 0,
-			null, null, null, false, Database.INVALID);
+		init(Database.INVALID, (int)HouseType.space, 1, Database.INVALID, (int)DatabaseManager.ProfitType.nothing, Database.INVALID, 0, 1, 0,
+			null, null, new int[] { -2, -2, -2 }, false, Database.INVALID);
 	}
 
 	public HouseDynamicInfoObject(int id, int type, int level, int positionID, int profitType, long profitStartTime, int profit,

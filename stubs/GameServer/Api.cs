@@ -59,15 +59,12 @@ namespace GameServer
             { "DinoAction/readDinoBook", readDinoBook },
             { "DinoAction/readDinoSkin", readDinoSkin },
             { "PvpAction/readPvpLog", readPvpLog },
-            { "FriendAction/readFriendList", readFriendList },
             { "FriendAction/readFBShareInfo", readFBShareInfo },
             { "MessageAction/readActivity", readActivity },
             { "MessageAction/readDeposits", readDeposits },
             { "MessageAction/readMessage", readMessage },
             { "MessageAction/readGift", readGift },
             { "CashflowAction/readItemList", readItemList },
-            { "BandAction/readBandSummary", readBandSummary },
-            { "BandAction/readAltarDevoteCloseBox", readAltarDevoteCloseBox },
         };
 
         // Each job's APIs are added by its own file (Api.Village.cs, Api.Dinos.cs, Api.Battle.cs, Api.Social.cs).
@@ -321,19 +318,6 @@ namespace GameServer
             return data;
         }
 
-        static JsonData readFriendList(Call c)
-        {
-            Member m = c.member();
-            JsonData list = State.array();
-            foreach (long id in m.friends)
-            {
-                list.Add(c.state.find(id).info(false));
-            }
-            JsonData data = new JsonData();
-            data["friendList"] = list;
-            return data;
-        }
-
         // Type 1: shares made, type 2: account linked (SocialHub.checkLinkedFB).
         static JsonData readFBShareInfo(Call c)
         {
@@ -392,26 +376,14 @@ namespace GameServer
             return data;
         }
 
-        // The store sells nothing for money here: billing answers unpaid.
+        // The products of the platform's group (Shop.GroupId) in data/cashItems.json.
         static JsonData readItemList(Call c)
         {
             c.member();
+            JsonData items = c.state.readData("cashItems.json");
+            string group = JsonToValue.Int(c.request, "platform").ToString();
             JsonData data = new JsonData();
-            data["itemList"] = State.array();
-            return data;
-        }
-
-        // Members here belong to no guild: no bandSummary.
-        static JsonData readBandSummary(Call c)
-        {
-            c.member();
-            return obj();
-        }
-
-        static JsonData readAltarDevoteCloseBox(Call c)
-        {
-            JsonData data = new JsonData();
-            data["altarDevoteCloseBox"] = c.member().closeBox;
+            data["itemList"] = items.ContainsKey(group) ? items[group] : State.array();
             return data;
         }
     }

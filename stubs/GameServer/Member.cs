@@ -11,6 +11,10 @@ namespace GameServer
         public long id;
         public long loginHash = -1;
         public string name = string.Empty;
+        public string countryName = string.Empty;
+        // The guild the member belongs to (Api.Social.cs keeps the guilds).
+        public string bandName = string.Empty;
+        public string bandShortName = string.Empty;
         public string token;
         public string language;
         public string pushToken;
@@ -32,6 +36,13 @@ namespace GameServer
         public JsonData dinoBook = State.array();
         public JsonData formulas = State.array();
         public JsonData dinoSkins = State.array();
+        // The black market on offer (null until first read), exchange codes used, purchase tokens honoured.
+        public JsonData blackMarket;
+        public List<string> exchangeCodes = new List<string>();
+        public List<string> purchaseTokens = new List<string>();
+        // The opponent found or the battle begun (null: none), and the nation war's record.
+        public JsonData battle;
+        public JsonData nationWar;
 
         public bool registered { get { return tribe != null; } }
 
@@ -50,8 +61,9 @@ namespace GameServer
             info["totem"] = registered ? (int)tribe["totem"] : 0;
             info["name"] = name;
             info["fbFriend"] = fbFriend;
-            info["bandName"] = string.Empty;
-            info["bandShortName"] = string.Empty;
+            info["countryName"] = countryName;
+            info["bandName"] = bandName;
+            info["bandShortName"] = bandShortName;
             info["lastConnectionTime"] = lastConnectionTime;
             info["rank"] = registered ? (int)tribe["rank"] : 0;
             info["fbId"] = string.Empty;
@@ -67,7 +79,7 @@ namespace GameServer
         // soulGem, wood, ...), else the backpack.
         public void give(int type, int amount)
         {
-            string field = ((DatabaseManager.ItemType)type).ToString();
+            string field = type == (int)DatabaseManager.ItemType.exp ? "tribalExp" : ((DatabaseManager.ItemType)type).ToString();
             if (tribe.ContainsKey(field))
             {
                 tribe[field] = (int)tribe[field] + amount;
@@ -93,6 +105,8 @@ namespace GameServer
     {
         public readonly Dictionary<long, Member> members = new Dictionary<long, Member>();
         readonly Dictionary<string, Member> byToken = new Dictionary<string, Member>();
+        // Every PvP battle begun, its id its index + 1: both sides, the mode, the result, the replay.
+        public readonly List<JsonData> battles = new List<JsonData>();
         readonly string dataDir;
         readonly Random random = new Random();
         long lastId;

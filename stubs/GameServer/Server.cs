@@ -85,6 +85,7 @@ namespace GameServer
                         continue;
                     }
                     response.ContentType = "text/plain; charset=utf-8";
+                    response.ContentLength64 = body.Length;
                     response.OutputStream.Write(body, 0, body.Length);
                 }
             }
@@ -119,7 +120,7 @@ namespace GameServer
             return Encoding.UTF8.GetBytes(cipherText);
         }
 
-        // AssetBundle/<platform>/<platform> is the manifest: a JSON array of the bundle names. Any
+        // AssetBundle/<platform>/<platform> is the manifest: the bundle names, one a line. Any
         // other AssetBundle/<platform>/<bundle> is a JSON object from asset name to its text. Each
         // bundle is a folder under data/bundles, each asset a file in it.
         static byte[] assetBundle(string path)
@@ -132,11 +133,12 @@ namespace GameServer
             JsonData json;
             if (name == platform)
             {
-                json = State.array();
+                StringBuilder names = new StringBuilder();
                 foreach (string dir in Directory.GetDirectories(bundles, "*", SearchOption.AllDirectories))
                 {
-                    if (Directory.GetFiles(dir).Length > 0) json.Add(Path.GetRelativePath(bundles, dir).Replace('\\', '/'));
+                    if (Directory.GetFiles(dir).Length > 0) names.Append(Path.GetRelativePath(bundles, dir).Replace('\\', '/')).Append('\n');
                 }
+                return Encoding.UTF8.GetBytes(names.ToString());
             }
             else
             {

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: the frame loop and the object registry.
 // The host (player/, tests) registers scene builders, loads a scene with SceneManager.LoadScene
 // and calls Engine.runFrame() in a loop. Each frame: time step, FixedUpdate, Start, Invoke,
-// Update, coroutines, LateUpdate, end of frame, destroys, scene load.
+// Update, coroutines, LateUpdate, OnGUI (once), end of frame, destroys, scene load.
 // Other engine types may use: createPrefab, findObjects, deliverMessage (SendMessage to one object).
 using System;
 using System.Collections;
@@ -83,6 +83,7 @@ namespace UnityEngine
             callAll("Update");
             resumeCoroutines(false);
             callAll("LateUpdate");
+            callAll("OnGUI");
             inEndOfFrame = true;
             resumeCoroutines(true);
             inEndOfFrame = false;

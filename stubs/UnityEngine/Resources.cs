@@ -22,7 +22,10 @@ namespace UnityEngine
         public static void registerPrefab(string path, Func<GameObject> build)
         {
             prefabBuilders[normalize(path)] = build;
-            loaded.Remove(key(normalize(path), typeof(GameObject)));
+            // Loaded as any type (GameObject, Transform, a component), it is built again.
+            string prefix = normalize(path).ToLowerInvariant() + "|";
+            foreach (string k in new List<string>(loaded.Keys))
+                if (k.StartsWith(prefix, StringComparison.Ordinal)) loaded.Remove(k);
         }
 
         static string normalize(string path) { return (path ?? "").Replace('\\', '/').Trim('/'); }
