@@ -367,7 +367,7 @@ namespace GameServer
             foreach (long id in b.applicants)
             {
                 Member applicant = registered(c.state, id);
-                if (applicant != null) data["applications"].Add(applicant.info(m.friends.Contains(id)));
+                if (applicant != null) data["applications"].Add(applicant.info(false));
             }
             return data;
         }
@@ -1028,18 +1028,22 @@ namespace GameServer
 
         static int gameFriends(Member m) { return m.friends.Count; }
 
-        // Answers an invitation; fails when either side has no room for another friend.
+        // Answers an invitation (its mail goes); fails, keeping it, when either side has no room for
+        // another friend.
         public static JsonData agreeFriend(Call c)
         {
             Member m = c.member();
             Member inviter = registered(c.state, JsonToValue.Long(c.request, "friendId"));
             if (inviter == null || inviter == m) throw new ApiError(refused, "no such member");
+            bool agree = JsonToValue.Bool(c.request, "agree") && !m.friends.Contains(inviter.id);
+            if (agree && gameFriends(inviter) >= friendLimit) throw new ApiError(refused, "the inviter has too many friends");
+            if (agree && gameFriends(m) >= friendLimit) throw new ApiError(refused, "too many friends");
+            if (agree)
+            {
+                m.friends.Add(inviter.id);
+                inviter.friends.Add(m.id);
+            }
             removeMails(m, mail => (int)mail["type"] == (int)Mailbox.MailType.addFriend && JsonToValue.Long(mail, "senderId") == inviter.id);
-            if (!JsonToValue.Bool(c.request, "agree") || m.friends.Contains(inviter.id)) return obj();
-            if (gameFriends(inviter) >= friendLimit) throw new ApiError(refused, "the inviter has too many friends");
-            if (gameFriends(m) >= friendLimit) throw new ApiError(refused, "too many friends");
-            m.friends.Add(inviter.id);
-            inviter.friends.Add(m.id);
             return obj();
         }
 

@@ -85,7 +85,8 @@ namespace GameServer
                         continue;
                     }
                     response.ContentType = "text/plain; charset=utf-8";
-                    response.ContentLength64 = body.Length;
+                    // One connection an answer: with two requests at once a kept-alive one ends unanswered.
+                    response.KeepAlive = false;
                     response.OutputStream.Write(body, 0, body.Length);
                 }
             }

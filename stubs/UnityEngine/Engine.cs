@@ -117,6 +117,7 @@ namespace UnityEngine
             sceneOrder.Clear();
             sceneOperations.Clear();
             scriptExceptions.Clear();
+            Resources.forgetLoaded();
             pendingScene = null;
             loadingScene = false;
             inEndOfFrame = false;

@@ -19,6 +19,9 @@ namespace UnityEngine
         public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         // Host call: the prefab at this path is made by build (with Engine.createPrefab), not left empty.
+        // Engine.reset: loaded objects die with the world; prefabs are built again on the next load.
+        internal static void forgetLoaded() { loaded.Clear(); }
+
         public static void registerPrefab(string path, Func<GameObject> build)
         {
             prefabBuilders[normalize(path)] = build;

@@ -1,0 +1,457 @@
+using System.Collections.Generic;
+using LitJson;
+using Player;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+// Dinosaurs, the store and missions, run through the game's own classes against the game server
+// stand-in (GameSession): what each action leaves in the game and in the server's member.
+public class DinoStoreMissionTests
+{
+    // Dinosaurs: leveling from DinoDialogs' leveling dialog. Confirming with a tribute feeds it to
+    // the dino (exp, coins, tribe exp on both sides); the dialog then reopens with no tribute
+    // picked, and its confirm button refuses (DinoLevelingDialog's own check).
+    [Fact]
+    public void a_dino_levels_up_on_a_tribute_and_not_without_one()
+    {
+        start();
+        GameServer.Member member = GameSession.member;
+        member.tribe["tribalLevel"] = 5;
+        JsonData tribute = JsonMapper.ToObject(member.tribe["dinos"][0].ToJson());
+        tribute["id"] = 2;
+        tribute["staticDataID"] = 3;
+        tribute["curSkin"] = 10030;
+        member.tribe["dinos"].Add(tribute);
+        DatabaseManager dbm = GameSession.dbm;
+        GameSession.run(dbm.readTribal());
+        int coin = dbm.tribeInfo.coin, tribalExp = dbm.tribeInfo.tribalExp;
+        DinoScene.build();
+        DinoDynamicInfoObject target = dbm.tribeInfo.dinos.Find(x => x.id == 1);
+
+        WindowManager.getRuntime().open("dinoDialogs", DinoDialogs.DinoDialogEntry.leveling, target, new[] { 2 });
+        GameSession.runUntil(() => DinoScene.levelingDialog != null && !DinoScene.levelingDialog.isHiding());
+        DinoLevelingDialog dialog = DinoScene.levelingDialog;
+        Assert.Equal(22, dialog.cost);
+        tap(dialog.transform.Find("ConfirmButton"));
+        GameSession.runUntil(() => member.tribe["dinos"].Count == 1);
+        Input.press(new Vector2(10f, 10f));
+        GameSession.runUntil(() => dbm.tribeInfo.dinos.Count == 1 && !dialog.isHiding());
+        Input.release();
+
+        DinoDynamicInfoObject leveled = dbm.tribeInfo.dinos[0];
+        JsonData served = member.tribe["dinos"][0];
+        Assert.Equal(3, leveled.level);
+        Assert.Equal(1, leveled.exp);
+        Assert.Equal(leveled.level, (int)served["level"]);
+        Assert.Equal(leveled.exp, (int)served["exp"]);
+        Assert.Equal(coin - 22, dbm.tribeInfo.coin);
+        Assert.Equal(dbm.tribeInfo.coin, server("coin"));
+        Assert.Equal(tribalExp + dbm.eventExp[6], dbm.tribeInfo.tribalExp);
+        Assert.Equal(dbm.tribeInfo.tribalExp, server("tribalExp"));
+        Assert.Empty(dialog.tributeDinoIDs);
+
+        tap(dialog.transform.Find("ConfirmButton"));
+        frames(10);
+
+        Assert.False(DinoScene.dinoDialogs.confirmLeveling.isOn());
+        Assert.False(dialog.isHiding());
+        Assert.Equal(dbm.tribeInfo.coin, server("coin"));
+    }
+
+    // Missions: a finished mission is claimed (gift on both sides, the next of its group in its
+    // place); an unfinished one is not (MissionCenter.completeMission's own check).
+    [Fact]
+    public void a_finished_mission_is_claimed_and_an_unfinished_one_is_not()
+    {
+        start();
+        DatabaseManager dbm = GameSession.dbm;
+        MissionCenter missions = dbm.missionCenter;
+        missions.updateMissionProgress();
+        MissionDynamicInfoObject tribeLevel = missions.missions.Find(x => x.taskID == 1201);
+        MissionDynamicInfoObject dinoLevel = missions.missions.Find(x => x.taskID == 1301);
+        Assert.True(tribeLevel.finished);
+        Assert.False(dinoLevel.finished);
+        int soulGem = dbm.tribeInfo.soulGem, coin = dbm.tribeInfo.coin;
+
+        GameSession.run(missions.completeMission(tribeLevel));
+
+        Assert.Equal(soulGem + 5, dbm.tribeInfo.soulGem);
+        Assert.Equal(dbm.tribeInfo.soulGem, server("soulGem"));
+        Assert.Contains(missions.missions, x => x.taskID == 1202 && !x.finished);
+        Assert.DoesNotContain(missions.missions, x => x.taskID == 1201);
+        Assert.Equal(new[] { 1301, 1202 }, serverTasks());
+
+        GameSession.run(missions.completeMission(missions.missions.Find(x => x.taskID == 1301)));
+
+        Assert.Equal(coin, dbm.tribeInfo.coin);
+        Assert.Equal(coin, server("coin"));
+        Assert.Equal(new[] { 1301, 1202 }, serverTasks());
+    }
+
+    // Store: an exchange code typed into the menu's exchange dialog. A code that fails its check
+    // letter (WordFilter.isValidForSN) is refused before the server; a good one brings its gifts
+    // as a gift mail.
+    [Fact]
+    public void a_good_exchange_code_brings_its_gifts_and_a_bad_one_is_refused()
+    {
+        start();
+        DinoScene.build();
+        MenuDialogs menu = DinoScene.menu();
+        DatabaseManager dbm = GameSession.dbm;
+        GameServer.Member member = GameSession.member;
+        WindowManager.getRuntime().open("menuDialogs", MenuDialogs.MenuDialogEntry.exchangeSerialNumber);
+        frames(2);
+        ExchangeSNDialog dialog = menu.exchangeSNDialog;
+
+        type(dialog, "DINOSAURGIFT202B");
+        tap(dialog.yesBtn.transform);
+        frames(2);
+        tap(Object.FindObjectOfType<ConfirmDialog>().okBtn.transform);
+        frames(2);
+
+        Assert.Empty(member.exchangeCodes);
+        Assert.Empty(member.gifts);
+        Assert.False(dialog.isHiding());
+
+        type(dialog, "dinosaurgift202a");
+        tap(dialog.yesBtn.transform);
+        GameSession.runUntil(() => Object.FindObjectOfType<ConfirmDialog>() != null && !Object.FindObjectOfType<ConfirmDialog>().isHiding());
+        tap(Object.FindObjectOfType<ConfirmDialog>().okBtn.transform);
+        GameSession.runUntil(() => dialog.isHiding());
+
+        Assert.Equal(new[] { "DINOSAURGIFT202A" }, member.exchangeCodes.ToArray());
+        Assert.Single(dbm.mailbox.gifts);
+        Assert.Equal(30, dbm.mailbox.gifts[0].item[0].amount);
+        Assert.Equal(1, member.gifts.Count);
+    }
+
+    // Store: a summon as the totem's gacha makes it, a full batch at the batch price; the dinos
+    // drawn come as items that createDinoByItem turns into the tribe's dinos.
+    [Fact]
+    public void a_full_summon_batch_costs_the_batch_price_and_its_dinos_join_the_tribe()
+    {
+        GameSession.start();
+        GameSession.member.tribe["soulGem"] = 300;
+        DatabaseManager dbm = GameSession.dbm;
+        DrawData draw = dbm.drawSettings[2];
+        ItemInfoObject[] gifts = null;
+
+        GameSession.run(dbm.drawGifts(draw.id, draw.batchAmount, draw.resourceType, x => gifts = x, false));
+        List<int> species = new List<int>();
+        foreach (ItemInfoObject gift in gifts) if (gift.type >= 2000 && gift.type < 3000) species.Add(gift.type - 2000);
+        DinoDynamicInfoObject[] dinos = null;
+        GameSession.run(dbm.createDinoByItem(species.ToArray(), x => dinos = x));
+
+        Assert.Equal(draw.batchAmount, gifts.Length);
+        Assert.Equal(300 - draw.batchCost, server("soulGem"));
+        Assert.Equal(species.Count, dinos.Length);
+        Assert.Equal(1 + species.Count, GameSession.member.tribe["dinos"].Count);
+        Assert.Empty(GameSession.member.tribe["backpack"]);
+    }
+
+    // A teaching mission is closed once: the second close is not sent.
+    [Fact]
+    public void a_teaching_mission_closes_once()
+    {
+        GameSession.start();
+        JsonData served = JsonMapper.ToObject("{\"taskId\":501,\"groupId\":501,\"number\":0,\"finished\":false}");
+        GameSession.member.tribe["tasks"].Add(served);
+        GameSession.run(GameSession.dbm.readTribal());
+        DatabaseManager dbm = GameSession.dbm;
+
+        GameSession.run(dbm.closeTeachingTask(501));
+        Assert.True((bool)served["finished"]);
+        served["finished"] = false;
+        GameSession.run(dbm.closeTeachingTask(501));
+
+        Assert.True(dbm.missionCenter.missions.Find(x => x.taskID == 501).finished);
+        Assert.False((bool)served["finished"]);
+    }
+
+    // The daily bonus: one gift a day, the month's next one.
+    [Fact]
+    public void the_daily_bonus_is_given_once_a_day()
+    {
+        GameSession.start();
+        DatabaseManager dbm = GameSession.dbm;
+        int coin = server("coin");
+
+        GameSession.run(dbm.receiveDailyBonus());
+        GameSession.run(dbm.receiveDailyBonus());
+        GameSession.run(dbm.readTribal());
+
+        Assert.Equal(coin + dbm.dailyBonusList[0].bonus.amount, server("coin"));
+        Assert.Equal(1, dbm.tribeInfo.dailyBonusTimes);
+        Assert.True(dbm.tribeInfo.dailyBonusLastDate > dbm.dailyResetTime - DatabaseManager.millisecondsPerDay);
+    }
+
+    // Store: the billing service answers unpaid, so a purchase through Purchaser gives nothing; a
+    // purchase the store paid is honoured by the server, first-purchase amount first.
+    [Fact]
+    public void an_unpaid_purchase_is_not_granted_and_a_paid_one_is()
+    {
+        start();
+        DatabaseManager dbm = GameSession.dbm;
+        CashItemInfoObject pack = dbm.shop.cashToSoulGemItemList[0];
+        int soulGem = server("soulGem");
+        Purchaser purchaser = new Purchaser();
+        GameSession.run(purchaser.initProduct());
+        List<Purchaser.PurchaseResult> results = new List<Purchaser.PurchaseResult>();
+        purchaser.onPurchaseFinish += results.Add;
+
+        purchaser.Buy(1, pack.itemId);
+        GameSession.runUntil(() => results.Count == 1);
+
+        Assert.Equal(Purchaser.PurchaseResult.PaymentDeclined, results[0]);
+        Assert.Equal(soulGem, server("soulGem"));
+        Assert.DoesNotContain(pack.itemId, UnityPurchasing.confirmed);
+
+        StandardPurchasingModule.testPurchaseOnce(pack.itemId);
+        purchaser.Buy(1, pack.itemId);
+        GameSession.runUntil(() => results.Count == 2);
+
+        Assert.Equal(Purchaser.PurchaseResult.Success, results[1]);
+        Assert.Equal(soulGem + pack.gifts[0].first, server("soulGem"));
+        Assert.Contains(pack.itemId, UnityPurchasing.confirmed);
+        Assert.Equal(-1, dbm.currentDepositId);
+    }
+
+    // ---- set-up ----
+
+    static void start()
+    {
+        GameSession.start();
+        systemDialogs();
+    }
+
+    // Taps the box and types on the phone's keyboard.
+    static void type(ExchangeSNDialog dialog, string text)
+    {
+        tap(dialog.inputBox.transform);
+        frames(2);
+        TouchScreenKeyboard.visible.submit(text);
+        frames(2);
+    }
+
+    static void frames(int n)
+    {
+        int last = Time.frameCount + n;
+        GameSession.runUntil(() => Time.frameCount >= last);
+    }
+
+    static void tap(Transform button)
+    {
+        button.GetComponent<UIEventListener>().OnTap();
+    }
+
+    static int server(string field)
+    {
+        return (int)GameSession.member.tribe[field];
+    }
+
+    static int[] serverTasks()
+    {
+        List<int> ids = new List<int>();
+        foreach (JsonData t in GameSession.member.tribe["tasks"]) ids.Add((int)t["taskId"]);
+        return ids.ToArray();
+    }
+
+    // The camera and the system dialogs' prefabs as the game's scenes hold them.
+    static void systemDialogs()
+    {
+        Screen.width = 1280;
+        Screen.height = 720;
+        Scenes.camera();
+        Resources.registerPrefab("Camera/CameraFilter", () =>
+        {
+            GameObject go = Engine.createPrefab("CameraFilter");
+            go.AddComponent<BoxCollider2D>();
+            go.AddComponent<UIEventListener>();
+            go.AddComponent<CameraFilter>();
+            Build.art(Build.obj("Sprite", go.transform), CameraControl.screenWidth, CameraControl.screenWidth);
+            return go;
+        });
+        Resources.registerPrefab("UI/SystemDialog/ConnectingSplash", () =>
+        {
+            GameObject go = Engine.createPrefab("ConnectingSplash");
+            go.AddComponent<ConnectingSplash>();
+            GameObject splash = Build.obj("ConnectingSplash", go.transform);
+            splash.AddComponent<MeshRenderer>();
+            splash.AddComponent<SkeletonFixedAnimation>();
+            GameObject blocker = Build.obj("UIBlocker", go.transform);
+            blocker.AddComponent<BoxCollider2D>();
+            blocker.AddComponent<UIEventListener>();
+            return go;
+        });
+    }
+}
+
+// The village's parts that the dinosaur dialogs use, as the SLG scene holds them: the managers
+// (the tribe's zoo with its dino), the window and animation layers, and the dialog and animation
+// prefabs those load.
+static class DinoScene
+{
+    public static DinoDialogs dinoDialogs { get { return WindowManager.getRuntime().dinoDialogs; } }
+    public static DinoLevelingDialog levelingDialog { get { return Object.FindObjectOfType<DinoLevelingDialog>(); } }
+
+    public static void build()
+    {
+        DatabaseManager dbm = GameSession.dbm;
+        CameraControl camera = CameraControl.getRuntime();
+        camera.initialize();
+        new GameObject("SLGgameManager").AddComponent<SLGgameManager>().enabled = false;
+
+        TribalManager tribal = new GameObject("Managers").AddComponent<TribalManager>();
+        tribal.initialize(dbm.tribeInfo, dbm.guildSummary);
+        foreach (DinoDynamicInfoObject d in dbm.tribeInfo.dinos)
+        {
+            if (d.id != 1) continue;
+            Zoo zoo = new GameObject("DinoZoo").AddComponent<Zoo>();
+            zoo.enabled = false;
+            zoo.dino = dino(d);
+            tribal.zooManager.zoos.Add(zoo);
+        }
+
+        AnimationManager animations = new GameObject("AnimationLayer").AddComponent<AnimationManager>();
+        animations.dinoLevelingAnim = animations.gameObject.AddComponent<DinoLevelingAnimation>();
+        WindowManager windows = new GameObject("UILayer").AddComponent<WindowManager>();
+        windows.center = camera.transform.Find("UIAnchors/Center");
+        prefabs();
+        animations.initialize();
+    }
+
+    // The menu dialogs on the window layer, with the exchange dialog and the confirm dialog.
+    public static MenuDialogs menu()
+    {
+        WindowManager windows = WindowManager.getRuntime();
+        GameObject go = Build.obj("MenuDialogs", windows.center);
+        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<UIEventListener>();
+        windows.menuDialogs = go.AddComponent<MenuDialogs>();
+        windows.menuDialogs.initialize();
+        Resources.registerPrefab("UI/MenuDialog/ExchangeSNDialog", () =>
+        {
+            GameObject d = Engine.createPrefab("ExchangeSNDialog");
+            ExchangeSNDialog dialog = d.AddComponent<ExchangeSNDialog>();
+            dialog.exchangeTitleLabel = Build.textEx("Title", d.transform);
+            dialog.lengthLabel = Build.label("Length", d.transform);
+            GameObject box = Build.obj("InputBox", d.transform);
+            Build.textEx("Content", box.transform);
+            Build.art(Build.obj("Cursor", box.transform), 0.05f, 0.4f);
+            box.AddComponent<BoxCollider2D>();
+            box.AddComponent<UIEventListener>();
+            dialog.inputBox = box.AddComponent<UIInputBox>();
+            dialog.yesBtn = button(d.transform, "YesButton");
+            dialog.noBtn = button(d.transform, "NoButton");
+            return d;
+        });
+        Resources.registerPrefab("UI/SystemDialog/ConfirmDialog", () =>
+        {
+            GameObject d = Engine.createPrefab("ConfirmDialog");
+            ConfirmDialog dialog = d.AddComponent<ConfirmDialog>();
+            dialog.label = Build.textEx("Label", d.transform);
+            dialog.okBtn = button(d.transform, "OkButton");
+            return d;
+        });
+        return windows.menuDialogs;
+    }
+
+    static UIButton button(Transform parent, string name)
+    {
+        UIButton b = Build.touchable<UIButton>(name, parent, 0f, 0f, 2f, 0.6f);
+        Build.textEx("Label", b.transform);
+        return b;
+    }
+
+    // A dino in its zoo: its skeleton, HP and HP bar.
+    static Dino dino(DinoDynamicInfoObject data)
+    {
+        GameObject go = new GameObject("Dino" + data.curSkin);
+        go.AddComponent<MeshRenderer>();
+        go.AddComponent<SkeletonAnimation>();
+        go.AddComponent<HPController>();
+        bar(go.transform, "HPBar");
+        Dino d = go.AddComponent<Dino>();
+        d.initialize(GameSession.dbm.tribeInfo, data, GameSession.dbm.guildSummary);
+        return d;
+    }
+
+    static void prefabs()
+    {
+        Resources.registerPrefab("UI/DinoDialog/DinoDialogs", () =>
+        {
+            GameObject go = Engine.createPrefab("DinoDialogs");
+            go.AddComponent<BoxCollider2D>();
+            go.AddComponent<UIEventListener>();
+            DinoDialogs dialogs = go.AddComponent<DinoDialogs>();
+            dialogs.blocker = listener(go.transform, "Blocker").transform;
+            return go;
+        });
+        Resources.registerPrefab("UI/DinoDialog/DinoLevelingDialog", () =>
+        {
+            GameObject go = Engine.createPrefab("DinoLevelingDialog");
+            foreach (string side in new[] { "MergeDinoInfo(Before)", "MergeDinoInfo(After)" })
+            {
+                Transform info = Build.obj(side, go.transform).transform;
+                Build.textEx("Name", info);
+                foreach (string label in new[] { "Level", "XP", "HP", "DPS", "SoulLevel", "SoulXP" }) Build.label(label, info);
+                bar(info, "XPBar");
+                bar(info, "SoulXPBar");
+            }
+            UIButton confirm = Build.touchable<UIButton>("ConfirmButton", go.transform, 0f, -2f, 2f, 0.6f);
+            Build.icon<UIIcon>("Coin", confirm.transform, -0.5f, 0f, 0.3f, 0.3f);
+            Build.label("Label", confirm.transform);
+            Build.textEx("Title", go.transform);
+            Transform area = listener(go.transform, "TributeDinoArea").transform;
+            Build.textEx("Hint1", Build.obj("ChooseDinoHint", area).transform);
+            Build.textEx("Hint2", area.Find("ChooseDinoHint"));
+            listener(go.transform, "ButtonCancel");
+            listener(go.transform, "ButtonBack");
+            DinoLevelingDialog dialog = go.AddComponent<DinoLevelingDialog>();
+            dialog.targetDinoIcon = Build.art(Build.obj("TargetDino", go.transform), 1f, 1f);
+            dialog.tributeDinoIcons = new SpriteRenderer[5];
+            for (int i = 0; i < 5; i++) dialog.tributeDinoIcons[i] = Build.art(Build.obj("TributeDino" + i, area, i - 2f, 0f), 1f, 1f);
+            dialog.tributeDinoHint = Build.icon<UIIcon>("TributeHint", area);
+            return go;
+        });
+        Resources.registerPrefab("Animations/DinoLeveling/LevelingTributeAnimation", () =>
+        {
+            GameObject go = Engine.createPrefab("LevelingTributeAnimation");
+            Build.art(Build.obj("Icon", go.transform), 1f, 1f);
+            Build.skeleton("Spark", go.transform);
+            go.AddComponent<LevelingTributeAnimation>();
+            return go;
+        });
+        Resources.registerPrefab("Animations/DinoLeveling/XPbar", () =>
+        {
+            GameObject go = Engine.createPrefab("XPbar");
+            Build.obj("Level", go.transform).AddComponent<ImageFloatText>();
+            bar(go.transform, null, go);
+            return go;
+        });
+        Resources.registerPrefab("Animations/DinoLeveling/DinoLevelingGodlight", () =>
+        {
+            GameObject go = Engine.createPrefab("DinoLevelingGodlight");
+            go.AddComponent<DinoLevelingGodlight>().godlight = Build.art(Build.obj("Godlight", go.transform), 4f, 4f);
+            return go;
+        });
+    }
+
+    static GameObject listener(Transform parent, string name)
+    {
+        GameObject go = Build.obj(name, parent);
+        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<UIEventListener>();
+        return go;
+    }
+
+    static HealthBar bar(Transform parent, string name, GameObject on = null)
+    {
+        GameObject go = on ?? Build.obj(name, parent);
+        Build.art(Build.obj("Health", go.transform), 4f, 0.2f);
+        Build.art(Build.obj("HealthLeft", go.transform, -2f), 0.1f, 0.2f);
+        Build.art(Build.obj("HealthRight", go.transform, 2f), 0.1f, 0.2f);
+        return go.AddComponent<HealthBar>();
+    }
+}
