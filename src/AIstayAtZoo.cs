@@ -12,8 +12,8 @@ public class AIstayAtZoo : AIidle
     {
         base.begin(duration, param);
 
-        // param[0] must be a Zoo; the villager faces its origin.
-        this.targetZooPos = (param[0] as Zoo).transform.position;
+        // The villager faces the zoo's origin; with no zoo (null) it faces where AIgoFavorate sent it.
+        this.targetZooPos = param[0] != null ? (param[0] as Zoo).transform.position : new Vector3(ZooManager.getPositionX(1f), 0f, 0f);
     }
 
     public override string getGossipGroupName()
