@@ -469,6 +469,20 @@ namespace GameServer
             m.tribe["rank"] = Math.Max(0, atkRank + rank);
             d.tribe["rank"] = Math.Max(0, defRank - rank);
             d.tribe[rankMode(mode) ? "lastRankDefTime" : "lastRaidDefTime"] = Api.now;
+            // The defence buildings from damagePositionId on fell (PVPHouseCreateManger): they are
+            // damaged, and a raid gets what each gives (staticHouseDamagedGain, if any).
+            int fallen = JsonToValue.Int(req, "damagePositionId", int.MaxValue);
+            JsonData gains = c.state.staticSheet("staticHouseDamagedGain") != null ? sheet(c, "staticHouseDamagedGain") : State.array();
+            foreach (JsonData house in d.tribe["houses"])
+            {
+                if (!PVPHouseCreateManger.checkDefenceTowerType((HouseType)get(house, "type")) || get(house, "positionID") < fallen) continue;
+                house["damaged"] = true;
+                house["startDamagedTime"] = Api.now;
+                foreach (JsonData gain in gains)
+                {
+                    if (raidMode(mode) && get(gain, "houseType") == get(house, "type")) give(m, get(gain, "rewardType"), get(gain, "amount"));
+                }
+            }
             endBattle(m, get(record, "dinoId"), c.request.ContainsKey("battleItems") ? c.request["battleItems"] : null);
 
             record["result"] = won ? 1 : 0;
@@ -624,6 +638,7 @@ namespace GameServer
             long id = JsonToValue.Long(c.request, "memberId");
             if (!m.friends.Contains(id)) refuse("not a friend");
             JsonData data = offer(c, m, c.state.find(id), mode, (int)PvPlogSummaryInfoObject.attackTypeSet.Friendy, null);
+            if (!data.ContainsKey("pvpSet")) return data;
             JsonData set = data["pvpSet"];
             foreach (string key in new[] { "atkWinExp", "totemCoin", "maxCoin" }) set[key] = 0;
             set["houseCoin"] = State.array();
@@ -810,9 +825,20 @@ namespace GameServer
             return obj();
         }
 
+        static int zooType(Call c, JsonData dino)
+        {
+            foreach (JsonData row in sheet(c, "staticDinoInfo"))
+            {
+                if (get(row, "id") == get(dino, "staticDataID")) return JsonToValue.Int(row, "dinoZooType", 1);
+            }
+            return 1;
+        }
+
         // Ends an exploration that has run its time, or sooner for the soul gems of the time left
-        // (DatabaseManager.speedUpSoulGemRate). The dino brings back each possible gift by its
-        // probability and the zone gains exp by the dino's level (Discovery.getExploreExp).
+        // (DatabaseManager.speedUpSoulGemRate). The dino brings back the zone's ancestral herb of
+        // its own food (500 + 10 * (dinoZooType - 1) + zone, the fixed reward the dialogs show
+        // first) and each possible gift by its probability; the zone gains exp by the dino's
+        // level (Discovery.getExploreExp), up to what its next level needs (ExploreRewardsDialog).
         public static JsonData endDiscover(Call c, bool speedUp)
         {
             Member m = c.member();
@@ -828,13 +854,14 @@ namespace GameServer
                 pay(m.tribe, "soulGem", DatabaseManager.speedUpSoulGemRate(TimeSpan.FromMilliseconds(left)));
             }
             JsonData found = State.array();
+            found.Add(item(500 + (zooType(c, dino) - 1) * 10 + id, 1));
             foreach (JsonData g in setting["gifts"])
             {
-                if (random.NextDouble() >= JsonToValue.Float(g, "probability", 1)) continue;
-                give(m, get(g, "type"), get(g, "amount"));
-                found.Add(item(get(g, "type"), get(g, "amount")));
+                if (random.NextDouble() < JsonToValue.Float(g, "probability", 1)) found.Add(item(get(g, "type"), get(g, "amount")));
             }
-            add(d, "exp", Discovery.getExploreExp(get(dino, "level"), null));
+            foreach (JsonData g in found) give(m, get(g, "type"), get(g, "amount"));
+            if (zoneLevel(c, id, get(d, "level") + 1) != null)
+                d["exp"] = Math.Min(get(d, "exp") + Discovery.getExploreExp(get(dino, "level"), null), get(setting, "exp"));
             dino["discoverId"] = -1;
             dino["startDiscoverTime"] = -1;
             JsonData data = new JsonData();
@@ -914,7 +941,8 @@ namespace GameServer
             return data;
         }
 
-        // One list per nation of its members by ranking points.
+        // One list per nation of its members by ranking points: standingsPoint the place, rank the
+        // points (RankingDisplay).
         public static JsonData readNationWarLeaderboards(Call c)
         {
             c.member();
@@ -931,8 +959,8 @@ namespace GameServer
                 for (int i = 0; i < list.Count; i++)
                 {
                     JsonData row = list[i].info(false);
-                    row["standingsPoint"] = get(list[i].nationWar, "rankingPoints");
-                    row["rank"] = i + 1;
+                    row["standingsPoint"] = i + 1;
+                    row["rank"] = get(list[i].nationWar, "rankingPoints");
                     board.Add(row);
                 }
                 boards.Add(board);

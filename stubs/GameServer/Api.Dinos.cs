@@ -463,6 +463,26 @@ namespace GameServer
             return data;
         }
 
+        // The store events of the deposit sheet that are on and that the tribe's level allows join
+        // the member's progress (readDeposits), active from their start, nothing done yet.
+        static void openStoreEvents(Call c, Member m)
+        {
+            DinoStore s = new DinoStore(c, m);
+            foreach (JsonData e in s.sheet("staticDeposit_" + DinoStore.locale))
+            {
+                bool known = false;
+                foreach (JsonData p in m.storeEvents) if (p.Int("depositId") == e.Int("id")) known = true;
+                if (known || e.Long("startTime") > now || now > e.Long("endTime") || e.Int("requiredLevel") > m.tribalLevel) continue;
+                JsonData progress = new JsonData();
+                progress["depositId"] = e.Int("id");
+                progress["amount"] = 0;
+                progress["personalFinishCount"] = 0;
+                progress["serverFinishCount"] = 0;
+                progress["activeTime"] = e.Long("startTime");
+                m.storeEvents.Add(progress);
+            }
+        }
+
         // Soul gems for coins (the SoulGemToCoin products of data/cashItems.json).
         static JsonData soulGemToCoin(Call c)
         {

@@ -347,6 +347,7 @@ namespace GameServer
         static JsonData readDeposits(Call c)
         {
             Member m = c.member();
+            openStoreEvents(c, m);
             JsonData data = new JsonData();
             data["deposit"] = m.storeEvents;
             data["memberCashInfoList"] = m.cashInfo;

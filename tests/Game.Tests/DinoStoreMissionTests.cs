@@ -217,6 +217,50 @@ public class DinoStoreMissionTests
         Assert.Equal(-1, dbm.currentDepositId);
     }
 
+    // Store: the store as the status bar opens it, on its coin page. Soul gems buy coins there
+    // (both sides); a pack the gems don't cover is refused (StoreCoinPage's own check) and the
+    // store turns to its soul gem page.
+    [Fact]
+    public void coins_are_bought_with_soul_gems_in_the_store_and_not_without_enough()
+    {
+        start();
+        DinoScene.build();
+        StoreScene.prefabs();
+        DatabaseManager dbm = GameSession.dbm;
+        int soulGem = server("soulGem"), coin = server("coin");
+
+        WindowManager.getRuntime().open("storeDialogs", StoreDialogs.StoreDialogEntry.tokenStore);
+        StoreDialog store = WindowManager.getRuntime().storeDialogs.storeDialog;
+        SoulStoneExchangeDisplay pack = null;
+        GameSession.runUntil(() => !store.isHiding() && (pack = StoreScene.coinPack("coin.5500")) != null);
+        Assert.Equal(2, store.selectedEventId);
+        tap(pack.buyButton.transform);
+        ConfirmSpendSoulgemDialog spend = null;
+        GameSession.runUntil(() => (spend = Object.FindObjectOfType<ConfirmSpendSoulgemDialog>()) != null && !spend.isHiding());
+        tap(spend.yesBtn.transform);
+        ConfirmDialog done = null;
+        GameSession.runUntil(() => (done = Object.FindObjectOfType<ConfirmDialog>()) != null && !done.isHiding());
+        tap(done.okBtn.transform);
+        GameSession.runUntil(() => dbm.tribeInfo.coin != coin);
+
+        Assert.Equal(soulGem - 50, dbm.tribeInfo.soulGem);
+        Assert.Equal(coin + 5500, dbm.tribeInfo.coin);
+        Assert.Equal(dbm.tribeInfo.soulGem, server("soulGem"));
+        Assert.Equal(dbm.tribeInfo.coin, server("coin"));
+
+        frames(2);
+        tap(pack.buyButton.transform);
+        YesNoDialog refused = null;
+        GameSession.runUntil(() => (refused = Object.FindObjectOfType<YesNoDialog>()) != null && !refused.isHiding());
+        tap(refused.transform.Find("YesButton"));
+        GameSession.runUntil(() => store.selectedEventId == 1);
+        frames(2);
+
+        Assert.False(Object.FindObjectOfType<StoreSoulGemPage>().isHiding());
+        Assert.Equal(soulGem - 50, server("soulGem"));
+        Assert.Equal(coin + 5500, server("coin"));
+    }
+
     // ---- set-up ----
 
     static void start()
@@ -453,5 +497,176 @@ static class DinoScene
         Build.art(Build.obj("HealthLeft", go.transform, -2f), 0.1f, 0.2f);
         Build.art(Build.obj("HealthRight", go.transform, 2f), 0.1f, 0.2f);
         return go.AddComponent<HealthBar>();
+    }
+}
+
+// The store's prefabs as the SLG scene loads them: the store dialog with its tabs and its pages
+// (soul gems, coins), the reward dialog, and the system dialogs the pages ask with.
+static class StoreScene
+{
+    public static SoulStoneExchangeDisplay coinPack(string itemId)
+    {
+        foreach (SoulStoneExchangeDisplay d in Object.FindObjectsOfType<SoulStoneExchangeDisplay>())
+            if (d.infoObject != null && d.infoObject.itemId == itemId) return d;
+        return null;
+    }
+
+    public static void prefabs()
+    {
+        Resources.registerPrefab("UI/StoreDialog/StoreDialogs", () =>
+        {
+            GameObject go = Engine.createPrefab("StoreDialogs");
+            go.AddComponent<BoxCollider2D>();
+            go.AddComponent<UIEventListener>();
+            StoreDialogs dialogs = go.AddComponent<StoreDialogs>();
+            dialogs.storeDialog = storeDialog(go.transform);
+            dialogs.storePromotionRewardInfoDialog = rewardDialog(go.transform);
+            return go;
+        });
+        Resources.registerPrefab("UI/SystemDialog/ConfirmSpendSoulgemDialog", () =>
+        {
+            GameObject go = Engine.createPrefab("ConfirmSpendSoulgemDialog");
+            ConfirmSpendSoulgemDialog d = go.AddComponent<ConfirmSpendSoulgemDialog>();
+            d.label = Build.textEx("Label", go.transform);
+            d.cost = Build.label("Cost", go.transform);
+            d.yesBtn = button(go.transform, "YesButton");
+            d.noBtn = button(go.transform, "NoButton");
+            d.hintBoard = Build.icon<UIIcon>("HintBoard", go.transform);
+            d.hintLabel = Build.textEx("Label", d.hintBoard.transform);
+            return go;
+        });
+        Resources.registerPrefab("UI/SystemDialog/YesNoDialog", () =>
+        {
+            GameObject go = Engine.createPrefab("YesNoDialog");
+            Build.textEx("Label", go.transform);
+            button(go.transform, "YesButton");
+            button(go.transform, "NoButton");
+            go.AddComponent<YesNoDialog>();
+            return go;
+        });
+        Resources.registerPrefab("UI/SystemDialog/ConfirmDialog", () =>
+        {
+            GameObject go = Engine.createPrefab("ConfirmDialog");
+            ConfirmDialog d = go.AddComponent<ConfirmDialog>();
+            d.label = Build.textEx("Label", go.transform);
+            d.okBtn = button(go.transform, "OkButton");
+            return go;
+        });
+    }
+
+    static StoreDialog storeDialog(Transform parent)
+    {
+        StoreDialog d = Build.icon<StoreDialog>("StoreDialog", parent, 0f, 0f, 12f, 7f);
+        UIScrollField tabs = field("NavigationScrollField", d.transform, 2.5f, 6f);
+        tabs.gameObject.AddComponent<StoreNavigationScrollAdder>().storeNavigationDisplayPrefab = tab().transform;
+        StorePageField pages = Build.icon<StorePageField>("PageField", d.transform, 2f, 0f, 9f, 6f);
+        pages.storeSoulGemPagePrefab = page<StoreSoulGemPage, SoulStoneShopScrollAdder>(soulGemPack()).transform;
+        pages.storeCoinPagePrefab = page<StoreCoinPage, SoulStoneExchangeScrollAdder>(coinPack()).transform;
+        listener(d.transform, "ButtonCancel");
+        return d;
+    }
+
+    static StorePromotionRewardInfoDialog rewardDialog(Transform parent)
+    {
+        GameObject go = Build.obj("StorePromotionRewardInfoDialog", parent);
+        go.AddComponent<BoxCollider2D>();
+        field("RewardScrollField", go.transform, 6f, 2f).gameObject.AddComponent<StorePromotionRewardInfoScrollAdder>();
+        UIScrollField text = field("TextScrollField", go.transform, 6f, 2f);
+        Build.textEx("Hint", text.scrollContent.transform);
+        text.gameObject.AddComponent<StorePromotionTextScrollAdder>();
+        Build.textEx("Label", Build.obj("Title", go.transform).transform);
+        Build.icon<UIIcon>("GetRewardPage", go.transform);
+        button(go.transform, "ConfirmBtn");
+        listener(go.transform, "ButtonCancel");
+        return go.AddComponent<StorePromotionRewardInfoDialog>();
+    }
+
+    // A store tab: its title, frame, "hot" badge and level badge.
+    static GameObject tab()
+    {
+        GameObject go = Engine.createPrefab("StoreNavigationDisplay");
+        Build.art(go, 2.4f, 0.8f);
+        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<UIEventListener>();
+        Build.textEx("Title", go.transform);
+        Build.icon<UIIcon>("UnchooseFrame", go.transform);
+        UIIcon hot = Build.icon<UIIcon>("HotBG", go.transform);
+        Build.icon<UIIcon>("Hot1", hot.transform);
+        Build.icon<UIIcon>("Hot2", hot.transform);
+        UIIcon lv = Build.icon<UIIcon>("LV", go.transform);
+        Build.icon<UIIcon>("Digit", Build.icon<UIIcon>("Tens", lv.transform).transform);
+        Build.icon<UIIcon>("Digit", lv.transform);
+        go.AddComponent<StoreNavigationDisplay>();
+        return go;
+    }
+
+    // A page holding a scroll field of its packs, made from the pack prefab.
+    static GameObject page<P, A>(GameObject pack) where P : UIIcon where A : UIScrollFieldAdder
+    {
+        GameObject go = Engine.createPrefab(typeof(P).Name);
+        P p = go.AddComponent<P>();
+        A adder = field("ScrollField", go.transform, 7f, 5f).gameObject.AddComponent<A>();
+        StoreSoulGemPage gems = p as StoreSoulGemPage;
+        StoreCoinPage coins = p as StoreCoinPage;
+        if (gems != null)
+        {
+            gems.soulStoneShopScrollAdder = adder as SoulStoneShopScrollAdder;
+            gems.soulStoneShopScrollAdder.soulStoneDisplayPrefab = pack.transform;
+        }
+        else
+        {
+            coins.soulStoneExchangeScrollAdder = adder as SoulStoneExchangeScrollAdder;
+            coins.soulStoneExchangeScrollAdder.soulStoneExchangePrefab = pack.transform;
+        }
+        return go;
+    }
+
+    static GameObject coinPack()
+    {
+        GameObject go = Engine.createPrefab("SoulStoneExchangeDisplay");
+        Build.art(go, 2f, 2.4f);
+        SoulStoneExchangeDisplay d = go.AddComponent<SoulStoneExchangeDisplay>();
+        d.coinAmount = Build.textEx("CoinAmount", go.transform);
+        d.soulStoneAmount = Build.textEx("SoulStoneAmount", go.transform);
+        d.buyButton = button(go.transform, "BuyButton");
+        return go;
+    }
+
+    static GameObject soulGemPack()
+    {
+        GameObject go = Engine.createPrefab("SoulStoneShopDisplay");
+        Build.art(go, 2f, 2.4f);
+        SoulStoneShopDisplay d = go.AddComponent<SoulStoneShopDisplay>();
+        d.bonusBG = Build.icon<UIIcon>("BonusBG", go.transform);
+        d.bonusTitle = Build.label("BonusTitle", go.transform);
+        d.bonusTitle.gameObject.AddComponent<TextMeshEx>().textMesh = d.bonusTitle.GetComponent<TextMesh>();
+        d.noBonusTitle = Build.label("NoBonusTitle", go.transform);
+        d.amount = Build.textEx("Amount", go.transform);
+        d.cost = Build.textEx("Cost", go.transform);
+        d.buyButton = button(go.transform, "Buy");
+        return go;
+    }
+
+    static UIScrollField field(string name, Transform parent, float w, float h)
+    {
+        UIScrollField f = Build.touchable<UIScrollField>(name, parent, 0f, 0f, w, h);
+        f.width = w;
+        f.height = h;
+        f.scrollContent = Build.obj("Content", f.transform).AddComponent<UIContent>();
+        return f;
+    }
+
+    static UIButton button(Transform parent, string name)
+    {
+        UIButton b = Build.touchable<UIButton>(name, parent, 0f, 0f, 2f, 0.6f);
+        Build.textEx("Label", b.transform);
+        return b;
+    }
+
+    static void listener(Transform parent, string name)
+    {
+        GameObject go = Build.obj(name, parent);
+        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<UIEventListener>();
     }
 }
