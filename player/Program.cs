@@ -42,10 +42,11 @@ namespace Player
             Finger finger = new Finger();
             Stopwatch clock = Stopwatch.StartNew();
             string scene = null;
-            int villageFrame = -1;
+            int villageFrame = -1, frames = 0;
             for (int frame = 1; frame <= maxFrames; frame++)
             {
                 Engine.runFrame();
+                frames = frame;
                 string now = SceneManager.GetActiveScene().name;
                 if (now != scene)
                 {
@@ -58,8 +59,8 @@ namespace Player
                 // Requests time out after 29 s of frame time: frames leave the server time to answer.
                 Thread.Sleep(5);
             }
-            Console.WriteLine("player: " + (villageFrame > 0 ? "reached the village" : "did not reach the village") + " in "
-                + clock.Elapsed.TotalSeconds.ToString("0.0") + " s; " + Engine.scriptExceptions.Count + " script exceptions");
+            Console.WriteLine("player: " + (villageFrame > 0 ? "reached the village and ran " + (frames - villageFrame) + " frames there" : "did not reach the village")
+                + " in " + clock.Elapsed.TotalSeconds.ToString("0.0") + " s; " + Engine.scriptExceptions.Count + " script exceptions");
             Engine.quit();
             return villageFrame > 0 ? 0 : 1;
         }

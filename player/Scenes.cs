@@ -13,6 +13,9 @@ namespace Player
             Engine.registerScene("Connecting", connecting);
             Engine.registerScene("Loading", loading);
             Engine.registerScene("SLG", slg);
+            // The prefabs the scenes' scripts load.
+            Prefabs.systemDialogs();
+            Prefabs.village();
         }
 
         // The camera every scene has: the pivot that CameraControl drives, the main camera with
@@ -185,8 +188,9 @@ namespace Player
             screen.loadingHintLabel = Build.label("LoadingHintLabel", screen.transform, 0f, -3f);
         }
 
-        // The village: the game manager, the window layer with its screen anchors (no dialogs:
-        // those are prefabs) and the animation layer; the tribe is made by the game.
+        // The village: the game manager, the house, people and animation layers, and the window
+        // layer with its screen anchors and heads-up bars (no dialog handlers: WindowManager passes
+        // over a missing one). The game's TribeCreator makes the tribe from its prefabs (Prefabs).
         static void slg()
         {
             CameraControl control = camera();
@@ -194,6 +198,8 @@ namespace Player
 
             Build.obj("SLGgameManager").AddComponent<SLGgameManager>();
             Build.obj("AnimationLayer").AddComponent<AnimationManager>();
+            Build.obj("HouseLayer", null, 0f, 0f, 5f);
+            Build.obj("PeopleLayer", null, 0f, 0f, 3f);
 
             WindowManager windows = Build.obj("UILayer").AddComponent<WindowManager>();
             Transform anchors = control.transform.Find("UIAnchors");
@@ -206,6 +212,39 @@ namespace Player
             windows.bottom = anchors.Find("Bottom");
             windows.bottomLeft = anchors.Find("BottomLeft");
             windows.left = anchors.Find("Left");
+
+            // The heads-up bars: the tribe's status along the top (a place, button, counter and
+            // info for each of the 13 resources), the navigation bars (the mission guide is made
+            // by their code).
+            windows.statusBar = Prefabs.sceneObject<StatusBar>("StatusBar", anchors.Find("Top"), s =>
+            {
+                s.resPositions = new Transform[13];
+                s.resButtons = new UIButton[13];
+                s.resNumberAdders = new NumberAddAnimation[13];
+                for (int i = 0; i < 13; i++) s.resNumberAdders[i] = counter("ResNumber" + i, s.transform);
+                s.expPointNumberAdder = counter("ExpPoint", s.transform);
+                s.resInfos = new UIIcon[13];
+            });
+            NaviBars bars = Build.obj("NaviBars", windows.transform).AddComponent<NaviBars>();
+            bars.chatNaviBar = Prefabs.sceneObject<ChatNaviBar>("ChatNaviBar", bars.transform);
+            bars.positionNaviBar = Prefabs.sceneObject<PositionNaviBar>("PositionNaviBar", bars.transform);
+            bars.eventNaviBar = Prefabs.sceneObject<EventNaviBar>("EventNaviBar", bars.transform, "Version:TextMesh");
+            bars.slgSliderPanel = Prefabs.sceneObject<SLGsliderPanel>("SLGsliderPanel", bars.transform, p => Prefabs.fill(p.gameObject.AddComponent<SliderPanel>(), 1));
+            bars.storeNaviBar = Prefabs.sceneObject<StoreNaviBar>("StoreNaviBar", bars.transform,
+                "newbieMissionBtn/title:TextMeshEx", "newbieMissionBtn/Notification:SpriteRenderer", "firstBuyBtn/title:TextMeshEx",
+                "recommandEventBtn/title:TextMeshEx", "recommandEventBtn/day:UILabel", "recommandEventBtn/time:UILabel",
+                "levelEventBtn/title:TextMeshEx", "levelEventBtn/day:UILabel", "levelEventBtn/time:UILabel");
+            bars.toastNaviBar = Prefabs.sceneObject<ToastNaviBar>("ToastNaviBar", bars.transform);
+            windows.naviBars = bars;
+        }
+
+        // A counter on its number's label (its float texts are loaded by its code).
+        static NumberAddAnimation counter(string name, Transform parent)
+        {
+            UILabel number = Build.label(name, parent);
+            NumberAddAnimation counter = number.gameObject.AddComponent<NumberAddAnimation>();
+            counter.targetLable = number;
+            return counter;
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: AssetBundle. A bundle here is the bytes the resource server sent.
-// An asset loads as a placeholder of the requested type; a TextAsset is the bundle's text, or, when
+// An asset loads as a placeholder of the requested type, a prefab as the host's builder for its asset
+// name makes it (Resources.registerPrefab); a TextAsset is the bundle's text, or, when
 // that text is a JSON object of strings, the string under the asset's name (so one bundle can hold
 // several texts).
 using System;
@@ -85,7 +86,9 @@ namespace UnityEngine
             if (type == null || type == typeof(Object)) type = typeof(TextAsset);
             string k = n.ToLowerInvariant() + "|" + type.FullName;
             Object found;
-            if (loaded.TryGetValue(k, out found)) return found;
+            // A prefab made in a world that Engine.reset ended is made again.
+            if (loaded.TryGetValue(k, out found) && (ReferenceEquals(found, null) || found != null)) return found;
+            found = null;
             if (type == typeof(TextAsset))
             {
                 string s;
@@ -94,7 +97,8 @@ namespace UnityEngine
             }
             else
             {
-                found = Resources.placeholder(type, n);
+                if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) found = Resources.built(n);
+                if (found == null) found = Resources.placeholder(type, n);
                 if (found is GameObject && typeof(Component).IsAssignableFrom(type))
                     found = ((GameObject)found).GetComponent(type) ?? ((GameObject)found).AddComponent(type);
             }

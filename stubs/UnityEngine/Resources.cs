@@ -2,6 +2,7 @@
 // beside the built game (tried with .txt, .json, .bytes, .xml, .csv); art (Sprite, Texture, Material,
 // AudioClip, Font) is a blank placeholder; a prefab is an empty placeholder GameObject, outside the
 // scene, named after the last path segment, unless the host registered a builder for that path.
+// An asset bundle's prefab is made by the builder registered under its asset name (AssetBundle).
 // Each path and type loads the same object each time, as Unity's assets do.
 using System;
 using System.Collections.Generic;
@@ -86,15 +87,16 @@ namespace UnityEngine
             return null;
         }
 
-        static GameObject prefab(string path)
+        // The prefab the host's builder for this path makes; null when none is registered.
+        internal static GameObject built(string path)
         {
             Func<GameObject> build;
-            if (prefabBuilders.TryGetValue(path, out build))
-            {
-                GameObject go = build();
-                if (go != null) return go;
-            }
-            return Engine.createPrefab(lastSegment(path));
+            return prefabBuilders.TryGetValue(normalize(path), out build) ? build() : null;
+        }
+
+        static GameObject prefab(string path)
+        {
+            return built(path) ?? Engine.createPrefab(lastSegment(path));
         }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }

@@ -27,20 +27,15 @@ public class BattleJobTests
         return o;
     }
 
-    // The member's first dino in a zoo, so it may fight (DinoFilter.filterForBattle), at this
-    // tribe level; the game reads the tribe again.
+    // The member's first dino in the tribe's zoo, so it may fight (DinoFilter.filterForBattle), at
+    // this tribe level; the game reads the tribe again.
     static void readyToFight(int level)
     {
         Member me = GameSession.member;
         me.tribe["tribalLevel"] = level;
-        JsonData zoo = new JsonData();
-        zoo["id"] = 1;
-        zoo["positionID"] = 1;
-        zoo["profitStartTime"] = -1;
-        zoo["isBuilding"] = false;
+        JsonData zoo = me.tribe["dinoZoos"][0];
         zoo["dinoInZoo"] = (int)dino(me)["id"];
-        me.tribe["dinoZoos"].Add(zoo);
-        dino(me)["dinoZooID"] = 1;
+        dino(me)["dinoZooID"] = (int)zoo["id"];
         GameSession.run(dbm.readTribal());
     }
 
@@ -75,44 +70,11 @@ public class BattleJobTests
         CameraControl camera = Scenes.camera();
         Build.speaker(camera.gameObject);
         camera.initialize();
-        Resources.registerPrefab("Camera/CameraFilter", () =>
-        {
-            GameObject go = Engine.createPrefab("CameraFilter");
-            go.AddComponent<BoxCollider2D>();
-            go.AddComponent<UIEventListener>();
-            go.AddComponent<CameraFilter>();
-            Build.art(Build.obj("Sprite", go.transform), CameraControl.screenWidth, CameraControl.screenWidth);
-            return go;
-        });
-        Resources.registerPrefab("UI/SystemDialog/ConfirmDialog", () =>
-        {
-            GameObject go = Engine.createPrefab("ConfirmDialog");
-            ConfirmDialog dialog = go.AddComponent<ConfirmDialog>();
-            dialog.label = Build.textEx("Label", go.transform);
-            dialog.okBtn = Build.touchable<UIButton>("OkButton", go.transform, 0f, -1f, 2f, 0.6f);
-            Build.textEx("Label", dialog.okBtn.transform);
-            return go;
-        });
-        Resources.registerPrefab("UI/SystemDialog/ConnectingSplash", () =>
-        {
-            GameObject go = Engine.createPrefab("ConnectingSplash");
-            go.AddComponent<ConnectingSplash>();
-            GameObject splash = Build.obj("ConnectingSplash", go.transform);
-            splash.AddComponent<MeshRenderer>();
-            splash.AddComponent<SkeletonFixedAnimation>();
-            GameObject blocker = Build.obj("UIBlocker", go.transform);
-            blocker.AddComponent<BoxCollider2D>();
-            blocker.AddComponent<UIEventListener>();
-            return go;
-        });
+        Prefabs.systemDialogs();
+        Prefabs.village();
 
-        NationWarTower tower = Build.touchable<NationWarTower>("NationWarTower", null, 20f, 0f, 4f, 4f);
-        tower.gameObject.AddComponent<HouseBumper>();
-        tower.tower = Build.obj("Tower", tower.transform).transform;
-        tower.countDownSign = Build.icon<UIIcon>("CountDownSign", tower.transform, 0f, 2.5f, 2f, 0.5f);
-        tower.countDownText = Build.textEx("CountDownText", tower.countDownSign.transform);
-        tower.blimp = Build.obj("Blimp", tower.transform).AddComponent<Animator>();
-        tower.guard = Build.obj("Guard", tower.transform).AddComponent<Animator>();
+        // As ZooManager places it, beyond the zoos.
+        NationWarTower tower = Object.Instantiate(Resources.Load<Transform>("NationWar/NationWarTower"), new Vector3(20f, 0f, 0f), Quaternion.identity).GetComponent<NationWarTower>();
         tower.initialize();
         return tower;
     }

@@ -307,27 +307,7 @@ public class DinoStoreMissionTests
         Screen.width = 1280;
         Screen.height = 720;
         Scenes.camera();
-        Resources.registerPrefab("Camera/CameraFilter", () =>
-        {
-            GameObject go = Engine.createPrefab("CameraFilter");
-            go.AddComponent<BoxCollider2D>();
-            go.AddComponent<UIEventListener>();
-            go.AddComponent<CameraFilter>();
-            Build.art(Build.obj("Sprite", go.transform), CameraControl.screenWidth, CameraControl.screenWidth);
-            return go;
-        });
-        Resources.registerPrefab("UI/SystemDialog/ConnectingSplash", () =>
-        {
-            GameObject go = Engine.createPrefab("ConnectingSplash");
-            go.AddComponent<ConnectingSplash>();
-            GameObject splash = Build.obj("ConnectingSplash", go.transform);
-            splash.AddComponent<MeshRenderer>();
-            splash.AddComponent<SkeletonFixedAnimation>();
-            GameObject blocker = Build.obj("UIBlocker", go.transform);
-            blocker.AddComponent<BoxCollider2D>();
-            blocker.AddComponent<UIEventListener>();
-            return go;
-        });
+        Prefabs.systemDialogs();
     }
 }
 
@@ -365,7 +345,7 @@ static class DinoScene
         animations.initialize();
     }
 
-    // The menu dialogs on the window layer, with the exchange dialog and the confirm dialog.
+    // The menu dialogs on the window layer, with the exchange dialog.
     public static MenuDialogs menu()
     {
         WindowManager windows = WindowManager.getRuntime();
@@ -386,26 +366,11 @@ static class DinoScene
             box.AddComponent<BoxCollider2D>();
             box.AddComponent<UIEventListener>();
             dialog.inputBox = box.AddComponent<UIInputBox>();
-            dialog.yesBtn = button(d.transform, "YesButton");
-            dialog.noBtn = button(d.transform, "NoButton");
-            return d;
-        });
-        Resources.registerPrefab("UI/SystemDialog/ConfirmDialog", () =>
-        {
-            GameObject d = Engine.createPrefab("ConfirmDialog");
-            ConfirmDialog dialog = d.AddComponent<ConfirmDialog>();
-            dialog.label = Build.textEx("Label", d.transform);
-            dialog.okBtn = button(d.transform, "OkButton");
+            dialog.yesBtn = Prefabs.button("YesButton", d.transform);
+            dialog.noBtn = Prefabs.button("NoButton", d.transform);
             return d;
         });
         return windows.menuDialogs;
-    }
-
-    static UIButton button(Transform parent, string name)
-    {
-        UIButton b = Build.touchable<UIButton>(name, parent, 0f, 0f, 2f, 0.6f);
-        Build.textEx("Label", b.transform);
-        return b;
     }
 
     // A dino in its zoo: its skeleton, HP and HP bar.
@@ -529,27 +494,10 @@ static class StoreScene
             ConfirmSpendSoulgemDialog d = go.AddComponent<ConfirmSpendSoulgemDialog>();
             d.label = Build.textEx("Label", go.transform);
             d.cost = Build.label("Cost", go.transform);
-            d.yesBtn = button(go.transform, "YesButton");
-            d.noBtn = button(go.transform, "NoButton");
+            d.yesBtn = Prefabs.button("YesButton", go.transform);
+            d.noBtn = Prefabs.button("NoButton", go.transform);
             d.hintBoard = Build.icon<UIIcon>("HintBoard", go.transform);
             d.hintLabel = Build.textEx("Label", d.hintBoard.transform);
-            return go;
-        });
-        Resources.registerPrefab("UI/SystemDialog/YesNoDialog", () =>
-        {
-            GameObject go = Engine.createPrefab("YesNoDialog");
-            Build.textEx("Label", go.transform);
-            button(go.transform, "YesButton");
-            button(go.transform, "NoButton");
-            go.AddComponent<YesNoDialog>();
-            return go;
-        });
-        Resources.registerPrefab("UI/SystemDialog/ConfirmDialog", () =>
-        {
-            GameObject go = Engine.createPrefab("ConfirmDialog");
-            ConfirmDialog d = go.AddComponent<ConfirmDialog>();
-            d.label = Build.textEx("Label", go.transform);
-            d.okBtn = button(go.transform, "OkButton");
             return go;
         });
     }
@@ -576,7 +524,7 @@ static class StoreScene
         text.gameObject.AddComponent<StorePromotionTextScrollAdder>();
         Build.textEx("Label", Build.obj("Title", go.transform).transform);
         Build.icon<UIIcon>("GetRewardPage", go.transform);
-        button(go.transform, "ConfirmBtn");
+        Prefabs.button("ConfirmBtn", go.transform);
         listener(go.transform, "ButtonCancel");
         return go.AddComponent<StorePromotionRewardInfoDialog>();
     }
@@ -628,7 +576,7 @@ static class StoreScene
         SoulStoneExchangeDisplay d = go.AddComponent<SoulStoneExchangeDisplay>();
         d.coinAmount = Build.textEx("CoinAmount", go.transform);
         d.soulStoneAmount = Build.textEx("SoulStoneAmount", go.transform);
-        d.buyButton = button(go.transform, "BuyButton");
+        d.buyButton = Prefabs.button("BuyButton", go.transform);
         return go;
     }
 
@@ -643,7 +591,7 @@ static class StoreScene
         d.noBonusTitle = Build.label("NoBonusTitle", go.transform);
         d.amount = Build.textEx("Amount", go.transform);
         d.cost = Build.textEx("Cost", go.transform);
-        d.buyButton = button(go.transform, "Buy");
+        d.buyButton = Prefabs.button("Buy", go.transform);
         return go;
     }
 
@@ -654,13 +602,6 @@ static class StoreScene
         f.height = h;
         f.scrollContent = Build.obj("Content", f.transform).AddComponent<UIContent>();
         return f;
-    }
-
-    static UIButton button(Transform parent, string name)
-    {
-        UIButton b = Build.touchable<UIButton>(name, parent, 0f, 0f, 2f, 0.6f);
-        Build.textEx("Label", b.transform);
-        return b;
     }
 
     static void listener(Transform parent, string name)

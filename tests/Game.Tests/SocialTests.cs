@@ -84,36 +84,7 @@ public class SocialTests
     static void systemDialogs()
     {
         Scenes.camera().initialize();
-        prefab("Camera/CameraFilter", go =>
-        {
-            go.AddComponent<BoxCollider2D>();
-            go.AddComponent<UIEventListener>();
-            Build.art(child(go, "Sprite").gameObject, 20f, 20f);
-            go.AddComponent<CameraFilter>();
-        });
-        prefab("UI/SystemDialog/ConnectingSplash", go =>
-        {
-            GameObject splash = child(go, "ConnectingSplash").gameObject;
-            splash.AddComponent<MeshRenderer>();
-            splash.AddComponent<SkeletonFixedAnimation>();
-            GameObject blocker = child(go, "UIBlocker").gameObject;
-            blocker.AddComponent<BoxCollider2D>();
-            blocker.AddComponent<UIEventListener>();
-            go.AddComponent<ConnectingSplash>();
-        });
-        prefab("UI/SystemDialog/ConfirmDialog", go =>
-        {
-            ConfirmDialog d = go.AddComponent<ConfirmDialog>();
-            d.label = text(go, "Label");
-            d.okBtn = button(go, "OkButton");
-        });
-        prefab("UI/SystemDialog/YesNoDialog", go =>
-        {
-            text(go, "Label");
-            button(go, "YesButton");
-            button(go, "NoButton");
-            go.AddComponent<YesNoDialog>();
-        });
+        Prefabs.systemDialogs();
     }
 
     static ConfirmDialog confirmDialog { get { return UnityEngine.Object.FindObjectOfType<ConfirmDialog>(); } }

@@ -1,18 +1,14 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using LitJson;
+using Player;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
-// The village scene's parts as TribeCreator puts them together for the SLG scene (without its
-// background art, which no bundle here holds): the managers on "Managers", the houses, the towers'
-// SLGTower overlays, and the prefabs they are made from.
+// The village as the player builds the SLG scene (player/Scenes.cs, Prefabs.village): the game's
+// own SLGgameManager and TribeCreator put the tribe together, background and all.
 static class Village
 {
-    const BindingFlags fieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
     public static TribalManager tribalManager;
     public static SLGHouseManager slgHouseManager { get { return tribalManager.GetComponent<SLGHouseManager>(); } }
     public static HouseManager houseManager { get { return tribalManager.houseManager; } }
@@ -23,257 +19,21 @@ static class Village
         return null;
     }
 
-    // A signed-in game (GameSession) in its village. The prefabs come first: the game caches what it
-    // loaded while signing in.
+    // A signed-in game (GameSession) in its village, once TribeCreator is done. The prefabs come
+    // first: the game caches what it loaded while signing in.
     public static TribalManager start()
     {
-        registerPrefabs();
+        Prefabs.systemDialogs();
+        Prefabs.village();
         GameSession.start();
-        GameObject pivot = new GameObject("CameraPivot");
-        CameraControl camera = pivot.AddComponent<CameraControl>();
-        GameObject cam = new GameObject("Main Camera");
-        cam.tag = "MainCamera";
-        cam.transform.parent = pivot.transform;
-        cam.transform.localPosition = new Vector3(0, 0, -10);
-        cam.AddComponent<Camera>();
-        cam.AddComponent<Raycaster>();
-        camera.initialize();
-        new GameObject("HouseLayer").transform.position = new Vector3(0, 0, 5);
-        new GameObject("PeopleLayer").transform.position = new Vector3(0, 0, 3);
-
-        DatabaseManager dbm = GameSession.dbm;
-        tribalManager = new GameObject().AddComponent<TribalManager>();
-        tribalManager.gameObject.name = "Managers";
-        tribalManager.initialize(dbm.tribeInfo, dbm.guildSummary);
-        tribalManager.ground = 0f;
-        tribalManager.background = fill(new GameObject("Background").AddComponent<Background>(), 0);
-        tribalManager.peopleManager.initialize(tribalManager);
-        tribalManager.houseManager.initialize(tribalManager, TribeCreator.InstantiateOption.SLG);
-        tribalManager.gameObject.AddComponent<SLGpeopleManager>().initialize(tribalManager);
-        tribalManager.gameObject.AddComponent<SLGHouseManager>().initialize(tribalManager);
-        tribalManager.tribalBoundary = Rect.MinMaxRect(-30f, 2f, 60f, 2f);
-        camera.mouseBoundary = tribalManager.tribalBoundary;
+        Program.setUp();
+        SceneManager.LoadScene("SLG");
+        GameObject managers = null;
+        GameSession.runUntil(() => (managers = GameObject.Find("Managers")) != null && managers.GetComponent<SLGtribalManager>() != null
+            && UnityEngine.Object.FindObjectOfType<TribeCreator>() == null);
+        tribalManager = managers.GetComponent<TribalManager>();
         return tribalManager;
     }
-
-    static void registerPrefabs()
-    {
-        Resources.registerPrefab("Houses/BuildingAvatar", () =>
-        {
-            GameObject go = Engine.createPrefab("BuildingAvatar");
-            go.AddComponent<MeshRenderer>();
-            go.AddComponent<SkeletonAnimation>();
-            child(go, "building/pivot").AddComponent<SpriteRenderer>();
-            return go;
-        });
-        // Towers get their avatar from BuildingAvatar (HouseManager.appendAvatar).
-        foreach (string tower in new[] { "voodooTower_001", "arrowTower_001", "arrowTower_002" }) part<Tower>("Houses/" + tower, "-");
-        part<SLGTower>("Houses/SLGHouseItem/SLGTower", ".:HouseBumper");
-        Resources.registerPrefab("Houses/SLGHouseItem/TowerGlow", () =>
-        {
-            GameObject go = Engine.createPrefab("TowerGlow");
-            go.AddComponent<SpriteRenderer>();
-            return go;
-        });
-        part<GuildSign>("Guild/GuildSign", ".:HouseBumper");
-        part<StopSign>("Houses/Enter/StopSign", "stopsign", "hint:TextMeshEx");
-        part<Frontgate>("Houses/Enter/Frontgate", "Door", "door_smoke", "BreakPiece", "Foreground", "DoorExplosion:SkeletonAnimation", "BackgroundPiece", "ForegroundPiece");
-        part<PostOffice>("Houses/PostOffice");
-        part<ExpandSign>("Houses/Enter/ExpandSign", ".:HouseBumper", "Label:TextMeshEx", "LevelRequire:TextMeshEx", "Gold_Small:SpriteRenderer", "Cost:TextMesh");
-        part<Totem>("Totem/Totem", "Avatar:SkeletonAnimation", "Avatar/TotemBottom/Pivot", "Avatar/TotemMiddle/Pivot", "Avatar/TotemTop/Pivot");
-        Resources.registerPrefab("Totem/TotemBottom_01", () =>
-        {
-            GameObject go = Engine.createPrefab("TotemBottom_01");
-            child(go, "CountryMarker").AddComponent<SpriteRenderer>();
-            return go;
-        });
-        Resources.registerPrefab("Totem/TotemTop", () =>
-        {
-            GameObject go = Engine.createPrefab("TotemTop");
-            go.AddComponent<SpriteRenderer>();
-            return go;
-        });
-        part<SLGTotem>("Totem/SLGTotem", ".:HouseBumper");
-        part<FortuneSculpture>("Houses/FortuneSculpture", ".:Animator");
-        part<EvoWorkshop>("Houses/EvoWorkshop_001", ".:HouseBumper");
-        part<HouseOfChiefs>("Houses/HOCconstruction");
-        part<HouseOfChiefs>("Houses/HouseOfChiefs");
-        part<GatheringCamp>("Houses/GatheringCamp");
-        part<Farmhouse>("Houses/Farmhouse");
-        part<Apiary>("Houses/Apiary");
-        part<Barrack>("Houses/Barrack");
-        part<HealingShrine>("Houses/HealingShrine", ".:HouseBumper");
-        part<YesNoDialog>("UI/SystemDialog/YesNoDialog", "Label:TextMeshEx", "YesButton:UIButton", "YesButton/Label:TextMeshEx", "NoButton:UIButton", "NoButton/Label:TextMeshEx");
-        Resources.registerPrefab("UI/HouseDialog/ChooseBuildingDialog", () =>
-        {
-            GameObject go = Engine.createPrefab("ChooseBuildingDialog");
-            foreach (string c in new[] { "Title", "ButtonCancel", "ButtonBack" }) add(child(go, c), c == "Title" ? typeof(TextMeshEx) : typeof(UIEventListener));
-            foreach (HouseType type in new[] { HouseType.voodooTower, HouseType.arrowTower, HouseType.eggTower, HouseType.wall })
-            {
-                ChooseBuildingDisplay card = (ChooseBuildingDisplay)add(child(go, type.ToString()), typeof(ChooseBuildingDisplay));
-                card.type = type;
-                fill(card, 1);
-                add(card.button.gameObject, typeof(UIEventListener));
-            }
-            add(go, typeof(ChooseBuildingDialog));
-            return go;
-        });
-        part<Maiasaura>("Dino/Maiasaura", "-", ".:SkeletonAnimation", "Mouth");
-        part<Villager>("People/People", "-", ".:SkeletonAnimation");
-        part<SLGpeople>("People/SLGPeople", ".:SLGwalker", ".:SLGdrager", ".:AIcontroller", "Head", ".:SLGtalker");
-        part<CameraFilter>("Camera/CameraFilter", "Sprite:SpriteRenderer");
-        part<ConnectingSplash>("UI/SystemDialog/ConnectingSplash", "ConnectingSplash:SkeletonFixedAnimation", "UIBlocker:UIEventListener");
-    }
-
-    // A prefab holding T with its serialized parts filled in (unless "-": its fields are its code's
-    // to set), plus what its code looks up: "path" a child, "path:Component" a child holding that
-    // component, ".:Component" the component on the prefab itself.
-    static void part<T>(string path, params string[] children) where T : Component
-    {
-        Resources.registerPrefab(path, () => prefab(typeof(T), path.Substring(path.LastIndexOf('/') + 1), children));
-    }
-
-    static GameObject prefab(Type type, string name, params string[] children)
-    {
-        GameObject go = Engine.createPrefab(name);
-        body(go, type);
-        foreach (string c in children)
-        {
-            if (c == "-") continue;
-            string[] pc = c.Split(':');
-            GameObject ch = pc[0] == "." ? go : child(go, pc[0]);
-            if (pc.Length > 1) complete(add(ch, Type.GetType(pc[1] + ", Game") ?? Type.GetType(pc[1] + ", Plugins") ?? Type.GetType("UnityEngine." + pc[1] + ", UnityEngine")), 1, ch != go);
-        }
-        complete(go.GetComponent(type) ?? go.AddComponent(type), 0, Array.IndexOf(children, "-") < 0);
-        return go;
-    }
-
-    static GameObject child(GameObject go, string path)
-    {
-        Transform t = go.transform;
-        foreach (string name in path.Split('/'))
-        {
-            Transform next = t.Find(name);
-            if (next == null)
-            {
-                next = new GameObject(name).transform;
-                next.SetParent(t, false);
-            }
-            t = next;
-        }
-        return t.gameObject;
-    }
-
-    // What a part of that type stands on: art or text to draw, a collider and a listener to touch.
-    static void body(GameObject go, Type type)
-    {
-        bool text = typeof(TextMesh).IsAssignableFrom(type) || typeof(TextMeshEx).IsAssignableFrom(type) || typeof(UILabel).IsAssignableFrom(type);
-        bool skeleton = typeof(Spine.Unity.SkeletonRenderer).IsAssignableFrom(type);
-        if (!typeof(Renderer).IsAssignableFrom(type) && go.GetComponent<Renderer>() == null)
-        {
-            if (text || skeleton) go.AddComponent<MeshRenderer>();
-            else go.AddComponent<SpriteRenderer>();
-        }
-        if (text && type != typeof(TextMesh) && go.GetComponent<TextMesh>() == null) go.AddComponent<TextMesh>();
-        // Art and text are touched as the UI's icons and labels too.
-        if ((type == typeof(TextMesh) || type == typeof(TextMeshEx)) && go.GetComponent<UILabel>() == null) go.AddComponent<UILabel>();
-        if (!text && !skeleton && !typeof(UIComponent).IsAssignableFrom(type) && go.GetComponent<SpriteRenderer>() != null && go.GetComponent<UIIcon>() == null) go.AddComponent<UIIcon>();
-        if (typeof(MonoBehaviour).IsAssignableFrom(type) && !skeleton)
-        {
-            if (go.GetComponent<Collider2D>() == null) go.AddComponent<BoxCollider2D>();
-            if (type != typeof(UIEventListener) && go.GetComponent<UIEventListener>() == null) go.AddComponent<UIEventListener>();
-            if (typeof(UIGeneralHouse).IsAssignableFrom(type) && go.GetComponent<HouseBumper>() == null) go.AddComponent<HouseBumper>();
-        }
-    }
-
-    static Component add(GameObject go, Type type)
-    {
-        if (type == typeof(Renderer)) type = typeof(SpriteRenderer);
-        if (type == typeof(Collider2D)) type = typeof(BoxCollider2D);
-        Component c = go.GetComponent(type);
-        if (c != null) return c;
-        body(go, type);
-        if (type == typeof(HealthBar))
-        {
-            foreach (string side in new[] { "Health", "HealthLeft", "HealthRight" }) child(go, side).AddComponent<SpriteRenderer>();
-        }
-        c = go.GetComponent(type) ?? go.AddComponent(type);
-        if (c is TextMeshEx) ((TextMeshEx)c).textMesh = go.GetComponent<TextMesh>();
-        return c;
-    }
-
-    // Each unset serialized field that names a part gets a child of the field's name holding it.
-    static T fill<T>(T component, int depth) where T : Component
-    {
-        for (Type t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
-        {
-            foreach (FieldInfo f in t.GetFields(fieldFlags))
-            {
-                if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
-                object value = f.GetValue(component);
-                if (value is UnityEngine.Object ? (UnityEngine.Object)value != null : value != null) continue;
-                object made = make(f.FieldType, f.Name, component.gameObject, depth);
-                if (made != null) f.SetValue(component, made);
-            }
-        }
-        return component;
-    }
-
-    static object make(Type type, string name, GameObject parent, int depth)
-    {
-        if (type == typeof(Sprite)) return Resources.Load<Sprite>("placeholder/" + name);
-        if (type.IsArray && type.GetElementType().IsPrimitive) return Array.CreateInstance(type.GetElementType(), 0);
-        if (type.IsArray && (typeof(Component).IsAssignableFrom(type.GetElementType()) || type.GetElementType() == typeof(Sprite) || type.GetElementType() == typeof(GameObject)))
-        {
-            // Art sets are indexed by enums (house types, elements, ranks): one picture for each.
-            int n = type.GetElementType() == typeof(Sprite) ? 32 : 3;
-            Array array = Array.CreateInstance(type.GetElementType(), n);
-            for (int i = 0; i < n; i++) array.SetValue(make(type.GetElementType(), name + i, parent, depth), i);
-            return array;
-        }
-        if (depth > 5) return null;
-        if (type == typeof(GameObject) || type == typeof(Transform))
-        {
-            GameObject go = child(parent, name);
-            if (go.GetComponent<Renderer>() == null) go.AddComponent<SpriteRenderer>();
-            if (go.GetComponent<Animator>() == null) go.AddComponent<Animator>();
-            return type == typeof(GameObject) ? (object)go : go.transform;
-        }
-        if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract && type != typeof(Renderer) && type != typeof(Collider2D)) return null;
-        // Managers, houses and villagers are the scene's, found or handed over at run time.
-        if (type.Name.EndsWith("Manager") || type == typeof(CameraControl) || typeof(House).IsAssignableFrom(type)
-            || type == typeof(SLGpeople) || type == typeof(Villager)) return null;
-        return complete(add(child(parent, name), type), depth + 1, true);
-    }
-
-    static Component complete(Component c, int depth, bool filled)
-    {
-        if (filled && c is MonoBehaviour) fill(c, depth);
-        Action<Component> finish;
-        if (finishing.TryGetValue(c.GetType(), out finish)) finish(c);
-        return c;
-    }
-
-    // The pieces some parts copy from a template child, by the names their code looks up.
-    static readonly Dictionary<Type, Action<Component>> finishing = new Dictionary<Type, Action<Component>>
-    {
-        { typeof(SLGtalker), c =>
-            {
-                SLGtalker t = (SLGtalker)c;
-                t.speechBubblePrefab = prefab(typeof(Transform), "SpeechBubble", "SpeechBubble/Info:TextMeshEx", ".:SpeechBubble").transform;
-                t.statusBubblePrefab = prefab(typeof(Transform), "StatusBubble", "StatusBubble:StatusBubble", "StatusBubble/compareBtn/Label:TextMeshEx").transform;
-                t.goHomeBubblePrefab = prefab(typeof(GoHomeBubble), "GoHomeBubble").transform;
-                foreach (string n in new[] { "eventDoneBubblePrefab", "dialogBubblePrefab", "eventIssuerPrefab", "eventIssuerExPrefab", "merchandisePrefab" })
-                    typeof(SLGtalker).GetField(n).SetValue(t, prefab(typeof(Transform), n).transform);
-            } },
-        { typeof(PeopleNumberBar), c => child(((PeopleNumberBar)c).pnbarMidPrefab.gameObject, "PeopleNumberDot").AddComponent<SpriteRenderer>() },
-        { typeof(SoulNumberBar), c => child(((SoulNumberBar)c).dnbarMidPrefab.gameObject, "DinoNumberDot").AddComponent<SpriteRenderer>() },
-        { typeof(HarvestItemBubble), c =>
-            {
-                foreach (string n in new[] { "Treasure", "ItemWorking", "NewSpace", "Bonus" }) child(((HarvestItemBubble)c).itembarMidPrefab.gameObject, n).AddComponent<SpriteRenderer>();
-            } },
-    };
 }
 
 public class VillageTests

@@ -1,0 +1,405 @@
+// Prefabs as their files would hold them: a part's components, the children its code looks up and
+// its editor-set fields, each filled with a placeholder part of the field's name and type. Builders
+// are registered with Resources.registerPrefab under the path (or, for an asset bundle's prefab, the
+// asset name) that the game loads; none of them runs the game's logic.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Prefabs
+    {
+        const BindingFlags fieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        // A prefab holding T with its serialized parts filled in (unless "-": its fields are its code's
+        // to set), plus what its code looks up: "path" a child, "path:Component" a child holding that
+        // component, ".:Component" the component on the prefab itself.
+        public static void part<T>(string path, params string[] children) where T : Component
+        {
+            Resources.registerPrefab(path, () => prefab(typeof(T), path.Substring(path.LastIndexOf('/') + 1), children));
+        }
+
+        // The same, with the fields set first that the editor gives other values than placeholders.
+        public static void part<T>(string path, Action<T> set, params string[] children) where T : Component
+        {
+            Resources.registerPrefab(path, () =>
+            {
+                GameObject go = Engine.createPrefab(path.Substring(path.LastIndexOf('/') + 1));
+                set(go.AddComponent<T>());
+                return fillPrefab(go, typeof(T), children);
+            });
+        }
+
+        static GameObject prefab(Type type, string name, params string[] children)
+        {
+            return fillPrefab(Engine.createPrefab(name), type, children);
+        }
+
+        // A scene's object holding T, filled in as a prefab is.
+        public static T sceneObject<T>(string name, Transform parent, params string[] children) where T : Component
+        {
+            return fillPrefab(Build.obj(name, parent), typeof(T), children).GetComponent<T>();
+        }
+
+        public static T sceneObject<T>(string name, Transform parent, Action<T> set, params string[] children) where T : Component
+        {
+            GameObject go = Build.obj(name, parent);
+            set(go.AddComponent<T>());
+            return fillPrefab(go, typeof(T), children).GetComponent<T>();
+        }
+
+        static GameObject fillPrefab(GameObject go, Type type, string[] children)
+        {
+            body(go, type);
+            parts(go, children);
+            complete(go.GetComponent(type) ?? go.AddComponent(type), 0, Array.IndexOf(children, "-") < 0);
+            return go;
+        }
+
+        // The children named (see part).
+        static void parts(GameObject go, params string[] children)
+        {
+            foreach (string c in children)
+            {
+                if (c == "-") continue;
+                string[] pc = c.Split(':');
+                GameObject ch = pc[0] == "." ? go : child(go, pc[0]);
+                if (pc.Length > 1) complete(add(ch, Type.GetType(pc[1] + ", Game") ?? Type.GetType(pc[1] + ", Plugins") ?? Type.GetType("UnityEngine." + pc[1] + ", UnityEngine")), 1, ch != go);
+            }
+        }
+
+        // The child at path (names separated by '/'), made where missing.
+        static GameObject child(GameObject go, string path)
+        {
+            Transform t = go.transform;
+            foreach (string name in path.Split('/'))
+            {
+                Transform next = t.Find(name);
+                if (next == null)
+                {
+                    next = new GameObject(name).transform;
+                    next.SetParent(t, false);
+                }
+                t = next;
+            }
+            return t.gameObject;
+        }
+
+        // What a part of that type stands on: art or text to draw, a collider and a listener to touch.
+        static void body(GameObject go, Type type)
+        {
+            bool text = typeof(TextMesh).IsAssignableFrom(type) || typeof(TextMeshEx).IsAssignableFrom(type) || typeof(UILabel).IsAssignableFrom(type);
+            bool skeleton = typeof(Spine.Unity.SkeletonRenderer).IsAssignableFrom(type);
+            if (!typeof(Renderer).IsAssignableFrom(type) && go.GetComponent<Renderer>() == null)
+            {
+                if (text || skeleton) go.AddComponent<MeshRenderer>();
+                else go.AddComponent<SpriteRenderer>();
+            }
+            if (text && type != typeof(TextMesh) && go.GetComponent<TextMesh>() == null) go.AddComponent<TextMesh>();
+            // Art and text are touched as the UI's icons and labels too.
+            if ((type == typeof(TextMesh) || type == typeof(TextMeshEx)) && go.GetComponent<UILabel>() == null) go.AddComponent<UILabel>();
+            if (!text && !skeleton && !typeof(UIComponent).IsAssignableFrom(type) && go.GetComponent<SpriteRenderer>() != null && go.GetComponent<UIIcon>() == null) go.AddComponent<UIIcon>();
+            if (typeof(MonoBehaviour).IsAssignableFrom(type) && !skeleton)
+            {
+                if (go.GetComponent<Collider2D>() == null) go.AddComponent<BoxCollider2D>();
+                if (type != typeof(UIEventListener) && go.GetComponent<UIEventListener>() == null) go.AddComponent<UIEventListener>();
+                if (typeof(UIGeneralHouse).IsAssignableFrom(type) && go.GetComponent<HouseBumper>() == null) go.AddComponent<HouseBumper>();
+            }
+        }
+
+        // The component of that type on go, added with what it stands on when missing.
+        static Component add(GameObject go, Type type)
+        {
+            if (type == typeof(Renderer)) type = typeof(SpriteRenderer);
+            if (type == typeof(Collider2D)) type = typeof(BoxCollider2D);
+            Component c = go.GetComponent(type);
+            if (c != null) return c;
+            body(go, type);
+            if (type == typeof(HealthBar))
+            {
+                foreach (string side in new[] { "Health", "HealthLeft", "HealthRight" }) child(go, side).AddComponent<SpriteRenderer>();
+            }
+            c = go.GetComponent(type) ?? go.AddComponent(type);
+            if (c is TextMeshEx) ((TextMeshEx)c).textMesh = go.GetComponent<TextMesh>();
+            // Labels are written through their TextMeshEx too.
+            if (c is UILabel && go.GetComponent<TextMeshEx>() == null) go.AddComponent<TextMeshEx>().textMesh = go.GetComponent<TextMesh>();
+            return c;
+        }
+
+        // Each unset serialized field that names a part gets a child of the field's name holding it.
+        public static T fill<T>(T component, int depth) where T : Component
+        {
+            for (Type t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(fieldFlags))
+                {
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
+                    object value = f.GetValue(component);
+                    // An array the editor sized gets a part in each empty slot.
+                    Array sized = value as Array;
+                    if (sized != null && !f.FieldType.GetElementType().IsPrimitive)
+                    {
+                        for (int i = 0; i < sized.Length; i++)
+                            if ((UnityEngine.Object)sized.GetValue(i) == null) sized.SetValue(make(f.FieldType.GetElementType(), f.Name + i, component.gameObject, depth), i);
+                        continue;
+                    }
+                    if (value is UnityEngine.Object ? (UnityEngine.Object)value != null : value != null) continue;
+                    object made = make(f.FieldType, f.Name, component.gameObject, depth);
+                    if (made != null) f.SetValue(component, made);
+                }
+            }
+            return component;
+        }
+
+        static object make(Type type, string name, GameObject parent, int depth)
+        {
+            if (type == typeof(Sprite)) return Resources.Load<Sprite>("placeholder/" + name);
+            if (type.IsArray && type.GetElementType().IsPrimitive) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsArray && (typeof(Component).IsAssignableFrom(type.GetElementType()) || type.GetElementType() == typeof(Sprite) || type.GetElementType() == typeof(GameObject)))
+            {
+                // Art sets are indexed by enums (house types, elements, ranks): one picture for each.
+                int n = type.GetElementType() == typeof(Sprite) ? 32 : 3;
+                Array array = Array.CreateInstance(type.GetElementType(), n);
+                for (int i = 0; i < n; i++) array.SetValue(make(type.GetElementType(), name + i, parent, depth), i);
+                return array;
+            }
+            if (depth > 5) return null;
+            if (type == typeof(GameObject) || type == typeof(Transform))
+            {
+                GameObject go = child(parent, name);
+                if (go.GetComponent<Renderer>() == null) go.AddComponent<SpriteRenderer>();
+                if (go.GetComponent<Animator>() == null) go.AddComponent<Animator>();
+                return type == typeof(GameObject) ? (object)go : go.transform;
+            }
+            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract && type != typeof(Renderer) && type != typeof(Collider2D)) return null;
+            // Managers, houses, villagers and dinos are the scene's, found or handed over at run time.
+            if (type.Name.EndsWith("Manager") || type == typeof(CameraControl) || typeof(House).IsAssignableFrom(type)
+                || type == typeof(SLGpeople) || type == typeof(Villager) || type == typeof(Dino)) return null;
+            return complete(add(child(parent, name), type), depth + 1, true);
+        }
+
+        static Component complete(Component c, int depth, bool filled)
+        {
+            if (filled && c is MonoBehaviour) fill(c, depth);
+            Action<Component> finish;
+            for (Type t = c.GetType(); t != null; t = t.BaseType)
+                if (finishing.TryGetValue(t, out finish)) finish(c);
+            return c;
+        }
+
+        // The pieces some parts copy from a template child, by the names their code looks up.
+        static readonly Dictionary<Type, Action<Component>> finishing = new Dictionary<Type, Action<Component>>
+        {
+            { typeof(SLGtalker), c =>
+                {
+                    SLGtalker t = (SLGtalker)c;
+                    t.speechBubblePrefab = prefab(typeof(Transform), "SpeechBubble", "SpeechBubble/Info:TextMeshEx", ".:SpeechBubble").transform;
+                    t.statusBubblePrefab = prefab(typeof(Transform), "StatusBubble", "StatusBubble:StatusBubble", "StatusBubble/compareBtn/Label:TextMeshEx").transform;
+                    t.goHomeBubblePrefab = prefab(typeof(GoHomeBubble), "GoHomeBubble").transform;
+                    foreach (string n in new[] { "eventDoneBubblePrefab", "dialogBubblePrefab", "eventIssuerPrefab", "eventIssuerExPrefab", "merchandisePrefab" })
+                        typeof(SLGtalker).GetField(n).SetValue(t, prefab(typeof(Transform), n).transform);
+                } },
+            { typeof(PeopleNumberBar), c => child(((PeopleNumberBar)c).pnbarMidPrefab.gameObject, "PeopleNumberDot").AddComponent<SpriteRenderer>() },
+            { typeof(SoulNumberBar), c => child(((SoulNumberBar)c).dnbarMidPrefab.gameObject, "DinoNumberDot").AddComponent<SpriteRenderer>() },
+            { typeof(ItemDisplay), c => parts(c.gameObject, "ItemBG:UIIcon", "ItemBG/Item:SpriteRenderer", "RuneBG:UIIcon", "RuneBG/Rune:SpriteRenderer",
+                "DinoFG:UIIcon", "DinoFG/Dino:SpriteRenderer", "BattleItemBG:UIIcon", "BattleItemBG/BattleItem:SpriteRenderer",
+                "EquipmentBG:UIIcon", "EquipmentBG/Equipment:SpriteRenderer", "AmountBG:UIIcon", "AmountBG/Amount:UILabel",
+                "DinoAmountBG:UIIcon", "DinoAmountBG/Amount:UILabel", "BattleItemAmountBG:UIIcon", "BattleItemAmountBG/Amount:UILabel",
+                "ItemInfo:UIIcon", "ItemInfo/Label:TextMeshEx") },
+            { typeof(HarvestItemBubble), c =>
+                {
+                    foreach (string n in new[] { "Treasure", "ItemWorking", "NewSpace", "Bonus" }) child(((HarvestItemBubble)c).itembarMidPrefab.gameObject, n).AddComponent<SpriteRenderer>();
+                } },
+        };
+
+        // The system dialogs every scene can show (SystemDialog): the camera filter behind them,
+        // the connecting splash, the confirm and the yes/no dialogs.
+        public static void systemDialogs()
+        {
+            Resources.registerPrefab("Camera/CameraFilter", () =>
+            {
+                GameObject go = Engine.createPrefab("CameraFilter");
+                go.AddComponent<BoxCollider2D>();
+                go.AddComponent<UIEventListener>();
+                go.AddComponent<CameraFilter>();
+                Build.art(Build.obj("Sprite", go.transform), CameraControl.screenWidth, CameraControl.screenWidth);
+                return go;
+            });
+            Resources.registerPrefab("UI/SystemDialog/ConnectingSplash", () =>
+            {
+                GameObject go = Engine.createPrefab("ConnectingSplash");
+                go.AddComponent<ConnectingSplash>();
+                GameObject splash = Build.obj("ConnectingSplash", go.transform);
+                splash.AddComponent<MeshRenderer>();
+                splash.AddComponent<SkeletonFixedAnimation>();
+                GameObject blocker = Build.obj("UIBlocker", go.transform);
+                blocker.AddComponent<BoxCollider2D>();
+                blocker.AddComponent<UIEventListener>();
+                return go;
+            });
+            Resources.registerPrefab("UI/SystemDialog/ConfirmDialog", () =>
+            {
+                GameObject go = Engine.createPrefab("ConfirmDialog");
+                ConfirmDialog d = go.AddComponent<ConfirmDialog>();
+                d.label = Build.textEx("Label", go.transform);
+                d.okBtn = button("OkButton", go.transform);
+                return go;
+            });
+            Resources.registerPrefab("UI/SystemDialog/YesNoDialog", () =>
+            {
+                GameObject go = Engine.createPrefab("YesNoDialog");
+                Build.textEx("Label", go.transform);
+                button("YesButton", go.transform);
+                button("NoButton", go.transform);
+                go.AddComponent<YesNoDialog>();
+                return go;
+            });
+        }
+
+        // A dialog's button with its label.
+        public static UIButton button(string name, Transform parent)
+        {
+            UIButton b = Build.touchable<UIButton>(name, parent, 0f, 0f, 2f, 0.6f);
+            Build.textEx("Label", b.transform);
+            return b;
+        }
+
+        // The village's prefabs: the tribe's background (an asset bundle's), the houses and towers
+        // with their SLG overlays, the totem, the zoos, the villagers and animals, the guide bars
+        // and the dialogs the village opens.
+        public static void village()
+        {
+            // The server's background bundle "background/background_01" holds it.
+            Resources.registerPrefab("Background_01", () => background("Background_01"));
+            Resources.registerPrefab("Houses/BuildingAvatar", () =>
+            {
+                GameObject go = Engine.createPrefab("BuildingAvatar");
+                go.AddComponent<MeshRenderer>();
+                go.AddComponent<SkeletonAnimation>();
+                child(go, "building/pivot").AddComponent<SpriteRenderer>();
+                return go;
+            });
+            // Towers get their avatar from BuildingAvatar (HouseManager.appendAvatar).
+            foreach (string tower in new[] { "voodooTower_001", "arrowTower_001", "arrowTower_002" }) part<Tower>("Houses/" + tower, "-");
+            part<SLGTower>("Houses/SLGHouseItem/SLGTower", ".:HouseBumper");
+            Resources.registerPrefab("Houses/SLGHouseItem/TowerGlow", () =>
+            {
+                GameObject go = Engine.createPrefab("TowerGlow");
+                go.AddComponent<SpriteRenderer>();
+                return go;
+            });
+            part<GuildSign>("Guild/GuildSign", ".:HouseBumper");
+            part<StopSign>("Houses/Enter/StopSign", "stopsign", "hint:TextMeshEx");
+            part<Frontgate>("Houses/Enter/Frontgate", "Door", "door_smoke", "BreakPiece", "Foreground", "DoorExplosion:SkeletonAnimation", "BackgroundPiece", "ForegroundPiece");
+            part<PostOffice>("Houses/PostOffice");
+            part<ExpandSign>("Houses/Enter/ExpandSign", ".:HouseBumper", "Label:TextMeshEx", "LevelRequire:TextMeshEx", "Gold_Small:SpriteRenderer", "Cost:TextMesh");
+            part<Totem>("Totem/Totem", "Avatar:SkeletonAnimation", "Avatar/TotemBottom/Pivot", "Avatar/TotemMiddle/Pivot", "Avatar/TotemTop/Pivot");
+            Resources.registerPrefab("Totem/TotemBottom_01", () =>
+            {
+                GameObject go = Engine.createPrefab("TotemBottom_01");
+                child(go, "CountryMarker").AddComponent<SpriteRenderer>();
+                return go;
+            });
+            Resources.registerPrefab("Totem/TotemTop", () =>
+            {
+                GameObject go = Engine.createPrefab("TotemTop");
+                go.AddComponent<SpriteRenderer>();
+                return go;
+            });
+            part<SLGTotem>("Totem/SLGTotem", ".:HouseBumper");
+            part<FortuneSculpture>("Houses/FortuneSculpture", ".:Animator");
+            part<EvoWorkshop>("Houses/EvoWorkshop_001", ".:HouseBumper");
+            part<HouseOfChiefs>("Houses/HOCconstruction");
+            part<HouseOfChiefs>("Houses/HouseOfChiefs");
+            part<GatheringCamp>("Houses/GatheringCamp");
+            part<Farmhouse>("Houses/Farmhouse");
+            part<Apiary>("Houses/Apiary");
+            part<Barrack>("Houses/Barrack");
+            part<HealingShrine>("Houses/HealingShrine", ".:HouseBumper");
+            Resources.registerPrefab("UI/HouseDialog/ChooseBuildingDialog", () =>
+            {
+                GameObject go = Engine.createPrefab("ChooseBuildingDialog");
+                foreach (string c in new[] { "Title", "ButtonCancel", "ButtonBack" }) add(child(go, c), c == "Title" ? typeof(TextMeshEx) : typeof(UIEventListener));
+                foreach (HouseType type in new[] { HouseType.voodooTower, HouseType.arrowTower, HouseType.eggTower, HouseType.wall })
+                {
+                    ChooseBuildingDisplay card = (ChooseBuildingDisplay)add(child(go, type.ToString()), typeof(ChooseBuildingDisplay));
+                    card.type = type;
+                    fill(card, 1);
+                    add(card.button.gameObject, typeof(UIEventListener));
+                }
+                add(go, typeof(ChooseBuildingDialog));
+                return go;
+            });
+            part<Maiasaura>("Dino/Maiasaura", "-", ".:SkeletonAnimation", "Mouth");
+            part<Villager>("People/People", "-", ".:SkeletonAnimation");
+            part<SLGpeople>("People/SLGPeople", ".:SLGwalker", ".:SLGdrager", ".:AIcontroller", "Head", ".:SLGtalker");
+
+            // The zoos' side: an enclosure (a feed icon for each of the four zoo types), the lab,
+            // the build sign, the back door and the nation war tower.
+            part<Zoo>("DinoZoos/DinoZoo", z => z.feeds = new SpriteRenderer[4], ".:HouseBumper", "NewBuildingHint:Animator", "NewBuildingHint/NewBuildingHint:SpriteRenderer");
+            part<DinoLab>("DinoZoos/DinoLab", "Watchtower/Maya");
+            part<BuildZooSign>("Houses/Enter/BuildZooSign", ".:HouseBumper", "resourcePanel/HaveRes/HaveResText:TextMeshEx", "resourcePanel/NeedRes/NeedResText:TextMeshEx");
+            part<Backdoor>("DinoZoos/Backdoor");
+            part<NationWarTower>("NationWar/NationWarTower", ".:HouseBumper");
+            // The village's animals and walkers.
+            part<Sandwichman>("Tribe/Sandwichman", "Sandwichman:SkeletonAnimation");
+            part<Dog>("Tribe/Dog", ".:PetWalker", "Dog:SkeletonAnimation");
+            part<Cat>("Tribe/Cat_01", ".:PetWalker", "Cat:SkeletonAnimation");
+            part<Cat>("Tribe/Cat_02", ".:PetWalker", "Cat:SkeletonAnimation");
+            // The stone is a villager of its own, its SLG side a child as People/SLGPeople holds it.
+            part<Villager>("Tribe/NPC_Stone", v =>
+            {
+                v.gameObject.AddComponent<MeshRenderer>();
+                v.sAnim = v.gameObject.AddComponent<SkeletonAnimation>();
+            }, "-", "SLGPeople:SLGwalker", "SLGPeople:SLGdrager", "SLGPeople:AIcontroller", "SLGPeople/Head", "SLGPeople:SLGtalker", "SLGPeople:SLGpeople");
+            part<MissionGuideBar>("UI/SLG/MissionGuideBar");
+            // The numbers that float up off the counters: gains in green, losses in red (number
+            // groups with a sign).
+            part<PVPFloatTextController>("UI/PVPItem/FloatText/NumberAddAnimation", t => floatText(t, PVPFloatTextController.ImageType.TYPE_3_G), ".:Rigidbody2D", ".:ImageFloatText");
+            part<PVPFloatTextController>("UI/PVPItem/FloatText/NumberReduceAnimation", t => floatText(t, PVPFloatTextController.ImageType.TYPE_3_R), ".:Rigidbody2D", ".:ImageFloatText");
+            part<MissionTutorialTutor>("PvE/Tutorial/MissionTutorialTutor", "blocker:UIEventListener");
+        }
+
+        // A float text's number art, its drift up and its size.
+        static void floatText(PVPFloatTextController t, PVPFloatTextController.ImageType type)
+        {
+            t.imageType = type;
+            t.force = new Vector3(0f, 1f, 0f);
+            t.scaleSize = Vector3.one;
+        }
+
+        // A tribe's scenery: the sky's colour bands that DayNight moves, and the two foregrounds
+        // (normal, and the PvP one by the water), each a segment the Background tiles along the tribe.
+        static GameObject background(string name)
+        {
+            GameObject go = Engine.createPrefab(name);
+            Background bg = go.AddComponent<Background>();
+            DayNight dayNight = go.AddComponent<DayNight>();
+            dayNight.dayTimeMinutes = 40;
+            dayNight.nightTimeMinutes = 20;
+            dayNight.transitionTimeSecound = 60;
+            dayNight.dayColor = Color.white;
+            dayNight.nightColor = new Color(0.45f, 0.5f, 0.75f, 1f);
+            Transform sky = Build.obj("BackgroundColor", go.transform, 0f, 0f, 20f).transform;
+            Build.art(Build.obj("Day", sky), 60f, 47f);
+            Build.art(Build.obj("Night", sky), 60f, 47f);
+            bg.normalForeground = foreground("NormalForeground", go.transform);
+            bg.pvpForeground = foreground("PvPForeground", go.transform);
+            return go;
+        }
+
+        // One layer in front of the tribe (z -1, as deep as the background's maxZ: it stays put).
+        static BackgroundComponent foreground(string name, Transform parent)
+        {
+            BackgroundComponent layer = Build.obj(name, parent, 0f, -3.5f, -1f).AddComponent<BackgroundComponent>();
+            layer.width = 17.8f;
+            GameObject segment = Build.obj("Segment", layer.transform);
+            Build.art(segment, layer.width, 2f);
+            layer.segment = segment.transform;
+            return layer;
+        }
+    }
+}
