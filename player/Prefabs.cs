@@ -336,6 +336,8 @@ namespace Player
             part<Maiasaura>("Dino/Maiasaura", "-", ".:SkeletonAnimation", "Mouth");
             part<Villager>("People/People", "-", ".:SkeletonAnimation");
             part<SLGpeople>("People/SLGPeople", ".:SLGwalker", ".:SLGdrager", ".:AIcontroller", "Head", ".:SLGtalker");
+            // The backpacks of visitors (Villager.attachRandomBackpack), following a bone of their skeleton.
+            foreach (string pack in new[] { "Backpack_01", "Backpack_02" }) part<Backpack>("People/" + pack, ".:BoneFollower");
 
             // The zoos' side: an enclosure (a feed icon for each of the four zoo types), the lab,
             // the build sign, the back door and the nation war tower.
@@ -349,6 +351,27 @@ namespace Player
             part<Dog>("Tribe/Dog", ".:PetWalker", "Dog:SkeletonAnimation");
             part<Cat>("Tribe/Cat_01", ".:PetWalker", "Cat:SkeletonAnimation");
             part<Cat>("Tribe/Cat_02", ".:PetWalker", "Cat:SkeletonAnimation");
+            // What the village events bring: the pests a tap drives off (bee, flies, hog, wolf, the
+            // latter two caught in a cage), the lost basket, the rocks, the thief's coins, the spy's
+            // cage, and what a villager holds up (cup, basket) on a bone of its skeleton.
+            part<Bee>("Tribe/Bee", "Bee:SkeletonAnimation");
+            part<Flys>("Tribe/Flys");
+            foreach (string pest in new[] { "Hog", "Wolf" })
+                Resources.registerPrefab("Tribe/" + pest, () => prefab(pest == "Hog" ? typeof(Hog) : typeof(Wolf), pest, ".:PetWalker", pest + ":SkeletonAnimation", "CageFront:SkeletonAnimation", "CageRear:SkeletonAnimation"));
+            part<Basket>("Tribe/Basket");
+            part<Rocks>("Tribe/Rocks", "Rock:SpriteRenderer");
+            part<ThiefCoin>("Tribe/ThiefCoin", "Coin:SpriteRenderer");
+            part<SpyCage>("Tribe/SpyCage", "Cage:SkeletonAnimation");
+            foreach (string held in new[] { "Cup", "Basket_Hand" })
+            {
+                Resources.registerPrefab("Tribe/" + held, () =>
+                {
+                    GameObject go = Engine.createPrefab(held);
+                    go.AddComponent<SpriteRenderer>();
+                    go.AddComponent<BoneFollower>();
+                    return go;
+                });
+            }
             // The stone is a villager of its own, its SLG side a child as People/SLGPeople holds it.
             part<Villager>("Tribe/NPC_Stone", v =>
             {

@@ -327,8 +327,8 @@ public class SLGgameManager : MonoBehaviour
 				yield return StartCoroutine(SystemDialog.hocExpiredDialog());
 			}
 
-			// Not awaited; restart sets isLeaving but the idle timer is not reset here.
-			if(!isLeveling && cameraCtrl.idleTimer > idle)
+			// Not awaited; isLeaving keeps it from starting again while it runs.
+			if(!isLeveling && !isLeaving && cameraCtrl.idleTimer > idle)
 			{
 				StartCoroutine(restart());
 			}

@@ -51,6 +51,8 @@ namespace GameServer
             h["PeopleAction/peopleFullStamina"] = peopleFullStamina;
             h["PeopleAction/changePeopleEquipments"] = changePeopleEquipments;
             h["PeopleAction/updatePeopleNickname"] = updatePeopleNickname;
+            h["TribalAction/startTribalEvent"] = startTribalEvent;
+            h["TribalAction/endTribalEvent"] = endTribalEvent;
         }
 
         // ---- Village: plots, houses, towers, tribe level ----
@@ -540,6 +542,64 @@ namespace GameServer
             string name = c.request.String("nickname");
             if (string.IsNullOrEmpty(name) || name.Length > 16 || !WordFilter.isValid(name)) throw new ApiError(checkDataFailed, "invalid name");
             p["nickname"] = name;
+            return obj();
+        }
+
+        // ---- Village events ----
+
+        // Each member's village events: how many were started, and the offer of the one under way
+        // (null once ended).
+        static readonly ConditionalWeakTable<Member, JsonData> tribalEvents = new ConditionalWeakTable<Member, JsonData>();
+
+        // The next offer of data/tribalEvents.json in turn: friendly points (item 4, free) for
+        // helping a friend's villager, only to members with friends; else a merchant's item for its cost.
+        static JsonData startTribalEvent(Call c)
+        {
+            Member m = c.member();
+            List<JsonData> offers = new List<JsonData>();
+            foreach (JsonData offer in c.state.readData("tribalEvents.json"))
+            {
+                if (offer.Int("itemId") != (int)DatabaseManager.ItemType.friendlyPoint || m.friends.Count > 0) offers.Add(offer);
+            }
+            JsonData events = tribalEvents.GetValue(m, x => JsonMapper.ToObject("{\"started\": 0}"));
+            events["reward"] = offers[events.Int("started") % offers.Count];
+            events["started"] = events.Int("started") + 1;
+            JsonData data = new JsonData();
+            data["reward"] = events["reward"];
+            return data;
+        }
+
+        // Helping a friend (memberId) earns the friendly points, up to the day's limit, and tells
+        // the friend by a helpEvent mail (its message the event); a bought offer is paid in its
+        // currency or, for coins, in soul gems (resourceType), and its item given.
+        static JsonData endTribalEvent(Call c)
+        {
+            Member m = c.member();
+            JsonData tribe = m.tribe;
+            JsonData events, reward = tribalEvents.TryGetValue(m, out events) ? events["reward"] : null;
+            if (reward == null) throw new ApiError(checkDataFailed, "no event under way");
+            int item = reward.Int("itemId");
+            if (item == (int)DatabaseManager.ItemType.friendlyPoint)
+            {
+                Member friend = m.friends.Contains(c.request.Long("memberId")) ? c.state.find(c.request.Long("memberId")) : null;
+                if (friend == null) throw new ApiError(checkDataFailed, "not a friend");
+                int points = Math.Min(reward.Int("amount"), sheet(c, "staticMisc").Int("receiveFriendlyPointLimitPerDay") - tribe.Int("receiveFriendlyPoint"));
+                tribe["receiveFriendlyPoint"] = tribe.Int("receiveFriendlyPoint") + points;
+                tribe["friendlyPoint"] = tribe.Int("friendlyPoint") + points;
+                Social.sendMail(c.state, friend, m, Mailbox.MailType.helpEvent, string.Empty, c.request.Int("eventId").ToString());
+            }
+            else if (c.request.Bool("accept"))
+            {
+                int payType = c.request.Int("resourceType"), cost = reward.Int("cost");
+                if (payType == (int)DatabaseManager.ItemType.soulGem && reward.Int("resourceType") == (int)DatabaseManager.ItemType.coin)
+                    cost = (int)Math.Ceiling((double)cost / sheet(c, "staticExchangeRate")[0].Int("amount"));
+                else if (payType != reward.Int("resourceType")) throw new ApiError(checkDataFailed, "pay in the offer's currency");
+                pay(tribe, ((DatabaseManager.ItemType)payType).ToString(), cost);
+                // Recipes (3510 up) are learnt once.
+                if (item < 3510) m.give(item, reward.Int("amount"));
+                else if (!new List<int>(m.formulas.IntArray()).Contains(item)) m.formulas.Add(item);
+            }
+            events["reward"] = null;
             return obj();
         }
 

@@ -280,4 +280,44 @@ public class VillageTests
         Assert.Equal(points + 1, (int)tribe["summonPoint"]);
         Assert.Equal(0, log["ghostFires"].Count);
     }
+
+    [Fact]
+    public void village_event_helps_a_friend_for_the_days_last_friendly_points()
+    {
+        Village.start();
+        GameServer.Member me = GameSession.member, friend = GameServer.Server.state.create();
+        GameServer.Server.state.register(friend, 2, false);
+        me.friends.Add(friend.id);
+        friend.friends.Add(me.id);
+        GameSession.run(dbm.readFriendList());
+        // Today's friendly points nearly all received: help earns only the rest, on both sides.
+        int points = dbm.tribeInfo.friendlyPoint, left = 4;
+        dbm.tribeInfo.receiveFriendlyPoint = dbm.receiveFriendlyPointLimitPerDay - left;
+        tribe["receiveFriendlyPoint"] = dbm.receiveFriendlyPointLimitPerDay - left;
+
+        // The village's event call, its type fixed: a friend's villager looks for a lost dog.
+        SLGtribalManager events = Village.tribalManager.GetComponent<SLGtribalManager>();
+        GameSession.run(events.issueTribalEvent(SLGtribalManager.TribalEventType.lostDog));
+        Assert.Equal((int)DatabaseManager.ItemType.friendlyPoint, events.currentEventReward.itemID);
+        Assert.IsType<AIlostDog>(events.eventIssuer.aiCtrl.getCurrentAI());
+
+        // Once the village has faded in, the player finds the dog on screen and taps it; it runs
+        // back to its owner.
+        Dog dog = UnityEngine.Object.FindObjectOfType<Dog>();
+        CameraControl camera = CameraControl.getRuntime();
+        Collider2D fader = camera.GetComponentInChildren<CameraFader>().GetComponent<Collider2D>();
+        GameSession.runUntil(() => { camera.moveTo(dog.transform.position, true); return !fader.enabled; });
+        Input.press(Camera.main.WorldToScreenPoint(dog.transform.position));
+        Input.release();
+        GameSession.runUntil(() => events.currentEventReward == null);
+        settle();
+        Assert.Equal(points + left, dbm.tribeInfo.friendlyPoint);
+        Assert.Equal(points + left, (int)tribe["friendlyPoint"]);
+        Assert.Equal(dbm.receiveFriendlyPointLimitPerDay, (int)tribe["receiveFriendlyPoint"]);
+        // The friend learns who helped, in which event.
+        JsonData mail = friend.mails[friend.mails.Count - 1];
+        Assert.Equal((int)Mailbox.MailType.helpEvent, (int)mail["type"]);
+        Assert.Equal(me.id, (long)mail["senderId"]);
+        Assert.Equal(((int)SLGtribalManager.TribalEventType.lostDog).ToString(), (string)mail["message"]);
+    }
 }
