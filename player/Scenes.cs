@@ -13,6 +13,7 @@ namespace Player
             Engine.registerScene("Connecting", connecting);
             Engine.registerScene("Loading", loading);
             Engine.registerScene("SLG", slg);
+            Engine.registerScene("Logout", logout);
             // The prefabs the scenes' scripts load.
             Prefabs.systemDialogs();
             Prefabs.village();
@@ -236,6 +237,13 @@ namespace Player
                 "levelEventBtn/title:TextMeshEx", "levelEventBtn/day:UILabel", "levelEventBtn/time:UILabel");
             bars.toastNaviBar = Prefabs.sceneObject<ToastNaviBar>("ToastNaviBar", bars.transform);
             windows.naviBars = bars;
+        }
+
+        // After a logout: the notice, then the title (LogoutScreen).
+        static void logout()
+        {
+            camera();
+            Build.obj("LogoutScreen").AddComponent<LogoutScreen>();
         }
 
         // A counter on its number's label (its float texts are loaded by its code).

@@ -1133,6 +1133,11 @@ namespace GameServer
             Member m = c.member();
             HashSet<int> ids = new HashSet<int>();
             foreach (JsonData id in c.request["delId"]) ids.Add((int)id);
+            // Each helpEvent mail deleted gives the event's friendly points, up to the day's limit
+            // (TribalInfoObject.addFriendlyPoint).
+            int helps = m.mails.Cast<JsonData>().Count(mail => ids.Contains((int)mail["id"]) && (int)mail["type"] == (int)Mailbox.MailType.helpEvent);
+            int points = Math.Min(helps * misc(c.state, "friendFinishYourEventFriendPoint"), misc(c.state, "receiveFriendlyPointLimitPerDay") - m.tribe.Int("receiveFriendlyPoint"));
+            if (helps > 0) { m.tribe["receiveFriendlyPoint"] = m.tribe.Int("receiveFriendlyPoint") + points; m.tribe["friendlyPoint"] = m.tribe.Int("friendlyPoint") + points; }
             removeMails(m, mail => ids.Contains((int)mail["id"]));
             JsonData kept = State.array();
             foreach (JsonData gift in m.gifts)

@@ -319,5 +319,8 @@ public class VillageTests
         Assert.Equal((int)Mailbox.MailType.helpEvent, (int)mail["type"]);
         Assert.Equal(me.id, (long)mail["senderId"]);
         Assert.Equal(((int)SLGtribalManager.TribalEventType.lostDog).ToString(), (string)mail["message"]);
+        // Deleting it gives the friend the event's friendly points, as the friend's client counts them.
+        GameServer.Api.answer("MessageAction/delMessage", "{\"member\":{\"id\":" + friend.id + ",\"loginHash\":\"" + friend.loginHash + "\"},\"delId\":[" + mail["id"] + "]}", GameServer.Server.state, GameSession.serverUrl);
+        Assert.Equal(dbm.friendFinishYourEventFriendPoint, (int)friend.tribe["receiveFriendlyPoint"]);
     }
 }
