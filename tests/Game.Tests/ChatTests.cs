@@ -84,6 +84,29 @@ public class ChatTests
         }
     }
 
+    // A drawn dino is announced as the totem's gacha does (HouseDialogs): a canned IgotAdino
+    // message to the general, country and guild channels; the other member reads it in its own
+    // words, the dino's name from the "dinos" sheet.
+    [Fact]
+    public void a_drawn_dino_is_announced_in_the_other_members_chat_log()
+    {
+        var (a, b) = connectBoth();
+        try
+        {
+            string announced = string.Format(b.localeString("chatTemplate", "IgotAdino"), "Alpha", b.localeString("dinos", 2, "name"));
+            Assert.Equal("Alpha 得到了恐龍 暴角龍！", announced);
+
+            a.chatRoom.sendMessage(new int[] { 0, 1, 2 }, ChatTemplate.Type.IgotAdino, new string[] { "2" });
+            Assert.True(runUntil(() => log(b).Contains(announced)), "Beta did not hear of Alpha's dino");
+            Assert.Contains(announced, b.chatRoom.chatLog[0].ToString());
+            Assert.Equal(announced, b.chatRoom.lastMessage);
+        }
+        finally
+        {
+            Engine.quit();
+        }
+    }
+
     [Fact]
     public void an_empty_message_arrives_as_the_name_alone_and_a_line_not_from_the_game_is_dropped()
     {
