@@ -323,4 +323,23 @@ public class VillageTests
         GameServer.Api.answer("MessageAction/delMessage", "{\"member\":{\"id\":" + friend.id + ",\"loginHash\":\"" + friend.loginHash + "\"},\"delId\":[" + mail["id"] + "]}", GameServer.Server.state, GameSession.serverUrl);
         Assert.Equal(dbm.friendFinishYourEventFriendPoint, (int)friend.tribe["receiveFriendlyPoint"]);
     }
+
+    [Fact]
+    public void villager_tapped_says_a_line_of_its_ai()
+    {
+        Village.start();
+        // The player finds the first villager out of its house on screen and taps it.
+        List<Villager> people = Village.tribalManager.GetComponent<SLGpeopleManager>().peopleInTribe;
+        GameSession.runUntil(() => people.Count > 0);
+        SLGpeople villager = people[0].slgPeople;
+        CameraControl camera = CameraControl.getRuntime();
+        Collider2D fader = camera.GetComponentInChildren<CameraFader>().GetComponent<Collider2D>();
+        GameSession.runUntil(() => { camera.moveTo(villager.transform.position, true); return !fader.enabled; });
+        Input.press(Camera.main.WorldToScreenPoint(villager.transform.position));
+        Input.release();
+        GameSession.runUntil(() => villager.slgTalker.currentDialogBubble != null);
+        string said = villager.slgTalker.currentDialogBubble.GetComponentInChildren<TextMeshEx>().text;
+        Assert.False(string.IsNullOrEmpty(said));
+        Assert.Contains("\"" + said + "\"", Resources.Load<TextAsset>("Locale/zh_TW/NPClines").text);
+    }
 }
