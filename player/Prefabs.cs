@@ -297,12 +297,16 @@ namespace Player
             part<PostOffice>("Houses/PostOffice");
             part<ExpandSign>("Houses/Enter/ExpandSign", ".:HouseBumper", "Label:TextMeshEx", "LevelRequire:TextMeshEx", "Gold_Small:SpriteRenderer", "Cost:TextMesh");
             part<Totem>("Totem/Totem", "Avatar:SkeletonAnimation", "Avatar/TotemBottom/Pivot", "Avatar/TotemMiddle/Pivot", "Avatar/TotemTop/Pivot");
-            Resources.registerPrefab("Totem/TotemBottom_01", () =>
+            // The totem's bottom for tribe levels 1 to 9, and 10 to 19.
+            foreach (string bottom in new[] { "TotemBottom_01", "TotemBottom_02" })
             {
-                GameObject go = Engine.createPrefab("TotemBottom_01");
-                child(go, "CountryMarker").AddComponent<SpriteRenderer>();
-                return go;
-            });
+                Resources.registerPrefab("Totem/" + bottom, () =>
+                {
+                    GameObject go = Engine.createPrefab(bottom);
+                    child(go, "CountryMarker").AddComponent<SpriteRenderer>();
+                    return go;
+                });
+            }
             Resources.registerPrefab("Totem/TotemTop", () =>
             {
                 GameObject go = Engine.createPrefab("TotemTop");
@@ -310,6 +314,8 @@ namespace Player
                 return go;
             });
             part<SLGTotem>("Totem/SLGTotem", ".:HouseBumper");
+            // The animation of an active blessing over the totem (staticBlessing's componentId).
+            part<BlessingAnim>("Totem/Blessings/BlessingAnim_01");
             part<FortuneSculpture>("Houses/FortuneSculpture", ".:Animator");
             part<EvoWorkshop>("Houses/EvoWorkshop_001", ".:HouseBumper");
             part<HouseOfChiefs>("Houses/HOCconstruction");
@@ -378,7 +384,13 @@ namespace Player
                 v.gameObject.AddComponent<MeshRenderer>();
                 v.sAnim = v.gameObject.AddComponent<SkeletonAnimation>();
             }, "-", "SLGPeople:SLGwalker", "SLGPeople:SLGdrager", "SLGPeople:AIcontroller", "SLGPeople/Head", "SLGPeople:SLGtalker", "SLGPeople:SLGpeople");
-            part<MissionGuideBar>("UI/SLG/MissionGuideBar");
+            // The guide bar with the art it stretches to its text: its background's three pieces and
+            // the flash lights.
+            part<MissionGuideBar>("UI/SLG/MissionGuideBar", b =>
+            {
+                foreach (string piece in new[] { "bgLeft", "bgCenter", "bgRight", "FlashLightRight", "FlashLightLeft" })
+                    typeof(MissionGuideBar).GetField(piece).SetValue(b, Build.art(Build.obj(piece, b.transform), 0.3f, 0.6f).gameObject);
+            });
             // The numbers that float up off the counters: gains in green, losses in red (number
             // groups with a sign).
             part<PVPFloatTextController>("UI/PVPItem/FloatText/NumberAddAnimation", t => floatText(t, PVPFloatTextController.ImageType.TYPE_3_G), ".:Rigidbody2D", ".:ImageFloatText");

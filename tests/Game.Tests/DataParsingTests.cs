@@ -1,4 +1,5 @@
 using LitJson;
+using UnityEngine;
 using Xunit;
 
 public class DataParsingTests
@@ -69,5 +70,26 @@ public class DataParsingTests
             Assert.True(h.damaged);
             Assert.Equal(1700000000789L, h.startDamagedTime);
         }
+    }
+
+    // Every sheet DBCreadStaticDataExt loads: with an outdated copy of each kept, the server sends
+    // its own, which the game parses and keeps in its place.
+    [Fact]
+    public void every_static_sheet_the_game_loads_is_served_and_parses()
+    {
+        GameSession.start();
+        DatabaseManager dbm = GameSession.dbm;
+        string[] keys = { "staticMisc", "staticProfession", "staticHouse", "staticHouseLiveArea", "staticDefendedArea",
+            "staticMaxPositionIDLimit", "staticTribalBuildLimit", "staticUpRequireLv", "staticDinoInfo", "staticEventExp",
+            "staticBlessing", "staticSoldierInfo", "staticEvoItem", "staticItemInfo", "staticPveTribal", "staticAbility",
+            "staticDinoEvo", "staticTask", "staticExchangeRate", "staticRankGifts", "staticCountryRankGifts",
+            "staticDailyLoginGifts", "staticLevelingRune", "staticDeposit_" + dbm.locale, "staticNationWar", "staticBandInfo",
+            "staticUpBandRequireLv", "staticFormula", "staticDinoSkin", "staticAltarDevote", "staticDiscovery",
+            "staticDiscoverBuff", "staticRankReward", "staticDrawSetting_" + dbm.locale, "staticDinoSet",
+            "staticProduceResource", "staticHouseDamagedGain", "staticPeopleEquipmentLevel", "staticPeopleEquipment",
+            "staticProduceEquipment", "staticPeopleCreateSetting", "staticPeopleAvatar", "staticProductionMultiples" };
+        foreach (string key in keys) PlayerPrefs.SetString(key, "[]");
+        GameSession.run(dbm.readStaticData());
+        foreach (string key in keys) Assert.True(PlayerPrefs.GetString(key) != "[]", key + " was not served");
     }
 }

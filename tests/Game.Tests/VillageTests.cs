@@ -20,12 +20,18 @@ static class Village
     }
 
     // A signed-in game (GameSession) in its village, once TribeCreator is done. The prefabs come
-    // first: the game caches what it loaded while signing in.
-    public static TribalManager start()
+    // first: the game caches what it loaded while signing in. before sets the member's state on
+    // the server, which the game then reads again.
+    public static TribalManager start(System.Action<GameServer.Member> before = null)
     {
         Prefabs.systemDialogs();
         Prefabs.village();
         GameSession.start();
+        if (before != null)
+        {
+            before(GameSession.member);
+            GameSession.run(GameSession.dbm.readTribal());
+        }
         Program.setUp();
         SceneManager.LoadScene("SLG");
         GameObject managers = null;
@@ -279,6 +285,47 @@ public class VillageTests
         Assert.Equal(exp + 110, (int)tribe["tribalExp"]);
         Assert.Equal(points + 1, (int)tribe["summonPoint"]);
         Assert.Equal(0, log["ghostFires"].Count);
+    }
+
+    // The level tables reach past the guild's and the nation war's level 15: the status bar reads
+    // the next level's experience, the zoo sign the level's zoo limit.
+    [Fact]
+    public void a_tribe_at_level_15_lives_in_its_village()
+    {
+        // This week's rank result already seen (the member's own record), so no rank dialog comes.
+        Village.start(m =>
+        {
+            m.tribe["tribalLevel"] = 15;
+            dbm.rankLevelLatestTier = 0;
+            dbm.rankLevelNextUpdateTime = long.MaxValue;
+        });
+        int end = Time.frameCount + 100;
+        GameSession.runUntil(() => Time.frameCount > end);
+        // More zoos than the one the tribe has: the sign offers the next, no level asked.
+        BuildZooSign sign = Village.tribalManager.zooManager.buildZooSign;
+        Assert.True(sign.sign.enabled);
+        Assert.False(sign.levelRequireLbl.GetComponent<Renderer>().enabled);
+    }
+
+    [Fact]
+    public void the_guide_bar_shows_the_first_guide_mission_held()
+    {
+        Village.start();
+        MissionGuideBar bar = UnityEngine.Object.FindObjectOfType<MissionGuideBar>();
+        GameSession.runUntil(() => bar.anchor.activeSelf);
+        Assert.Equal(1201, dbm.missionCenter.getCurrentGuideMission().taskID);
+        // Finished (the tribe is at level 1): its gifts are shown to be taken.
+        Assert.True(bar.Reward.activeSelf);
+    }
+
+    [Fact]
+    public void an_active_blessing_plays_its_animation_on_the_totem()
+    {
+        Village.start(m => m.tribe["blessings"].Add(JsonMapper.ToObject("{\"id\":1,\"endTime\":" + (DatabaseManager.now + 3600000) + "}")));
+        SLGTotem totem = null;
+        GameSession.runUntil(() => (totem = UnityEngine.Object.FindObjectOfType<SLGTotem>()) != null && totem.GetComponentInChildren<BlessingAnim>() != null);
+        GameSession.runUntil(() => Time.frameCount % 30 == 0);
+        Assert.Single(dbm.tribeInfo.blessings);
     }
 
     [Fact]
