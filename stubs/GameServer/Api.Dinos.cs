@@ -28,6 +28,10 @@ namespace GameServer
             h["DinoAction/speedFeedDino"] = speedFeedDino;
             h["DinoAction/buyDinoBackpack"] = buyDinoBackpack;
             h["DinoAction/convertDino"] = convertDino;
+            h["DinoAction/changeEquipPeopleIds"] = changeEquipPeopleIds;
+            h["DinoAction/changeBattleItem"] = changeBattleItem;
+            h["DinoAction/convertBlockDino"] = convertBlockDino;
+            h["DinoAction/readDinoInfo"] = readDinoInfo;
             h["TribalAction/addDinoLimit"] = addDinoLimit;
             h["TribalAction/createDinoZoo"] = createDinoZoo;
             h["TribalAction/dinoSetDinoZoo"] = dinoSetDinoZoo;
@@ -362,6 +366,89 @@ namespace GameServer
             }
             JsonData data = new JsonData();
             data["dino"] = dinos;
+            return data;
+        }
+
+        // The villagers riding the dino, two slots (-1 empty), as WarriorSelectionDialog puts them:
+        // each once, a newcomer an attacker with stamina who rides no other dino.
+        static JsonData changeEquipPeopleIds(Call c)
+        {
+            Member m = c.member();
+            DinoStore s = new DinoStore(c, m);
+            JsonData dino = s.dino(c.request.Int("dinoId"));
+            int[] ids = c.request.IntArray("equipPeopleIds", new int[0]);
+            int[] old = DinoStore.ints(dino["equipPeopleIds"]);
+            if (ids.Length != 2) throw new ApiError(DinoStore.checkDataFailed, "two rider slots");
+            for (int i = 0; i < ids.Length; i++)
+            {
+                if (ids[i] <= 0) continue;
+                if (Array.IndexOf(ids, ids[i]) != i) throw new ApiError(DinoStore.checkDataFailed, "villager " + ids[i] + " rides twice");
+                if (Array.IndexOf(old, ids[i]) >= 0) continue;
+                JsonData p = findPerson(m.tribe, ids[i]);
+                JsonData profession = row(c, "staticProfession", "id", p.Int("profession"));
+                bool riding = false;
+                foreach (JsonData other in m.tribe["dinos"]) riding |= other != dino && DinoStore.contains(other["equipPeopleIds"], ids[i]);
+                if (profession == null || profession.Int("classId") != attackerClass || p.Int("stamina") <= 0 || riding)
+                    throw new ApiError(DinoStore.checkDataFailed, "villager " + ids[i] + " cannot ride this dino");
+            }
+            dino["equipPeopleIds"] = JsonMapper.ToObject(JsonMapper.ToJson(ids));
+            return DinoStore.empty();
+        }
+
+        // The battle item slots (-1 empty, -2 locked) as BattleItemSelectDialog leaves them: an item
+        // put in comes out of the backpack, one taken out goes back; no two of a kind (five ids a kind).
+        static JsonData changeBattleItem(Call c)
+        {
+            Member m = c.member();
+            DinoStore s = new DinoStore(c, m);
+            JsonData dino = s.dino(c.request.Int("dinoId"));
+            int[] items = c.request.IntArray("battleItems", new int[0]);
+            int[] old = DinoStore.ints(dino["battleItems"]);
+            if (items.Length != old.Length) throw new ApiError(DinoStore.checkDataFailed, "wrong number of battle item slots");
+            List<int> gone = new List<int>(), added = new List<int>();
+            foreach (int x in old) if (x >= 0) gone.Add(x);
+            for (int i = 0; i < items.Length; i++)
+            {
+                if ((old[i] == -2) != (items[i] == -2)) throw new ApiError(DinoStore.checkDataFailed, "battle item slot " + i + " is locked");
+                if (items[i] < 0) continue;
+                for (int j = 0; j < i; j++)
+                {
+                    if (items[j] >= 0 && items[j] / 5 == items[i] / 5) throw new ApiError(DinoStore.checkDataFailed, "two battle items of a kind");
+                }
+                if (!gone.Remove(items[i])) added.Add(items[i]);
+            }
+            foreach (int x in added)
+            {
+                if (x <= 3003 || x >= 3510 || s.owned(x) < 1) throw new ApiError(DinoStore.checkDataFailed, "no battle item " + x);
+            }
+            foreach (int x in added) s.take(x, 1);
+            foreach (int x in gone) m.give(x, 1);
+            dino["battleItems"] = JsonMapper.ToObject(JsonMapper.ToJson(items));
+            return DinoStore.empty();
+        }
+
+        // A species' pieces (item 1000 + species, dinoPiecesToDinoRate of them) become the dino,
+        // while the tribe has room for it (MenuDialogs' dino exchange).
+        static JsonData convertBlockDino(Call c)
+        {
+            Member m = c.member();
+            DinoStore s = new DinoStore(c, m);
+            int species = c.request.Int("dinoStaticId");
+            s.species(species);
+            if (m.tribe["dinos"].Count >= m.tribe.Int("dinoLimit")) throw new ApiError(DinoStore.checkDataFailed, "no room for another dino");
+            int pieces = s.misc("dinoPiecesToDinoRate", 0);
+            if (s.owned(DinoStore.dinoPieceBase + species) < pieces) throw new ApiError(DinoStore.checkDataFailed, "not enough pieces");
+            s.take(DinoStore.dinoPieceBase + species, pieces);
+            JsonData data = new JsonData();
+            data["dino"] = s.newDino(species);
+            return data;
+        }
+
+        static JsonData readDinoInfo(Call c)
+        {
+            Member m = c.member();
+            JsonData data = new JsonData();
+            data["dino"] = new DinoStore(c, m).dino(c.request.Int("dinoId"));
             return data;
         }
 
@@ -708,6 +795,8 @@ namespace GameServer
         // Item types: the five relics from 11; a dino of species n is the item 2000 + n.
         public const int firstRelic = 11;
         public const int dinoItemBase = 2000;
+        // Pieces of species n are the item 1000 + n.
+        public const int dinoPieceBase = 1000;
         public const int dinoZooHouse = 7;
         public const long marketHour = 3600000;
         public const int marketRefreshCost = 10;

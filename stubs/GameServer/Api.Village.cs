@@ -38,11 +38,20 @@ namespace GameServer
             h["TribalAction/moveHouse"] = moveHouse;
             h["TribalAction/fixHouse"] = fixHouse;
             h["TribalAction/upTribalLv"] = upTribalLv;
+            h["TribalAction/upTotem"] = upTotem;
+            h["TribalAction/changeDefendedAreaPeopleSequence"] = changeDefendedAreaPeopleSequence;
+            h["TribalAction/addHouseLiveArea"] = addHouseLiveArea;
+            h["TribalAction/speedUpCreateHouse"] = speedUpCreateHouse;
+            h["TribalAction/harvestDailyIncome"] = harvestDailyIncome;
+            h["TribalAction/harvestSp"] = harvestSp;
             h["TribalAction/harvestCoin"] = harvestCoin;
             h["TribalAction/startProduceResource"] = startProduceResource;
             h["TribalAction/harvestProduceResource"] = harvestProduceResource;
             h["TribalAction/produceEvoItem"] = produceEvoItem;
             h["TribalAction/harvestEvoItem"] = harvestEvoItem;
+            h["TribalAction/speedUpHarvestProduceResource"] = speedUpHarvestProduceResource;
+            h["TribalAction/speedUpHarvestEvoItem"] = speedUpHarvestEvoItem;
+            h["TribalAction/produceBattleItem"] = produceBattleItem;
             h["TribalAction/ReceiveGhostFires"] = receiveGhostFires;
             h["PeopleAction/readPeopleCandidate"] = readPeopleCandidate;
             h["PeopleAction/peopleSetHouse"] = peopleSetHouse;
@@ -51,6 +60,8 @@ namespace GameServer
             h["PeopleAction/peopleFullStamina"] = peopleFullStamina;
             h["PeopleAction/changePeopleEquipments"] = changePeopleEquipments;
             h["PeopleAction/updatePeopleNickname"] = updatePeopleNickname;
+            h["PeopleAction/deleteStaminaExhaustedPeople"] = deleteStaminaExhaustedPeople;
+            h["PeopleAction/giveUpPeopleKeeping"] = giveUpPeopleKeeping;
             h["TribalAction/startTribalEvent"] = startTribalEvent;
             h["TribalAction/endTribalEvent"] = endTribalEvent;
         }
@@ -83,7 +94,8 @@ namespace GameServer
             plot["photoID"] = 1;
             plot["livingAreaSize"] = 0;
             plot["peopleInHouse"] = State.array();
-            plot["defendedAreaPeopleSequence"] = State.array();
+            // TowerEditPage's five defender slots, empty.
+            plot["defendedAreaPeopleSequence"] = JsonMapper.ToObject("[-1,-1,-1,-1,-1]");
             // Soul slots: -2 locked until bought.
             plot["equipDinoIds"] = JsonMapper.ToObject("[-2,-2,-2]");
             plot["damaged"] = false;
@@ -232,6 +244,114 @@ namespace GameServer
             return obj();
         }
 
+        // The totem shows a species of the member's dino book, as ChangeTotemSkinPage offers them.
+        static JsonData upTotem(Call c)
+        {
+            Member m = c.member();
+            int totem = c.request["tribe"].Int("totem");
+            if (!new List<int>(m.dinoBook.IntArray()).Contains(totem)) throw new ApiError(checkDataFailed, "species " + totem + " is not in the dino book");
+            m.tribe["totem"] = totem;
+            return obj();
+        }
+
+        // A defence tower's defenders (-1 an empty slot): villagers living in it, each once, in the
+        // slots the tribe level opens (staticDefendedArea); the slots after them stay empty. Its
+        // coins so far are kept first, as SLGTower.changeProfitSpeed keeps them.
+        static JsonData changeDefendedAreaPeopleSequence(Call c)
+        {
+            Member m = c.member();
+            JsonData tribe = m.tribe;
+            JsonData house = findHouse(tribe, c.request["house"].Int("id"));
+            int[] sequence = c.request["house"].IntArray("defendedAreaPeopleSequence", new int[0]);
+            if (house.Bool("damaged")) throw new ApiError(houseIsDamaged, "the house is damaged");
+            int slots = 0, open = 0;
+            foreach (JsonData r in sheet(c, "staticDefendedArea"))
+            {
+                if (r.Int("type") != house.Int("type")) continue;
+                slots++;
+                if (tribe.Int("tribalLevel") >= r.Int("requiredTribalLv", 0)) open++;
+            }
+            if (sequence.Length > open) throw new ApiError(checkDataFailed, "the tower has " + open + " open slots");
+            List<int> living = new List<int>(house["peopleInHouse"].IntArray());
+            for (int i = 0; i < sequence.Length; i++)
+            {
+                if (sequence[i] > 0 && (Array.IndexOf(sequence, sequence[i]) != i || !living.Contains(sequence[i])))
+                    throw new ApiError(checkDataFailed, "villager " + sequence[i] + " cannot defend here");
+            }
+
+            foldProfit(c, tribe, house);
+            JsonData saved = State.array();
+            for (int i = 0; i < slots; i++) saved.Add(i < sequence.Length ? sequence[i] : -1);
+            house["defendedAreaPeopleSequence"] = saved;
+            return obj();
+        }
+
+        // Opens a house's next living slot (staticHouseLiveArea): from its tribe level for its soul
+        // gems, or its wood and stone when it asks none; before that level for its early price in
+        // soul gems, where it has one (the house dialogs' unlock slot).
+        static JsonData addHouseLiveArea(Call c)
+        {
+            Member m = c.member();
+            JsonData tribe = m.tribe;
+            JsonData house = findHouse(tribe, c.request.Int("houseId"));
+            JsonData next = null;
+            foreach (JsonData r in sheet(c, "staticHouseLiveArea"))
+            {
+                if (r.Int("type") == house.Int("type") && r.Int("slotID") == house.Int("livingAreaSize") + 1) next = r;
+            }
+            if (next == null) throw new ApiError(checkDataFailed, "no more living slots");
+            int soulGem = next.Int("requiredSoulgem", 0);
+            if (tribe.Int("tribalLevel") < next.Int("requiredTribalLv", 0))
+            {
+                soulGem = next.Int("earlyAccessRequiredSoulgem", -1);
+                if (soulGem < 0) throw new ApiError(checkDataFailed, "tribal level too low");
+            }
+            if (soulGem > 0) pay(tribe, "soulGem", soulGem);
+            else pay(tribe, "wood", next.Int("requiredWood", 0), "stone", next.Int("requiredStone", 0));
+            house["livingAreaSize"] = house.Int("livingAreaSize") + 1;
+            return obj();
+        }
+
+        // Finishes a tower being built for soul gems, one at least (SLGHouseManager.speedUpBuilding).
+        static JsonData speedUpCreateHouse(Call c)
+        {
+            Member m = c.member();
+            JsonData house = findHouse(m.tribe, c.request["house"].Int("id"));
+            if (house.Int("profitType") != profitConstructing) throw new ApiError(checkDataFailed, "not being built");
+            paySpeedUp(m.tribe, c.request.Int("soulGem"), house.Long("profitStartTime"), 1);
+            house["profitType"] = profitCoin;
+            house["profitStartTime"] = now;
+            house["profit"] = 0;
+            gainExp(c, m.tribe, expCreateHouse);
+            return obj();
+        }
+
+        // A House of Chiefs member's soul gems of the day (dailyIncomeSoulgem), once (FortuneSculpture).
+        static JsonData harvestDailyIncome(Call c)
+        {
+            Member m = c.member();
+            JsonData tribe = m.tribe;
+            if (!tribe.ContainsKey("plusInfo")) tribe["plusInfo"] = obj();
+            if (!tribe.Bool("plus", false) || tribe["plusInfo"].Bool("isReceived", false)) throw new ApiError(checkDataFailed, "no daily income to collect");
+            tribe["soulGem"] = tribe.Int("soulGem") + sheet(c, "staticMisc").Int("dailyIncomeSoulgem", 0);
+            tribe["plusInfo"]["isReceived"] = true;
+            return obj();
+        }
+
+        // The summon points that rank battles earned (profitSp), raised by the guild's summon point
+        // skill, all at once (RankStatusPage); a claim above them is refused.
+        static JsonData harvestSp(Call c)
+        {
+            Member m = c.member();
+            JsonData tribe = m.tribe;
+            int claimed = c.request.Int("harvestSp");
+            int earned = (int)Math.Floor(tribe.Int("profitSp", 0) * (guildEffect(c, m, GuildSkillList.SummonPoint) + 1f));
+            if (claimed < 0 || claimed > earned) throw new ApiError(checkDataFailed, "the tribe earned " + earned + " summon points");
+            tribe["summonPoint"] = tribe.Int("summonPoint") + claimed;
+            tribe["profitSp"] = 0;
+            return obj();
+        }
+
         // ---- Production ----
 
         // The coins a tower holds, as SLGTower counts them; a claim above them is refused, as the
@@ -358,6 +478,58 @@ namespace GameServer
             return obj();
         }
 
+        // Ends a produce slot's work at once (its start 0, as the game sets it) for soul gems.
+        static JsonData speedUpHarvestProduceResource(Call c)
+        {
+            Member m = c.member();
+            int produceId = c.request.Int("produceId");
+            JsonData setting = row(c, "staticProduceResource", "produceId", produceId);
+            JsonData work = null;
+            foreach (JsonData w in m.tribe["produceResource"]) if (w.Int("produceId") == produceId) work = w;
+            if (setting == null || work == null) throw new ApiError(checkDataFailed, "nothing produced in " + produceId);
+            paySpeedUp(m.tribe, c.request.Int("soulGem"), work.Long("startProduceTime") + setting.Long("produceTime"), 0);
+            work["startProduceTime"] = 0L;
+            return obj();
+        }
+
+        // Ends an evolution item's making at once for soul gems; the item is given.
+        static JsonData speedUpHarvestEvoItem(Call c)
+        {
+            Member m = c.member();
+            int id = c.request.Int("evoItemId");
+            JsonData setting = row(c, "staticEvoItem", "id", id);
+            JsonData info = findEvoItem(m.tribe, id);
+            if (setting == null || !info.Bool("producting")) throw new ApiError(checkDataFailed, "nothing produced");
+            paySpeedUp(m.tribe, c.request.Int("soulGem"), info.Long("startTime") + setting.Long("productTime"), 0);
+            info["producting"] = false;
+            m.give(id, setting.Int("amountPerProduction"));
+            return obj();
+        }
+
+        // A learnt formula (staticFormula) makes its battle item of one of each ingredient in the
+        // backpack (ManufacturePage).
+        static JsonData produceBattleItem(Call c)
+        {
+            Member m = c.member();
+            DinoStore s = new DinoStore(c, m);
+            int id = c.request.Int("formulaId");
+            JsonData formula = row(c, "staticFormula", "id", id);
+            if (formula == null || !new List<int>(m.formulas.IntArray()).Contains(id)) throw new ApiError(checkDataFailed, "formula " + id + " is not learnt");
+            int[] ingredients = formula.IntArray("ingredients", new int[0]);
+            foreach (int i in ingredients)
+            {
+                if (s.owned(i) < Array.FindAll(ingredients, x => x == i).Length) throw new ApiError(checkDataFailed, "not enough of item " + i);
+            }
+            foreach (int i in ingredients) s.take(i, 1);
+            m.give(formula.Int("itemId1"), formula.Int("amount1"));
+
+            JsonData data = new JsonData();
+            data["item"] = new JsonData();
+            data["item"]["type"] = formula.Int("itemId1");
+            data["item"]["amount"] = formula.Int("amount1");
+            return data;
+        }
+
         // The fires left by battles the member defended (the first of each is the big one): 10
         // experience a small fire, a summon point for ten.
         static JsonData receiveGhostFires(Call c)
@@ -461,21 +633,38 @@ namespace GameServer
             return obj();
         }
 
-        // Banishes a villager: out of its house and its dino's riders.
+        // Banishes a villager.
         static JsonData peopleDel(Call c)
         {
             Member m = c.member();
+            banish(c, m.tribe, findPerson(m.tribe, c.request["people"].Int("id")).Int("id"));
+            return obj();
+        }
+
+        // Villagers exhausted for longer than peopleStaminaExhaustedKeepTime and not in the healing
+        // shrine leave the tribe (SLGtribalManager.banishAllDeadVillagers).
+        static JsonData deleteStaminaExhaustedPeople(Call c)
+        {
+            Member m = c.member();
             JsonData tribe = m.tribe;
-            JsonData p = findPerson(tribe, c.request["people"].Int("id"));
-            int id = p.Int("id");
-            JsonData source = houseOf(tribe, id);
-            if (source != null) leaveHouse(c, tribe, source, id);
-            foreach (JsonData dino in tribe["dinos"])
+            long keep = sheet(c, "staticMisc").Long("peopleStaminaExhaustedKeepTime", 0);
+            int[] ids = c.request.IntArray("peopleIds", new int[0]);
+            foreach (int id in ids)
             {
-                if (!dino.ContainsKey("equipPeopleIds")) continue;
-                for (int i = 0; i < dino["equipPeopleIds"].Count; i++) if (num(dino["equipPeopleIds"][i]) == id) dino["equipPeopleIds"][i] = -1;
+                JsonData p = findPerson(tribe, id);
+                bool healing = false;
+                foreach (JsonData w in tribe["produceResource"]) healing |= TribalInfoObject.isInHealingShrine(w.Int("produceId")) && w.Int("peopleId") == id;
+                if (p.Int("stamina") > 0 || now - p.Long("staminaUpdateTime") <= keep || healing) throw new ApiError(checkDataFailed, "villager " + id + " is not exhausted");
             }
-            removeWhere(tribe["people"], x => x.Int("id") == id);
+            foreach (int id in ids) banish(c, tribe, id);
+            return obj();
+        }
+
+        // The villager on offer (readPeopleCandidate) is given up.
+        static JsonData giveUpPeopleKeeping(Call c)
+        {
+            Member m = c.member();
+            if (!candidates.Remove(m)) throw new ApiError(checkDataFailed, "no villager on offer");
             return obj();
         }
 
@@ -704,6 +893,26 @@ namespace GameServer
             else throw new ApiError(checkDataFailed, "pay with coins or soul gems");
         }
 
+        // A speed-up's soul gems as the game reckoned them, no fewer than the time left until end
+        // costs now (DatabaseManager.speedUpSoulGemRate), nor than least.
+        static void paySpeedUp(JsonData tribe, int soulGem, long end, int least)
+        {
+            int price = Math.Max(least, DatabaseManager.speedUpSoulGemRate(TimeSpan.FromMilliseconds(Math.Max(0, end - now))));
+            if (soulGem < price) throw new ApiError(checkDataFailed, "the speed-up costs " + price + " soul gems");
+            pay(tribe, "soulGem", soulGem);
+        }
+
+        // GuildStaticSkillInfoObject.getGuildStaticSkillInfo: the effect of the member's guild's
+        // level in the skill; none without a guild.
+        static float guildEffect(Call c, Member m, GuildSkillList skill)
+        {
+            Social.Band band = Social.bandOf(c.state, m);
+            if (band == null) return 0;
+            List<GuildStaticSkillInfoObject> levels = new GuildStaticInfoObject(sheet(c, "staticBandInfo")).skillInfo[(int)skill];
+            int level = band.skillLevel[(int)skill];
+            return level < levels.Count && levels[level] != null ? levels[level].effect : 0;
+        }
+
         static void gainExp(Call c, JsonData tribe, int eventType)
         {
             JsonData exp = row(c, "staticEventExp", "id", eventType);
@@ -718,6 +927,19 @@ namespace GameServer
             JsonData profession = row(c, "staticProfession", "id", p.Int("profession"));
             if (house.Int("profitType") == profitConstructing || house["peopleInHouse"].Count >= house.Int("livingAreaSize")
                 || profession == null || profession.Int("houseType") != house.Int("type")) throw new ApiError(checkDataFailed, "the house does not take this villager");
+        }
+
+        // A villager leaves the tribe: out of its house and its dino's riders.
+        static void banish(Call c, JsonData tribe, int id)
+        {
+            JsonData source = houseOf(tribe, id);
+            if (source != null) leaveHouse(c, tribe, source, id);
+            foreach (JsonData dino in tribe["dinos"])
+            {
+                if (!dino.ContainsKey("equipPeopleIds")) continue;
+                for (int i = 0; i < dino["equipPeopleIds"].Count; i++) if (num(dino["equipPeopleIds"][i]) == id) dino["equipPeopleIds"][i] = -1;
+            }
+            removeWhere(tribe["people"], x => x.Int("id") == id);
         }
 
         static void leaveHouse(Call c, JsonData tribe, JsonData house, int peopleId)

@@ -59,6 +59,24 @@ public class DinoStoreMissionTests
         Assert.Equal(dbm.tribeInfo.coin, server("coin"));
     }
 
+    // Dinosaurs: a species' pieces make the dino, as MenuDialogs' exchange asks; the pieces are
+    // used up and the species joins the book.
+    [Fact]
+    public void a_species_pieces_make_the_dino()
+    {
+        start();
+        DatabaseManager dbm = GameSession.dbm;
+        GameServer.Member member = GameSession.member;
+        member.give(1003, dbm.dinoPiecesToDinoRate);
+        DinoDynamicInfoObject created = null;
+
+        GameSession.run(dbm.createDinoByPieces(3, d => created = d));
+        Assert.Equal(3, created.staticDataID);
+        Assert.Equal(created.id, (int)member.tribe["dinos"][1]["id"]);
+        Assert.Equal(0, member.tribe["backpack"].Count);
+        Assert.Contains(3, member.dinoBook.IntArray());
+    }
+
     // Missions: a finished mission is claimed (gift on both sides, the next of its group in its
     // place); an unfinished one is not (MissionCenter.completeMission's own check).
     [Fact]

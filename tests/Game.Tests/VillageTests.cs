@@ -107,6 +107,42 @@ public class VillageTests
         Assert.Equal((int)built["photoID"], upgraded.photoID);
     }
 
+    // A tower's defenders as TowerEditPage.dataWriteback saves them: only the slots the tribe
+    // level opens are sent, and the server keeps the others empty.
+    [Fact]
+    public void a_towers_defenders_are_saved()
+    {
+        Village.start();
+        Tower tower = Village.houseManager.getHouseByPositionID(1);
+        tower.peopleInHouse.Add(1);
+        serverHouse(tower.id)["peopleInHouse"].Add(1);
+        tower.defendedAreaPeopleSequence.Clear();
+        tower.defendedAreaPeopleSequence.AddRange(new[] { 1, -1, -1, -1, -1 });
+
+        ResponseType response = null;
+        GameSession.run(dbm.changeDefendedAreaPeopleSequence(tower, x => response = x));
+        Assert.True(response.isSuccess);
+        Assert.Equal(new[] { 1, -1, -1, -1, -1 }, serverHouse(tower.id)["defendedAreaPeopleSequence"].IntArray());
+    }
+
+    // A tower's next living slot, below its tribe level, opened for its early price in soul gems
+    // as the tower edit dialog's unlock slot opens it.
+    [Fact]
+    public void a_house_slot_is_opened_early_for_soul_gems()
+    {
+        Village.start();
+        Tower tower = Village.houseManager.getHouseByPositionID(1);
+        LivingAreaRequirement next = dbm.livingAreaRequirements[(HouseType)tower.type][tower.dynamicData.livingAreaSize + 1];
+        Assert.True(dbm.tribeInfo.tribalLevel < next.requiredTribalLv);
+
+        GameSession.run(dbm.addHouseLiveArea(tower.id));
+        dbm.tribeInfo.soulGem -= next.earlyAccessRequiredSoulgem;
+        tower.dynamicData.livingAreaSize++;
+        settle();
+        Assert.Equal(tower.dynamicData.livingAreaSize, (int)serverHouse(tower.id)["livingAreaSize"]);
+        Assert.Equal(dbm.tribeInfo.soulGem, (int)tribe["soulGem"]);
+    }
+
     [Fact]
     public void villager_arrives_is_housed_and_banished()
     {
@@ -205,6 +241,25 @@ public class VillageTests
         Assert.Equal(0, tribe["produceResource"].Count);
     }
 
+    // A produce slot finished at once for the soul gems of its time left
+    // (ProduceSlotDisplay.speedUpProduce), then harvested.
+    [Fact]
+    public void a_produce_slot_is_sped_up_for_soul_gems()
+    {
+        GameSession.start();
+        People hunter = dbm.tribeInfo.people.Find(p => p.profession == People.Profession.hunter);
+        GameSession.run(dbm.startProduceResource(111, hunter.id, (int)ResourceType.Coin));
+        int cost = DatabaseManager.speedUpSoulGemRate(System.TimeSpan.FromMilliseconds(dbm.produceSetting[111].produceTime));
+        int soulGem = (int)tribe["soulGem"];
+
+        GameSession.run(dbm.speedUpProduceResource(111, cost));
+        Assert.Equal(soulGem - cost, (int)tribe["soulGem"]);
+        ItemInfoObject meat = null;
+        GameSession.run(dbm.harvestProduceResource(111, x => { }, y => meat = y, z => { }));
+        Assert.Equal((int)DatabaseManager.ItemType.meat, meat.type);
+        Assert.Equal(0, tribe["produceResource"].Count);
+    }
+
     [Fact]
     public void tribe_levels_up_only_with_the_experience_for_it()
     {
@@ -218,6 +273,21 @@ public class VillageTests
         GameSession.run(dbm.upTribalLv());
         Assert.Equal(2, (int)tribe["tribalLevel"]);
         Assert.Equal(5, (int)tribe["tribalExp"]);
+    }
+
+    // The totem takes the look of a species in the dino book (ChangeTotemSkinPage.setSelected).
+    [Fact]
+    public void the_totem_takes_a_species_of_the_dino_book()
+    {
+        GameSession.start();
+        GameSession.member.dinoBook.Add(3);
+        GameSession.run(dbm.readDinoBook());
+        Assert.True(dbm.dinoBookList[3]);
+
+        dbm.tribeInfo.photoID_Totem = 3;
+        GameSession.run(dbm.upTotem());
+        settle();
+        Assert.Equal(3, (int)tribe["totem"]);
     }
 
     [Fact]
