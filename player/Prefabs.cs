@@ -216,7 +216,7 @@ namespace Player
         };
 
         // The system dialogs every scene can show (SystemDialog): the camera filter behind them,
-        // the connecting splash, the confirm and the yes/no dialogs.
+        // the connecting splash and each dialog with the parts its code looks up.
         public static void systemDialogs()
         {
             Resources.registerPrefab("Camera/CameraFilter", () =>
@@ -248,15 +248,139 @@ namespace Player
                 d.okBtn = button("OkButton", go.transform);
                 return go;
             });
-            Resources.registerPrefab("UI/SystemDialog/YesNoDialog", () =>
+            // The text and the yes and no buttons (the input dialog adds its input box and count).
+            foreach (string name in new[] { "YesNoDialog", "StoreLevelUpDialog", "InputDialog" })
             {
-                GameObject go = Engine.createPrefab("YesNoDialog");
-                Build.textEx("Label", go.transform);
-                button("YesButton", go.transform);
-                button("NoButton", go.transform);
-                go.AddComponent<YesNoDialog>();
+                Resources.registerPrefab("UI/SystemDialog/" + name, () =>
+                {
+                    GameObject go = Engine.createPrefab(name);
+                    Build.textEx("Label", go.transform);
+                    button("YesButton", go.transform);
+                    button("NoButton", go.transform);
+                    if (name == "InputDialog")
+                    {
+                        Build.label("Length", go.transform, 2f, -0.5f);
+                        GameObject box = Build.touchable<UIIcon>("InputBox", go.transform, 0f, 0f, 4f, 0.6f).gameObject;
+                        Build.textEx("Content", box.transform);
+                        Build.art(Build.obj("Cursor", box.transform), 0.05f, 0.5f);
+                        box.AddComponent<UIInputBox>();
+                    }
+                    go.AddComponent(Type.GetType(name + ", Game"));
+                    return go;
+                });
+            }
+            Resources.registerPrefab("UI/SystemDialog/ConfirmSpendSoulgemDialog", () =>
+            {
+                GameObject go = Engine.createPrefab("ConfirmSpendSoulgemDialog");
+                ConfirmSpendSoulgemDialog d = go.AddComponent<ConfirmSpendSoulgemDialog>();
+                d.label = Build.textEx("Label", go.transform);
+                d.cost = Build.label("Cost", go.transform);
+                d.yesBtn = button("YesButton", go.transform);
+                d.noBtn = button("NoButton", go.transform);
+                d.hintBoard = Build.icon<UIIcon>("HintBoard", go.transform);
+                d.hintLabel = Build.textEx("Label", d.hintBoard.transform);
                 return go;
             });
+            // A new one for each announcement: its glow spins and confetti falls from its anchors.
+            Resources.registerPrefab("UI/SystemDialog/AnnounceDialog", () =>
+            {
+                GameObject go = Engine.createPrefab("AnnounceDialog");
+                AnnounceDialog d = go.AddComponent<AnnounceDialog>();
+                d.label = Build.textEx("Label", go.transform);
+                d.okBtn = button("OkButton", go.transform);
+                d.glow = Build.art(Build.obj("Glow", go.transform), 4f, 4f).transform;
+                d.confettiAnchors = new[] { Build.obj("ConfettiLeft", go.transform, -3f, 3f).transform, Build.obj("ConfettiRight", go.transform, 3f, 3f).transform };
+                d.confettiPrefab = Engine.createPrefab("Confetti").transform;
+                return go;
+            });
+            Resources.registerPrefab("UI/SystemDialog/TextInfoDialog", () =>
+            {
+                GameObject go = Engine.createPrefab("TextInfoDialog");
+                TextInfoDialog d = go.AddComponent<TextInfoDialog>();
+                d.scrollField = scrollField("ScrollField", go.transform, 8f, 4f);
+                d.textField = Build.textEx("Text", d.scrollField.scrollContent.transform);
+                d.closeBtn = Build.touchable<UIIcon>("CloseButton", go.transform, 4f, 2f, 0.6f, 0.6f).GetComponent<UIEventListener>();
+                return go;
+            });
+            // The tribe's new level: its number, glow and arrow, the list of what it unlocks, the
+            // confirm button and the filter that keeps touches from the village behind.
+            Resources.registerPrefab("UI/SystemDialog/TribeLevelUpDialog", () =>
+            {
+                GameObject go = Engine.createPrefab("TribeLevelUpDialog");
+                TribeLevelUpDialog d = go.AddComponent<TribeLevelUpDialog>();
+                d.scrollAdder = scrollField("UnlockList", go.transform, 6f, 3f).gameObject.AddComponent<LevelUpDialogScrollAdder>();
+                d.scrollAdder.levelUnlockPrefab = unlockRow().transform;
+                Build.obj("LevelLabel", go.transform).AddComponent<ImageFloatText>();
+                Build.art(Build.obj("LVupGlow", go.transform), 4f, 4f);
+                Build.obj("LevelUpArrow", go.transform).AddComponent<Animator>();
+                button("Confirm", go.transform);
+                d.filter = Build.obj("Filter", go.transform).AddComponent<BoxCollider2D>();
+                d.filter.gameObject.AddComponent<UIEventListener>();
+                return go;
+            });
+            // The weekly rank notice: a background, arrow and bar for each of its kinds (up, down,
+            // the week's result), the old and the new tier (plain and dissolving), the claw that
+            // slashes a lost tier, fireworks, the tier's name and the confirm button.
+            Resources.registerPrefab("UI/SystemDialog/RankLevelDialog", () =>
+            {
+                GameObject go = Engine.createPrefab("RankLevelDialog");
+                RankLevelDialog d = go.AddComponent<RankLevelDialog>();
+                d.anchor = Build.obj("Anchor", go.transform);
+                Func<string, GameObject> piece = n => Build.obj(n, d.anchor.transform);
+                Func<string, Transform, SpriteRenderer> art = (n, parent) => Build.art(Build.obj(n, parent), 2f, 2f);
+                d.bgObjs = new[] { piece("LevelUpBG"), piece("LevelDownBG"), piece("LevelUpdateBG") };
+                d.LevelUpAnchor = piece("LevelUpAnchor");
+                d.LevelUpArrowAnchor = piece("LevelUpArrowAnchor");
+                d.LVupBar = piece("LVupBar");
+                d.LVupGlowAnchor = piece("LVupGlowAnchor");
+                d.LevelDownAnchor = piece("LevelDownAnchor");
+                d.LevelDownArrowAnchor = piece("LevelDownArrowAnchor");
+                d.LVdownBar = piece("LVdownBar");
+                d.LevelUpdateAnchor = piece("LevelUpdateAnchor");
+                d.LVupdateBar = piece("LVupdateBar");
+                d.ClawAnchor = piece("ClawAnchor");
+                d.ClawDissolve = art("ClawDissolve", d.ClawAnchor.transform);
+                d.RankTierFromAnchor = piece("RankTierFromAnchor");
+                d.RankTierFroms = new[] { art("RankTierFrom", d.RankTierFromAnchor.transform), art("RankTierFromDissolve", d.RankTierFromAnchor.transform) };
+                d.RankTierToAnchor = piece("RankTierToAnchor");
+                d.RankTierTos = new[] { art("RankTierTo", d.RankTierToAnchor.transform), art("RankTierToDissolve", d.RankTierToAnchor.transform) };
+                d.UnrankTierTextAnchor = piece("UnrankTierTextAnchor");
+                d.UnrankTierText = Build.textEx("UnrankTierText", d.UnrankTierTextAnchor.transform);
+                d.UnrankTierBG = art("UnrankTierBG", d.UnrankTierTextAnchor.transform);
+                d.FireWorksParticle = piece("FireWorks").AddComponent<ParticleSystem>();
+                d.SlashParticle = piece("Slash").AddComponent<ParticleSystem>();
+                d.confirmBtn = button("ConfirmButton", d.anchor.transform);
+                d.comfirmLabel = d.confirmBtn.transform.Find("Label").GetComponent<TextMeshEx>();
+                // What dissolves (RankLevelDialog.setSpriteDissolve) has the dissolving material.
+                d.ClawDissolve.sharedMaterial = d.RankTierFroms[1].sharedMaterial = new Material(Shader.Find("Dissolve"));
+                d.tierNameLabelAnchor = piece("TierNameAnchor");
+                d.tierNameLabel = Build.textEx("TierName", d.tierNameLabelAnchor.transform);
+                d.tierSprites = (Sprite[])make(typeof(Sprite[]), "tier", go, 0);
+                return go;
+            });
+        }
+
+        // A scroll field of w by h with its content.
+        static UIScrollField scrollField(string name, Transform parent, float w, float h)
+        {
+            UIScrollField f = Build.touchable<UIScrollField>(name, parent, 0f, 0f, w, h);
+            f.width = w;
+            f.height = h;
+            f.scrollContent = Build.obj("Content", f.transform).AddComponent<UIContent>();
+            return f;
+        }
+
+        // A row of the level-up dialog's list: the unlock's picture and text, and its sparkles.
+        static GameObject unlockRow()
+        {
+            GameObject row = Engine.createPrefab("LevelUpUnlockDisplay");
+            Build.art(row, 6f, 1f);
+            LevelUpUnlockDisplay d = row.AddComponent<LevelUpUnlockDisplay>();
+            d.icon = Build.icon<UIIcon>("Icon", row.transform, -2.5f, 0f, 0.8f, 0.8f);
+            d.unlockDes = Build.label("Description", row.transform);
+            d.spfx = Build.obj("Spfx", row.transform).transform;
+            Build.obj("Sparkle", d.spfx).AddComponent<ParticleSystem>();
+            return row;
         }
 
         // A dialog's button with its label.

@@ -1,7 +1,9 @@
 // The start: does the engine's part (screen, scenes, frame loop, a finger) and runs the game from
 // its first scene, "Logo", until the village ("SLG") is reached or maxFrames pass. Prints each
 // scene change; the game's log goes to the console as it logs. Starts the game server stand-in in
-// process unless GAME_SERVER_URL names one. Exit code 0 when the village was reached.
+// process unless GAME_SERVER_URL names one. In the village it runs until the chat has had its
+// first try (SLGgameManager arms ChatRoom's timer for 17 s) and says whether it connected.
+// Exit code 0 when the village was reached.
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -13,8 +15,9 @@ namespace Player
     public static class Program
     {
         const int maxFrames = 3000;
-        // Frames the village runs before the program ends.
-        const int villageFrames = 150;
+        // Frames the village runs before the program ends: 20 s of game time, past the chat's
+        // first connect at 17 s.
+        const int villageFrames = 600;
 
         // The phone: its screen (landscape), its side of the sign-in, and the game's scenes.
         public static void setUp()
@@ -61,6 +64,11 @@ namespace Player
             }
             Console.WriteLine("player: " + (villageFrame > 0 ? "reached the village and ran " + (frames - villageFrame) + " frames there" : "did not reach the village")
                 + " in " + clock.Elapsed.TotalSeconds.ToString("0.0") + " s; " + Engine.scriptExceptions.Count + " script exceptions");
+            if (villageFrame > 0)
+            {
+                ChatRoom chat = DatabaseManager.getRuntime().chatRoom;
+                Console.WriteLine("player: chat " + (chat.isConnected ? "connected to " : "did not connect to ") + chat.server + ":" + chat.port);
+            }
             Engine.quit();
             return villageFrame > 0 ? 0 : 1;
         }

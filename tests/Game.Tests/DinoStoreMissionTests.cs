@@ -466,7 +466,7 @@ static class DinoScene
 }
 
 // The store's prefabs as the SLG scene loads them: the store dialog with its tabs and its pages
-// (soul gems, coins), the reward dialog, and the system dialogs the pages ask with.
+// (soul gems, coins) and the reward dialog; the pages ask with the player's system dialogs.
 static class StoreScene
 {
     public static SoulStoneExchangeDisplay coinPack(string itemId)
@@ -486,18 +486,6 @@ static class StoreScene
             StoreDialogs dialogs = go.AddComponent<StoreDialogs>();
             dialogs.storeDialog = storeDialog(go.transform);
             dialogs.storePromotionRewardInfoDialog = rewardDialog(go.transform);
-            return go;
-        });
-        Resources.registerPrefab("UI/SystemDialog/ConfirmSpendSoulgemDialog", () =>
-        {
-            GameObject go = Engine.createPrefab("ConfirmSpendSoulgemDialog");
-            ConfirmSpendSoulgemDialog d = go.AddComponent<ConfirmSpendSoulgemDialog>();
-            d.label = Build.textEx("Label", go.transform);
-            d.cost = Build.label("Cost", go.transform);
-            d.yesBtn = Prefabs.button("YesButton", go.transform);
-            d.noBtn = Prefabs.button("NoButton", go.transform);
-            d.hintBoard = Build.icon<UIIcon>("HintBoard", go.transform);
-            d.hintLabel = Build.textEx("Label", d.hintBoard.transform);
             return go;
         });
     }

@@ -220,6 +220,33 @@ public class VillageTests
         Assert.Equal(5, (int)tribe["tribalExp"]);
     }
 
+    // In the village: a tribe just short of the next level buys a plot at the expansion sign, whose
+    // experience (on both sides) completes it; the village levels the tribe up and shows the
+    // level-up dialog, and once that is confirmed the tribe can level up again.
+    [Fact]
+    public void tribe_levels_up_in_the_village_with_its_dialog_and_again_after_it()
+    {
+        Village.start();
+        SLGgameManager game = SLGgameManager.getRuntime();
+        int plotExp = dbm.eventExp[(int)DatabaseManager.EventType.createSpace];
+        for (int level = 2; level <= 3; level++)
+        {
+            dbm.tribeInfo.tribalExp = dbm.expLimit[level] - plotExp;
+            tribe["tribalExp"] = dbm.expLimit[level] - plotExp;
+            Village.houseManager.expandSign.expand(null);
+            answerYes();
+            TribeLevelUpDialog dialog = null;
+            GameSession.runUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<TribeLevelUpDialog>()) != null && !dialog.isHiding());
+            Assert.Equal(level, dbm.tribeInfo.tribalLevel);
+            Assert.Equal(level, (int)tribe["tribalLevel"]);
+            Assert.Equal(0, (int)tribe["tribalExp"]);
+            // Tapped until it closes: taps during its animations don't count.
+            UIEventListener confirm = dialog.transform.Find("Confirm").GetComponent<UIEventListener>();
+            GameSession.runUntil(() => { confirm.OnTap(); return dialog.isHiding(); });
+            GameSession.runUntil(() => !game.isLeveling);
+        }
+    }
+
     [Fact]
     public void towers_swap_plots_only_among_their_own_and_repairs_cost_wood_stone_and_stamina()
     {
