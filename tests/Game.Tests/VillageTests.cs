@@ -389,13 +389,7 @@ public class VillageTests
     [Fact]
     public void a_tribe_at_level_15_lives_in_its_village()
     {
-        // This week's rank result already seen (the member's own record), so no rank dialog comes.
-        Village.start(m =>
-        {
-            m.tribe["tribalLevel"] = 15;
-            dbm.rankLevelLatestTier = 0;
-            dbm.rankLevelNextUpdateTime = long.MaxValue;
-        });
+        Village.start(m => m.tribe["tribalLevel"] = 15);
         int end = Time.frameCount + 100;
         GameSession.runUntil(() => Time.frameCount > end);
         // More zoos than the one the tribe has: the sign offers the next, no level asked.
