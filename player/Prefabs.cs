@@ -346,6 +346,15 @@ namespace Player
             part<BuildZooSign>("Houses/Enter/BuildZooSign", ".:HouseBumper", "resourcePanel/HaveRes/HaveResText:TextMeshEx", "resourcePanel/NeedRes/NeedResText:TextMeshEx");
             part<Backdoor>("DinoZoos/Backdoor");
             part<NationWarTower>("NationWar/NationWarTower", ".:HouseBumper");
+            // A dino in its skin (the server's bundle "dino/dinoskin_<id>" for each skin of staticDinoSkin):
+            // its skeleton on a mesh, its HP and HP bar.
+            foreach (LitJson.JsonData skin in LitJson.JsonMapper.ToObject(Resources.Load<TextAsset>("StaticData/staticDinoSkin").text))
+                part<Dino>("DinoSkin_" + skin["id"], d => d.gameObject.AddComponent<MeshRenderer>(), "-", ".:MeshFilter", ".:SkeletonFixedAnimation", ".:HPController", "HPBar:HealthBar");
+            // What a raid leaves (SLGtribalManager.createGhostFire): the big ghost fire with the
+            // raider's picture, the small ones, and the scorched ground and burning houses.
+            part<SLGBigGhostFire>("Tribe/BigGhostfire", "-", "Ghostfire:SkeletonAnimation", "AttackerNameBG:SpriteRenderer", "AttackerNameBG/FBImage:SpriteRenderer");
+            part<SLGghostfire>("Tribe/Ghostfire", "Ghostfire:SkeletonAnimation");
+            foreach (string scorch in new[] { "Dirt01", "Dirt02", "Dirt03", "Dirt04", "Shit", "VillageFire01", "VillageFire02", "VillageFire03" }) part<SLGfireAndDirt>("Tribe/" + scorch);
             // The village's animals and walkers.
             part<Sandwichman>("Tribe/Sandwichman", "Sandwichman:SkeletonAnimation");
             part<Dog>("Tribe/Dog", ".:PetWalker", "Dog:SkeletonAnimation");

@@ -464,7 +464,11 @@ namespace GameServer
             int rank = rankMode(mode) ? (won ? get(offer, "atkWinRank") : -get(offer, "atkLoseRank")) : 0;
             add(m.tribe, "coin", coin);
             add(d.tribe, "coin", -coin);
-            if (won) add(m.tribe, "tribalExp", get(offer, "atkWinExp"));
+            if (won)
+            {
+                add(m.tribe, "tribalExp", get(offer, "atkWinExp"));
+                Social.addBattleExp(c.state, m, get(offer, "atkWinExp"));
+            }
             int atkRank = get(m.tribe, "rank"), defRank = get(d.tribe, "rank");
             m.tribe["rank"] = Math.Max(0, atkRank + rank);
             d.tribe["rank"] = Math.Max(0, defRank - rank);
@@ -541,10 +545,21 @@ namespace GameServer
                 log["opnBandName"] = o.bandName;
                 log["revengeCost"] = side == d ? misc(c, rank ? "pvpRankRefightCost" : "pvpRaidRefightCost") : -1;
                 log["canTryAgain"] = side == a && normal && get(record, "result") != 1;
-                log["ghostFires"] = State.array();
+                log["ghostFires"] = side == d ? ghostFires(record) : State.array();
                 log["replay"] = record.ContainsKey("pvpprocess") && JsonToValue.String(record, "pvpprocess").Length > 0;
                 (rank ? side.rankLogs : side.raidLogs).Add(log);
             }
+            // The defence report (Mailbox.defenceReports) names the battle's log.
+            Social.sendMail(c.state, d, a, Mailbox.MailType.defenceReport, string.Empty, get(record, "id").ToString());
+        }
+
+        // The ghost fires that the attacker's recording placed in the defender's village
+        // (SaveGamePlay's "GhostFires": the big fire's spot, then the small ones).
+        static JsonData ghostFires(JsonData record)
+        {
+            string process = JsonToValue.String(record, "pvpprocess", string.Empty);
+            JsonData recording = process.Length > 0 ? JsonMapper.ToObject(process) : null;
+            return recording != null && recording.ContainsKey("GhostFires") ? JsonMapper.ToObject((string)recording["GhostFires"]) : State.array();
         }
 
         static JsonData ownLog(Member m, int id)
@@ -747,7 +762,11 @@ namespace GameServer
                 done[stageId - 1] = Math.Max(done[stageId - 1], Math.Max(1, JsonToValue.Int(set, "star", 1)));
                 foreach (string key in new[] { "firstGifts", "passGifts" })
                 {
-                    foreach (JsonData g in m.battle["stage"][key]) give(m, get(g, "type"), get(g, "amount"));
+                    foreach (JsonData g in m.battle["stage"][key])
+                    {
+                        give(m, get(g, "type"), get(g, "amount"));
+                        if (get(g, "type") == (int)DatabaseManager.ItemType.exp) Social.addBattleExp(c.state, m, get(g, "amount"));
+                    }
                 }
             }
             else

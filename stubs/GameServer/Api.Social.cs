@@ -90,6 +90,8 @@ namespace GameServer
             // Altar devotes: per member and per devote item (sn), how many dinos.
             public readonly Dictionary<long, Dictionary<int, int>> altarMembers = new Dictionary<long, Dictionary<int, int>>();
             public readonly Dictionary<int, int> altarBand = new Dictionary<int, int>();
+            // The end of the altar round those devotes are for (staticAltarDevote's endTime).
+            public long altarEnd;
 
             public BandMember find(long memberId) { return members.Find(x => x.memberId == memberId); }
 
@@ -550,7 +552,49 @@ namespace GameServer
             return data;
         }
 
+        // The exp a member's battle gives goes to its guild too, as the member's battle devote; the
+        // guild levels up as staticUpBandRequireLv asks (requireExp -1: the top level).
+        public static void addBattleExp(State s, Member m, int exp)
+        {
+            Band b = bandOf(s, m);
+            if (b == null) return;
+            BandMember bm = b.find(m.id);
+            bm.battleExpDevote += exp;
+            bm.battleExpDevoteTotal += exp;
+            b.exp += exp;
+            foreach (JsonData row in sheet(s, "staticUpBandRequireLv"))
+            {
+                int need = (int)row["requireExp"];
+                if ((int)row["lv"] != b.level || need < 0 || b.exp < need) continue;
+                b.exp -= need;
+                b.level++;
+            }
+        }
+
         // ---- Altar ----
+
+        // Once the round is over, each member who devoted to a gift's items (staticAltarDevoteGifts'
+        // devoteIds) is given its gifts to claim (readNeverReceiveDevoteGifts), and the guild's
+        // altar starts the next round empty.
+        static void settleAltar(State s, Band b)
+        {
+            if (b == null || b.altarBand.Count == 0 || Api.now < b.altarEnd) return;
+            foreach (JsonData gift in sheet(s, "staticAltarDevote")["staticAltarDevoteGifts"])
+            {
+                string id = gift["id"].ToString();
+                foreach (KeyValuePair<long, Dictionary<int, int>> devoted in b.altarMembers)
+                {
+                    bool earned = false;
+                    foreach (JsonData sn in gift["devoteIds"]) earned |= devoted.Value.ContainsKey((int)sn);
+                    if (!earned) continue;
+                    JsonData gifts = side(s.find(devoted.Key)).devoteGifts;
+                    if (!gifts.ContainsKey(id)) gifts[id] = State.array();
+                    foreach (JsonData item in gift["gifts"]) gifts[id].Add(copy(item));
+                }
+            }
+            b.altarMembers.Clear();
+            b.altarBand.Clear();
+        }
 
         static JsonData altarRecords(Band b)
         {
@@ -585,7 +629,9 @@ namespace GameServer
         public static JsonData readAltarDevoteRecord(Call c)
         {
             Member m = c.member();
-            return altarRecords(bandOf(c.state, m));
+            Band b = bandOf(c.state, m);
+            settleAltar(c.state, b);
+            return altarRecords(b);
         }
 
         // Gives a dino of the devote item's species to the guild's altar, up to the item's limit.
@@ -595,8 +641,11 @@ namespace GameServer
             Band b = myBand(c, m);
             int sn = JsonToValue.Int(c.request, "sn");
             int dinoId = JsonToValue.Int(c.request, "dinoId");
+            JsonData altar = sheet(c.state, "staticAltarDevote");
+            settleAltar(c.state, b);
+            if (b.altarBand.Count == 0) b.altarEnd = JsonToValue.Long(altar, "endTime");
             JsonData item = null;
-            foreach (JsonData row in sheet(c.state, "staticAltarDevote")["staticAltarDevoteItems"])
+            foreach (JsonData row in altar["staticAltarDevoteItems"])
             {
                 if ((int)row["sn"] == sn) item = row;
             }
@@ -682,6 +731,7 @@ namespace GameServer
         public static JsonData readNeverReceiveDevoteGifts(Call c)
         {
             Member m = c.member();
+            settleAltar(c.state, bandOf(c.state, m));
             JsonData data = new JsonData();
             data["gifts"] = side(m).devoteGifts;
             return data;

@@ -335,12 +335,17 @@ namespace GameServer
             return data;
         }
 
-        // No announcements run on this server.
+        // The announcements of data/activities.json, their pictures on the resource server.
         static JsonData readActivity(Call c)
         {
             c.member();
+            JsonData activities = c.state.readData("activities.json");
+            foreach (JsonData activity in activities)
+            {
+                activity["url"] = c.baseUrl + Server.resourcePath + (string)activity["url"];
+            }
             JsonData data = new JsonData();
-            data["activitys"] = State.array();
+            data["activitys"] = activities;
             return data;
         }
 

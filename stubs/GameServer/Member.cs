@@ -1,7 +1,10 @@
-// Stand-in for the game's server: the members it knows, each one's state kept in memory.
+// Stand-in for the game's server: the members it knows, each one's state kept in memory and, with
+// the PvP battles, in the members file of the data folder (GAME_DATA_DIR) between runs.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using LitJson;
 
 namespace GameServer
@@ -75,6 +78,34 @@ namespace GameServer
             return info;
         }
 
+        // The member as the members file keeps it: each field under its name.
+        public JsonData save()
+        {
+            JsonData json = new JsonData();
+            foreach (FieldInfo f in typeof(Member).GetFields())
+            {
+                object v = f.GetValue(this);
+                json[f.Name] = v == null || v is JsonData ? (JsonData)v : v is IList ? JsonMapper.ToObject(JsonMapper.ToJson(v)) : new JsonData(v);
+            }
+            return json;
+        }
+
+        public static Member load(JsonData json)
+        {
+            Member m = new Member();
+            foreach (FieldInfo f in typeof(Member).GetFields())
+            {
+                if (!json.ContainsKey(f.Name)) continue;
+                JsonData v = json[f.Name];
+                if (v == null || f.FieldType == typeof(JsonData)) f.SetValue(m, v);
+                else if (v.IsArray) f.SetValue(m, JsonMapper.ToObject(v.ToJson(), f.FieldType));
+                else f.SetValue(m, Convert.ChangeType(v.IsString ? (string)v : v.IsBoolean ? (bool)v : v.IsLong ? (long)v : (int)v, f.FieldType));
+            }
+            // The guilds are not kept (Api.Social.cs): the member comes back in none.
+            m.bandName = m.bandShortName = string.Empty;
+            return m;
+        }
+
         // Gives an item as the tribe holds it: the tribe's field of the item type's name (coin,
         // soulGem, wood, ...), else the backpack.
         public void give(int type, int amount)
@@ -108,12 +139,36 @@ namespace GameServer
         // Every PvP battle begun, its id its index + 1: both sides, the mode, the result, the replay.
         public readonly List<JsonData> battles = new List<JsonData>();
         readonly string dataDir;
+        // The members file: {"members": [...], "battles": [...]}.
+        readonly string membersFile;
         readonly Random random = new Random();
         long lastId;
 
-        public State(string dataDir)
+        // The members and battles of the members file, if there is one.
+        public State(string dataDir, string membersFile)
         {
             this.dataDir = dataDir;
+            this.membersFile = membersFile;
+            if (!File.Exists(membersFile)) return;
+            JsonData saved = JsonMapper.ToObject(File.ReadAllText(membersFile));
+            foreach (JsonData json in saved["members"])
+            {
+                Member m = Member.load(json);
+                members.Add(m.id, m);
+                if (m.token != null) byToken.Add(m.token, m);
+                lastId = Math.Max(lastId, m.id);
+            }
+            foreach (JsonData battle in saved["battles"]) battles.Add(battle);
+        }
+
+        public void save()
+        {
+            JsonData saved = new JsonData();
+            saved["members"] = array();
+            foreach (Member m in members.Values) saved["members"].Add(m.save());
+            saved["battles"] = array();
+            foreach (JsonData battle in battles) saved["battles"].Add(battle);
+            File.WriteAllText(membersFile, saved.ToJson());
         }
 
         public static JsonData array()

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: HTTP on 127.0.0.1. A POST to <base>/<API> carries the request
 // JSON in the form field "json", encrypted with the game's own cipher (DBCommandBase); the answer
-// goes back encrypted the same way. GETs under <base>/resource/ are the resource server.
+// goes back encrypted the same way. GETs under <base>/resource/ are the resource server (asset
+// bundles and pictures).
 using System;
 using System.IO;
 using System.Net;
@@ -17,10 +18,16 @@ namespace GameServer
     {
         public const string resourcePath = "resource/";
         const string bundlePath = "AssetBundle/";
+        // The announcements' pictures (data/pictures).
+        const string picturePath = "pictures/";
 
         static HttpListener listener;
         // The game runs the same cipher on its own thread in process.
         static readonly object cipherLock = new object();
+        // Held while a request is answered, so the members are saved between requests.
+        static readonly object answering = new object();
+        const string membersFile = "server-members.json";
+        static bool savesAtExit;
 
         public static State state { get; private set; }
 
@@ -33,17 +40,26 @@ namespace GameServer
             return start(string.IsNullOrEmpty(port) ? GlobalSettings.defaultServerPort : int.Parse(port));
         }
 
-        // Listens on 127.0.0.1:port (0: a free port) with no members yet; returns the base URL.
+        // Listens on 127.0.0.1:port (0: a free port) with the members of the data folder's members
+        // file (none without one); returns the base URL. They are saved there when the program ends.
         public static string start(int port)
         {
             if (port == 0) port = freePort();
             string baseUrl = "http://127.0.0.1:" + port + "/";
-            state = new State(dataDir);
+            state = new State(dataDir, Path.Combine(UnityEngine.Application.persistentDataPath, membersFile));
+            if (!savesAtExit) AppDomain.CurrentDomain.ProcessExit += (sender, e) => save();
+            savesAtExit = true;
             listener = new HttpListener();
             listener.Prefixes.Add(baseUrl);
             listener.Start();
             new Thread(serve) { IsBackground = true, Name = "GameServer" }.Start(listener);
             return baseUrl;
+        }
+
+        // Writes the members file, once the request being answered is done.
+        public static void save()
+        {
+            lock (answering) state.save();
         }
 
         public static void stop()
@@ -98,7 +114,9 @@ namespace GameServer
             if (path.StartsWith(resourcePath))
             {
                 path = path.Substring(resourcePath.Length);
-                return path.StartsWith(bundlePath) ? assetBundle(path.Substring(bundlePath.Length)) : null;
+                if (path.StartsWith(bundlePath)) return assetBundle(path.Substring(bundlePath.Length));
+                string picture = Path.Combine(dataDir, path);
+                return path.StartsWith(picturePath) && File.Exists(picture) ? File.ReadAllBytes(picture) : null;
             }
 
             string form;
@@ -114,7 +132,8 @@ namespace GameServer
             }
             string baseUrl = request.Url.GetLeftPart(UriPartial.Authority) + "/";
 
-            JsonData res = Api.answer(path, requestJson, state, baseUrl);
+            JsonData res;
+            lock (answering) res = Api.answer(path, requestJson, state, baseUrl);
             if (!(bool)res["isSuccess"]) Console.WriteLine("game server: " + path + ": " + res["responseType"]["message"]);
             string cipherText;
             lock (cipherLock) cipherText = DBCommandBase.encrypt(res.ToJson());

@@ -143,6 +143,51 @@ public class BattleJobTests
         Assert.True(dbm.replayInfo.result.gameResult);
     }
 
+    // A request as another member's game sends it.
+    static JsonData send(Member m, string api, string request)
+    {
+        JsonData json = JsonMapper.ToObject(request);
+        json["member"] = JsonMapper.ToObject("{\"id\":" + m.id + ",\"loginHash\":\"" + m.loginHash + "\"}");
+        JsonData res = Api.answer(api, json.ToJson(), Server.state, GameSession.serverUrl);
+        Assert.True((bool)res["isSuccess"], api + ": " + res["responseType"]["message"]);
+        return res["data"];
+    }
+
+    // Raided by another tribe: back in its village the member has the defence report, and the
+    // ghost fires that the raider's recording placed burn there.
+    [Fact]
+    public void a_raided_tribe_gets_its_defence_report_and_ghost_fires()
+    {
+        TribalManager village = Village.start();
+        // The village's entry (SLGgameManager) is past its mail once it has passed the announcement.
+        GameSession.runUntil(() => dbm.nextAnnouncementTime != 0);
+        Member me = GameSession.member;
+        me.tribe["tribalLevel"] = 6;
+        Member raider = rival(me.country % 3 + 1, 6);
+        JsonData zoo = raider.tribe["dinoZoos"][0];
+        zoo["dinoInZoo"] = (int)dino(raider)["id"];
+        dino(raider)["dinoZooID"] = (int)zoo["id"];
+        send(raider, "PvpAction/readRaidPvp", "{\"resourceType\":1}");
+        int pvpID = (int)send(raider, "PvpAction/startPvp", "{\"dinoId\":" + dino(raider)["id"] + ",\"peopleStaminaCost\":[0,0]}")["pvpId"];
+        string process = JsonMapper.ToJson(new Dictionary<string, string> { { "GhostFires", "[-2.0,4.5,6.0]" } });
+        send(raider, "PvpAction/endPvp", "{\"pvpSet\":{\"id\":" + pvpID + ",\"result\":1,\"pvpprocess\":" + System.Text.Json.JsonSerializer.Serialize(process) + "}}");
+
+        // SLGgameManager on the way back into the village: the mail, the logs, then the fires.
+        GameSession.run(dbm.mailbox.fetchMail());
+        GameSession.run(dbm.readPvpLogList());
+        Mail report = Assert.Single(dbm.mailbox.defenceReports);
+        Assert.Equal(pvpID.ToString(), report.message);
+        village.GetComponent<SLGtribalManager>().createGhostFire();
+        Assert.Equal(-2f, Object.FindObjectOfType<SLGBigGhostFire>().transform.position.x);
+        Assert.Equal(2, Object.FindObjectsOfType<SLGghostfire>().Length);
+
+        // The report's revenge (PvPDialogs.notificationFlowControl) finds the raider.
+        bool ok = false;
+        GameSession.run(dbm.revenge(dbm.pvpDefenderRaidLogs.Find(l => l.pvpID == pvpID), x => ok = x));
+        Assert.True(ok);
+        Assert.Equal(raider.id, dbm.enemyTribeInfo.memberID);
+    }
+
     // A start without attempts is refused (the dialog offers to buy one first); a lost raid may be
     // tried again once, for pvpRaidRefightCost soul gems.
     [Fact]

@@ -284,6 +284,65 @@ public class SocialTests
         Assert.Equal(8, me.tribe["dinos"].Count);
     }
 
+    // The exp of a member's battles raises the guild's level, and the level opens its skills' higher levels.
+    [Fact]
+    public void battles_raise_the_guild_level_that_skills_past_level_2_need()
+    {
+        GameSession.start();
+        DatabaseManager dbm = GameSession.dbm;
+        Member me = GameSession.member;
+        me.tribe["coin"] = 200000;
+        call(me, "BandAction/createBand", "{\"name\":\"Owls\",\"shortName\":\"OWL\",\"resourceType\":1}");
+        Social.Band band = Social.bandOf(Server.state, me);
+        band.exp = 9995;
+        band.skillLevel[(int)GuildSkillList.Population] = 2;
+
+        // A stage won gives 10 exp: 5 more than level 1 takes.
+        JsonData zoo = me.tribe["dinoZoos"][0];
+        zoo["dinoInZoo"] = 1;
+        me.tribe["dinos"][0]["dinoZooID"] = (int)zoo["id"];
+        call(me, "PveAction/startPve", "{\"pveSet\":{\"pveStageId\":1,\"dinoId\":1,\"peopleStaminaCost\":[0,0]}}");
+        call(me, "PveAction/endPve", "{\"pveSet\":{\"id\":1,\"result\":1,\"star\":3}}");
+        GameSession.run(dbm.readGuildSummary());
+        GameSession.run(dbm.readGuildDetail());
+        Assert.Equal(2, dbm.guildSummary.level);
+        Assert.Equal(5, dbm.guildSummary.exp);
+        Assert.Equal(10, band.find(me.id).battleExpDevote);
+
+        // A skill's level 2 takes exp only in a guild of level 2: 10000 more make it 3.
+        bool donated = false;
+        GameSession.run(dbm.addBandSkillExp((int)GuildSkillList.Population, ResourceType.Coin, 10000, s => donated = s));
+        Assert.True(donated);
+        Assert.Equal(3, dbm.guildSummary.skillInfo[(int)GuildSkillList.Population]);
+    }
+
+    // A dino devoted in an altar round: once the round is over, its gift is the member's to claim.
+    [Fact]
+    public void an_altar_rounds_gift_is_claimed_once_the_round_ends()
+    {
+        GameSession.start();
+        DatabaseManager dbm = GameSession.dbm;
+        Member me = GameSession.member;
+        me.tribe["coin"] = 100000;
+        call(me, "BandAction/createBand", "{\"name\":\"Owls\",\"shortName\":\"OWL\",\"resourceType\":1}");
+        GameSession.run(dbm.readGuildSummary());
+        bool success = false;
+        GameSession.run(dbm.addAltarDevote(1, 1, s => success = s));
+        Assert.True(success);
+        Social.Band band = Social.bandOf(Server.state, me);
+        Assert.Equal(dbm.guildStaticAltarDevoteInfo.endTime, band.altarEnd);
+
+        // Over (here: it ended a moment ago): item 1's gift, 50 soul gems, and the next round starts empty.
+        band.altarEnd = Api.now - 1;
+        GameSession.run(dbm.readNeverReceiveDevoteGifts());
+        Assert.Equal(50, Assert.Single(Assert.Single(dbm.guildReceiveRewardList).rewards).amount);
+        int soulGem = (int)me.tribe["soulGem"];
+        GameSession.run(dbm.receiveNeverReceiveDevoteGifts());
+        Assert.Equal(soulGem + 50, (int)me.tribe["soulGem"]);
+        GameSession.run(dbm.readAltarDevoteRecord());
+        Assert.Empty(dbm.guildAltarCurRecordList.guildRecordList);
+    }
+
     [Fact]
     public void a_member_of_the_house_of_chiefs_assists_another_members_dino()
     {

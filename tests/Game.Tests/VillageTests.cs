@@ -205,6 +205,20 @@ public class VillageTests
         Assert.Equal(0, tribe["produceResource"].Count);
     }
 
+    // The zoo dialog's choice (HouseDialogs): the dino moves in, made from its skin's bundle.
+    [Fact]
+    public void dino_moves_into_a_zoo_in_its_skin()
+    {
+        Village.start();
+        Zoo zoo = Village.tribalManager.zooManager.zoos[0];
+        DinoDynamicInfoObject rex = dbm.tribeInfo.dinos[0];
+        GameSession.run(zoo.moveInDino(rex.id));
+        settle();
+        Assert.Equal(rex.curSkin, zoo.dino.curSkin);
+        Assert.Equal(zoo.id, (int)tribe["dinos"][0]["dinoZooID"]);
+        Assert.Equal(rex.id, (int)tribe["dinoZoos"][0]["dinoInZoo"]);
+    }
+
     [Fact]
     public void tribe_levels_up_only_with_the_experience_for_it()
     {
