@@ -799,8 +799,8 @@ namespace GameServer
         // ---- House of Chiefs ----
 
         // The member's House of Chiefs membership, as readTribal sends it ("plusInfo"); the day's
-        // assist counts start again at each daily reset.
-        static JsonData plusInfo(State s, Member m)
+        // assist counts and collected daily income start again at each daily reset.
+        public static JsonData plusInfo(State s, Member m)
         {
             if (!m.tribe.ContainsKey("plusInfo")) m.tribe["plusInfo"] = obj();
             JsonData info = m.tribe["plusInfo"];
@@ -814,6 +814,7 @@ namespace GameServer
             {
                 info["assistanceNum"] = 0;
                 info["assistedNum"] = 0;
+                info["isReceived"] = false;
                 sd.hocDay = day;
             }
             return info;

@@ -330,11 +330,10 @@ namespace GameServer
         static JsonData harvestDailyIncome(Call c)
         {
             Member m = c.member();
-            JsonData tribe = m.tribe;
-            if (!tribe.ContainsKey("plusInfo")) tribe["plusInfo"] = obj();
-            if (!tribe.Bool("plus", false) || tribe["plusInfo"].Bool("isReceived", false)) throw new ApiError(checkDataFailed, "no daily income to collect");
+            JsonData tribe = m.tribe, info = Social.plusInfo(c.state, m);
+            if (!tribe.Bool("plus", false) || info.Bool("isReceived", false)) throw new ApiError(checkDataFailed, "no daily income to collect");
             tribe["soulGem"] = tribe.Int("soulGem") + sheet(c, "staticMisc").Int("dailyIncomeSoulgem", 0);
-            tribe["plusInfo"]["isReceived"] = true;
+            info["isReceived"] = true;
             return obj();
         }
 
