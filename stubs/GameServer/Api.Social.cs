@@ -90,7 +90,7 @@ namespace GameServer
             // Altar devotes: per member and per devote item (sn), how many dinos.
             public readonly Dictionary<long, Dictionary<int, int>> altarMembers = new Dictionary<long, Dictionary<int, int>>();
             public readonly Dictionary<int, int> altarBand = new Dictionary<int, int>();
-            // The end of the altar round those devotes are for (staticAltarDevote's endTime).
+            // The end of the altar round those devotes are for (altarRound's endTime).
             public long altarEnd;
 
             public BandMember find(long memberId) { return members.Find(x => x.memberId == memberId); }
@@ -126,6 +126,26 @@ namespace GameServer
 
         static Registry registry(State s) { return registries.GetValue(s, x => new Registry()); }
         static Side side(Member m) { return sides.GetValue(m, x => new Side()); }
+
+        // The guilds and each member's side as the members file keeps them (State.save): the
+        // registry's fields and "sides", member id -> side.
+        public static JsonData save(State s)
+        {
+            JsonData json = State.write(registry(s));
+            json["sides"] = obj();
+            foreach (Member m in s.members.Values)
+            {
+                Side sd;
+                if (sides.TryGetValue(m, out sd)) json["sides"][m.id.ToString()] = State.write(sd);
+            }
+            return json;
+        }
+
+        public static void load(State s, JsonData json)
+        {
+            registries.Add(s, (Registry)State.read(json, typeof(Registry)));
+            foreach (string id in json["sides"].Keys) sides.Add(s.find(long.Parse(id)), (Side)State.read(json["sides"][id], typeof(Side)));
+        }
 
         static JsonData obj()
         {
@@ -573,6 +593,18 @@ namespace GameServer
 
         // ---- Altar ----
 
+        // The altar sheet with the round that holds now: the sheet's round (startTime to endTime)
+        // moved on by whole round lengths.
+        public static JsonData altarRound(State s)
+        {
+            JsonData altar = sheet(s, "staticAltarDevote");
+            long start = JsonToValue.Long(altar, "startTime"), length = JsonToValue.Long(altar, "endTime") - start;
+            start += (Api.now - start) / length * length;
+            altar["startTime"] = start;
+            altar["endTime"] = start + length;
+            return altar;
+        }
+
         // Once the round is over, each member who devoted to a gift's items (staticAltarDevoteGifts'
         // devoteIds) is given its gifts to claim (readNeverReceiveDevoteGifts), and the guild's
         // altar starts the next round empty.
@@ -641,7 +673,7 @@ namespace GameServer
             Band b = myBand(c, m);
             int sn = JsonToValue.Int(c.request, "sn");
             int dinoId = JsonToValue.Int(c.request, "dinoId");
-            JsonData altar = sheet(c.state, "staticAltarDevote");
+            JsonData altar = altarRound(c.state);
             settleAltar(c.state, b);
             if (b.altarBand.Count == 0) b.altarEnd = JsonToValue.Long(altar, "endTime");
             JsonData item = null;

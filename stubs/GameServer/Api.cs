@@ -228,14 +228,15 @@ namespace GameServer
 
         // ---- Connecting: static and member data ----
 
-        // Sends each sheet whose hash differs from the game's copy (DBCreadStaticData unescapes it).
+        // Sends each sheet whose hash differs from the game's copy (DBCreadStaticData unescapes it);
+        // the altar's sheet with its current round.
         static JsonData readStaticData(Call c)
         {
             JsonData failDat = State.array();
             foreach (JsonData check in c.request["check"])
             {
                 string name = (string)check["name"];
-                string sheet = c.state.staticSheet(name);
+                string sheet = name == "staticAltarDevote" ? Social.altarRound(c.state).ToJson() : c.state.staticSheet(name);
                 if (sheet == null || DatabaseManager.md5(sheet) == JsonToValue.String(check, "value")) continue;
                 JsonData entry = new JsonData();
                 entry["name"] = name;

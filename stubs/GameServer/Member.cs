@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the members it knows, each one's state kept in memory and, with
-// the PvP battles, in the members file of the data folder (GAME_DATA_DIR) between runs.
+// the PvP battles and the guilds, in the members file of the data folder (GAME_DATA_DIR) between runs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -78,34 +78,6 @@ namespace GameServer
             return info;
         }
 
-        // The member as the members file keeps it: each field under its name.
-        public JsonData save()
-        {
-            JsonData json = new JsonData();
-            foreach (FieldInfo f in typeof(Member).GetFields())
-            {
-                object v = f.GetValue(this);
-                json[f.Name] = v == null || v is JsonData ? (JsonData)v : v is IList ? JsonMapper.ToObject(JsonMapper.ToJson(v)) : new JsonData(v);
-            }
-            return json;
-        }
-
-        public static Member load(JsonData json)
-        {
-            Member m = new Member();
-            foreach (FieldInfo f in typeof(Member).GetFields())
-            {
-                if (!json.ContainsKey(f.Name)) continue;
-                JsonData v = json[f.Name];
-                if (v == null || f.FieldType == typeof(JsonData)) f.SetValue(m, v);
-                else if (v.IsArray) f.SetValue(m, JsonMapper.ToObject(v.ToJson(), f.FieldType));
-                else f.SetValue(m, Convert.ChangeType(v.IsString ? (string)v : v.IsBoolean ? (bool)v : v.IsLong ? (long)v : (int)v, f.FieldType));
-            }
-            // The guilds are not kept (Api.Social.cs): the member comes back in none.
-            m.bandName = m.bandShortName = string.Empty;
-            return m;
-        }
-
         // Gives an item as the tribe holds it: the tribe's field of the item type's name (coin,
         // soulGem, wood, ...), else the backpack.
         public void give(int type, int amount)
@@ -139,12 +111,12 @@ namespace GameServer
         // Every PvP battle begun, its id its index + 1: both sides, the mode, the result, the replay.
         public readonly List<JsonData> battles = new List<JsonData>();
         readonly string dataDir;
-        // The members file: {"members": [...], "battles": [...]}.
+        // The members file: {"members": [...], "battles": [...], "social": the guilds (Api.Social.cs)}.
         readonly string membersFile;
         readonly Random random = new Random();
         long lastId;
 
-        // The members and battles of the members file, if there is one.
+        // The members, battles and guilds of the members file, if there is one.
         public State(string dataDir, string membersFile)
         {
             this.dataDir = dataDir;
@@ -153,22 +125,77 @@ namespace GameServer
             JsonData saved = JsonMapper.ToObject(File.ReadAllText(membersFile));
             foreach (JsonData json in saved["members"])
             {
-                Member m = Member.load(json);
+                Member m = (Member)read(json, typeof(Member));
                 members.Add(m.id, m);
                 if (m.token != null) byToken.Add(m.token, m);
                 lastId = Math.Max(lastId, m.id);
             }
             foreach (JsonData battle in saved["battles"]) battles.Add(battle);
+            Social.load(this, saved["social"]);
         }
 
         public void save()
         {
             JsonData saved = new JsonData();
             saved["members"] = array();
-            foreach (Member m in members.Values) saved["members"].Add(m.save());
+            foreach (Member m in members.Values) saved["members"].Add(write(m));
             saved["battles"] = array();
             foreach (JsonData battle in battles) saved["battles"].Add(battle);
+            saved["social"] = Social.save(this);
             File.WriteAllText(membersFile, saved.ToJson());
+        }
+
+        // A value as the members file keeps it: an object's public fields under their names, lists
+        // and dictionaries as arrays and objects.
+        public static JsonData write(object v)
+        {
+            if (v == null || v is JsonData) return (JsonData)v;
+            if (v is string || v.GetType().IsPrimitive) return new JsonData(v);
+            JsonData json = new JsonData();
+            if (v is IDictionary)
+            {
+                json.SetJsonType(JsonType.Object);
+                foreach (DictionaryEntry e in (IDictionary)v) json[e.Key.ToString()] = write(e.Value);
+            }
+            else if (v is IEnumerable)
+            {
+                json.SetJsonType(JsonType.Array);
+                foreach (object x in (IEnumerable)v) json.Add(write(x));
+            }
+            else
+            {
+                foreach (FieldInfo f in v.GetType().GetFields()) json[f.Name] = write(f.GetValue(v));
+            }
+            return json;
+        }
+
+        // The value of type t that write gave.
+        public static object read(JsonData v, Type t)
+        {
+            if (v == null || t == typeof(JsonData)) return v;
+            if (v.IsArray)
+            {
+                Type e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+                IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(e));
+                foreach (JsonData x in v) list.Add(read(x, e));
+                if (!t.IsArray) return list;
+                Array a = Array.CreateInstance(e, list.Count);
+                list.CopyTo(a, 0);
+                return a;
+            }
+            if (!v.IsObject) return Convert.ChangeType(v.IsString ? (string)v : v.IsBoolean ? (bool)v : v.IsLong ? (long)v : (int)v, t);
+            object o = Activator.CreateInstance(t);
+            if (o is IDictionary)
+            {
+                Type[] kv = t.GetGenericArguments();
+                foreach (string k in v.Keys) ((IDictionary)o).Add(Convert.ChangeType(k, kv[0]), read(v[k], kv[1]));
+                return o;
+            }
+            foreach (FieldInfo f in t.GetFields())
+            {
+                if (v.ContainsKey(f.Name)) f.SetValue(o, read(v[f.Name], f.FieldType));
+            }
+            return o;
         }
 
         public static JsonData array()

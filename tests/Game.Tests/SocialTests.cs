@@ -331,6 +331,7 @@ public class SocialTests
         Assert.True(success);
         Social.Band band = Social.bandOf(Server.state, me);
         Assert.Equal(dbm.guildStaticAltarDevoteInfo.endTime, band.altarEnd);
+        Assert.True(AltarFSMSystem.checkProcessingHour());
 
         // Over (here: it ended a moment ago): item 1's gift, 50 soul gems, and the next round starts empty.
         band.altarEnd = Api.now - 1;
@@ -341,6 +342,29 @@ public class SocialTests
         Assert.Equal(soulGem + 50, (int)me.tribe["soulGem"]);
         GameSession.run(dbm.readAltarDevoteRecord());
         Assert.Empty(dbm.guildAltarCurRecordList.guildRecordList);
+    }
+
+    // The stand-in started again on the same data folder: the member is back in its guild, with
+    // the clover it sent.
+    [Fact]
+    public void a_returning_member_is_in_its_guild_with_its_clover_records()
+    {
+        GameSession.start();
+        DatabaseManager dbm = GameSession.dbm;
+        Member me = GameSession.member, beta = otherMember("Beta");
+        me.tribe["coin"] = 100000;
+        call(me, "BandAction/createBand", "{\"name\":\"Owls\",\"shortName\":\"OWL\",\"resourceType\":1}");
+        me.friends.Add(beta.id);
+        beta.friends.Add(me.id);
+        GameSession.run(dbm.giveClover(new long[] { beta.id }));
+
+        Server.save();
+        Server.stop();
+        Server.start(new Uri(GameSession.serverUrl).Port);
+        GameSession.run(dbm.readGuildSummary());
+        Assert.Equal("Owls", dbm.guildSummary.name);
+        GameSession.run(dbm.readFriendList());
+        Assert.True(dbm.socialHub.myFriendList.Single().lastSendCloverTime > 0);
     }
 
     [Fact]
