@@ -209,6 +209,21 @@ namespace Player
                 "EquipmentBG:UIIcon", "EquipmentBG/Equipment:SpriteRenderer", "AmountBG:UIIcon", "AmountBG/Amount:UILabel",
                 "DinoAmountBG:UIIcon", "DinoAmountBG/Amount:UILabel", "BattleItemAmountBG:UIIcon", "BattleItemAmountBG/Amount:UILabel",
                 "ItemInfo:UIIcon", "ItemInfo/Label:TextMeshEx") },
+            // A counter stands on its number's label, as the scene's counters do (Scenes.counter).
+            { typeof(NumberAddAnimation), c => ((NumberAddAnimation)c).targetLable = (UILabel)add(c.gameObject, typeof(UILabel)) },
+            // A star row has its six stars and six potential ones (StarDisplay.Start counts them).
+            { typeof(StarDisplay), c =>
+                {
+                    StarDisplay d = (StarDisplay)c;
+                    for (int i = 0; i < StarDisplay.maxStars; i++)
+                    {
+                        d.stars.Add(Build.icon<UIIcon>("Star" + i, d.transform, i * StarDisplay.starWidth, 0f, StarDisplay.starWidth, StarDisplay.starWidth));
+                        d.potentialStars.Add(Build.icon<UIIcon>("PotentialStar" + i, d.transform, i * StarDisplay.starWidth, 0f, StarDisplay.starWidth, StarDisplay.starWidth));
+                    }
+                } },
+            // A dino's soldier in the dino select dialog: its switch button's label and its info bubble's texts.
+            { typeof(SoldierCombatDisplay), c => parts(c.gameObject, "switchBtn/Label:TextMeshEx") },
+            { typeof(SoldierInfoBubble), c => parts(c.gameObject, "Name:TextMeshEx", "Desc:TextMeshEx") },
             { typeof(HarvestItemBubble), c =>
                 {
                     foreach (string n in new[] { "Treasure", "ItemWorking", "NewSpace", "Bonus" }) child(((HarvestItemBubble)c).itembarMidPrefab.gameObject, n).AddComponent<SpriteRenderer>();
@@ -529,6 +544,65 @@ namespace Player
             part<PVPFloatTextController>("UI/PVPItem/FloatText/NumberAddAnimation", t => floatText(t, PVPFloatTextController.ImageType.TYPE_3_G), ".:Rigidbody2D", ".:ImageFloatText");
             part<PVPFloatTextController>("UI/PVPItem/FloatText/NumberReduceAnimation", t => floatText(t, PVPFloatTextController.ImageType.TYPE_3_R), ".:Rigidbody2D", ".:ImageFloatText");
             part<MissionTutorialTutor>("PvE/Tutorial/MissionTutorialTutor", "blocker:UIEventListener");
+            pvpDialogs();
+        }
+
+        // The PvP dialogs (WindowManager.pvpDialogs), which the village opens for a raided member:
+        // the defence report with a row and revenge button for each report, the scouting panels of
+        // the opponent that revenge finds (with the minimap of its houses), the friend list, and
+        // the mode, record and dino select dialogs that its code makes from their prefabs.
+        static void pvpDialogs()
+        {
+            part<PvPDialogs>("UI/PvPDialog/PvPDialogs", d =>
+            {
+                d.pvpNotificationDialog = sceneObject<PvPNotificationDialog>("PvPNotificationDialog", d.transform,
+                    n => scrollField("ScrollField", n.transform, 7f, 4f).gameObject.AddComponent<PvPNotificationScrollAdder>().pvpNotificationPrefab = reportRow(),
+                    "Title:TextMeshEx", "Lose:TextMeshEx", "OKButton:UIButton", "OKButton/Label:TextMeshEx");
+                d.pvpOpponentSelectDialog = sceneObject<PvPOpponentSelectDialog>("PvPOpponentSelectDialog", d.transform,
+                    "Left/LootLabel:TextMeshEx", "Right/EnemyInfoLabel:TextMeshEx", "Right/GuildInfo:PvPGuildInfoDisplay", "Right/RankInfo/Rank:TextMesh",
+                    "Top/Countdown:TextMeshEx", "BottomLeft/InfoBtn:UIButton", "BottomRight/Attack:UIButton", "BottomRight/Attack/Label:TextMeshEx",
+                    "BottomRight/Refresh:UIButton", "BottomRight/Refresh/Gold_Small:UIIcon", "BottomRight/Refresh/SoulStone_Small:UIIcon",
+                    "BottomRight/Refresh/RefreshLabel:TextMeshEx", "BottomRight/Refresh/Coin:UILabel",
+                    "InfoBubble:UIIcon", "InfoBubble/CancelBtn:UIButton", "InfoBubble/Title:TextMeshEx",
+                    "infoCoin/Coin:UILabel", "infoRank/Rank:UILabel", "infoStone/Stone:UILabel", "infoWood/Wood:UILabel", "infoExp/Exp:UILabel",
+                    "enemyInfo/Head/FBHead:UIIcon", "enemyInfo/Head/TotemHead:UIIcon", "enemyInfo/TribeFlag:SpriteRenderer",
+                    "enemyInfo/CountryFlag:SpriteRenderer", "enemyInfo/PlayerName:TextMeshEx", "enemyInfo/Level:TextMeshEx");
+                d.pvpSelectFriendDialog = sceneObject<PvPSelectFriendDialog>("PvPSelectFriendDialog", d.transform,
+                    f => scrollField("ScrollField", f.transform, 8f, 4f).gameObject.AddComponent<FriendListScrollAdder>(),
+                    "ScrollField/Content/FBFriends:TextMeshEx", "ScrollField/Content/GameFriends:TextMeshEx", "ScrollField/Content/FriendNumber:TextMeshEx",
+                    "ScrollField/Content/Hint:TextMeshEx", "Title:TextMeshEx", "ButtonCancel:UIEventListener", "ButtonBack:UIEventListener");
+            });
+            part<CombatModeSelectDialog>("UI/PvPDialog/CombatModeSelectDialog", "Title:TextMeshEx", "pveBtn/Label:TextMeshEx", "raidBtn/Label:TextMeshEx",
+                "rankBtn/Label:TextMeshEx", "TimesHint:UILabel", "ButtonCancel:UIEventListener", "ButtonBack:UIEventListener");
+            part<CombatRecordDialog>("UI/PvPDialog/CombatRecordDialog", "recordPage/combatRecordScrollAdder:UIScrollField", "RefreshButton:UIButton",
+                "RefreshButton/Label:TextMeshEx", "Title:TextMeshEx", "attackerBtn/Label:TextMeshEx", "defenderBtn/Label:TextMeshEx",
+                "raidBtn/Label:TextMeshEx", "rankBtn/Label:TextMeshEx", "ButtonBack:UIEventListener");
+            part<DinoSelectDialog>("UI/PvPDialog/DinoSelectDialog", "dinoSelectScrollAdder:UIScrollField", "Title:TextMeshEx", "ButtonBack:UIEventListener",
+                "ButtonCancel:UIEventListener", "warriorEdit1:UIEventListener", "warriorEdit2:UIEventListener", "runeEdit:UIEventListener",
+                "itemEdit:UIEventListener", "soulEdit:UIEventListener", "combatInfo/dinoAbilityDesc/PassiveInfo:UIIcon", "combatInfo/dinoAbilityDesc/PassiveInfo/Name:TextMeshEx",
+                "combatInfo/dinoAbilityDesc/PassiveInfo/Desc:TextMeshEx", "combatInfo/dinoAbilityDesc/AbilityInfo:UIIcon", "combatInfo/dinoAbilityDesc/AbilityInfo/Name:TextMeshEx",
+                "combatInfo/dinoAbilityDesc/AbilityInfo/Desc:TextMeshEx", "combatInfo/dinoAbilityDesc/passiveIcon:UIEventListener", "combatInfo/dinoAbilityDesc/abilityIcon:UIEventListener");
+            // The minimap makes an icon for each house from its icon prefab; its strip stretches
+            // between its ends by its own width.
+            part<HouseMiniMapIcon>("PVP/HouseMiniMapIcon");
+            part<HouseMiniMapIconCreater>("PVP/HouseMiniMapIconCreater", m =>
+            {
+                m.houseMinoMapIconPrefab = Resources.Load<GameObject>("PVP/HouseMiniMapIcon");
+                m.backGroundPrefab = Build.art(Build.obj("BackGround", m.transform), 0.2f, 0.3f).transform;
+            });
+            // What a scouted tribe's towers show (HouseManager.createComponentsForScouting): their
+            // defenders' abilities, a health bar and its element.
+            part<HouseAbilityHint>("Houses/SLGHouseItem/HouseAbilityHint");
+            part<HealthBar>("PVP/HPBarLong2", "Health:SpriteRenderer", "HealthLeft:SpriteRenderer", "HealthRight:SpriteRenderer");
+            part<HPElementIcon>("PVP/ElementHPIocn");
+        }
+
+        // A defence report's row: the attacker, when, what it took, and the revenge button.
+        static Transform reportRow()
+        {
+            return prefab(typeof(PvPNotificationDisplay), "PvPNotificationDisplay", "AttackerLevel:UILabel", "AttackerName:TextMeshEx",
+                "CountryMark:SpriteRenderer", "RealCountryMark:SpriteRenderer", "Time:UILabel", "resultAmount:UILabel", "Revenge:UIButton",
+                "Revenge/Label:TextMeshEx", "AttackerFBIcon:UIIcon", "FriendIcon:UIIcon").transform;
         }
 
         // A float text's number art, its drift up and its size.

@@ -209,7 +209,7 @@ public class HouseManager : MonoBehaviour
 			if (tower.type == (int)HouseType.thatch) // 茅草屋
 				continue;
 
-			float damageLevel = Tower.getDamagedLevel(tower.dynamicData, tower.dbManager);
+			float damageLevel = tower.damagedLevel;
 			tower.showDamagedAnime(damageLevel);
 		}
 	}

@@ -153,38 +153,44 @@ public class BattleJobTests
         return res["data"];
     }
 
-    // Raided by another tribe: back in its village the member has the defence report, and the
-    // ghost fires that the raider's recording placed burn there.
+    // The tribe's first dino in its first zoo, so it may fight (DinoFilter.filterForBattle).
+    static void inZoo(Member m)
+    {
+        JsonData zoo = m.tribe["dinoZoos"][0];
+        zoo["dinoInZoo"] = (int)dino(m)["id"];
+        dino(m)["dinoZooID"] = (int)zoo["id"];
+    }
+
+    // Raided by another tribe before it comes back: entering its village (SLGgameManager) the
+    // member sees the ghost fires that the raider's recording placed and its defence report,
+    // whose revenge finds the raider and scouts its tribe.
     [Fact]
     public void a_raided_tribe_gets_its_defence_report_and_ghost_fires()
     {
-        TribalManager village = Village.start();
-        // The village's entry (SLGgameManager) is past its mail once it has passed the announcement.
-        GameSession.runUntil(() => dbm.nextAnnouncementTime != 0);
-        Member me = GameSession.member;
-        me.tribe["tribalLevel"] = 6;
-        Member raider = rival(me.country % 3 + 1, 6);
-        JsonData zoo = raider.tribe["dinoZoos"][0];
-        zoo["dinoInZoo"] = (int)dino(raider)["id"];
-        dino(raider)["dinoZooID"] = (int)zoo["id"];
-        send(raider, "PvpAction/readRaidPvp", "{\"resourceType\":1}");
-        int pvpID = (int)send(raider, "PvpAction/startPvp", "{\"dinoId\":" + dino(raider)["id"] + ",\"peopleStaminaCost\":[0,0]}")["pvpId"];
-        string process = JsonMapper.ToJson(new Dictionary<string, string> { { "GhostFires", "[-2.0,4.5,6.0]" } });
-        send(raider, "PvpAction/endPvp", "{\"pvpSet\":{\"id\":" + pvpID + ",\"result\":1,\"pvpprocess\":" + System.Text.Json.JsonSerializer.Serialize(process) + "}}");
-
-        // SLGgameManager on the way back into the village: the mail, the logs, then the fires.
-        GameSession.run(dbm.mailbox.fetchMail());
-        GameSession.run(dbm.readPvpLogList());
-        Mail report = Assert.Single(dbm.mailbox.defenceReports);
-        Assert.Equal(pvpID.ToString(), report.message);
-        village.GetComponent<SLGtribalManager>().createGhostFire();
+        Member raider = null;
+        int pvpID = 0;
+        Village.start(me =>
+        {
+            me.tribe["tribalLevel"] = 6;
+            inZoo(me);
+            raider = rival(me.country % 3 + 1, 6);
+            inZoo(raider);
+            send(raider, "PvpAction/readRaidPvp", "{\"resourceType\":1}");
+            pvpID = (int)send(raider, "PvpAction/startPvp", "{\"dinoId\":" + dino(raider)["id"] + ",\"peopleStaminaCost\":[0,0]}")["pvpId"];
+            string process = JsonMapper.ToJson(new Dictionary<string, string> { { "GhostFires", "[-2.0,4.5,6.0]" } });
+            send(raider, "PvpAction/endPvp", "{\"pvpSet\":{\"id\":" + pvpID + ",\"result\":1,\"pvpprocess\":" + System.Text.Json.JsonSerializer.Serialize(process) + "}}");
+        });
+        PvPNotificationDialog report = null;
+        GameSession.runUntil(() => (report = Object.FindObjectOfType<PvPNotificationDialog>()) != null && !report.isHiding() && !report.animating);
         Assert.Equal(-2f, Object.FindObjectOfType<SLGBigGhostFire>().transform.position.x);
         Assert.Equal(2, Object.FindObjectsOfType<SLGghostfire>().Length);
+        Assert.Equal(pvpID, Assert.Single(report.data).pvpID);
 
-        // The report's revenge (PvPDialogs.notificationFlowControl) finds the raider.
-        bool ok = false;
-        GameSession.run(dbm.revenge(dbm.pvpDefenderRaidLogs.Find(l => l.pvpID == pvpID), x => ok = x));
-        Assert.True(ok);
+        // Its row's revenge button.
+        report.GetComponentInChildren<PvPNotificationDisplay>().transform.Find("Revenge").GetComponent<UIEventListener>().OnTap();
+        PvPOpponentSelectDialog opponent = WindowManager.getRuntime().pvpDialogs.pvpOpponentSelectDialog;
+        GameSession.runUntil(() => !opponent.isHiding());
+        Assert.Equal(PvpModeSet.raidRevenge, dbm.pvpSetInfoObject.pvpMode);
         Assert.Equal(raider.id, dbm.enemyTribeInfo.memberID);
     }
 
