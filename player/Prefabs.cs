@@ -376,7 +376,7 @@ namespace Player
         }
 
         // A scroll field of w by h with its content.
-        static UIScrollField scrollField(string name, Transform parent, float w, float h)
+        public static UIScrollField scrollField(string name, Transform parent, float w, float h)
         {
             UIScrollField f = Build.touchable<UIScrollField>(name, parent, 0f, 0f, w, h);
             f.width = w;

@@ -511,7 +511,7 @@ static class StoreScene
     static StoreDialog storeDialog(Transform parent)
     {
         StoreDialog d = Build.icon<StoreDialog>("StoreDialog", parent, 0f, 0f, 12f, 7f);
-        UIScrollField tabs = field("NavigationScrollField", d.transform, 2.5f, 6f);
+        UIScrollField tabs = Prefabs.scrollField("NavigationScrollField", d.transform, 2.5f, 6f);
         tabs.gameObject.AddComponent<StoreNavigationScrollAdder>().storeNavigationDisplayPrefab = tab().transform;
         StorePageField pages = Build.icon<StorePageField>("PageField", d.transform, 2f, 0f, 9f, 6f);
         pages.storeSoulGemPagePrefab = page<StoreSoulGemPage, SoulStoneShopScrollAdder>(soulGemPack()).transform;
@@ -524,8 +524,8 @@ static class StoreScene
     {
         GameObject go = Build.obj("StorePromotionRewardInfoDialog", parent);
         go.AddComponent<BoxCollider2D>();
-        field("RewardScrollField", go.transform, 6f, 2f).gameObject.AddComponent<StorePromotionRewardInfoScrollAdder>();
-        UIScrollField text = field("TextScrollField", go.transform, 6f, 2f);
+        Prefabs.scrollField("RewardScrollField", go.transform, 6f, 2f).gameObject.AddComponent<StorePromotionRewardInfoScrollAdder>();
+        UIScrollField text = Prefabs.scrollField("TextScrollField", go.transform, 6f, 2f);
         Build.textEx("Hint", text.scrollContent.transform);
         text.gameObject.AddComponent<StorePromotionTextScrollAdder>();
         Build.textEx("Label", Build.obj("Title", go.transform).transform);
@@ -559,7 +559,7 @@ static class StoreScene
     {
         GameObject go = Engine.createPrefab(typeof(P).Name);
         P p = go.AddComponent<P>();
-        A adder = field("ScrollField", go.transform, 7f, 5f).gameObject.AddComponent<A>();
+        A adder = Prefabs.scrollField("ScrollField", go.transform, 7f, 5f).gameObject.AddComponent<A>();
         StoreSoulGemPage gems = p as StoreSoulGemPage;
         StoreCoinPage coins = p as StoreCoinPage;
         if (gems != null)
@@ -599,15 +599,6 @@ static class StoreScene
         d.cost = Build.textEx("Cost", go.transform);
         d.buyButton = Prefabs.button("Buy", go.transform);
         return go;
-    }
-
-    static UIScrollField field(string name, Transform parent, float w, float h)
-    {
-        UIScrollField f = Build.touchable<UIScrollField>(name, parent, 0f, 0f, w, h);
-        f.width = w;
-        f.height = h;
-        f.scrollContent = Build.obj("Content", f.transform).AddComponent<UIContent>();
-        return f;
     }
 
     static void listener(Transform parent, string name)
