@@ -59,6 +59,28 @@ public class DinoStoreMissionTests
         Assert.Equal(dbm.tribeInfo.coin, server("coin"));
     }
 
+    // Dinosaurs: the ability panel that the dino dialogs hold (here as the evolution page sets it
+    // up) names each dino's active ability.
+    [Fact]
+    public void every_dino_names_its_active_ability()
+    {
+        start();
+        DinoAbilityDesc panel = Build.icon<DinoAbilityDesc>("DinoAbilityDesc", null);
+        foreach (string icon in new[] { "PassiveIcon", "AbilityIcon" }) Build.icon<UIEventListener>(icon, panel.transform);
+        foreach (string info in new[] { "PassiveInfo", "AbilityInfo" })
+        {
+            Transform bubble = Build.icon<UIIcon>(info, panel.transform).transform;
+            Build.textEx("Name", bubble);
+            Build.textEx("Desc", bubble);
+        }
+        panel.initialize(false);
+        foreach (DinoStaticInfoObject dino in GameSession.dbm.dinoSettings.Values)
+        {
+            panel.setDino(dino);
+            Assert.NotEmpty(panel.transform.Find("AbilityInfo/Name").GetComponent<TextMeshEx>().text);
+        }
+    }
+
     // Dinosaurs: a species' pieces make the dino, as MenuDialogs' exchange asks; the pieces are
     // used up and the species joins the book.
     [Fact]
