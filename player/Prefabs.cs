@@ -123,8 +123,14 @@ namespace Player
             }
             c = go.GetComponent(type) ?? go.AddComponent(type);
             if (c is TextMeshEx) ((TextMeshEx)c).textMesh = go.GetComponent<TextMesh>();
-            // Labels are written through their TextMeshEx too.
-            if (c is UILabel && go.GetComponent<TextMeshEx>() == null) go.AddComponent<TextMeshEx>().textMesh = go.GetComponent<TextMesh>();
+            // Labels are written through their TextMeshEx too (setText); it stays disabled, so its
+            // Update never writes its own text over what the label was given.
+            if (c is UILabel && go.GetComponent<TextMeshEx>() == null)
+            {
+                TextMeshEx ex = go.AddComponent<TextMeshEx>();
+                ex.textMesh = go.GetComponent<TextMesh>();
+                ex.enabled = false;
+            }
             return c;
         }
 

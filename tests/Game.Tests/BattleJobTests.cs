@@ -161,9 +161,10 @@ public class BattleJobTests
         dino(m)["dinoZooID"] = (int)zoo["id"];
     }
 
-    // Raided by another tribe before it comes back: entering its village (SLGgameManager) the
-    // member sees the ghost fires that the raider's recording placed and its defence report,
-    // whose revenge finds the raider and scouts its tribe.
+    // Raided twice before it comes back: entering its village (SLGgameManager) the member sees
+    // the ghost fires that the raids' recordings placed and its defence report,
+    // a row for each raid with what it took and the raider's level, whose revenge finds the
+    // raider and scouts its tribe.
     [Fact]
     public void a_raided_tribe_gets_its_defence_report_and_ghost_fires()
     {
@@ -172,19 +173,29 @@ public class BattleJobTests
         Village.start(me =>
         {
             me.tribe["tribalLevel"] = 6;
+            me.tribe["coin"] = 1000;
             inZoo(me);
             raider = rival(me.country % 3 + 1, 6);
             inZoo(raider);
-            send(raider, "PvpAction/readRaidPvp", "{\"resourceType\":1}");
-            pvpID = (int)send(raider, "PvpAction/startPvp", "{\"dinoId\":" + dino(raider)["id"] + ",\"peopleStaminaCost\":[0,0]}")["pvpId"];
-            string process = JsonMapper.ToJson(new Dictionary<string, string> { { "GhostFires", "[-2.0,4.5,6.0]" } });
-            send(raider, "PvpAction/endPvp", "{\"pvpSet\":{\"id\":" + pvpID + ",\"result\":1,\"pvpprocess\":" + System.Text.Json.JsonSerializer.Serialize(process) + "}}");
+            // Raided again once its shield is gone, by the raider grown a level.
+            foreach (int level in new[] { 6, 7 })
+            {
+                raider.tribe["tribalLevel"] = level;
+                me.tribe["lastRaidDefTime"] = 0;
+                send(raider, "PvpAction/readRaidPvp", "{\"resourceType\":1}");
+                pvpID = (int)send(raider, "PvpAction/startPvp", "{\"dinoId\":" + dino(raider)["id"] + ",\"peopleStaminaCost\":[0,0]}")["pvpId"];
+                string process = JsonMapper.ToJson(new Dictionary<string, string> { { "GhostFires", "[-2.0,4.5,6.0]" } });
+                send(raider, "PvpAction/endPvp", "{\"pvpSet\":{\"id\":" + pvpID + ",\"result\":1,\"totemCoin\":100,\"pvpprocess\":" + System.Text.Json.JsonSerializer.Serialize(process) + "}}");
+            }
         });
         PvPNotificationDialog report = null;
         GameSession.runUntil(() => (report = Object.FindObjectOfType<PvPNotificationDialog>()) != null && !report.isHiding() && !report.animating);
         Assert.Equal(-2f, Object.FindObjectOfType<SLGBigGhostFire>().transform.position.x);
-        Assert.Equal(2, Object.FindObjectsOfType<SLGghostfire>().Length);
-        Assert.Equal(pvpID, Assert.Single(report.data).pvpID);
+        Assert.Equal(4, Object.FindObjectsOfType<SLGghostfire>().Length);
+        Assert.Equal(2, report.data.Count);
+        Assert.Equal(pvpID, report.data[0].pvpID);
+        PvPNotificationDisplay[] rows = report.GetComponentsInChildren<PvPNotificationDisplay>();
+        Assert.Equal(new[] { "-90 7", "-100 6" }, System.Array.ConvertAll(rows, r => r.transform.Find("resultAmount").GetComponent<UILabel>().text + " " + r.transform.Find("AttackerLevel").GetComponent<UILabel>().text));
 
         // Its row's revenge button.
         report.GetComponentInChildren<PvPNotificationDisplay>().transform.Find("Revenge").GetComponent<UIEventListener>().OnTap();
