@@ -469,6 +469,8 @@ namespace GameServer
                 add(m.tribe, "tribalExp", get(offer, "atkWinExp"));
                 Social.addBattleExp(c.state, m, get(offer, "atkWinExp"));
             }
+            Api.accrueSp(c, m.tribe);
+            Api.accrueSp(c, d.tribe);
             int atkRank = get(m.tribe, "rank"), defRank = get(d.tribe, "rank");
             m.tribe["rank"] = Math.Max(0, atkRank + rank);
             d.tribe["rank"] = Math.Max(0, defRank - rank);
@@ -636,6 +638,7 @@ namespace GameServer
             winRate["defendWinCount"] = defWin;
             winRate["defendTotal"] = defTotal;
             JsonData data = new JsonData();
+            Api.accrueSp(c, m.tribe);
             data["profitSp"] = get(m.tribe, "profitSp");
             data["winRate"] = winRate;
             data["rankInfoList"] = history;

@@ -28,6 +28,8 @@ namespace GameServer
         static readonly Random dice = new Random();
         // The candidate each member was last offered (readPeopleCandidate), until housed.
         static readonly ConditionalWeakTable<Member, JsonData> candidates = new ConditionalWeakTable<Member, JsonData>();
+        // A candidate who is a kept villager (Member.peopleKeepings): the villager item it came from.
+        static readonly ConditionalWeakTable<JsonData, object> keptOffers = new ConditionalWeakTable<JsonData, object>();
 
         static partial void addVillage(Dictionary<string, Func<Call, JsonData>> h)
         {
@@ -343,12 +345,32 @@ namespace GameServer
         {
             Member m = c.member();
             JsonData tribe = m.tribe;
+            accrueSp(c, tribe);
             int claimed = c.request.Int("harvestSp");
             int earned = (int)Math.Floor(tribe.Int("profitSp", 0) * (guildEffect(c, m, GuildSkillList.SummonPoint) + 1f));
             if (claimed < 0 || claimed > earned) throw new ApiError(checkDataFailed, "the tribe earned " + earned + " summon points");
             tribe["summonPoint"] = tribe.Int("summonPoint") + claimed;
             tribe["profitSp"] = 0;
             return obj();
+        }
+
+        // profitSp grows by the rate of the tier that the rank points reach (staticRankReward's
+        // profitSp, none below its first row, as RankStatusPage shows the rate) for each whole
+        // hour since profitSpStartTime; a new member's count starts now.
+        internal static void accrueSp(Call c, JsonData tribe)
+        {
+            int rate = 0, reached = -1;
+            foreach (JsonData tier in sheet(c, "staticRankReward"))
+            {
+                if (tier.Int("rank") <= tribe.Int("rank") && tier.Int("rank") > reached)
+                {
+                    reached = tier.Int("rank");
+                    rate = tier.Int("profitSp");
+                }
+            }
+            long start = tribe.Long("profitSpStartTime", 0), hours = start > 0 ? (now - start) / 3600000 : 0;
+            tribe["profitSp"] = tribe.Int("profitSp", 0) + (int)hours * rate;
+            tribe["profitSpStartTime"] = start > 0 ? start + hours * 3600000 : now;
         }
 
         // ---- Production ----
@@ -390,7 +412,7 @@ namespace GameServer
                 if (work.Int("peopleId") == p.Int("id")) throw new ApiError(checkDataFailed, "the villager is busy");
             }
             if (tribe.Int("tribalLevel") < setting.Int("tribalLv", 0)) throw new ApiError(checkDataFailed, "tribal level too low");
-            if (p.Int("stamina") < setting["products"][0].Int("staminaCost")) throw new ApiError(checkDataFailed, "not enough stamina");
+            if (!TribalInfoObject.isInHealingShrine(produceId) && p.Int("stamina") < setting["products"][0].Int("staminaCost")) throw new ApiError(checkDataFailed, "not enough stamina");
             payCoinOrSoulGem(c, tribe, c.request.Int("resourceType"), setting.Int("coinCost", 0));
 
             JsonData entry = new JsonData();
@@ -402,7 +424,8 @@ namespace GameServer
         }
 
         // The best rate the villager's stamina affords: productivity × rate (× the bonus hour's
-        // rate), up to the storage left; the villager's luck in percent may find equipment.
+        // rate), up to the storage left; the villager's luck in percent may find equipment. The
+        // healing shrine's slots give the villager its full stamina back instead.
         static JsonData harvestProduceResource(Call c)
         {
             Member m = c.member();
@@ -414,6 +437,13 @@ namespace GameServer
             if (setting == null || work == null) throw new ApiError(checkDataFailed, "nothing produced in " + produceId);
             if (work.Long("startProduceTime") + setting.Long("produceTime") > now) throw new ApiError(checkDataFailed, "still producing");
             JsonData p = findPerson(tribe, work.Int("peopleId"));
+            if (TribalInfoObject.isInHealingShrine(produceId))
+            {
+                p["stamina"] = p.Int("maxStamina");
+                p["staminaUpdateTime"] = now;
+                removeWhere(tribe["produceResource"], w => w.Int("produceId") == produceId);
+                return obj();
+            }
 
             JsonData rate = setting["products"][0];
             foreach (JsonData r in setting["products"])
@@ -552,15 +582,25 @@ namespace GameServer
         // ---- Villagers ----
 
         // A villager of that profession, made as staticPeopleCreateSetting makes one; remembered
-        // until housed.
+        // until housed. A kept villager (a villager item's, Member.give) comes first, as its item
+        // makes it, with the count of those kept (the VIP arrival's keepingsCount).
         static JsonData readPeopleCandidate(Call c)
         {
             Member m = c.member();
             int profession = c.request.Int("profession");
-            List<JsonData> kinds = new List<JsonData>();
-            foreach (JsonData k in sheet(c, "staticPeopleCreateSetting")) if (k.Int("profession") == profession) kinds.Add(k);
-            if (kinds.Count == 0) throw new ApiError(checkDataFailed, "no villager of profession " + profession);
-            JsonData kind = kinds[dice.Next(kinds.Count)];
+            JsonData kind = null;
+            if (m.peopleKeepings.Count > 0)
+            {
+                kind = row(c, "staticPeopleCreateSetting", "id", m.peopleKeepings[0]);
+                if (kind.Int("profession") > 0) profession = kind.Int("profession");
+            }
+            else
+            {
+                List<JsonData> kinds = new List<JsonData>();
+                foreach (JsonData k in sheet(c, "staticPeopleCreateSetting")) if (k.Int("profession") == profession) kinds.Add(k);
+                if (kinds.Count == 0) throw new ApiError(checkDataFailed, "no villager of profession " + profession);
+                kind = kinds[dice.Next(kinds.Count)];
+            }
 
             JsonData p = new JsonData();
             p["id"] = -1;
@@ -584,10 +624,11 @@ namespace GameServer
             p["avatar"]["body"] = 0;
             p["avatarId"] = 0;
             candidates.AddOrUpdate(m, p);
+            if (m.peopleKeepings.Count > 0) keptOffers.Add(p, m.peopleKeepings[0]);
 
             JsonData data = new JsonData();
             data["people"] = p;
-            data["keepingsCount"] = 0;
+            data["keepingsCount"] = m.peopleKeepings.Count;
             return data;
         }
 
@@ -612,6 +653,8 @@ namespace GameServer
             tribe["people"].Add(p);
             house["peopleInHouse"].Add(p.Int("id"));
             candidates.Remove(m);
+            object kept;
+            if (keptOffers.TryGetValue(offered, out kept)) m.peopleKeepings.Remove((int)kept);
 
             JsonData data = new JsonData();
             data["id"] = p.Int("id");
@@ -659,11 +702,16 @@ namespace GameServer
             return obj();
         }
 
-        // The villager on offer (readPeopleCandidate) is given up.
+        // The villager on offer (readPeopleCandidate) is given up, and so is its villager item if
+        // it was a kept one.
         static JsonData giveUpPeopleKeeping(Call c)
         {
             Member m = c.member();
-            if (!candidates.Remove(m)) throw new ApiError(checkDataFailed, "no villager on offer");
+            JsonData offered;
+            object kept;
+            if (!candidates.TryGetValue(m, out offered)) throw new ApiError(checkDataFailed, "no villager on offer");
+            candidates.Remove(m);
+            if (keptOffers.TryGetValue(offered, out kept)) m.peopleKeepings.Remove((int)kept);
             return obj();
         }
 

@@ -39,6 +39,8 @@ namespace GameServer
         public JsonData dinoBook = State.array();
         public JsonData formulas = State.array();
         public JsonData dinoSkins = State.array();
+        // Villager items (staticPeopleCreateSetting) given, each a villager waiting to come.
+        public List<int> peopleKeepings = new List<int>();
         // The black market on offer (null until first read), exchange codes used, purchase tokens honoured.
         public JsonData blackMarket;
         public List<string> exchangeCodes = new List<string>();
@@ -79,9 +81,14 @@ namespace GameServer
         }
 
         // Gives an item as the tribe holds it: the tribe's field of the item type's name (coin,
-        // soulGem, wood, ...), else the backpack.
+        // soulGem, wood, ...), a villager item as villagers kept to come, else the backpack.
         public void give(int type, int amount)
         {
+            if (type >= (int)DatabaseManager.ItemType.peopleCreateStart && type <= (int)DatabaseManager.ItemType.peopleCreateEnd)
+            {
+                for (int i = 0; i < amount; i++) peopleKeepings.Add(type);
+                return;
+            }
             string field = type == (int)DatabaseManager.ItemType.exp ? "tribalExp" : ((DatabaseManager.ItemType)type).ToString();
             if (tribe.ContainsKey(field))
             {
