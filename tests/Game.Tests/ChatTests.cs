@@ -84,20 +84,40 @@ public class ChatTests
         }
     }
 
-    // A drawn dino is announced as the totem's gacha does (HouseDialogs): a canned IgotAdino
-    // message to the general, country and guild channels; the other member reads it in its own
-    // words, the dino's name from the "dinos" sheet.
+    // A dino of 5 stars that the soul gem draw gives is announced as the totem's gacha does
+    // (HouseDialogs): a canned IgotAdino message to the general, country and guild channels; the
+    // other member reads it in its own words, the dino's name from the "dinos" sheet.
     [Fact]
-    public void a_drawn_dino_is_announced_in_the_other_members_chat_log()
+    public void a_drawn_five_star_dino_is_announced_in_the_other_members_chat_log()
     {
-        var (a, b) = connectBoth();
+        GameSession.start();
+        var a = GameSession.dbm;
+        GameSession.member.tribe["soulGem"] = 10000;
+        DrawData draw = a.drawSettings[2];
+        int species = -1;
+        for (int batch = 0; batch < 30 && species < 0; batch++)
+        {
+            ItemInfoObject[] gifts = null;
+            GameSession.run(a.drawGifts(draw.id, draw.batchAmount, draw.resourceType, x => gifts = x, false));
+            foreach (ItemInfoObject gift in gifts)
+                if (gift.type >= 2000 && gift.type < 3000 && a.dinoSettings[gift.type - 2000].starLevel >= 5) species = gift.type - 2000;
+        }
+        Assert.True(species > 0, "the soul gem draw gave no dino of 5 stars");
+
+        a.chatRoom.server = host;
+        a.chatRoom.port = port;
+        var b = member("OtherMember", "Beta");
+        b.userInfo.country = a.userInfo.country;
         try
         {
-            string announced = string.Format(b.localeString("chatTemplate", "IgotAdino"), "Alpha", b.localeString("dinos", 2, "name"));
-            Assert.Equal("Alpha 得到了恐龍 暴角龍！", announced);
+            a.chatRoom.resetTimer();
+            Assert.True(runUntil(() => a.chatRoom.countryMessageNotification.isOn()), "the drawing member got no channel names");
+            b.chatRoom.resetTimer(0.1f);
+            Assert.True(runUntil(() => log(a).Contains(string.Format(a.localeString("chatTemplate", "joinChannel"), a.userInfo.name))));
 
-            a.chatRoom.sendMessage(new int[] { 0, 1, 2 }, ChatTemplate.Type.IgotAdino, new string[] { "2" });
-            Assert.True(runUntil(() => log(b).Contains(announced)), "Beta did not hear of Alpha's dino");
+            a.chatRoom.sendMessage(new int[] { 0, 1, 2 }, ChatTemplate.Type.IgotAdino, new string[] { species.ToString() });
+            string announced = string.Format(b.localeString("chatTemplate", "IgotAdino"), a.userInfo.name, b.localeString("dinos", species, "name"));
+            Assert.True(runUntil(() => log(b).Contains(announced)), "Beta did not hear of the dino");
             Assert.Contains(announced, b.chatRoom.chatLog[0].ToString());
             Assert.Equal(announced, b.chatRoom.lastMessage);
         }

@@ -190,6 +190,88 @@ public class DinoStoreMissionTests
         Assert.Empty(GameSession.member.tribe["backpack"]);
     }
 
+    // Villager items that a draw gives (the soul gem draw's items, as gachaForceItem draws them)
+    // wait as kept villagers, each coming as a VIP arrival: thrown out, its confirm tells how many
+    // are left, and it is given up; the other one is housed.
+    [Fact]
+    public void villagers_from_a_draw_come_as_vips_one_thrown_out_and_one_housed()
+    {
+        Village.start(m => m.tribe["soulGem"] = 300);
+        DatabaseManager dbm = GameSession.dbm;
+        DrawData draw = dbm.drawSettings[2];
+        for (int i = 0; i < 2; i++)
+        {
+            ItemInfoObject[] gifts = null;
+            GameSession.run(dbm.drawGifts(draw.id, 1, draw.resourceType, x => gifts = x, true));
+            Assert.InRange(gifts[0].type, 5001, 5999);
+        }
+        Assert.Equal(2, GameSession.member.peopleKeepings.Count);
+        Assert.Empty(GameSession.member.tribe["backpack"]);
+        int count = dbm.tribeInfo.people.Count;
+        SLGpeopleManager arrivals = Village.tribalManager.GetComponent<SLGpeopleManager>();
+        arrivals.setMoveInPeopleParameters(1f, 0f, 0.5f);
+        arrivals.resumeMoveInPeople();
+
+        // The first is flung away up and to the left, and the VIP's confirm answered yes.
+        GameSession.runUntil(() => arrivals.newPeople != null && !arrivals.newPeople.slgPeople.slgDrager.dragLock);
+        Villager vip = arrivals.newPeople;
+        Vector3 at = Camera.main.WorldToScreenPoint(vip.slgPeople.transform.position);
+        Input.press(at);
+        GameSession.runUntil(() => Time.frameCount % 5 == 0);
+        for (int f = 1; f <= 10; f++)
+        {
+            Input.press(at + new Vector3(-40 * f, 40 * f, 0));
+            GameSession.runUntil(() => true);
+        }
+        Input.release();
+        YesNoDialog dialog = null;
+        GameSession.runUntil(() => (dialog = Object.FindObjectOfType<YesNoDialog>()) != null && dialog.result == -1 && !dialog.isHiding());
+        string confirm = string.Format(dbm.localeString("dialogs", "villagerStatusBubble", "confirm"), vip.slgPeople.villager.name, 1);
+        Assert.Equal(confirm, dialog.transform.Find("Label").GetComponent<TextMeshEx>().text);
+        dialog.yes(null);
+        GameSession.runUntil(() => arrivals.newPeople == null);
+        GameSession.runUntil(() => dbm.commandQueue.firstWaitingCommand() == null && dbm.commandQueue.countExecutingCommand() == 0);
+        Assert.Single(GameSession.member.peopleKeepings);
+
+        // The second is dragged into its house.
+        GameSession.runUntil(() => arrivals.newPeople != null && !arrivals.newPeople.slgPeople.slgDrager.dragLock);
+        Villager newcomer = arrivals.newPeople;
+        at = Camera.main.WorldToScreenPoint(newcomer.slgPeople.transform.position);
+        Input.press(at);
+        GameSession.runUntil(() => Time.frameCount % 5 == 0);
+        Input.press(at + new Vector3(30, 30, 0));
+        GameSession.runUntil(() => Time.frameCount % 20 == 0);
+        Input.release();
+        GameSession.runUntil(() => arrivals.newPeople == null);
+        GameSession.runUntil(() => dbm.commandQueue.firstWaitingCommand() == null && dbm.commandQueue.countExecutingCommand() == 0);
+        Assert.Empty(GameSession.member.peopleKeepings);
+        Assert.Equal(count + 1, GameSession.member.tribe["people"].Count);
+        Assert.Contains(newcomer.data, dbm.tribeInfo.people);
+    }
+
+    // Rank summon points grow at the rank tier's rate (staticRankReward, the rate the ranking
+    // page shows) each hour from profitSpStartTime; the page's harvest takes them once.
+    [Fact]
+    public void rank_summon_points_accrue_at_the_tiers_rate_and_are_collected_once()
+    {
+        GameSession.start();
+        DatabaseManager dbm = GameSession.dbm;
+        JsonData tribe = GameSession.member.tribe;
+        tribe["rank"] = 300;
+        tribe["profitSpStartTime"] = DatabaseManager.now - 3 * 3600000L - 1000;
+        GameSession.run(dbm.readRankInfo());
+        int rate = dbm.rankTierData[dbm.getTier(300)].profitSP;
+        Assert.True(rate > 0);
+        Assert.Equal(3 * rate, dbm.rankingHistory.profitSP);
+
+        int summonPoint = server("summonPoint");
+        GameSession.run(dbm.harvestSummonPoint(dbm.rankingHistory.profitSP));
+        GameSession.runUntil(() => dbm.commandQueue.firstWaitingCommand() == null && dbm.commandQueue.countExecutingCommand() == 0);
+        Assert.Equal(summonPoint + 3 * rate, server("summonPoint"));
+        GameSession.run(dbm.readRankInfo());
+        Assert.Equal(0, dbm.rankingHistory.profitSP);
+    }
+
     // A teaching mission is closed once: the second close is not sent.
     [Fact]
     public void a_teaching_mission_closes_once()

@@ -149,6 +149,44 @@ public class VillageTests
         Assert.Equal(dbm.tribeInfo.soulGem, (int)tribe["soulGem"]);
     }
 
+    // A villager of each profession that lives in the gathering camp, the apiary or a defence
+    // tower comes as the Maiasaura's candidate (readPeopleCandidate) and is housed as AIenterTribe
+    // houses it, in a house of its own type; the tower's two defenders (TowerEditPage's first two
+    // slots, open at tribe level 3) are saved.
+    [Fact]
+    public void villagers_of_the_camp_the_apiary_and_a_tower_are_housed_and_two_defend_it()
+    {
+        Village.start(m => { m.tribe["tribalLevel"] = 3; m.tribe["houses"][0]["livingAreaSize"] = 2; });
+        SLGpeopleManager arrivals = Village.tribalManager.GetComponent<SLGpeopleManager>();
+        People.Profession[] professions = { People.Profession.lumberjack, People.Profession.miner, People.Profession.beekeeper,
+            People.Profession.boulderThrower, People.Profession.boulderThrower };
+        HouseType[] homes = { HouseType.gatheringCamp, HouseType.gatheringCamp, HouseType.apiary, HouseType.voodooTower, HouseType.voodooTower };
+        List<int> defenders = new List<int>();
+        for (int i = 0; i < professions.Length; i++)
+        {
+            DBCreadPeopleCandidate.Result candidate = null;
+            GameSession.run(dbm.readPeopleCandidate(professions[i], x => candidate = x));
+            People newcomer = candidate.people;
+            newcomer.rollAName(newcomer.gender);
+            House home = Village.houseManager.livingPlaces.Find(h => h.type == (int)newcomer.livesIn && h.peopleInHouse.Count < h.maxCapacity);
+            Assert.Equal((int)homes[i], home.type);
+            GameSession.run(dbm.peopleSetHouse(newcomer, home.id));
+            arrivals.addPeople(newcomer);
+            Assert.True(Village.slgHouseManager.movePeople(newcomer, home));
+            Assert.Contains(newcomer.id, new List<int>(serverHouse(home.id)["peopleInHouse"].IntArray()));
+            if (newcomer.type == People.Type.defender) defenders.Add(newcomer.id);
+        }
+
+        Tower tower = Village.houseManager.getHouseByPositionID(1);
+        Assert.Equal(defenders, tower.peopleInHouse);
+        tower.defendedAreaPeopleSequence.Clear();
+        tower.defendedAreaPeopleSequence.AddRange(new[] { defenders[0], defenders[1], -1, -1, -1 });
+        ResponseType response = null;
+        GameSession.run(dbm.changeDefendedAreaPeopleSequence(tower, x => response = x));
+        Assert.True(response.isSuccess);
+        Assert.Equal(new[] { defenders[0], defenders[1], -1, -1, -1 }, serverHouse(tower.id)["defendedAreaPeopleSequence"].IntArray());
+    }
+
     [Fact]
     public void villager_arrives_is_housed_and_banished()
     {
@@ -200,6 +238,45 @@ public class VillageTests
         GameSession.run(dbm.updatePeopleNickname(worker));
         settle();
         Assert.Equal(name, (string)tribe["people"][1]["nickname"]);
+    }
+
+    // The gathering camp's lumberjack and miner bring wood and stone, the apiary's beekeeper
+    // honey, and an exhausted villager gets its stamina back in the healing shrine's slot.
+    [Fact]
+    public void the_camp_gives_wood_and_stone_the_apiary_honey_and_the_shrine_stamina()
+    {
+        GameSession.start();
+        JsonData people = tribe["people"];
+        foreach (People.Profession worker in new[] { People.Profession.lumberjack, People.Profession.miner, People.Profession.beekeeper })
+        {
+            JsonData p = JsonMapper.ToObject(people[1].ToJson());
+            p["id"] = people.Count + 1;
+            p["profession"] = (int)worker;
+            people.Add(p);
+        }
+        people[0]["stamina"] = 0;
+        GameSession.run(dbm.readTribal());
+
+        var work = new[] { (121, People.Profession.lumberjack, DatabaseManager.ItemType.wood),
+            (121, People.Profession.miner, DatabaseManager.ItemType.stone), (131, People.Profession.beekeeper, DatabaseManager.ItemType.honey),
+            (141, People.Profession.grunt, DatabaseManager.ItemType.coin) };
+        foreach (var (slot, profession, resource) in work)
+        {
+            People villager = dbm.tribeInfo.people.Find(p => p.profession == profession);
+            int held = (int)tribe[resource.ToString()];
+            GameSession.run(dbm.startProduceResource(slot, villager.id, (int)ResourceType.Coin));
+            tribe["produceResource"][0]["startProduceTime"] = DatabaseManager.now - dbm.produceSetting[slot].produceTime - 1000;
+            ItemInfoObject product = null;
+            GameSession.run(dbm.harvestProduceResource(slot, x => { }, y => product = y, z => { }));
+            Assert.Equal(0, tribe["produceResource"].Count);
+            if (TribalInfoObject.isInHealingShrine(slot)) continue;
+            Assert.Equal((int)resource, product.type);
+            Assert.True(product.amount > 0);
+            Assert.Equal(held + product.amount, (int)tribe[resource.ToString()]);
+        }
+        Assert.Equal((int)people[0]["maxStamina"], (int)people[0]["stamina"]);
+        GameSession.run(dbm.readTribal());
+        Assert.Equal(dbm.tribeInfo.people[0].maxStamina, dbm.tribeInfo.people[0].stamina);
     }
 
     [Fact]
