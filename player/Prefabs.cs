@@ -373,6 +373,10 @@ namespace Player
                 d.tierSprites = (Sprite[])make(typeof(Sprite[]), "tier", go, 0);
                 return go;
             });
+            // The dino placed in the House of Chiefs, shown again when the membership ends: its
+            // head, soul level and experience bar, the remove, put and confirm buttons with their
+            // labels, and the "+N" that rises when experience comes in.
+            part<HocDinoInfoDialog>("UI/MenuDialog/HocDinoInfoDialog");
         }
 
         // A scroll field of w by h with its content.
@@ -457,8 +461,29 @@ namespace Player
             part<BlessingAnim>("Totem/Blessings/BlessingAnim_01");
             part<FortuneSculpture>("Houses/FortuneSculpture", ".:Animator");
             part<EvoWorkshop>("Houses/EvoWorkshop_001", ".:HouseBumper");
-            part<HouseOfChiefs>("Houses/HOCconstruction");
-            part<HouseOfChiefs>("Houses/HouseOfChiefs");
+            // The House of Chiefs' building site while its construction missions run: what
+            // materials it asks for, its animator, and its building panel, where each material is
+            // dragged from the panel's start area into the area over the site. Keen, the builder
+            // who runs its steps, is a villager of his own as the stone is, with no villager's data:
+            // a man's talk for each mood. Then the finished house.
+            part<HOCconstruction>("Houses/HOCconstruction", h => h.buildingPanel = sceneObject<HOCbuildingPanel>("buildingPanel", h.transform, p =>
+            {
+                p.hocConstruction = h;
+                p.dragStartArea = Build.touchable<UIIcon>("dragStartArea", p.transform, -3f, 0f, 1.5f, 1.5f, -1f).GetComponent<BoxCollider2D>();
+                p.dragEndArea = Build.obj("dragEndArea", p.transform, 0f, 0f, -1f).AddComponent<BoxCollider2D>();
+                p.dragEndArea.size = new Vector2(2f, 2f);
+            }));
+            part<Villager>("Tribe/Keen", v =>
+            {
+                v.gameObject.AddComponent<MeshRenderer>();
+                v.sAnim = v.gameObject.AddComponent<SkeletonAnimation>();
+                SLGpeople keen = Build.obj("SLGPeople", v.transform).AddComponent<SLGpeople>();
+                keen.gossipOverride_happy = "talk_male_1";
+                keen.gossipOverride_angry = "talk_male_2";
+                keen.gossipOverride_sad = "talk_male_3";
+                keen.gossipOverride_fulfilled = "talk_male_4";
+            }, "-", "SLGPeople:SLGwalker", "SLGPeople:SLGdrager", "SLGPeople:AIcontroller", "SLGPeople/Head", "SLGPeople:SLGtalker", "SLGPeople:SLGpeople");
+            part<HOCavatar>("Houses/HouseOfChiefs");
             part<GatheringCamp>("Houses/GatheringCamp");
             part<Farmhouse>("Houses/Farmhouse");
             part<Apiary>("Houses/Apiary");

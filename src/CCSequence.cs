@@ -64,7 +64,8 @@ public class CCSequence : CCActionInterval
 
 	/// <summary>
 	/// Every action passed on the way gets update(1) and stop exactly once, so a callback in a long
-	/// frame still runs once and in order. Stops early when a callback stopped this sequence.
+	/// frame still runs once and in order. A callback that stopped this sequence (a dialog's hide
+	/// stopping its own actions) leaves the rest of this step to run; one that restarted it ends it.
 	/// </summary>
 	public override void update(float time)
 	{
@@ -92,10 +93,10 @@ public class CCSequence : CCActionInterval
 			int index = m_nCurrent;
 			action.update(1);
 			// A callback that stopped or restarted this sequence has already dealt with the action.
-			if (m_nCurrent != index) return;
-			action.stop();
+			if (m_nCurrent < 0) return;
+			if (m_nCurrent == index) action.stop();
 
-			m_nCurrent++;
+			m_nCurrent = index + 1;
 			if (m_nCurrent < m_pActions.Length)
 			{
 				m_pActions[m_nCurrent].startWithTarget(m_pTarget);

@@ -402,6 +402,36 @@ public class SocialTests
         Assert.False((bool)me.tribe["dinos"][0]["isInHOC"]);
     }
 
+    // A member whose House of Chiefs membership ended, with a dino it had placed there (the game
+    // keeps which): the village reads that dino again and shows it in HocDinoInfoDialog, its soul
+    // experience going up to what it gained in the House; confirmed, the renewal is offered.
+    [Fact]
+    public void a_member_whose_house_of_chiefs_membership_ended_sees_its_dino_read_again()
+    {
+        DinoDynamicInfoObject placed = null;
+        JsonData served = null;
+        Village.start(m =>
+        {
+            foreach (int id in new[] { 513, 514, 515 })
+                m.tribe["tasks"].Add(JsonMapper.ToObject("{\"taskId\":" + id + ",\"groupId\":513,\"number\":0,\"finished\":true}"));
+            m.tribe["plusInfo"] = JsonMapper.ToObject("{\"endTime\":" + (Api.now - 1000) + "}");
+            placed = GameSession.dbm.tribeInfo.dinos[0];
+            GameSession.dbm.hocPlaceDino = placed;
+            served = m.tribe["dinos"][0];
+            served["isInHOC"] = true;
+            served["soulExp"] = placed.soulExp + placed.getSoulExpLimit() / 2;
+        });
+        HocDinoInfoDialog dialog = null;
+        string gained = "soul exp: " + (int)served["soulExp"] + "/" + placed.getSoulExpLimit();
+        GameSession.runUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<HocDinoInfoDialog>()) != null && !dialog.isHiding() && dialog.soulExpText.text == gained);
+        Assert.Equal((int)served["soulExp"], GameSession.dbm.tribeInfo.dinos[0].soulExp);
+
+        GameSession.runUntil(() => { dialog.btnCenter.GetComponent<UIEventListener>().OnTap(); return dialog.isHiding(); });
+        YesNoDialog renewal = null;
+        GameSession.runUntil(() => (renewal = UnityEngine.Object.FindObjectOfType<YesNoDialog>()) != null && renewal.result == -1 && !renewal.isHiding());
+        renewal.no(null);
+    }
+
     // ---- account and settings ----
 
     // The village's menu layer as the scene holds it, with the option and rename dialogs' prefabs.

@@ -33,6 +33,13 @@ static class Village
             GameSession.run(GameSession.dbm.readTribal());
         }
         Program.setUp();
+        return enter();
+    }
+
+    // Loads the village scene, as each start does with what the game has read, until TribeCreator
+    // is done.
+    public static TribalManager enter()
+    {
         SceneManager.LoadScene("SLG");
         GameObject managers = null;
         GameSession.runUntil(() => (managers = GameObject.Find("Managers")) != null && managers.GetComponent<SLGtribalManager>() != null
@@ -421,6 +428,76 @@ public class VillageTests
         Assert.Equal(1201, dbm.missionCenter.getCurrentGuideMission().taskID);
         // Finished (the tribe is at level 1): its gifts are shown to be taken.
         Assert.True(bar.Reward.activeSelf);
+    }
+
+    // The tribe holds the construction mission of group 513 for the step at hand (the others
+    // before it finished), and no other teaching mission.
+    static void holdHocStep(GameServer.Member m, int task)
+    {
+        JsonData tasks = new JsonData();
+        tasks.SetJsonType(JsonType.Array);
+        foreach (JsonData t in m.tribe["tasks"]) if ((int)t["taskId"] <= 500) tasks.Add(t);
+        for (int id = 513; id <= task; id++)
+            tasks.Add(JsonMapper.ToObject("{\"taskId\":" + id + ",\"groupId\":513,\"number\":0,\"finished\":" + (id < task ? "true" : "false") + "}"));
+        m.tribe["tasks"] = tasks;
+    }
+
+    // A finger on the screen at a point of the world: down, along to each further point, up.
+    static void touch(params Vector3[] points)
+    {
+        foreach (Vector3 p in points)
+        {
+            Input.press(Camera.main.WorldToScreenPoint(p));
+            int next = Time.frameCount + 3;
+            GameSession.runUntil(() => Time.frameCount > next);
+        }
+        Input.release();
+    }
+
+    // The House of Chiefs' building site runs one step for the construction mission the tribe
+    // holds (one at each start, as the server puts the next in place): its builder Keen waits to
+    // be tapped, then the step runs to its closeTeachingTask. The introduction; the materials (the
+    // tribe has them); the building, three materials dragged from the panel into the site. Once
+    // all three are done, the next start builds the finished house.
+    [Fact]
+    public void the_house_of_chiefs_is_built_in_its_three_construction_steps()
+    {
+        Village.start(m => holdHocStep(m, 513));
+        CameraControl camera = CameraControl.getRuntime();
+        Collider2D fader = camera.GetComponentInChildren<CameraFader>().GetComponent<Collider2D>();
+        for (int task = 513; task <= 515; task++)
+        {
+            if (task > 513)
+            {
+                holdHocStep(GameSession.member, task);
+                GameSession.run(dbm.readTribal());
+                Village.enter();
+                camera = CameraControl.getRuntime();
+                fader = camera.GetComponentInChildren<CameraFader>().GetComponent<Collider2D>();
+            }
+            HOCconstruction site = Assert.IsType<HOCconstruction>(Village.houseManager.houseOfChiefs);
+            AIhocKeen keen = null;
+            GameSession.runUntil(() => site.isActivating && (keen = site.GetComponentInChildren<AIhocKeen>()) != null);
+            GameSession.runUntil(() => { camera.moveTo(site.transform.position, true); return !fader.enabled; });
+            touch(keen.transform.position);
+            if (task == 515)
+            {
+                HOCbuildingPanel panel = site.buildingPanel;
+                GameSession.runUntil(() => panel.gameObject.activeSelf);
+                for (int i = 0; i < site.insertsToBuild; i++)
+                {
+                    GameSession.runUntil(() => panel.dragPanel.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f);
+                    touch(panel.dragStartArea.transform.position, (panel.dragStartArea.transform.position + panel.dragEndArea.transform.position) / 2, panel.dragEndArea.transform.position);
+                }
+            }
+            JsonData held = null;
+            GameSession.runUntil(() => { foreach (JsonData t in tribe["tasks"]) if ((int)t["taskId"] == task) held = t; return (bool)held["finished"]; });
+        }
+        Assert.True(HOCconstruction.wasJustCompleted());
+
+        GameSession.run(dbm.readTribal());
+        Village.enter();
+        Assert.IsType<HOCavatar>(Village.houseManager.houseOfChiefs);
     }
 
     [Fact]
