@@ -464,8 +464,8 @@ namespace Player
             // The House of Chiefs' building site while its construction missions run: what
             // materials it asks for, its animator, and its building panel, where each material is
             // dragged from the panel's start area into the area over the site. Keen, the builder
-            // who runs its steps, is a villager of his own as the stone is, with no villager's data:
-            // a man's talk for each mood. Then the finished house.
+            // who runs its steps, is a villager of his own as the stone is, his data the empty one
+            // the editor keeps. Then the finished house.
             part<HOCconstruction>("Houses/HOCconstruction", h => h.buildingPanel = sceneObject<HOCbuildingPanel>("buildingPanel", h.transform, p =>
             {
                 p.hocConstruction = h;
@@ -477,11 +477,7 @@ namespace Player
             {
                 v.gameObject.AddComponent<MeshRenderer>();
                 v.sAnim = v.gameObject.AddComponent<SkeletonAnimation>();
-                SLGpeople keen = Build.obj("SLGPeople", v.transform).AddComponent<SLGpeople>();
-                keen.gossipOverride_happy = "talk_male_1";
-                keen.gossipOverride_angry = "talk_male_2";
-                keen.gossipOverride_sad = "talk_male_3";
-                keen.gossipOverride_fulfilled = "talk_male_4";
+                v.data = new People();
             }, "-", "SLGPeople:SLGwalker", "SLGPeople:SLGdrager", "SLGPeople:AIcontroller", "SLGPeople/Head", "SLGPeople:SLGtalker", "SLGPeople:SLGpeople");
             part<HOCavatar>("Houses/HouseOfChiefs");
             part<GatheringCamp>("Houses/GatheringCamp");

@@ -490,8 +490,9 @@ public class VillageTests
                     touch(panel.dragStartArea.transform.position, (panel.dragStartArea.transform.position + panel.dragEndArea.transform.position) / 2, panel.dragEndArea.transform.position);
                 }
             }
-            JsonData held = null;
-            GameSession.runUntil(() => { foreach (JsonData t in tribe["tasks"]) if ((int)t["taskId"] == task) held = t; return (bool)held["finished"]; });
+            GameSession.runUntil(() => dbm.missionCenter.missions.Find(x => x.taskID == task).finished);
+            settle();
+            foreach (JsonData t in tribe["tasks"]) Assert.False((int)t["taskId"] == task && !(bool)t["finished"]);
         }
         Assert.True(HOCconstruction.wasJustCompleted());
 
