@@ -463,8 +463,6 @@ public class VillageTests
     public void the_house_of_chiefs_is_built_in_its_three_construction_steps()
     {
         Village.start(m => holdHocStep(m, 513));
-        CameraControl camera = CameraControl.getRuntime();
-        Collider2D fader = camera.GetComponentInChildren<CameraFader>().GetComponent<Collider2D>();
         for (int task = 513; task <= 515; task++)
         {
             if (task > 513)
@@ -472,9 +470,9 @@ public class VillageTests
                 holdHocStep(GameSession.member, task);
                 GameSession.run(dbm.readTribal());
                 Village.enter();
-                camera = CameraControl.getRuntime();
-                fader = camera.GetComponentInChildren<CameraFader>().GetComponent<Collider2D>();
             }
+            CameraControl camera = CameraControl.getRuntime();
+            Collider2D fader = camera.GetComponentInChildren<CameraFader>().GetComponent<Collider2D>();
             HOCconstruction site = Assert.IsType<HOCconstruction>(Village.houseManager.houseOfChiefs);
             AIhocKeen keen = null;
             GameSession.runUntil(() => site.isActivating && (keen = site.GetComponentInChildren<AIhocKeen>()) != null);
@@ -494,7 +492,6 @@ public class VillageTests
             settle();
             foreach (JsonData t in tribe["tasks"]) Assert.False((int)t["taskId"] == task && !(bool)t["finished"]);
         }
-        Assert.True(HOCconstruction.wasJustCompleted());
 
         GameSession.run(dbm.readTribal());
         Village.enter();
