@@ -545,6 +545,25 @@ namespace Player
             part<PVPFloatTextController>("UI/PVPItem/FloatText/NumberReduceAnimation", t => floatText(t, PVPFloatTextController.ImageType.TYPE_3_R), ".:Rigidbody2D", ".:ImageFloatText");
             part<MissionTutorialTutor>("PvE/Tutorial/MissionTutorialTutor", "blocker:UIEventListener");
             pvpDialogs();
+            dinoDialogs();
+        }
+
+        // The dino dialogs (WindowManager.dinoDialogs) with their leveling dialog: the teaching
+        // missions' tutors (MissionFSM) look whether it is open while a window is shown.
+        static void dinoDialogs()
+        {
+            part<DinoDialogs>("UI/DinoDialog/DinoDialogs", ".:BoxCollider2D", ".:UIEventListener", "blocker:UIEventListener");
+            List<string> leveling = new List<string> { "ConfirmButton:UIButton", "ConfirmButton/Coin:UIIcon", "ConfirmButton/Label:UILabel", "Title:TextMeshEx",
+                "TributeDinoArea:UIEventListener", "TributeDinoArea/ChooseDinoHint/Hint1:TextMeshEx", "TributeDinoArea/ChooseDinoHint/Hint2:TextMeshEx",
+                "ButtonCancel:UIEventListener", "ButtonBack:UIEventListener" };
+            foreach (string side in new[] { "MergeDinoInfo(Before)", "MergeDinoInfo(After)" })
+            {
+                leveling.Add(side + "/Name:TextMeshEx");
+                foreach (string label in new[] { "Level", "XP", "HP", "DPS", "SoulLevel", "SoulXP" }) leveling.Add(side + "/" + label + ":UILabel");
+                foreach (string bar in new[] { "XPBar", "SoulXPBar" }) leveling.Add(side + "/" + bar + ":HealthBar");
+            }
+            part<DinoLevelingDialog>("UI/DinoDialog/DinoLevelingDialog",
+                d => d.tributeDinoHint = Build.icon<UIIcon>("TributeHint", Build.obj("TributeDinoArea", d.transform).transform), leveling.ToArray());
         }
 
         // The PvP dialogs (WindowManager.pvpDialogs), which the village opens for a raided member:

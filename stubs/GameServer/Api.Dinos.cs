@@ -742,13 +742,27 @@ namespace GameServer
             return DinoStore.empty();
         }
 
-        // Marks a held teaching mission finished.
+        // Marks a held teaching mission finished and gives its gifts (the game adds mission 509's
+        // to the tribe as it closes it); the next mission of its group (staticTask) takes its place.
+        // The last of a group stays held, finished (MissionCenter.isHOCconstructionCompleted).
         static JsonData closeTeachingTask(Call c)
         {
             Member m = c.member();
-            JsonData task = new DinoStore(c, m).task(c.request.Int("taskId"));
-            if (task == null) throw new ApiError(DinoStore.checkDataFailed, "no mission " + c.request.Int("taskId"));
+            DinoStore s = new DinoStore(c, m);
+            int taskId = c.request.Int("taskId");
+            JsonData task = s.task(taskId);
+            if (task == null || (bool)task["finished"]) throw new ApiError(DinoStore.checkDataFailed, "no open mission " + taskId);
             task["finished"] = true;
+            JsonData setting = s.row("staticTask", "id", taskId);
+            if (setting == null) return DinoStore.empty();
+            foreach (JsonData gift in setting["gifts"]) m.give(gift.Int("type"), gift.Int("amount"));
+            foreach (JsonData next in s.sheet("staticTask"))
+            {
+                if (next.Int("groupId") != setting.Int("groupId") || next.Int("groupSort") != setting.Int("groupSort") + 1) continue;
+                JsonData tasks = State.array();
+                foreach (JsonData t in m.tribe["tasks"]) tasks.Add(t == task ? DinoStore.newTask(next) : t);
+                m.tribe["tasks"] = tasks;
+            }
             return DinoStore.empty();
         }
 

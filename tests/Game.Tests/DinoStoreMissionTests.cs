@@ -190,15 +190,19 @@ public class DinoStoreMissionTests
         Assert.Empty(GameSession.member.tribe["backpack"]);
     }
 
-    // A teaching mission is closed once: the second close is not sent.
+    // A teaching mission is closed once: the second close is not sent. On the server a closed
+    // mission gives way to the next of its group (the exchange's second step); the last of a
+    // group (the raid's only one) stays held, finished.
     [Fact]
     public void a_teaching_mission_closes_once()
     {
         GameSession.start();
-        JsonData served = JsonMapper.ToObject("{\"taskId\":501,\"groupId\":501,\"number\":0,\"finished\":false}");
-        GameSession.member.tribe["tasks"].Add(served);
-        GameSession.run(GameSession.dbm.readTribal());
+        JsonData served = serverTask(501);
         DatabaseManager dbm = GameSession.dbm;
+
+        GameSession.run(dbm.closeTeachingTask(517));
+        Assert.Null(serverTask(517));
+        Assert.False((bool)serverTask(518)["finished"]);
 
         GameSession.run(dbm.closeTeachingTask(501));
         Assert.True((bool)served["finished"]);
@@ -207,6 +211,37 @@ public class DinoStoreMissionTests
 
         Assert.True(dbm.missionCenter.missions.Find(x => x.taskID == 501).finished);
         Assert.False((bool)served["finished"]);
+    }
+
+    // Teaching missions: a new member holds the first of each group, which the village's
+    // MissionFSM queues; once the tribe reaches the raid's level its tutorial runs there, through
+    // its taps (the combat button among them), to its close. The raid's group has no second
+    // mission, so the closed one stays held, finished.
+    [Fact]
+    public void a_teaching_mission_runs_in_the_village_at_its_level_through_its_taps()
+    {
+        Village.start(m => m.tribe["tribalLevel"] = 3);
+        DatabaseManager dbm = GameSession.dbm;
+        foreach (int group in new[] { 501, 502, 503, 504, 505, 506, 507, 509, 510, 511, 512, 516, 517, 520, 521, 523 })
+            Assert.Contains(dbm.missionCenter.missions, x => x.groupID == group && !x.finished);
+        MissionTutorialTutor tutor = null;
+        GameSession.runUntil(() => (tutor = SLGgameManager.getRuntime().missionTutorialTutor) != null
+            && tutor.missionFSM.currentMission is RaidTutor && tutor.missionFSM.currentMission.isExecuting);
+        CameraControl camera = CameraControl.getRuntime();
+
+        click();
+        Transform combat = WindowManager.getRuntime().naviBars.slgSliderPanel.combatNaviBar.combatBtn.transform;
+        Collider2D fader = camera.GetComponentInChildren<CameraFader>().GetComponent<Collider2D>();
+        GameSession.runUntil(() => combat.GetComponent<BoxCollider2D>().enabled && !fader.enabled);
+        click(Camera.main.WorldToScreenPoint(combat.position));
+        CombatModeSelectDialog modes = WindowManager.getRuntime().pvpDialogs.combatModeSelectDialog;
+        GameSession.runUntil(() => !modes.isHiding() && modes.GetComponent<BouncyEffect>() == null);
+        for (int i = 0; i < 4; i++) click();
+        GameSession.runUntil(() => tutor.missionFSM.currentMission == null);
+
+        Assert.True((bool)serverTask(501)["finished"]);
+        Assert.True(dbm.missionCenter.missions.Find(x => x.taskID == 501).finished);
+        Assert.False((bool)serverTask(502)["finished"]);
     }
 
     // The daily bonus: one gift a day, the month's next one.
@@ -324,6 +359,15 @@ public class DinoStoreMissionTests
         GameSession.runUntil(() => Time.frameCount >= last);
     }
 
+    // A finger's tap at a screen point (the middle of the screen unless given).
+    static void click(Vector2? at = null)
+    {
+        Input.press(at ?? new Vector2(Screen.width / 2f, Screen.height / 2f));
+        frames(2);
+        Input.release();
+        frames(2);
+    }
+
     static void tap(Transform button)
     {
         button.GetComponent<UIEventListener>().OnTap();
@@ -334,10 +378,17 @@ public class DinoStoreMissionTests
         return (int)GameSession.member.tribe[field];
     }
 
+    static JsonData serverTask(int taskId)
+    {
+        foreach (JsonData t in GameSession.member.tribe["tasks"]) if ((int)t["taskId"] == taskId) return t;
+        return null;
+    }
+
+    // The member's missions on the server but the teaching ones (500 to 999).
     static int[] serverTasks()
     {
         List<int> ids = new List<int>();
-        foreach (JsonData t in GameSession.member.tribe["tasks"]) ids.Add((int)t["taskId"]);
+        foreach (JsonData t in GameSession.member.tribe["tasks"]) if ((int)t["taskId"] >= 1000) ids.Add((int)t["taskId"]);
         return ids.ToArray();
     }
 
