@@ -743,8 +743,9 @@ namespace GameServer
         }
 
         // Marks a held teaching mission finished and gives its gifts (the game adds mission 509's
-        // to the tribe as it closes it); the next mission of its group (staticTask) takes its place.
-        // The last of a group stays held, finished (MissionCenter.isHOCconstructionCompleted).
+        // to the tribe as it closes it); the next mission of its group (staticTask), unless held
+        // already, takes its place. The last of a group stays held, finished
+        // (MissionCenter.isHOCconstructionCompleted).
         static JsonData closeTeachingTask(Call c)
         {
             Member m = c.member();
@@ -759,6 +760,7 @@ namespace GameServer
             foreach (JsonData next in s.sheet("staticTask"))
             {
                 if (next.Int("groupId") != setting.Int("groupId") || next.Int("groupSort") != setting.Int("groupSort") + 1) continue;
+                if (s.task(next.Int("id")) != null) continue;
                 JsonData tasks = State.array();
                 foreach (JsonData t in m.tribe["tasks"]) tasks.Add(t == task ? DinoStore.newTask(next) : t);
                 m.tribe["tasks"] = tasks;
