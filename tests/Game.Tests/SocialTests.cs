@@ -412,7 +412,9 @@ public class SocialTests
         JsonData served = null;
         Village.start(m =>
         {
-            foreach (int id in new[] { 513, 514, 515 })
+            // Built: the new member's first construction mission and the two after it, finished.
+            foreach (JsonData t in m.tribe["tasks"]) if ((int)t["taskId"] == 513) t["finished"] = true;
+            foreach (int id in new[] { 514, 515 })
                 m.tribe["tasks"].Add(JsonMapper.ToObject("{\"taskId\":" + id + ",\"groupId\":513,\"number\":0,\"finished\":true}"));
             m.tribe["plusInfo"] = JsonMapper.ToObject("{\"endTime\":" + (Api.now - 1000) + "}");
             placed = GameSession.dbm.tribeInfo.dinos[0];
