@@ -573,6 +573,20 @@ namespace Player
             part<MissionTutorialTutor>("PvE/Tutorial/MissionTutorialTutor", "blocker:UIEventListener");
             pvpDialogs();
             dinoDialogs();
+            cutscenes();
+        }
+
+        // The cutscene player that the teaching missions' tutors play their cutscenes on
+        // (MissionTutorialTutor.getCutscenePlayer): the cameraman on itself, the stage's title bar,
+        // the talk bubble (its speaker, line, icon and blinking next button), the blocker over the
+        // screen and its stage positions. And the actors it loads (CutscenePlayer.loadCutsceneActor),
+        // each on its skeleton with the speech bubble over its head.
+        static void cutscenes()
+        {
+            part<CutscenePlayer>("PvE/CutscenePlayer", ".:CutsceneCameraman", "TitleBar_BG:SpriteRenderer", "TitleBar_BG/Title:TextMeshEx",
+                "TalkBubble:CutsceneTalkBubble", "ScreenBlocker:UIEventListener");
+            foreach (string actor in new[] { "Keen", "Maya", "Stone" })
+                part<CutsceneNPC>("PvE/CutsceneActors/" + actor, ".:SkeletonAnimation", "Head/CutsceneSpeechBubble:CutsceneSpeechBubble", "Head/CutsceneSpeechBubble/Icon");
         }
 
         // The dino dialogs (WindowManager.dinoDialogs) with their leveling dialog: the teaching

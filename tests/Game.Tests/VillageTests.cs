@@ -483,17 +483,26 @@ public class VillageTests
     }
 
     // The level tables reach past the guild's and the nation war's level 15: the status bar reads
-    // the next level's experience, the zoo sign the level's zoo limit.
+    // the next level's experience, the zoo sign the level's zoo limit. The teaching missions of
+    // level 12 play cutscenes: with those before them done and a villager worn out just now, the
+    // healing shrine's tutorial plays its first two and points at the shrine to be tapped.
     [Fact]
     public void a_tribe_at_level_15_lives_in_its_village()
     {
-        Village.start(m => m.tribe["tribalLevel"] = 15);
-        int end = Time.frameCount + 100;
+        Village.start(m =>
+        {
+            m.tribe["tribalLevel"] = 15;
+            foreach (JsonData t in m.tribe["tasks"]) if ((int)t["taskId"] > 500 && (int)t["taskId"] < 516) t["finished"] = true;
+            m.tribe["people"][0]["stamina"] = 0;
+            m.tribe["people"][0]["staminaUpdateTime"] = DatabaseManager.now;
+        });
+        int end = Time.frameCount + 2000;
         GameSession.runUntil(() => Time.frameCount > end);
         // More zoos than the one the tribe has: the sign offers the next, no level asked.
         BuildZooSign sign = Village.tribalManager.zooManager.buildZooSign;
         Assert.True(sign.sign.enabled);
         Assert.False(sign.levelRequireLbl.GetComponent<Renderer>().enabled);
+        Assert.Equal(Village.houseManager.healingShrine.transform.position.x, UnityEngine.Object.FindObjectOfType<MissionTutorialTutor>().clickPointer.position.x);
     }
 
     [Fact]
@@ -570,9 +579,19 @@ public class VillageTests
             foreach (JsonData t in tribe["tasks"]) Assert.False((int)t["taskId"] == task && !(bool)t["finished"]);
         }
 
+        // The finished house, for a member of the House of Chiefs with a dino of two stars to place
+        // there: the tour (mission 516) plays its cutscenes, its actors Keen, Maya and Stone
+        // standing out by the house for it to be tapped.
+        tribe["tasks"].Add(JsonMapper.ToObject("{\"taskId\":516,\"groupId\":516,\"number\":0,\"finished\":false}"));
+        tribe["plus"] = true;
+        tribe["dinos"][0]["staticDataID"] = 2;
         GameSession.run(dbm.readTribal());
         Village.enter();
         Assert.IsType<HOCavatar>(Village.houseManager.houseOfChiefs);
+        CutscenePlayer player = null;
+        GameSession.runUntil(() => (player = UnityEngine.Object.FindObjectOfType<CutscenePlayer>()) != null && player.actors.Count == 3);
+        GameSession.runUntil(() => player.actors["Stone"].transform.position.z == -8.1f);
+        Assert.Equal(new Vector3(9.3f, 0f, -8.1f), player.actors["Keen"].transform.position);
     }
 
     [Fact]
