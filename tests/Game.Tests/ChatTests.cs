@@ -104,6 +104,7 @@ public class ChatTests
         }
         Assert.True(species > 0, "the soul gem draw gave no dino of 5 stars");
 
+        a.id = random.Next(100000, 999999); // as member() does: Dino1, every fresh server's first member, may still be held on the chat host
         a.chatRoom.server = host;
         a.chatRoom.port = port;
         var b = member("OtherMember", "Beta");

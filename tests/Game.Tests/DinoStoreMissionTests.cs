@@ -238,9 +238,12 @@ public class DinoStoreMissionTests
         Villager newcomer = arrivals.newPeople;
         at = Camera.main.WorldToScreenPoint(newcomer.slgPeople.transform.position);
         Input.press(at);
-        GameSession.runUntil(() => Time.frameCount % 5 == 0);
+        int frame = Time.frameCount;
+        GameSession.runUntil(() => Time.frameCount == frame + 5);
         Input.press(at + new Vector3(30, 30, 0));
-        GameSession.runUntil(() => Time.frameCount % 20 == 0);
+        // Held still past the drag's 8-frame route, so the lift throws nothing and drops it home.
+        frame = Time.frameCount;
+        GameSession.runUntil(() => Time.frameCount == frame + 20);
         Input.release();
         GameSession.runUntil(() => arrivals.newPeople == null);
         GameSession.runUntil(() => dbm.commandQueue.firstWaitingCommand() == null && dbm.commandQueue.countExecutingCommand() == 0);
