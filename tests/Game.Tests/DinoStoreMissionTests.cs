@@ -234,18 +234,7 @@ public class DinoStoreMissionTests
         Assert.Single(GameSession.member.peopleKeepings);
 
         // The second is dragged into its house.
-        GameSession.runUntil(() => arrivals.newPeople != null && !arrivals.newPeople.slgPeople.slgDrager.dragLock);
-        Villager newcomer = arrivals.newPeople;
-        at = Camera.main.WorldToScreenPoint(newcomer.slgPeople.transform.position);
-        Input.press(at);
-        int frame = Time.frameCount;
-        GameSession.runUntil(() => Time.frameCount == frame + 5);
-        Input.press(at + new Vector3(30, 30, 0));
-        // Held still past the drag's 8-frame route, so the lift throws nothing and drops it home.
-        frame = Time.frameCount;
-        GameSession.runUntil(() => Time.frameCount == frame + 20);
-        Input.release();
-        GameSession.runUntil(() => arrivals.newPeople == null);
+        Villager newcomer = Village.dragArrivalHome(arrivals);
         GameSession.runUntil(() => dbm.commandQueue.firstWaitingCommand() == null && dbm.commandQueue.countExecutingCommand() == 0);
         Assert.Empty(GameSession.member.peopleKeepings);
         Assert.Equal(count + 1, GameSession.member.tribe["people"].Count);

@@ -47,6 +47,25 @@ static class Village
         tribalManager = managers.GetComponent<TribalManager>();
         return tribalManager;
     }
+
+    // The arrival that waits by the stop sign, dragged up and to the right as a finger would and
+    // held still past the drag's 8-frame route before lifting, so the lift throws nothing and
+    // AIenterTribe houses it; returns it once housed.
+    public static Villager dragArrivalHome(SLGpeopleManager arrivals)
+    {
+        GameSession.runUntil(() => arrivals.newPeople != null && !arrivals.newPeople.slgPeople.slgDrager.dragLock);
+        Villager newcomer = arrivals.newPeople;
+        Vector3 at = Camera.main.WorldToScreenPoint(newcomer.slgPeople.transform.position);
+        Input.press(at);
+        int frame = Time.frameCount;
+        GameSession.runUntil(() => Time.frameCount == frame + 5);
+        Input.press(at + new Vector3(30, 30, 0));
+        frame = Time.frameCount;
+        GameSession.runUntil(() => Time.frameCount == frame + 20);
+        Input.release();
+        GameSession.runUntil(() => arrivals.newPeople == null);
+        return newcomer;
+    }
 }
 
 public class VillageTests
@@ -204,15 +223,7 @@ public class VillageTests
         // The Maiasaura brings a candidate; the player drags it from where it stands into a house.
         arrivals.setMoveInPeopleParameters(1f, 0f, 0.5f);
         arrivals.resumeMoveInPeople();
-        GameSession.runUntil(() => arrivals.newPeople != null && !arrivals.newPeople.slgPeople.slgDrager.dragLock);
-        Villager newcomer = arrivals.newPeople;
-        Vector3 at = Camera.main.WorldToScreenPoint(newcomer.slgPeople.transform.position);
-        Input.press(at);
-        GameSession.runUntil(() => Time.frameCount % 5 == 0);
-        Input.press(at + new Vector3(30, 30, 0));
-        GameSession.runUntil(() => Time.frameCount % 20 == 0);
-        Input.release();
-        GameSession.runUntil(() => arrivals.newPeople == null);
+        Villager newcomer = Village.dragArrivalHome(arrivals);
         settle();
 
         People housed = newcomer.data;
