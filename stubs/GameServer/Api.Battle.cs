@@ -613,12 +613,21 @@ namespace GameServer
             return data;
         }
 
-        // Rank battles won and fought on each side, and the ranking points after each.
+        // The days of rank points readRankInfo sends: RankStatusPage's widest scope.
+        const int rankDays = 28;
+
+        // Rank battles won and fought on each side, and the ranking points at the end of each of
+        // the last 28 days (from one daily reset to the next), oldest first, each stamped with its
+        // day's start; the game adds those held now. A day holds the points after its last rank
+        // battle, else those of the day before; the days before the first battle hold the points
+        // held before it, and with no battle at all, those held now.
         public static JsonData readRankInfo(Call c)
         {
             Member m = c.member();
             int atkWin = 0, atkTotal = 0, defWin = 0, defTotal = 0;
+            long today = new DinoStore(c, m).nextDailyReset(Api.now) - DinoStore.day;
             JsonData history = State.array();
+            int days = 0, points = -1;
             foreach (JsonData record in c.state.battles)
             {
                 if (!rankMode(get(record, "mode")) || get(record, "result") < 0) continue;
@@ -627,11 +636,14 @@ namespace GameServer
                 bool won = get(record, "result") == 1;
                 if (attacker) { atkTotal++; if (won) atkWin++; }
                 else { defTotal++; if (!won) defWin++; }
-                JsonData point = new JsonData();
-                point["logTime"] = getLong(record, "startTime");
-                point["rank"] = get(record, attacker ? "attRank" : "defRank");
-                history.Add(point);
+                // The battle's end wrote each side's points after it (attRank, defRank).
+                string side = attacker ? "att" : "def";
+                if (points < 0) points = get(record, side + "Rank") - get(record, side + "AddRank");
+                for (; days < rankDays && today - (rankDays - 1 - days) * DinoStore.day <= getLong(record, "startTime"); days++) history.Add(rankPoint(today, days, points));
+                points = get(record, side + "Rank");
             }
+            if (points < 0) points = get(m.tribe, "rank");
+            for (; days < rankDays; days++) history.Add(rankPoint(today, days, points));
             JsonData winRate = new JsonData();
             winRate["attackWinCount"] = atkWin;
             winRate["attackTotal"] = atkTotal;
@@ -645,6 +657,15 @@ namespace GameServer
             data["rank"] = get(m.tribe, "rank");
             data["rankGroup"] = get(m.tribe, "rankGroup");
             return data;
+        }
+
+        // Day n of those that end at today's start: its start and the points at its end.
+        static JsonData rankPoint(long today, int n, int points)
+        {
+            JsonData point = new JsonData();
+            point["logTime"] = today - (rankDays - n) * DinoStore.day;
+            point["rank"] = points;
+            return point;
         }
 
         // ---- PvP: friends ----

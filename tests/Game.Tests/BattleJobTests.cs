@@ -248,7 +248,8 @@ public class BattleJobTests
     }
 
     // The nearest tribe in ranking points not protected; a win moves both sides' points by what
-    // the opponent offered, into the rank history; the defender is then protected.
+    // the opponent offered (today's, so the rank history's last day ends before it); the defender
+    // is then protected.
     [Fact]
     public void a_rank_win_moves_both_sides_points_and_protects_the_defender()
     {
@@ -277,7 +278,7 @@ public class BattleJobTests
         Assert.Equal(128, field(near, "rank"));
         GameSession.run(dbm.readRankInfo());
         Assert.Equal(1, dbm.rankingHistory.atkWinCnt);
-        Assert.Equal(112, dbm.rankingHistory.history[0].point);
+        Assert.Equal(100, dbm.rankingHistory.history[27].point);
 
         // Another opponent for soul gems: only the far one is left, then none at all.
         int soulGem = field(me, "soulGem");
@@ -286,6 +287,111 @@ public class BattleJobTests
         GameSession.run(dbm.resetRankPvp());
         Assert.Null(dbm.pvpSetInfoObject);
         Assert.Equal(soulGem, field(me, "soulGem"));
+    }
+
+    // The ranking dialog's prefab (MenuDialogs.rankingDialog) with what its code looks up: the
+    // tabs' labels, the info text, the lists' and rewards' pages with the member's own row, and
+    // the status page with a mark for each of the five tiers and its chart (6 by 3, a step of 100
+    // points) with a line for each tier's threshold.
+    static void rankingDialogPrefab()
+    {
+        List<string> children = new List<string> { "Info/ScrollField/Content/InfoIndex:TextMeshEx", "ButtonCancel:UIEventListener", "ButtonBack:UIEventListener",
+            "rankingPage/rankingDialogScrollAdder:UIScrollField", "rewardPage/rankingRewardScrollAdder:UIScrollField" };
+        foreach (string tab in new[] { "statusTabBtn", "allPlayerTabBtn", "countryTabBtn", "friendTabBtn", "refreshBtn" }) children.Add(tab + "/Label:TextMeshEx");
+        foreach (string page in new[] { "rankingPage", "rewardPage" })
+            foreach (string part in new[] { "TrophyIcon:SpriteRenderer", "Standings:UILabel", "RankPoint:UILabel", "CountryMark:SpriteRenderer", "Level:UILabel",
+                "RealCountryMark:SpriteRenderer", "FBFriendIcon:UIIcon", "FriendIcon:UIIcon", "FBFriendTab:UIIcon", "FBFriendTab/FBName:TextMeshEx", "FBFriendTab/FriendName:TextMeshEx",
+                "FriendTab:UIIcon", "FriendTab/FriendName:TextMeshEx" })
+                children.Add(page + "/playerRankingDisplay/" + part);
+        Prefabs.part<RankingDialog>("UI/MenuDialog/RankingDialog", d =>
+        {
+            Prefabs.scrollField("ScrollField", Build.obj("Info", d.transform).transform, 8f, 4f);
+            d.rankStatusPage = Prefabs.sceneObject<RankStatusPage>("rankStatusPage", d.transform, p =>
+            {
+                p.tiermarks = new SpriteRenderer[5];
+                p.tiermarkShadows = new UIIcon[5];
+                p.tierScoreLbl = new UILabel[5];
+                p.chart = Prefabs.sceneObject<RankingChart>("chart", p.transform, chart =>
+                {
+                    Build.art(chart.gameObject, 6f, 3f);
+                    chart.stepY = 100;
+                    chart.tierLines = new UIIcon[5];
+                    chart.startPoints = new Transform[5];
+                    chart.upperPoints = new Transform[5];
+                    chart.lowerPoints = new Transform[5];
+                });
+                p.chart.tierLineColors = new Color[5];
+            }, "RankBG/Title:TextMeshEx", "SpPanel/Title1:TextMeshEx", "SpPanel/Title2:TextMeshEx", "StandingBG/Title:TextMeshEx", "WinRateBG/Title:TextMeshEx",
+                "harvestBtn/Label:TextMeshEx", "goToMarketBtn/Label:TextMeshEx", "tierInfo/InfoCloseBtn:UIEventListener", "tierBubble/Title:TextMeshEx",
+                "tierBubble/Label:TextMeshEx", "atkBonusBubble/Label:TextMeshEx", "defBonusBubble/Label:TextMeshEx", "tiermarkHolder:UIEventListener",
+                "atkBonusIcn:UIEventListener", "defBonusIcn:UIEventListener", "tiermarks0:UIEventListener", "tiermarks1:UIEventListener",
+                "tiermarks2:UIEventListener", "tiermarks3:UIEventListener", "tiermarks4:UIEventListener");
+        }, children.ToArray());
+    }
+
+    // The heights of the dots that the status page's chart drew, oldest first.
+    static List<float> plotted(RankStatusPage page)
+    {
+        List<Transform> dots = new List<Transform>();
+        foreach (Transform t in page.chart.transform) if (t.name == "Dot") dots.Add(t);
+        dots.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
+        return dots.ConvertAll(t => t.localPosition.y);
+    }
+
+    // The village's ranking button opens the ranking dialog on its status page, whose chart plots
+    // the points held at the end of each day and now, over 7, 14 and 28 days: flat for a new
+    // member; once it is raided for rank on two days, they change on those days and carry forward
+    // between them.
+    [Fact]
+    public void the_ranking_page_charts_the_points_held_at_each_days_end_over_7_14_and_28_days()
+    {
+        Village.start();
+        Member me = GameSession.member;
+        DinoScene.menu();
+        rankingDialogPrefab();
+        WindowManager.getRuntime().naviBars.slgSliderPanel.combatNaviBar.rankingBtn.GetComponent<UIEventListener>().OnTap();
+        RankingDialog dialog = null;
+        GameSession.runUntil(() => (dialog = Object.FindObjectOfType<RankingDialog>()) != null && !dialog.rankStatusPage.isHiding());
+        RankStatusPage page = dialog.rankStatusPage;
+        foreach (int scope in new[] { 7, 14, 28 })
+        {
+            if (scope > 7)
+            {
+                page.zoomOutBtn.GetComponent<UIEventListener>().OnTap();
+                GameSession.runUntil(() => true); // the old dots go at the frame's end
+            }
+            List<float> flat = plotted(page);
+            Assert.Equal(scope + 1, flat.Count);
+            Assert.All(flat, y => Assert.Equal(flat[0], y));
+        }
+
+        // Raided for rank: lost twice five days ago, won two days ago (the records' times set back).
+        me.tribe["tribalLevel"] = 5;
+        me.tribe["rank"] = 100;
+        Member raider = rival(me.country % 3 + 1, 5);
+        raider.tribe["rank"] = 100;
+        inZoo(raider);
+        int[] results = { 1, 1, 0 }, daysAgo = { 5, 5, 2 };
+        for (int i = 0; i < 3; i++)
+        {
+            me.tribe["lastRankDefTime"] = 0;
+            send(raider, "PvpAction/readRankPvp", "{}");
+            int pvpID = (int)send(raider, "PvpAction/startPvp", "{\"dinoId\":" + dino(raider)["id"] + ",\"peopleStaminaCost\":[0,0]}")["pvpId"];
+            send(raider, "PvpAction/endPvp", "{\"pvpSet\":{\"id\":" + pvpID + ",\"result\":" + results[i] + "}}");
+            Server.state.battles[pvpID - 1]["startTime"] = Api.now - daysAgo[i] * DatabaseManager.millisecondsPerDay;
+        }
+
+        // A minute on (the game's clock), the page's refresh button reads them: the days' ends
+        // before those battles hold 100, after the two five days ago 81, after the last 92, as now.
+        DatabaseManager.timeDiff += 61000;
+        GameSession.runUntil(() => dialog.refreshBtn.enabled);
+        dialog.refreshBtn.GetComponent<UIEventListener>().OnTap();
+        GameSession.runUntil(() => plotted(page)[0] != plotted(page)[28]);
+        int[] held = new int[29];
+        for (int day = 0; day < 29; day++) held[day] = day < 23 ? 100 : day < 26 ? 81 : 92;
+        Assert.Equal(held, dbm.rankingHistory.history.ConvertAll(h => h.point).ToArray());
+        List<float> heights = plotted(page);
+        for (int day = 1; day < 29; day++) Assert.Equal(System.Math.Sign(held[day] - held[day - 1]), System.Math.Sign(heights[day] - heights[day - 1]));
     }
 
     [Fact]
