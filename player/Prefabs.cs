@@ -468,17 +468,22 @@ namespace Player
             part<FortuneSculpture>("Houses/FortuneSculpture", ".:Animator");
             part<EvoWorkshop>("Houses/EvoWorkshop_001", ".:HouseBumper");
             // The House of Chiefs' building site while its construction missions run: what
-            // materials it asks for, its animator, and its building panel, where each material is
-            // dragged from the panel's start area into the area over the site. Keen, the builder
-            // who runs its steps, is a villager of his own as the stone is, his data the empty one
-            // the editor keeps. Then the finished house.
-            part<HOCconstruction>("Houses/HOCconstruction", h => h.buildingPanel = sceneObject<HOCbuildingPanel>("buildingPanel", h.transform, p =>
+            // materials it asks for (300 wood and 300 stone, three times a new member's stock and
+            // within the first level's storage), its animator, and its building panel, where each
+            // material is dragged from the panel's start area into the area over the site. Keen,
+            // the builder who runs its steps, is a villager of his own as the stone is, his data
+            // the empty one the editor keeps. Then the finished house.
+            part<HOCconstruction>("Houses/HOCconstruction", h =>
             {
-                p.hocConstruction = h;
-                p.dragStartArea = Build.touchable<UIIcon>("dragStartArea", p.transform, -3f, 0f, 1.5f, 1.5f, -1f).GetComponent<BoxCollider2D>();
-                p.dragEndArea = Build.obj("dragEndArea", p.transform, 0f, 0f, -1f).AddComponent<BoxCollider2D>();
-                p.dragEndArea.size = new Vector2(2f, 2f);
-            }));
+                h.materialPanel = sceneObject<HOCmaterial>("materialPanel", h.transform, m => m.required = new int[] { 300, 300 });
+                h.buildingPanel = sceneObject<HOCbuildingPanel>("buildingPanel", h.transform, p =>
+                {
+                    p.hocConstruction = h;
+                    p.dragStartArea = Build.touchable<UIIcon>("dragStartArea", p.transform, -3f, 0f, 1.5f, 1.5f, -1f).GetComponent<BoxCollider2D>();
+                    p.dragEndArea = Build.obj("dragEndArea", p.transform, 0f, 0f, -1f).AddComponent<BoxCollider2D>();
+                    p.dragEndArea.size = new Vector2(2f, 2f);
+                });
+            });
             part<Villager>("Tribe/Keen", v =>
             {
                 v.gameObject.AddComponent<MeshRenderer>();

@@ -551,11 +551,21 @@ public class VillageTests
         Input.release();
     }
 
+    // A villager on screen tapped: the line it says then.
+    static string hear(SLGpeople who)
+    {
+        Transform before = who.slgTalker.currentDialogBubble;
+        touch(who.transform.position);
+        GameSession.runUntil(() => who.slgTalker.currentDialogBubble != null && who.slgTalker.currentDialogBubble != before);
+        return who.slgTalker.currentDialogBubble.GetComponentInChildren<TextMeshEx>().text;
+    }
+
     // The House of Chiefs' building site runs one step for the construction mission the tribe
     // holds (one at each start, as the server puts the next in place): its builder Keen waits to
-    // be tapped, then the step runs to its closeTeachingTask. The introduction; the materials (the
-    // tribe has them); the building, three materials dragged from the panel into the site. Once
-    // all three are done, the next start builds the finished house.
+    // be tapped, then the step runs to its closeTeachingTask. The introduction; the materials,
+    // waited for while the tribe lacks wood or stone, Keen naming those it lacks when tapped; the
+    // building, three materials dragged from the panel into the site. Once all three are done, the
+    // next start builds the finished house.
     [Fact]
     public void the_house_of_chiefs_is_built_in_its_three_construction_steps()
     {
@@ -575,6 +585,27 @@ public class VillageTests
             GameSession.runUntil(() => site.isActivating && (keen = site.GetComponentInChildren<AIhocKeen>()) != null);
             GameSession.runUntil(() => { camera.moveTo(site.transform.position, true); return !fader.enabled; });
             touch(keen.transform.position);
+            if (task == 514)
+            {
+                // A new member's wood and stone are short of what the site asks: tapped, Keen names
+                // both; given the wood, he names the stone alone and the step still waits; given
+                // the stone too, it closes.
+                SLGpeople builder = keen.GetComponent<SLGpeople>();
+                string wood = dbm.localeString("dialogs", "hoc", "construction", "wood");
+                string stone = dbm.localeString("dialogs", "hoc", "construction", "stone");
+                GameSession.runUntil(() => !site.isActivating && builder.slgTalker.currentDialogBubble == null);
+                string said = hear(builder);
+                Assert.Contains(wood, said);
+                Assert.Contains(stone, said);
+                tribe["wood"] = site.materialPanel.required[(int)HOCmaterial.Type.wood];
+                GameSession.run(dbm.readTribal());
+                said = hear(builder);
+                Assert.DoesNotContain(wood, said);
+                Assert.Contains(stone, said);
+                Assert.Contains(dbm.missionCenter.missions, x => x.taskID == task && !x.finished);
+                tribe["stone"] = site.materialPanel.required[(int)HOCmaterial.Type.stone];
+                GameSession.run(dbm.readTribal());
+            }
             if (task == 515)
             {
                 HOCbuildingPanel panel = site.buildingPanel;
