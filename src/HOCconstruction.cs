@@ -85,6 +85,11 @@ public class HOCconstruction : HouseOfChiefs
 			break;
 		}
 
+		// Keen's stage begins when he takes his startMission, and resets his nextStage: a step
+		// that needs no waiting must not turn it on before that.
+		while (ai.startMission.value) {
+			yield return null;
+		}
 		ai.nextStage.turnOn();
 		if (taskID > 0) {
 			yield return StartCoroutine(dbManager.closeTeachingTask(taskID));

@@ -617,6 +617,8 @@ public class VillageTests
                 }
             }
             GameSession.runUntil(() => dbm.missionCenter.missions.Find(x => x.taskID == task).finished);
+            // The introduction needs no waiting: Keen still goes on from it to collecting.
+            if (task == 513) GameSession.runUntil(() => keen.getGossipGroupName() == "AIhocKeen(collecting)");
             settle();
             foreach (JsonData t in tribe["tasks"]) Assert.False((int)t["taskId"] == task && !(bool)t["finished"]);
         }
