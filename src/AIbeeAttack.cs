@@ -177,7 +177,10 @@ public class AIbeeAttack : AIbase
 			StopCoroutine("update");
 			stage = BeeAttackStages.leaveTribe;
 			slgTalker.clear();
-			slgTribalManager.giveUpEvent();
+			if (giveUp) {
+				slgTribalManager.giveUpEvent();
+				giveUp = false;
+			}
 			slgWalker.setTarget(-500f, -1);
 			bee.GetComponent<Bee>().die();
 			duration = -1f;
