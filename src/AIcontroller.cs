@@ -132,6 +132,8 @@ public class AIcontroller : MonoBehaviour
 	//! ai의 동작을 대기열을 무시하고 변경.
 	public void setAI(string aiName, float duration = -1, params object[] param)
 	{
+		lastAI = getCurrentAIname();
+
 		aiList.Clear();
 		durations.Clear();
 		parameters.Clear();
@@ -150,6 +152,8 @@ public class AIcontroller : MonoBehaviour
 		// RemoveAt.
 		if (aiList.Count < 2)
 			selectNextAI();
+
+		lastAI = getCurrentAIname();
 
 		aiList.RemoveAt(0);
 		durations.RemoveAt(0);
@@ -204,8 +208,6 @@ public class AIcontroller : MonoBehaviour
 	//! ai 적용.
 	private void applyAI(string aiName, float duration, params object[] param)
 	{
-		lastAI = getCurrentAIname();
-
 		// Every AIbase on the object is removed so only one behaviour is ever active at a time.
 		AIbase[]	aiScripts = gameObject.GetComponents<AIbase>();
 		foreach (AIbase ai in aiScripts)
@@ -372,6 +374,9 @@ public class AIcontroller : MonoBehaviour
 
 		// The range excludes counter, so each index wins in proportion to its weight. Zero total
 		// weights always give index 0.
+		if (counter == 0)
+			return 0;
+
 		int		random	=	Random.Range(0, counter);
 		int		index	=	0;
 		for (; index < summation.Length; ++index)
