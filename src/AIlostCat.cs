@@ -135,6 +135,7 @@ public class AIlostCat : AIsearch
 			StopCoroutine("update");
 			stage = LostCatStages.aborted;
 			slgTribalManager.giveUpEvent();
+			giveUp = false;
 			eventIssueing = false;
 			cat.setEventIssuer(null);
 			targetPosX = tribalManager.tribalBoundary.xMin - 20f;
