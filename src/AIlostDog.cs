@@ -134,6 +134,7 @@ public class AIlostDog : AIsearch
 			StopCoroutine("update");
 			stage = LostDogStages.aborted;
 			slgTribalManager.giveUpEvent();
+			giveUp = false;
 			eventIssueing = false;
 			dog.setEventIssuer(null);
 			targetPosX = tribalManager.tribalBoundary.xMin - 20f;
