@@ -195,9 +195,12 @@ public class AImoveHouse : AIbase
             }
         }
         targetHouse = house;
-        // Assumes some house was found; a homeless villager with no free house would leave this
-        // null.
-        slgHouseManager.turnOnGlow(targetHouse.positionID);
-        slgTalker.say("GoHomeBubble:" + targetHouse.dynamicData.positionID, targetHouse.positionID);
+        // A homeless villager with no free house leaves this null, and then nothing is
+        // highlighted.
+        if ((bool)targetHouse)
+        {
+            slgHouseManager.turnOnGlow(targetHouse.positionID);
+            slgTalker.say("GoHomeBubble:" + targetHouse.dynamicData.positionID, targetHouse.positionID);
+        }
     }
 }
