@@ -175,7 +175,7 @@ public class AbilityEffectController : MonoBehaviour
 					attackControllerList[i].onAttackerToAttack();
 					distGameObjectList.RemoveAt(0);
 				}
-				else if (attackPatternList[i].GetType().ToString().Contains("AttackPattern_HitLauncherSoliders"))
+				else if (attackPatternList.Exists(p => p.GetType().ToString().Contains("AttackPattern_HitLauncherSoliders")))
 				{
 					// Creates 5 empty projectiles aimed at the launcher center point when there
 					// are no targets.
@@ -237,13 +237,14 @@ public class AbilityEffectController : MonoBehaviour
 				isAttack = true;
 			}
 		}
-		else
+		else if (isAttack == false)
 		{
 			// This case has neither Spine nor an Animator. It attacks every frame until it is
 			// done, then destroys itself after delaytDestroyTime.
 			attackPatternListAttack();
 			if (checkAttackOver())
 			{
+				isAttack = true;
 				Destroy(gameObject, delaytDestroyTime);
 			}
 		}
