@@ -75,7 +75,7 @@ public class AdvertisementScrollAdder : UIScrollFieldAdder
             currentAdvertisment = 0;
         }
 
-        advertisementDialog.setHintLabel(currentAdvertisment, advertisementDataList.Count);
+        advertisementDialog.setHintLabel(currentAdvertisment, Mathf.Max(advertisementDataList.Count, 1));
         // With an empty list, index 0 is the placeholder display created in updateInfo.
         showAnItem(advertisementDisplayList[currentAdvertisment]);
     }
