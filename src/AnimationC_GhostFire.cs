@@ -11,6 +11,8 @@ public class AnimationC_GhostFire : MonoBehaviour {
 
 	private float time;
 
+	private bool ending;
+
 	void Awake()
 	{
         sAnim = GetComponent<SkeletonAnimation>();
@@ -39,8 +41,9 @@ public class AnimationC_GhostFire : MonoBehaviour {
 		// units each frame.
 		transform.position += new Vector3(0,Mathf.Sin((time/2)*UnityEngine.Mathf.PI)*0.01f,0);
 
-		if (time >= 3)
+		if (time >= 3 && !ending)
 		{
+			ending = true;
 			sAnim.state.SetAnimation(0, "end", false);
 
 		}
