@@ -23,16 +23,22 @@ public class AnimationManager : MonoBehaviour {
     }
 
     public void destroy() {
-        gachaponAnim.destroy();
-        dinoLevelingAnim.destroy();
-        dinoEvolutingAnim.destroy();
-        dinoGrowingAnim.destroy();
-        peopleCreateAnim.destroy();
+        if (gachaponAnim != null)
+            gachaponAnim.destroy();
+        if (dinoLevelingAnim != null)
+            dinoLevelingAnim.destroy();
+        if (dinoEvolutingAnim != null)
+            dinoEvolutingAnim.destroy();
+        if (dinoGrowingAnim != null)
+            dinoGrowingAnim.destroy();
+        if (peopleCreateAnim != null)
+            peopleCreateAnim.destroy();
     }
 
     public static IEnumerator smoothMove(Transform obj, Vector3 destPos, Vector3 destScale, float eta, float accelRate) {
         if (eta <= 0.0f) {
             obj.localPosition = destPos;
+            obj.localScale = destScale;
             yield break;
         }
 
