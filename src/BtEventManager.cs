@@ -1017,8 +1017,9 @@ public class BtEventManager
                     shareInfo.mainRate = BtConst.ToFloat(shareAbilities[a].arg02);
                     shareInfo.mainRate += shareBuffs[r].getAddition(enumBuffLevel.ability_arg_02);
 
-                    // Any target kind other than None leads to the share targets being resolved.
-                    if (targetType != enumTarget.None || (targetType == enumTarget.EnchantRoot && shareBuffs[r].enchantRoot != null))
+                    // Any target kind other than None leads to the share targets being resolved;
+                    // EnchantRoot only when the buff has an enchant root.
+                    if ((targetType != enumTarget.None && targetType != enumTarget.EnchantRoot) || (targetType == enumTarget.EnchantRoot && shareBuffs[r].enchantRoot != null))
                     {
                         //*analyze share target value
                         if (targetType == enumTarget.EnchantRoot)
