@@ -567,8 +567,10 @@ public class BtTrigger {
 					}
 					List<BtBuffKeeper> hasBuffTargets = null;
 					if (ctx == enumTarget.EnchantRoot) {
-						hasBuffTargets = new List<BtBuffKeeper>();
-						hasBuffTargets.Add(condition.getEnchantRoot().master);
+						if (condition.getEnchantRoot() != null) {
+							hasBuffTargets = new List<BtBuffKeeper>();
+							hasBuffTargets.Add(condition.getEnchantRoot().master);
+						}
 					} else {
 						hasBuffTargets = BtConst.FindKeeperTargets(noti.eventCache, ctx, condition.getDependActor());
 					}
