@@ -706,14 +706,14 @@ public class BuffStaticInfoObject
 			json = CreateArrayJson( root, "order_arg_01" );
 			for ( int i = 0; i < orders.Length; i++ )
 			{
-				// Calls ToString on arg01 and arg02 without a null check, and the JSON constructor
-				// leaves them null when their keys are missing.
-				json.Add( orders[i].arg01.ToString() );
+				// The JSON constructor leaves arg01 and arg02 null when their keys are missing;
+				// those are written as empty strings.
+				json.Add( orders[i].arg01 != null ? orders[i].arg01.ToString() : string.Empty );
 			}
 			json = CreateArrayJson( root, "order_arg_02" );
 			for ( int i = 0; i < orders.Length; i++ )
 			{
-				json.Add( orders[i].arg02.ToString() );
+				json.Add( orders[i].arg02 != null ? orders[i].arg02.ToString() : string.Empty );
 			}
 		}
 		private static JsonData CreateArrayJson( JsonData root, string key )
