@@ -23,7 +23,7 @@ public class CCSpriteRendererAlphaTo : CCActionInterval
 		}
 		// A from value of -1 means "start from the current alpha", read from the first renderer
 		// only; if that renderer is missing the fade starts from 0.
-		this.fromAlpha = (from == -1) ? ((this.allRendererTargets[0] == null) ? 0 : this.allRendererTargets[0].color.a) : from;
+		this.fromAlpha = (from == -1) ? ((this.allRendererTargets.Length == 0 || this.allRendererTargets[0] == null) ? 0 : this.allRendererTargets[0].color.a) : from;
 		this.toAlpha = to;
 		this.isRecursively = recursively;
 	}
