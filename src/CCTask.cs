@@ -391,6 +391,7 @@ public class CCTask : MonoBehaviour, ISerializationCallbackReceiver
 		{
 			// Index 0 is the root because addToSerialized always adds the parent before its
 			// children.
+			if (schedules[i].allActions == null || schedules[i].allActions.Count == 0) continue;
 			schedules[i].action = readFromSerialized(schedules[i].allActions, 0, null);
 		}
 	}
