@@ -18,7 +18,7 @@ public class CCuGUIAlphaTo : CCActionInterval
 		}
 		// A from value of -1 is a sentinel for "use the first target's current alpha"; a null
 		// first target starts from 0. An explicit start alpha of -1 therefore cannot be requested.
-		this.fromAlpha = (from == -1) ? ((this.allGraphicTargets[0] == null) ? 0 : this.allGraphicTargets[0].color.a) : from;
+		this.fromAlpha = (from == -1) ? ((this.allGraphicTargets.Length == 0 || this.allGraphicTargets[0] == null) ? 0 : this.allGraphicTargets[0].color.a) : from;
 		this.toAlpha = to;
 		this.isRecursively = recursively;
 	}
