@@ -18,7 +18,7 @@ public class CCuGUIColorTo : CCActionInterval
 		}
 		// With useCurrent set, the start colour comes from the first target at construction time
 		// and falls back to white when it is null. Later targets snap to that colour on start.
-		this.fromColor = (useCurrent) ? ((this.allGraphicTargets[0] == null) ? Color.white : this.allGraphicTargets[0].color) : from;
+		this.fromColor = (useCurrent) ? ((this.allGraphicTargets.Length == 0 || this.allGraphicTargets[0] == null) ? Color.white : this.allGraphicTargets[0].color) : from;
 		this.toColor = to;
 		this.isRecursively = recursively;
 	}
