@@ -110,7 +110,7 @@ public class ChatNaviBar : MonoBehaviour
 
             if (tmp > 0)
             {
-                str = str.Substring(tmp + 2);
+                str = str.Substring(Mathf.Min(tmp + 2, str.Length));
             }
 
             // Longer messages are trimmed to 30 bytes and given " ..." so the total stays near 32
