@@ -236,11 +236,11 @@ public class ConnectingScreen : MonoBehaviour {
 
     // Sync runs only when a refresh is flagged and the account is bound to or came from Facebook.
     if (dbm.updateFBFriend && isFacebook) {
+      isGetFBFriendFinish = false;
       GFManager.Instance.linkFBEvent += linkFBFinish;
       GFManager.Instance.linkFB();
-      // The finish flag is set by sendFBInfo; if linkFBFinish gets null data, sendFBInfo never
-      // starts and this loop keeps waiting.
-      isGetFBFriendFinish = false;
+      // The finish flag is set by sendFBInfo, or by linkFBFinish directly when it gets null data
+      // and sendFBInfo never starts.
 
       while (!isGetFBFriendFinish)
         yield return null;
@@ -263,6 +263,8 @@ public class ConnectingScreen : MonoBehaviour {
       dbm.userInfo.fbImageURL = fbInfo.photoURL;
       dbm.socialHub.setFBFriend(fbInfoList);
       StartCoroutine(sendFBInfo());
+    } else {
+      isGetFBFriendFinish = true;
     }
   }
 
