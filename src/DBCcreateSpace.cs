@@ -33,8 +33,10 @@ public class DBCcreateSpace : DBCommandBase {
 		executing = Status.executing;
 		yield return dbm.StartCoroutine(send());
 
-		// Reads house from the response without checking for success first.
-		targetHouse.id = LitJson.JsonToValue.Int(result.data["house"], "id", -1);
+		// Reads house from the response only when the reply carries it.
+		if (result.data != null && result.data.IsObject && ((IDictionary)result.data).Contains("house")) {
+			targetHouse.id = LitJson.JsonToValue.Int(result.data["house"], "id", -1);
+		}
 
 		executing = Status.completed;
 	}
