@@ -42,9 +42,9 @@ public class DBCreadFriendlyPvpList : DBCommandBase {
             if(result.data.Contains("pvpSet")){//standard dino config
                 dbm.pvpSetInfoObject = new  PvPSetInfoObject(result.data["pvpSet"]);
                 dbm.pvpSetInfoObject.pvpMode = PvpModeSet.practice;
-                // Throws if the friend is not found, since its fields are read without a null
-                // check.
+                // Friend details are only applied when the friend is found.
                 FriendInfoObject friendInfoObject = dbm.socialHub.useShowIdGetFriend((int)fridendMemberId);
+                if (friendInfoObject != null) {
 
                 string fbImage = friendInfoObject.fbImageURL;
                 dbm.pvpSetInfoObject.fbId = friendInfoObject.fbId;
@@ -55,6 +55,7 @@ public class DBCreadFriendlyPvpList : DBCommandBase {
                 if (fbImage.Contains("https://"))
                 {
                     dbm.pvpSetInfoObject.img = fbImage;
+                }
                 }
             }else{//恐竜回収の場合は取得できない
                 dbm.pvpSetInfoObject=null; 
