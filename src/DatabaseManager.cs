@@ -1976,7 +1976,7 @@ public partial class DatabaseManager : MonoBehaviour {
 
     /// <summary>
     /// Returns false for an empty request or for any entry without a house type. needSpaces is
-    /// incremented once per matching house per creation, not once per creation. Capacity counts
+    /// incremented once per creation when a house of that type exists. Capacity counts
     /// only undamaged houses of that type.
     /// </summary>
     public bool isPeopleCreatable(int[] createIds) {
@@ -1995,6 +1995,7 @@ public partial class DatabaseManager : MonoBehaviour {
                     } else {
                         needSpaces.Add(t, 1);
                     }
+                    break;
                 }
             }
         }
