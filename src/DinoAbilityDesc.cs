@@ -118,8 +118,7 @@ public class DinoAbilityDesc : UIIcon
 		{
 			passiveIcon.sprite = passiveDefault;
 		}
-		// Unlike the passive icon, a missing active ability keeps the old sprite, and the lookup
-		// below would then throw.
+		// Unlike the passive icon, a missing active ability keeps the old sprite and labels.
 		if (dbManager.abilitySettings.ContainsKey(dino.abilityID))
 		{
 			abilityIcon.sprite = Resources.Load<Sprite>("Ability/Icons/" + dbManager.abilitySettings[dino.abilityID].abilityIcon);
@@ -129,11 +128,14 @@ public class DinoAbilityDesc : UIIcon
 		passiveName.setText(dbManager.localeString("abilities", dino.passiveAbilityID.ToString(), "name"));
 		passiveDesc.setText(dbManager.localeString("abilities", dino.passiveAbilityID.ToString(), "desc"));
 
-		AbilityInfoObject info = dbManager.abilitySettings[dino.abilityID];
-		abilityName.setText(dbManager.localeString("abilities", info.id, "name"));
-		// The description format gets the first three ability parameters, so each ability needs at
-		// least three.
-		abilityDesc.setText(string.Format(dbManager.localeString("abilities", info.id, "desc"), info.parameters[0], info.parameters[1], info.parameters[2]));
+		if (dbManager.abilitySettings.ContainsKey(dino.abilityID))
+		{
+			AbilityInfoObject info = dbManager.abilitySettings[dino.abilityID];
+			abilityName.setText(dbManager.localeString("abilities", info.id, "name"));
+			// The description format gets the first three ability parameters, so each ability needs at
+			// least three.
+			abilityDesc.setText(string.Format(dbManager.localeString("abilities", info.id, "desc"), info.parameters[0], info.parameters[1], info.parameters[2]));
+		}
 
 		if (dinoDynamicInfo != null && showSoldier)
 		{
