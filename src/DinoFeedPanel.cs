@@ -260,12 +260,11 @@ public class DinoFeedPanel : UIIcon
         bool isClover = (currencyType == DatabaseManager.ItemType.clover);
         if (isClover)
         {
-            // On empty stock the pending count for that currency is reset without being sent, and
-            // the resource was already deducted locally.
+            // On empty stock nothing more is added; units already pending stay pending and are
+            // sent by the next flush.
             if (dbManager.tribeInfo.clover <= 0)
             {
                 addAmount = 0;
-                cloverAmount = 0;
             }
         }
         else
@@ -273,7 +272,6 @@ public class DinoFeedPanel : UIIcon
             if (targetFoodAmount <= 0)
             {
                 addAmount = 0;
-                foodAmount = 0;
             }
         }
         
@@ -380,6 +378,10 @@ public class DinoFeedPanel : UIIcon
     /// </summary>
     IEnumerator waitForBatchFeed()
     {
+        if (isFlushing)
+        {
+            yield break;
+        }
         cloverFeedBtn.enabled = false;
         feedBtn.enabled = false;
         yield return StartCoroutine(batchFeed(false));
@@ -413,30 +415,33 @@ public class DinoFeedPanel : UIIcon
         if (cloverAmount > 0 || foodAmount > 0)
         {
             SystemDialog.showConnectingSplash(0.1f);
+            int sentClover = cloverAmount;
+            int sentFood = foodAmount;
 
-            if (cloverAmount > 0)
+            if (sentClover > 0)
             {
-                yield return StartCoroutine(dbManager.speedFeedDino(target.id, (int)DatabaseManager.ItemType.clover, cloverAmount));
+                yield return StartCoroutine(dbManager.speedFeedDino(target.id, (int)DatabaseManager.ItemType.clover, sentClover));
             }
 
-            if (foodAmount > 0)
+            if (sentFood > 0)
             {
-                yield return StartCoroutine(dbManager.speedFeedDino(target.id, (int)targetFoodType, foodAmount));
+                yield return StartCoroutine(dbManager.speedFeedDino(target.id, (int)targetFoodType, sentFood));
             }
 
             SystemDialog.hideConnectingSplash();
 
-            // Stamina is computed before the amounts are cleared below. If it goes past the
-            // maximum it is capped, and healing time restarts from now.
-            target.staminaBase += getHealAmount();
+            // Only the sent amounts are cleared and their stamina applied; feeds added during the
+            // request stay pending. If it goes past the maximum it is capped, and healing time
+            // restarts from now.
+            int pendingHeal = getHealAmount();
+            cloverAmount -= sentClover;
+            foodAmount -= sentFood;
+            target.staminaBase += pendingHeal - getHealAmount();
             if (target.staminaBase > dbManager.dinoMaxStamina)
             {
                 target.staminaBase = dbManager.dinoMaxStamina;
                 target.startHealingTime = DatabaseManager.now;
             }
-
-            cloverAmount = 0;
-            foodAmount = 0;
         }
 
         if (!isHiding())
