@@ -237,12 +237,12 @@ public class DinoLevelingDialog : UIDialog {
 
         targetDinoIcon.sprite = Resources.Load<Sprite>("Dino/Icons/DinoPick_No" + targetDino.curSkin.ToString("00000"));
         for(i = 0; i < tributeDinoIDs.Count; i++) {
-            // Unlike the loop above, this one does not check for a missing tribute, so a missing
-            // ID throws a null reference here.
-            int skin = dbManager.tribeInfo.dinos.Find(x => { return x.id == tributeDinoIDs[i]; }).curSkin;
+            // Like the loop above, a tribute ID that is no longer in the tribe is tolerated; its
+            // slot is left without an icon.
+            tributeDinoInfo = dbManager.tribeInfo.dinos.Find(x => { return x.id == tributeDinoIDs[i]; });
             // tributeDinoIcons needs at least as many slots as there are tributes; more than five
             // overruns the five-slot layout.
-            tributeDinoIcons[i].sprite = Resources.Load<Sprite>("Dino/Icons/DinoPick_No" + skin.ToString("00000"));
+            tributeDinoIcons[i].sprite = tributeDinoInfo == null ? null : Resources.Load<Sprite>("Dino/Icons/DinoPick_No" + tributeDinoInfo.curSkin.ToString("00000"));
         }
 
         if(tributeDinoIDs.Count < 5) {
