@@ -73,9 +73,8 @@ public class DinoPromoteScrollAdder : UIScrollFieldAdder {
 
     public override Vector2 snapTo(Vector2 currentPos)
     {
-		// Pages are measured in field widths, and the result is rounded; this matches the item
-		// pitch only when the two agree.
-		float x = currentPos.x / scrollField.width;
+		// Pages are measured in item pitches, and the result is rounded to the nearest stage.
+		float x = currentPos.x / ( itemWidth + margin.x + margin.z );
 		int cur = setCenter(x);
 		if (cur >= 0) x = ( itemWidth + margin.x + margin.z ) * (-cur);
 		// NaN marks y as unchanged for the caller.
