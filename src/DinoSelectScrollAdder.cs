@@ -54,9 +54,10 @@ public class DinoSelectScrollAdder : UIScrollFieldAdder
 	}
 
 	public override Vector2 snapTo(Vector2 currentPos) {
-			// Converts a position to pages; setCenter negates it, since scrolling right moves
+			// Converts a position to item steps; setCenter negates it, since scrolling right moves
 			// content left.
-			float relativeX = currentPos.x / scrollField.width;
+			float itemStep = itemWidth + margin.x + margin.z;
+			float relativeX = itemStep > 0f ? currentPos.x / itemStep : currentPos.x / scrollField.width;
 			int centerIndex = setCenter(relativeX);
 			if (centerIndex >= 0) {
 				// Snaps to the exact offset of the centred item: one item plus both margins per
