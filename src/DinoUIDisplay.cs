@@ -21,6 +21,7 @@ public class DinoUIDisplay : UIIcon
 
     private int curSkin = 0;
     private int dinoStaticID = 0;
+    private int loadToken = 0;
 
     private Vector4 _cutoffArea;
 
@@ -68,11 +69,13 @@ public class DinoUIDisplay : UIIcon
             Destroy(dino.gameObject);
             dino = null;
         }
+        loadToken++;
         StartCoroutine("createDino");
     }
 
     private IEnumerator createDino()
     {
+        int token = loadToken;
         GameObject dinoObj = null;
         yield return StartCoroutine(AssetBundleResources.createDinoObject(curSkin.ToString("00000"), new Vector3(20, -120, -9.5f), Quaternion.identity, obj => { dinoObj = obj; }));
         Transform dinoTransform = dinoObj.transform;
@@ -81,6 +84,12 @@ public class DinoUIDisplay : UIIcon
         int dinoType = dbManager.dinoSettings[dinoStaticID].dinoZooType;
         // Waits a frame after parenting before touching the children and animation state.
         yield return null;
+        if (token != loadToken)
+        {
+            // A newer load has started; this creature is no longer wanted.
+            Destroy(dinoTransform.gameObject);
+            yield break;
+        }
         dinoTransform.transform.Find("HPBar").GetComponent<HealthBar>().hide();
         sAnim = dinoTransform.GetComponent<SkeletonFixedAnimation>();
         sAnim.state.SetAnimation(0, "idle", true);
