@@ -547,6 +547,10 @@ public class EventNaviBar : MonoBehaviour
             {
                 // Find returns null when no living place has this id.
                 House house = houseManager.livingPlaces.Find(x => x.id == houseUnlockHint.Key);
+                if(house == null)
+                {
+                    continue;
+                }
 
                 cameraCtrl.moveTo(house.transform.position);
 
