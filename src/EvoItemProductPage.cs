@@ -55,20 +55,23 @@ public class EvoItemProductPage : UIIcon {
 		int 	count = 0;
 		if(sortingOption == 0)
 		{
+			List<int> evoIds = new List<int>();
 			foreach(KeyValuePair<int, EvoItemProductionInfo> pair in dbManager.tribeInfo.evoItemProductionInfos)
 			{
-				// Only counts how many records are in range; cards are then filled by consecutive
-				// ids from 11, so the ids must have no gaps or the lookup throws.
+				// Collects the ids that are in range; cards are then filled by those ids in
+				// ascending order, so the ids need not be consecutive.
 				if(pair.Key >= 11 && pair.Key < 100)
 				{
+					evoIds.Add(pair.Key);
 					count ++;
 				}
 			}
+			evoIds.Sort();
 			for(int i=0; i<evoItemDisplays.Length; i++)
 			{
 				if(i < count)
 				{
-					evoItemDisplays[i].setItemInfo(dbManager.tribeInfo.evoItemProductionInfos[i + 11].id);
+					evoItemDisplays[i].setItemInfo(dbManager.tribeInfo.evoItemProductionInfos[evoIds[i]].id);
 					showAnItem(evoItemDisplays[i].transform);
 				}
 				else
