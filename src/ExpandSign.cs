@@ -17,6 +17,7 @@ public class ExpandSign : MonoBehaviour {
     private TextMesh costLabel;
 
     private bool isAvailable;
+    private bool isExpanding;
 
     /// <summary>
     /// Starting at -1 makes the first Update always run updateInfo, since coin and level are
@@ -122,10 +123,23 @@ public class ExpandSign : MonoBehaviour {
 
     public void expand(GameObject go)
     {
-        if (isAvailable)
+        if (isAvailable && !isExpanding)
         {
-            StartCoroutine(expandSpace());
+            isExpanding = true;
+            StartCoroutine(runExpand());
         }
+    }
+
+    private IEnumerator runExpand()
+    {
+        yield return StartCoroutine(expandSpace());
+        isExpanding = false;
+    }
+
+    private void OnDisable()
+    {
+        // Coroutines stop when the object is disabled, so the sign must accept taps again.
+        isExpanding = false;
     }
 
     private IEnumerator expandSpace()
