@@ -234,6 +234,7 @@ public class ExploreDisplay : UIIcon {
         timeBar.hide();
         exploreBtn.enabled = true;
         exploreBtn.show();
+        restriceBtn.hide();
         
         hideTransform(dinoObj);
         collect.hide();
