@@ -24,6 +24,7 @@ public class Flys : MonoBehaviour {
     SLGpeople target;
 
     CoroutineUtility.Trigger tapped = new CoroutineUtility.Trigger();
+    bool acceptingTaps = false;
 
     void OnDrawGizmosSelected() {
         Gizmos.color = Color.yellow;
@@ -67,6 +68,7 @@ public class Flys : MonoBehaviour {
     IEnumerator update() {
         // Clears taps made during the opening animation.
         tapped.reset();
+        acceptingTaps = true;
         while (true) {
             if (tapped.isOn()) {
                 StartCoroutine(cleanUpAnim());
@@ -109,7 +111,7 @@ public class Flys : MonoBehaviour {
 
     public void onTap(GameObject go) {
         // Taps only count while the target is in the AIcleanUpB stage.
-        if (target != null && target.aiCtrl.getCurrentAIname() == "AIcleanUpB") {
+        if (acceptingTaps && target != null && target.aiCtrl.getCurrentAIname() == "AIcleanUpB") {
             (target.aiCtrl.getCurrentAI() as AIcleanUpB).cleaned();
             tapped.turnOn();
         }
