@@ -93,6 +93,7 @@ public class FriendRecommandScrollAdder : UIScrollFieldAdder {
 		if (i < searchCnt) {
 			rowIndex = i / itemInRow;
 			position.x = padding.x + margin.x + width / 2;
+			position.x += (i % itemInRow) * (width + margin.z + margin.x);
 			if (rowIndex == 0) {
 				position.y = -0.9f - (padding.y + margin.y + height / 2);
 				if (searchCnt > 0) position.y -= 0.25f;
@@ -107,6 +108,7 @@ public class FriendRecommandScrollAdder : UIScrollFieldAdder {
 		else {
 			rowIndex = (i - searchCnt) / itemInRow;
 			position.x = padding.x + margin.x + width / 2;
+			position.x += ((i - searchCnt) % itemInRow) * (width + margin.z + margin.x);
 			if (rowIndex == 0) {
 				if (searchCnt > 0) {
 					position.y = recommandLabel.localPosition.y - 0.25f - height/2;
