@@ -20,7 +20,7 @@ public class GuildAltarDevoteItemDisplay : UIIcon
 
     public GuildAltarDevoteItemInfoObject devoteItem;
     /// <summary>
-    /// Set once amount equals limit and never cleared in this class. An amount that passes the
+    /// Set once amount equals limit and cleared when setItem is given another item. An amount that passes the
     /// limit without equalling it does not set it.
     /// </summary>
     public bool isFull;
@@ -45,6 +45,8 @@ public class GuildAltarDevoteItemDisplay : UIIcon
     // Set devote item info.
     public void setItem(GuildAltarDevoteItemInfoObject devoteItem = null)
     {
+        if (this.devoteItem != devoteItem)
+            isFull = false;
         this.devoteItem = devoteItem;
         updateInfo();
     }
@@ -121,6 +123,7 @@ public class GuildAltarDevoteItemDisplay : UIIcon
             value.text = devoteItem.amount + "/" + devoteItem.limit;
             value.color = Color.white;
             fullFrame.hide();
+            hideManaRitual();
         }
     }
 
