@@ -28,10 +28,10 @@ public class GuildAltarRankScrollAdder : UIScrollFieldAdder {
 		var rank = new List<GuildAltarRankInfoObject>();
 		for (int i = 0; i < records.Count; i++) {
 			var r = new GuildAltarRankInfoObject();
-			// Assumes every record's member is still in the guild list; a missing member gives
-			// null here.
+			// A record's member may have left the guild; a missing member gives null here and
+			// the row keeps an empty name.
 			var member = members.Find (m => m.memberId == records [i].memberId);
-			r.memberName = member.name;
+			r.memberName = member != null ? member.name : string.Empty;
 			for (int j = 0; j < records[i].recordList.Count; j++) {
 				var devoteItem = items.Find (item => item.sn == records [i].recordList [j].sn);
 				var starLv = dbManager.dinoSettings [devoteItem.dinoId].starLevel;
