@@ -250,6 +250,7 @@ public class GuildDialogs : DialogEntries
     //--------------------------------------------------
     IEnumerator guildHallDialogFlowControl(Transform from)
     {
+        flowControlInAction = true;
         leaveGuild.reset();
 
         // Guild status is refreshed before the camera moves, so the dialog opens with current
@@ -301,6 +302,7 @@ public class GuildDialogs : DialogEntries
     //--------------------------------------------------
     IEnumerator guildRecruitDialogFlowControl(Transform from)
     {
+        flowControlInAction = true;
         yield return StartCoroutine(guildSceneManager.fetchGuildStatus(false));
         
         float eta = cameraCtrl.moveTo(from.position);
@@ -337,6 +339,7 @@ public class GuildDialogs : DialogEntries
     //--------------------------------------------------
     IEnumerator guildSkillDialogFlowControl(Transform from, GuildBuildingClassify buildingClassify)
     {
+        flowControlInAction = true;
         yield return StartCoroutine(guildSceneManager.fetchGuildStatus(false));
         float eta = cameraCtrl.moveTo(from.position);
         if (eta > 0.0f)
@@ -433,6 +436,7 @@ public class GuildDialogs : DialogEntries
     //--------------------------------------------------
     IEnumerator guildRankDialogFlowControl()
     {
+        flowControlInAction = true;
         //------------ querying data ------------
         SystemDialog.showConnectingSplash();
         yield return StartCoroutine(dbManager.readBandLeaderBoard());
@@ -467,6 +471,7 @@ public class GuildDialogs : DialogEntries
     //--------------------------------------------------
     IEnumerator guildAltarDialogFlowControl(Transform from, bool isFromStore=false)
     {
+        flowControlInAction = true;
         yield return StartCoroutine(guildSceneManager.fetchGuildStatus(false));
         float eta = cameraCtrl.moveTo(from.position);
         if (eta > 0.0f)
