@@ -94,6 +94,7 @@ public class GuildMemberScrollAdder : UIScrollFieldAdder
     {
         var newItem = Instantiate(guildMemberDisplayPrefab);
         newItem.GetComponent<GuildMemberDisplay>().initialize(guildHallDialog);
+        newItem.GetComponent<GuildMemberDisplay>().setDisplayIcon(type);
         items.Add(newItem);
         content.addChild(newItem.GetComponent<UIIcon>());
 
