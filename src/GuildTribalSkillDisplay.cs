@@ -36,6 +36,7 @@ public class GuildTribalSkillDisplay : UIIcon
     /// </summary>
     private int skillLevel = -1;
     private int curExp = -1;
+    private Coroutine expAnim;
     private int identity;
     private int skillId;
     private int skillRequestLV;
@@ -111,9 +112,11 @@ public class GuildTribalSkillDisplay : UIIcon
             skillEffect = staticSkillInfo[skillLevel].effect;
             skillRequestLV = staticSkillInfo[skillLevel].guildLv;
         }
-        else if(curExp != data.exp)
+        else if(curExp != data.exp || skillLevel != data.level)
         {
-            StartCoroutine(OnExpAnim());
+            if (expAnim != null)
+                StopCoroutine(expAnim);
+            expAnim = StartCoroutine(OnExpAnim());
         }
         
         updateInfo();
