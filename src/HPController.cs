@@ -162,7 +162,7 @@ public class HPController : MonoBehaviour
 		if (percentDamge > 0)
 			totalHitHp += _hpD - percentDamge >= 0 ? decimalDamage : (int)this.getHP();
 		else
-			totalAddHp += _hpD - percentDamge <= 1m ? decimalDamage : (int)(MaxHP - getHP());
+			totalAddHp += _hpD - percentDamge <= 1m ? -decimalDamage : (int)(MaxHP - getHP());
 
         if (floatTextController != null)
 		{
@@ -178,6 +178,7 @@ public class HPController : MonoBehaviour
 			
 		// Applied after the float text, so the text and the totals above use the health from
 		// before this hit.
+		int damageValue = _hpD - percentDamge >= 0 ? decimalDamage : Mathf.FloorToInt(this.getHP());
 		_hpD -= percentDamge;
 
 		// Reaching zero notifies the actor on every lethal hit, not only the first one.
@@ -195,8 +196,6 @@ public class HPController : MonoBehaviour
         //抛出受击事件
         if (hitDelegate.Count > 0)
 		{
-			int damageValue = _hpD - percentDamge >= 0 ? decimalDamage : Mathf.FloorToInt(this.getHP());
-
 			foreach (IntDelegate iterDelegate in hitDelegate)
                 iterDelegate(base.gameObject, damageValue);
         }
