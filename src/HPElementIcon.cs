@@ -121,7 +121,7 @@ public class HPElementIcon : MonoBehaviour
         elementRelation = elementRelation == enumElementRelation.StrongNone ? enumElementRelation.Strong : elementRelation;
 		elementRelation = elementRelation == enumElementRelation.WeakNone ? enumElementRelation.Weak : elementRelation;
         // A repeated relation keeps the current animation running instead of queuing a new one.
-        if (elementRelation != _iconElementRelation)
+        if (elementRelation != _iconElementRelation || thisBGActionInterval == null)
         {
             this._iconElementRelation = elementRelation;
             playElementAttributeAnimation(element, elementRelation);
@@ -548,7 +548,13 @@ public class HPElementIcon : MonoBehaviour
     private void nextBGActionLoop()
 	{
 		// The queued action runs once and is cleared. Without one, the current element and
-		// relation are rebuilt, so the animation loops forever.
+		// relation are rebuilt, so the animation loops until the element is cleared.
+		if (_iconElement == Element.none)
+		{
+			thisBGActionInterval = null;
+			nextBGActionInterval = null;
+			return;
+		}
 		if (nextBGActionInterval != null)
 		{
 			thisBGActionInterval = nextBGActionInterval;
@@ -564,6 +570,12 @@ public class HPElementIcon : MonoBehaviour
 
 	private void nextIconActionLoop()
 	{
+		if (_iconElement == Element.none)
+		{
+			thisIconActionInterval = null;
+			nextIconActionInterval = null;
+			return;
+		}
 		if (nextIconActionInterval != null)
 		{
 			thisIconActionInterval = nextIconActionInterval;
@@ -577,6 +589,12 @@ public class HPElementIcon : MonoBehaviour
 
     private void nextArrowActionLoop()
     {
+        if (_iconElement == Element.none)
+        {
+            thisArrowActionInterval = null;
+            nextArrowActionInterval = null;
+            return;
+        }
         if (nextArrowActionInterval != null)
         {
             thisArrowActionInterval = nextArrowActionInterval;
