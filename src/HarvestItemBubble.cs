@@ -36,7 +36,7 @@ public class HarvestItemBubble : MonoBehaviour
         // again.
         evoItemHintHide();
 
-        int displayCnt = itemDoneCnt + itemWorkingCnt + ((isNewSpaceUnlock || isBonusHour) ? 1 : 0);
+        int displayCnt = itemDoneCnt + itemWorkingCnt + (isNewSpaceUnlock ? 1 : 0) + (isBonusHour ? 1 : 0);
         // This check hides the bar only when displayCnt is zero; isNewSpaceUnlock alone already
         // makes displayCnt at least 1.
         if (displayCnt == 0 && !isNewSpaceUnlock)
