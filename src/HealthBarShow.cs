@@ -34,12 +34,14 @@ public class HealthBarShow : MonoBehaviour
 
     public void setHealthBarShow()
     {
-        Transform _highLightLayer = GameObject.Find("HightLightLayer").transform;
-        Transform _hpBarLayer = GameObject.Find("HPBarLayer").transform;
-        if (_highLightLayer == null)
+        GameObject _highLightObj = GameObject.Find("HightLightLayer");
+        GameObject _hpBarObj = GameObject.Find("HPBarLayer");
+        if (_highLightObj == null || _hpBarObj == null)
         {
             return;
         }
+        Transform _highLightLayer = _highLightObj.transform;
+        Transform _hpBarLayer = _hpBarObj.transform;
 
         // Keeps the bar's offset from its own layer while moving it to the highlight layer's
         // depth. Example: start z -1, HP layer z 0, highlight z -5 gives -6.
