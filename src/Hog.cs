@@ -95,8 +95,8 @@ public class Hog : MonoBehaviour {
         foreach (Villager v in slgPeopleManager.peopleInTribe) {
             SLGpeople p = v.slgPeople;
             string currentAIname = p.aiCtrl.getCurrentAIname();
-            // Compares the villager to the SLGpeople issuer as the code stands.
-            if (p.villager != eventIssuer && currentAIname != "AIfadein" && currentAIname != "AIfadeout" && currentAIname != "AIbackpacker") {
+            // Skips the issuer and villagers fading or backpacking.
+            if (p != eventIssuer && currentAIname != "AIfadein" && currentAIname != "AIfadeout" && currentAIname != "AIbackpacker") {
                 cands.Add(p);
             }
         }
