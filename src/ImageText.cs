@@ -195,9 +195,8 @@ public class ImageText : MonoBehaviour
 
 			// Each sprite is placed at its own centre, half its width past the running left edge.
 			image.localPosition = new Vector3(posX + ((imageBounds.max.x - imageBounds.min.x) / transform.lossyScale.x) / 2, image.localPosition.y, image.localPosition.z);
-			// The step uses localScale while the width and centre use lossyScale; the two only
-			// agree when this object has no scaled parent.
-			posX += (imageBounds.max.x - imageBounds.min.x) / transform.localScale.x;
+			// The step uses lossyScale, the same as the width and centre.
+			posX += (imageBounds.max.x - imageBounds.min.x) / transform.lossyScale.x;
 		}
 	}
 
