@@ -22,6 +22,7 @@ public class MarketPage : UIIcon
 	
     private UILabel refreshTimeLabel;
     private UIButton refreshBtn;
+    private bool refreshing;
 
     public MarketItemDisplay[] goodsDisplay;
     public int startIndex;
@@ -71,8 +72,9 @@ public class MarketPage : UIIcon
         refreshTimeLabel.text = UILabel.getTimeLeftString (remainTime);
 		
         // Auto labels refresh.
-        if (remainTime < 0) {
+        if (remainTime < 0 && !refreshing) {
             // Started by name so hide can stop it with StopAllCoroutines.
+            refreshing = true;
             StartCoroutine("autoRefresh");
         }
     }
@@ -83,6 +85,7 @@ public class MarketPage : UIIcon
         SystemDialog.showConnectingSplash (0.1f);
         yield return StartCoroutine(dbManager.readMarketData(false));
         SystemDialog.hideConnectingSplash ();
+        refreshing = false;
 
         // The page may be hidden while the data loads, so it is refreshed only if still shown.
         if (!isHiding ())
@@ -100,6 +103,10 @@ public class MarketPage : UIIcon
     public override void hide()
     {	
         StopAllCoroutines ();
+        if (refreshing) {
+            refreshing = false;
+            SystemDialog.hideConnectingSplash ();
+        }
         base.hide ();
     }
 
