@@ -1142,6 +1142,9 @@ public class MissionCenter : MonoBehaviour
 		case MissionGroup.dailyOrderExplore:
 		case MissionGroup.dailyOrderProducedEvoItem:
 		case MissionGroup.dailyOrderExecutedHelpEvent:
+		case MissionGroup.dailyOrderHarvestFood:
+		case MissionGroup.dailyOrderHarvestGathering:
+		case MissionGroup.dailyOrderHarvestHoney:
 		case MissionGroup.tutorial:
 			num = mission.count;
 			num2 = settings[mission.taskID].maxCount;
