@@ -39,6 +39,7 @@ public class MissionGuideBar : MonoBehaviour
     float panelWidth;
     bool latestMissionFinished;
     bool currentMissionFinished;
+    bool completingMission;
 
     DatabaseManager dbManager;
     TribalManager tribalManager;
@@ -94,11 +95,12 @@ public class MissionGuideBar : MonoBehaviour
     /// </summary>
     void onGuideTouch()
     {
-        if (guideState == STATE_SHOW && currentMission != null)
+        if (guideState == STATE_SHOW && currentMission != null && !completingMission)
         {
             if (currentMission.finished)
             { // mission finished, pick the award
                 SFXspeaker.play(gameObject, "harvest_resource");
+                completingMission = true;
                 StartCoroutine(missionComplete());
             }
             else
@@ -277,10 +279,14 @@ public class MissionGuideBar : MonoBehaviour
                 (int y) => { ok = y; },
                 string.Empty, string.Empty));
             if (ok == 0)
+            {
+                completingMission = false;
                 yield break;
+            }
         }
 
         yield return StartCoroutine(dbManager.missionCenter.completeMission(currentMission));
+        completingMission = false;
         // The mission is removed locally only after the completion coroutine has finished.
         dbManager.missionCenter.missions.Remove(currentMission);
         currentMission = null;
