@@ -229,9 +229,9 @@ public class MissionTutorialTutor : MonoBehaviour
 		enableBlocker(-8.1f);
 		CombatRecordDisplay recordDisplay = recordDialog.recordPage.combatRecordScrollAdder.getFirstItem();
 		// With no record to show, the task is still closed so the tutorial does not stop on an
-		// empty list. The filter, blocker and highlights set above are left as they are on this
-		// path.
+		// empty list. The filter set above is reset on this path.
 		if(recordDisplay == null) {
+			cameraCtrl.showFilter(-5f);
 			StartCoroutine(dbManager.closeTeachingTask(502));
 			yield break;
 		}
@@ -1076,7 +1076,7 @@ public class MissionTutorialTutor : MonoBehaviour
 
 		ItemInfoObject reward = missionCenter.settings[509].rewards[0];
 		SoulEquipDialog dialog = windowManager.dinoDialogs.soulEquipDialog;
-		unHighlight(zooEditDialog.dinoSoulDisplay.transform);
+		unHighlight(zooEditDialog.dinoSoulDisplay.transform, zooEditDialog.soulEdit.transform);
 		hideItems(clickPointer, instructionPanel, instructionPanelBig);
 		setInstructionText(dbManager.localeString("tutorial", "ins511-2"),
 		                   dialog.transform.position + new Vector3(0,0,-1));
