@@ -71,8 +71,8 @@ public class MoveController_Dino :  MonoBehaviour , IMoveController
             pre.x = moveTargetPostion.x;
             this.transform.position = pre;
 
-            lastPosL = this.transform.position.x;
-            lastPosR = this.transform.position.x;
+            lastPosL = leftFeet.position.x;
+            lastPosR = rightFeet.position.x;
 
         }
         else
