@@ -23,7 +23,7 @@ public class MoveController_Soldier :  MonoBehaviour , IMoveController
 
         // Assumes the target lies toward negative x. Only the signed gap is compared here, unlike
         // moveToPostion, which uses the absolute gap.
-        if (moveTargetPostion.x - this.transform.position.x <
+        if (this.transform.position.x - moveTargetPostion.x <
             everyFramSpeed())
         {
             pre = this.transform.position;
