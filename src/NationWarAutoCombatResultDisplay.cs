@@ -45,7 +45,7 @@ public class NationWarAutoCombatResultDisplay : UIIcon
 
     void updateInfo()
     {
-        if(opponent==null && opponentTribe==null)
+        if(opponent==null || opponentTribe==null)
         {
             return;
         }
