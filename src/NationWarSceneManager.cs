@@ -97,7 +97,7 @@ public class NationWarSceneManager : MonoBehaviour
         }
 
         // Handle battle result.
-        else if ( dbManager.nationWarResults [ 0 ] > 0 ) {
+        else if ( dbManager.nationWarResults [ 0 ] > 0 || dbManager.nationWarResults [ 1 ] > 0 || dbManager.nationWarResults [ 2 ] > 0 ) {
             handleNationWarResult ();
         }
 
