@@ -203,7 +203,8 @@ public class PVPDino : PVPActor, IHitTarget {
         }
         else 
         {
-            hpElementIcon.setElement( PVPActor.swithEnumElementAndBuffCountElement(buffKeeper.getElement()), enumElementRelation.None );
+            if (hpElementIcon != null)
+                hpElementIcon.setElement( PVPActor.swithEnumElementAndBuffCountElement(buffKeeper.getElement()), enumElementRelation.None );
         }
     }
 
