@@ -111,9 +111,9 @@ public class PVPDinoAbilityDesc : UIIcon
     }
 
     /// <summary>
-    /// Needs dino set first. A missing passive falls back to the default icon, but the active
-    /// ability is read from abilitySettings unguarded, so an abilityID absent from that table
-    /// throws here; its description also needs at least three parameters.
+    /// Needs dino set first. A missing passive falls back to the default icon, and an active
+    /// ability absent from abilitySettings leaves its icon and text as they were; its
+    /// description needs at least three parameters.
     /// </summary>
     private void updateInfo()
     {
@@ -134,9 +134,12 @@ public class PVPDinoAbilityDesc : UIIcon
         passiveName.setText(dbManager.localeString("abilities", dino.passiveAbilityID.ToString(), "name"));
         passiveDesc.setText(dbManager.localeString("abilities", dino.passiveAbilityID.ToString(), "desc"));
 
-        AbilityInfoObject abilityInfo = dbManager.abilitySettings[dino.abilityID];
-        abilityName.setText(dbManager.localeString("abilities", abilityInfo.id, "name"));
-        abilityDesc.setText(string.Format(dbManager.localeString("abilities", abilityInfo.id, "desc"), abilityInfo.parameters[0], abilityInfo.parameters[1], abilityInfo.parameters[2]));
+        if (dbManager.abilitySettings.ContainsKey(dino.abilityID))
+        {
+            AbilityInfoObject abilityInfo = dbManager.abilitySettings[dino.abilityID];
+            abilityName.setText(dbManager.localeString("abilities", abilityInfo.id, "name"));
+            abilityDesc.setText(string.Format(dbManager.localeString("abilities", abilityInfo.id, "desc"), abilityInfo.parameters[0], abilityInfo.parameters[1], abilityInfo.parameters[2]));
+        }
 
         if(dinoDynamicInfo != null && showSoldier)
         {
@@ -151,6 +154,8 @@ public class PVPDinoAbilityDesc : UIIcon
                 soldier1Icon.sprite = Resources.Load<Sprite>("Soldier/Icons/Soldier_" + ((int)people.profession).ToString("000"));
                 soldierInfo1.setData(people, dino.id);
                 soldier1Icon.gameObject.SetActive(true);
+                soldierElementIcon1.gameObject.SetActive(true);
+                soldierSpecialAvatarHint1.gameObject.SetActive(true);
                 soldierElementIcon1.sprite = getElementIconSprite(people.element);
                 if(people.hasSpecialAvatarAbility)
                 {
@@ -180,6 +185,8 @@ public class PVPDinoAbilityDesc : UIIcon
                 soldier2Icon.sprite = Resources.Load<Sprite>("Soldier/Icons/Soldier_" + ((int)people.profession).ToString("000"));
                 soldierInfo2.setData(people, dino.id);
                 soldier2Icon.gameObject.SetActive(true);
+                soldierElementIcon2.gameObject.SetActive(true);
+                soldierSpecialAvatarHint2.gameObject.SetActive(true);
                 soldierElementIcon2.sprite = getElementIconSprite(people.element);
                 if (people.hasSpecialAvatarAbility)
                 {
