@@ -146,8 +146,7 @@ public class PVPEnvironment : BtConst.IAgent
 			}
 			else if (randomFriendlyNumber > 100)
 			{
-				// Every weight whose running total reaches the roll overwrites actor, so the last
-				// matching entry decides.
+				// The first weight whose running total reaches the roll decides.
 				if (pickUpAbilityInfo != null)
 				{
 					int rangeIndex = 100;
@@ -157,6 +156,7 @@ public class PVPEnvironment : BtConst.IAgent
 						if (rangeIndex >= randomFriendlyNumber)
 						{
 							actor = pvpSoldierCreateManager.getOneSpecifiedTypeSoldier(pickUpAbilityInfo[0][i].target);
+							break;
 						}
 					}
 				}
