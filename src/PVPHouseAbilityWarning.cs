@@ -112,7 +112,7 @@ public class PVPHouseAbilityWarning : MonoBehaviour
     }
 
     /// <summary>
-    /// Same pattern as building icons but keyed by buff; this path does not refresh
+    /// Same pattern as building icons but keyed by buff; this path also refreshes
     /// abilityIconBoundSize.
     /// </summary>
     public void setSoulBuffAbilityIcon(Sprite abilityIcon, BtBuff buff)
@@ -134,6 +134,9 @@ public class PVPHouseAbilityWarning : MonoBehaviour
             icon.iconHide();
             soulBuffIcon.Add(buff, icon);
             abilityIcons.Add(icon);
+
+            SpriteRenderer sr = abilityIconInstance.GetComponent<SpriteRenderer>();
+            abilityIconBoundSize = sr.bounds.size;
         }
     }
 
