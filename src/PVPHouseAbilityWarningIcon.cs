@@ -27,8 +27,8 @@ public class PVPHouseAbilityWarningIcon : MonoBehaviour
 
     public void iconUpDate()
     {
-        // Waits 6 ticks, then toggles visibility on every tick after that because warningTimer is
-        // never reset.
+        // Waits 6 ticks, then toggles visibility and restarts the count, so the icon blinks at a
+        // steady interval.
         if (type == IconType.IconWarning)//持续闪烁
         {
             if (warningTimer <= 5)
@@ -45,6 +45,7 @@ public class PVPHouseAbilityWarningIcon : MonoBehaviour
                 {
                     hideIcon();
                 }
+                warningTimer = 0;
             }
         }
 
