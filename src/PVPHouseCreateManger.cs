@@ -1247,13 +1247,14 @@ public class PVPHouseCreateManger : MonoBehaviour
 
     public void destoryAllHouse()
     {
-        for (int i = 0; i < houseList.Count; i++)
+        List<PVPHouse> houses = new List<PVPHouse>(houseList);
+        for (int i = 0; i < houses.Count; i++)
         {
-            var baseHP = houseList[i].hp;
+            var baseHP = houses[i].hp;
             // Hitting each house for its full HP makes it go through the normal death path and
-            // rewards. houseDead removes houses from houseList during the loop, so the index skips
-            // entries.
-            houseList[i].onHit((int)baseHP, CreatHitFloatTextController.FloatTextType.DEFAULT);
+            // rewards. houseDead removes houses from houseList during the loop, so a copy is
+            // walked instead.
+            houses[i].onHit((int)baseHP, CreatHitFloatTextController.FloatTextType.DEFAULT);
         }
     }
 }
