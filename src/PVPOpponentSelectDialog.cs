@@ -435,6 +435,7 @@ public class PvPOpponentSelectDialog : UIDialog
 			miniMap.gameObject.SetActive(true);
 		}
 		base.show();
+		infoBtn.show();
 		updateInfo();
 	}
 	/// <summary>
