@@ -52,7 +52,7 @@ public class PVPProjectileCreateManager : MonoBehaviour
         this.elementMaterial_Fire = Resources.Load("Projectile/ElementMaterial_Fire") as Material;
         this.elementMaterial_Water = Resources.Load("Projectile/ElementMaterial_Water") as Material;
         this.elementMaterial_Wood = Resources.Load("Projectile/ElementMaterial_Wood") as Material;
-        this.trail_Fire = Resources.Load<Transform>("Projectile/Trail_Fir");
+        this.trail_Fire = Resources.Load<Transform>("Projectile/Trail_Fire");
         this.trail_Water =  Resources.Load<Transform>("Projectile/Trail_Water");
         this.trail_Wood =  Resources.Load<Transform>("Projectile/Trail_Wood");
 
