@@ -51,7 +51,7 @@ public class PVPSoldierStaminaDisplay : UIIcon
 
         // Redraws with the values already stored, so setStamina called before initialize still
         // takes effect.
-        setStamina(currentStamina, maxStamina);
+        setStamina(maxStamina, currentStamina);
     }
 
     /// <summary>
@@ -75,7 +75,7 @@ public class PVPSoldierStaminaDisplay : UIIcon
     {
         // Both deduct and add start a separate coroutine, so two calls in quick succession run
         // animations on the same icons at once.
-        StartCoroutine(changeStamina(currentStamina - amount));
+        StartCoroutine(changeStamina((isStaminaChangeing ? targetStamina : currentStamina) - amount));
     }
 
     /// <summary>
@@ -84,7 +84,7 @@ public class PVPSoldierStaminaDisplay : UIIcon
     /// <param name="amount">增加體力格數-值</param>
     public void addStamina(int amount)
     {
-        StartCoroutine(changeStamina(currentStamina + amount));
+        StartCoroutine(changeStamina((isStaminaChangeing ? targetStamina : currentStamina) + amount));
     }
 
     /// <summary>
