@@ -347,7 +347,7 @@ public class PeopleInProduceScrollAdder : UIScrollFieldAdder {
 	}
 
 	public void switchDisplayToIdle(int peopleID) {
-		LaborInfoDisplay laborItem = laborItems.Find(x => x.getPeople().id == peopleID);
+		LaborInfoDisplay laborItem = laborItems.Find(x => x.getPeople() != null && x.getPeople().id == peopleID);
 
 		if (laborItem != null) laborItem.switchToIdle();
 	}
