@@ -175,8 +175,7 @@ public class PeopleInTowerScrollAdder : UIScrollFieldAdder
             // branches below check for null before reading stamina.
             peopleList.Add(dbManager.tribeInfo.people.Find(x => x.id == tower.peopleInHouse[i]));
         }
-        // The comparer reads x.rank and y.rank directly, so a null entry here throws during the
-        // sort.
+        // The comparer places null entries after all residents.
         peopleList.Sort(sortByQuality);
 
         for (int i = 0; i < peopleItems.Count; i++)
@@ -278,6 +277,11 @@ public class PeopleInTowerScrollAdder : UIScrollFieldAdder
     /// </summary>
     private int sortByQuality(People x, People y)
     {
+        if (x == null || y == null)
+        {
+            return (x == null ? 1 : 0) - (y == null ? 1 : 0);
+        }
+
         float i, j;
         i = (int)x.rank;
         j = (int)y.rank;
