@@ -685,6 +685,7 @@ public class ProduceSlotDisplay : UIIcon
 
 	public void onCollecting()
 	{
+		collectCollider.GetComponent<BoxCollider2D>().enabled = true;
 		collectingPanel.show();
 		showWorkingLabor();
 		workingLabor.villager.sAnim.skeletonDataAsset.GetAnimationStateData().SetMix("work_ui", "walk", 0f);
@@ -749,6 +750,7 @@ public class ProduceSlotDisplay : UIIcon
 	public void onConfirming()
 	{
 		isSFXPlaying.reset();
+		skipHarvestAction.reset();
 
 		CocosAction.RunAction(gameObject, createMoveToAction());
 
