@@ -260,7 +260,8 @@ public class Projectile : PVPActor
         GameObject target = null;
         // A hit counts only if it is no farther than next frame's step and belongs to the target;
         // other colliders are passed over. Ground within 0.1 destroys the projectile.
-        RaycastHit2D[] hits = Physics2D.RaycastAll(origin, direction, defaultSpace);
+        float nextStepLength = new Vector2((float)(velocityX / gameFrame), (float)((velocityY + (gravityY / gameFrame)) / gameFrame)).magnitude;
+        RaycastHit2D[] hits = Physics2D.RaycastAll(origin, direction, Mathf.Max(defaultSpace, nextStepLength));
 
         for (int i = 0; i < hits.Length; i++)
         {
@@ -294,7 +295,7 @@ public class Projectile : PVPActor
 
     Vector2 getRaycastPositivePoint(Vector2 _point, float _distance)
     {
-        float rotateZ = transform.rotation.z - 90;
+        float rotateZ = -transform.eulerAngles.z;
         float addY = _distance * Mathf.Cos(rotateZ * Mathf.Deg2Rad);
         float addX = _distance * Mathf.Sin(rotateZ * Mathf.Deg2Rad);
         _point = _point + new Vector2(addX, addY);
@@ -303,7 +304,7 @@ public class Projectile : PVPActor
 
     Vector2 getRaycastNegativePoint(Vector2 _point, float _distance)
     {
-        float rotateZ = transform.rotation.z + 90;
+        float rotateZ = 180 - transform.eulerAngles.z;
         float addY = _distance * Mathf.Cos(rotateZ * Mathf.Deg2Rad);
         float addX = _distance * Mathf.Sin(rotateZ * Mathf.Deg2Rad);
         _point = _point + new Vector2(addX, addY);
