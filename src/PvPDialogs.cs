@@ -437,6 +437,8 @@ public class PvPDialogs : DialogEntries {
 				windowManager.Add("storeDialogs", new object[]{StoreDialogs.StoreDialogEntry.cashStore});
 				windowManager.animationTrigger.turnOn();
 				next.turnOn();
+				pvpOpponentSelectDialog.close();
+				endControlFlow();
 				break;
 			} else if(back.isOn()) {
 				windowManager.unlockStack();
