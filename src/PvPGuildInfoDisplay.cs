@@ -104,6 +104,9 @@ public class PvPGuildInfoDisplay : UIIcon {
 	//----------------------------------------------------------------------------------
 	public override void show () {
 		// Labels are filled before base.show so the panel never shows stale values for a frame.
+		if (dbManager == null || guild == null || string.IsNullOrEmpty (guild.name)) {
+			return;
+		}
 		updateInfo ();
 		base.show ();
 	}
