@@ -122,7 +122,8 @@ public class PvPlogSummaryInfoObject
         this.defAddRank = defAddRank;
         this.revengeCost = revengeCost;
         this.canTryAgain = canTryAgain;
-        this.ghostfires.AddRange(ghostfires);
+        if (ghostfires != null)
+            this.ghostfires.AddRange(ghostfires);
         this.haveReplay = haveReplay;
     }
     /// <summary>
