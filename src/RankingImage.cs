@@ -133,8 +133,8 @@ public class RankingImage : UIIcon
 
     public override void show()
     {
+        base.show();
         setImageShow();
-        base.hide();
     }
 
     public override void setCutoff(bool _cutoff, Vector4 _cutoffArea)
