@@ -472,9 +472,12 @@ public class SLGtribalManager : MonoBehaviour
         
         // select an event by event type, then let the event takes over the procedures.
         currentEventType = (int)selectEventType(currentEventReward);
-        // When no event is bootable, the reward stays set, so no further event is issued until the
-        // event is completed or given up.
-        if (currentEventType < 0) yield break;
+        // When no event is bootable, the reward is cleared so a later event can still be issued.
+        if (currentEventType < 0)
+        {
+            currentEventReward = null;
+            yield break;
+        }
         
         // the event is issued after the start has been validated
         eventIssuer = eventSettings[(TribalEventType)currentEventType].startEvent(dbManager, this, slgPeopleManager, currentEventReward);
