@@ -203,6 +203,8 @@ public class SelectExploreModeDialog : UIDialog
         zoo.applyExploreBuffedEffect();
 
         isExploring = false;
+        close = new CoroutineUtility.Trigger();
+        explore = new CoroutineUtility.Trigger();
 
         show();
 
