@@ -176,7 +176,7 @@ public class Shop : MonoBehaviour {
 					continue;
 				}
 
-				if (storeEvent.personalFinishCount >= staticInfo.personalFinishLimit)
+				if (staticInfo.personalFinishLimit != -1 && storeEvent.personalFinishCount >= staticInfo.personalFinishLimit)
 				{
 					continue;
 				}
@@ -233,7 +233,7 @@ public class Shop : MonoBehaviour {
 					{
 						continue;
 					}
-					if (e.personalFinishCount >= staticInfo.personalFinishLimit)
+					if (staticInfo.personalFinishLimit != -1 && e.personalFinishCount >= staticInfo.personalFinishLimit)
 					{
 						continue;
 					}
@@ -287,7 +287,7 @@ public class Shop : MonoBehaviour {
 					{
 						continue;
 					}
-					if (e.personalFinishCount >= staticInfo.personalFinishLimit)
+					if (staticInfo.personalFinishLimit != -1 && e.personalFinishCount >= staticInfo.personalFinishLimit)
 					{
 						continue;
 					}
@@ -450,6 +450,10 @@ public class Shop : MonoBehaviour {
 		
 		foreach (StoreEventDynamicInfoObejct storeEvent in storeEvents)
 		{
+			if (!storeEventData.ContainsKey(storeEvent.id))
+			{
+				continue;
+			}
 			StoreEventStaticInfoObject data = storeEventData[storeEvent.id];
 
 			int[] rewards = checkStoreEvent(storeEvent, data, isBuyingSoulgems, consumed);
