@@ -21,6 +21,10 @@ public class SimpleMouseEvent : MonoBehaviour {
     }
 
     private void OnMouseUp() {
+        isPressed = false;
+    }
+
+    private void OnMouseUpAsButton() {
         if (isPressed) {
             isPressed = false;
             uie.OnTap();
