@@ -24,6 +24,7 @@ public class SkinBrowserDisplay : UIIcon {
 	private int dinoStaticID;
 	private Vector4 _cutoffArea;
 	private float scale = 0.035f;
+	private int loadToken;
 
 	public SkinBrowserDisplay(){}
 
@@ -80,6 +81,7 @@ public class SkinBrowserDisplay : UIIcon {
 		// The emblem path uses themeId padded to two digits. For example, 7 becomes "emblem_07".
 		seriesIcon.sprite = Resources.Load<Sprite>("Dino/Icons/Skin_Emblem/emblem_"+dbManager.dinoSkinsStatic[curSkin].themeId.ToString("00"));
 
+		loadToken++;
 		StartCoroutine("createDino");
 	}
 
@@ -141,14 +143,25 @@ public class SkinBrowserDisplay : UIIcon {
 	/// loads.
 	/// </summary>
 	private IEnumerator createDino(){
+		int token = loadToken;
 		GameObject dinoObj = null;
 		yield return StartCoroutine(AssetBundleResources.createDinoObject(curSkin.ToString("00000"),new Vector3(20,-120,-9.5f),Quaternion.identity,(GameObject obj)=>{
 			dinoObj = obj;
 		}));
+		if(token!=loadToken){
+			if(dinoObj!=null){
+				GameObject.Destroy(dinoObj);
+			}
+			yield break;
+		}
 		Transform dinoTransform = dinoObj.transform;
 		dinoTransform.parent = transform;
 		// This waits one frame after parenting before touching the model's components.
 		yield return null;
+		if(token!=loadToken){
+			GameObject.Destroy(dinoObj);
+			yield break;
+		}
 
 		dinoTransform.Find("HPBar").GetComponent<HealthBar>().hide();
 		sAnim = dinoTransform.GetComponent<SkeletonFixedAnimation>();
