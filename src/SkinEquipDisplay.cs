@@ -24,6 +24,7 @@ public class SkinEquipDisplay : UIIcon
     int curSkin;
     int dinoStaticID;
     Vector4 _cutoffArea;
+    int loadToken;
 
     public void initialize()
     {
@@ -93,15 +94,26 @@ public class SkinEquipDisplay : UIIcon
     /// </summary>
     IEnumerator createDino()
     {
+        int token = ++loadToken;
         GameObject dinoObj = null;
         yield return StartCoroutine(AssetBundleResources.createDinoObject(curSkin.ToString("00000"), new Vector3(20, -120, -9.5f), Quaternion.identity, (GameObject obj) =>
             {
                 dinoObj = obj;
             }));
+        if (token != loadToken)
+        {
+            GameObject.Destroy(dinoObj);
+            yield break;
+        }
         Transform dinoTransform = dinoObj.transform;
         dinoTransform.parent = transform;
         // Waits one frame before touching child parts and the mesh bounds of the new object.
         yield return null;
+        if (token != loadToken)
+        {
+            GameObject.Destroy(dinoObj);
+            yield break;
+        }
 
         dinoTransform.transform.Find("HPBar").GetComponent<HealthBar>().hide();
 
