@@ -196,14 +196,16 @@ public class SocialHub : MonoBehaviour
 		// The entry is marked done even on failure. Later callers then get no sprite, and the
 		// preset stays shown.
 		fbImg.isGetImage = true;
-		if (www.error == null && www.texture != null)
+		Texture2D texture = (www.error == null) ? www.texture : null;
+		if (texture != null)
 		{
-			Texture2D texture2D = new Texture2D(www.texture.width, www.texture.height, TextureFormat.RGB24, false);
-			texture2D.SetPixels(www.texture.GetPixels());
+			Texture2D texture2D = new Texture2D(texture.width, texture.height, TextureFormat.RGB24, false);
+			texture2D.SetPixels(texture.GetPixels());
 			texture2D.Apply();
-			fbImg.img = Sprite.Create(www.texture, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f), 32f);
+			fbImg.img = Sprite.Create(texture, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f), 32f);
 			fbImg.img.texture.filterMode = FilterMode.Point;
 			fbImg.getSprite(fbImg.img);
+			Destroy(texture2D);
 			texture2D = null;
 		}
 		www = null;
