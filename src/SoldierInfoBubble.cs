@@ -33,8 +33,8 @@ public class SoldierInfoBubble : UIIcon
 
         nameLabel = transform.Find("Name").GetComponent<TextMeshEx>();
         desc = transform.Find("Desc").GetComponent<TextMeshEx>();
-        // DPS and HP labels are optional in the prefab, but setData and setPosition use them
-        // without a check.
+        // DPS and HP labels are optional in the prefab, and setData and setPosition skip them
+        // when absent.
         if (transform.Find("DPS"))
         {
             dps = transform.Find("DPS").GetComponent<UILabel>();
@@ -57,8 +57,8 @@ public class SoldierInfoBubble : UIIcon
         if (peopleData.type == People.Type.attacker)
         {
             nameLabel.setText(dbManager.localeString("profession", peopleData.profession.ToString(), "name"));
-            dps.text = Mathf.FloorToInt((float)peopleData.dps).ToString();
-            hp.text = Mathf.FloorToInt((float)peopleData.hp).ToString();
+            if (dps != null) dps.text = Mathf.FloorToInt((float)peopleData.dps).ToString();
+            if (hp != null) hp.text = Mathf.FloorToInt((float)peopleData.hp).ToString();
             desc.setText(dbManager.localeString("profession", peopleData.profession.ToString(), "desc") + getSpecialAvatarHint(peopleData));
         }
     }
@@ -76,8 +76,8 @@ public class SoldierInfoBubble : UIIcon
         if (peopleData.type == People.Type.attacker)
         {
             nameLabel.setText(dbManager.localeString("profession", peopleData.profession.ToString(), "name"));
-            dps.text = Mathf.FloorToInt((float)peopleData.dps).ToString();
-            hp.text = Mathf.FloorToInt((float)peopleData.hp).ToString();
+            if (dps != null) dps.text = Mathf.FloorToInt((float)peopleData.dps).ToString();
+            if (hp != null) hp.text = Mathf.FloorToInt((float)peopleData.hp).ToString();
 
             String descText = dbManager.localeString("profession", peopleData.profession.ToString(), "desc") + getSpecialAvatarHint(peopleData);
 
@@ -186,15 +186,21 @@ public class SoldierInfoBubble : UIIcon
         p.y = deltaY + 1.42f;
         nameLabel.transform.localPosition = p;
 
-        p = dps.transform.localPosition;
-        p.x += deltaX;
-        p.y = deltaY + 1.19f;
-        dps.transform.localPosition = p;
+        if (dps != null)
+        {
+            p = dps.transform.localPosition;
+            p.x += deltaX;
+            p.y = deltaY + 1.19f;
+            dps.transform.localPosition = p;
+        }
 
-        p = hp.transform.localPosition;
-        p.x += deltaX;
-        p.y = deltaY + 1.19f;
-        hp.transform.localPosition = p;
+        if (hp != null)
+        {
+            p = hp.transform.localPosition;
+            p.x += deltaX;
+            p.y = deltaY + 1.19f;
+            hp.transform.localPosition = p;
+        }
 
         p = iconATK.transform.localPosition;
         p.x += deltaX;
