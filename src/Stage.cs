@@ -97,7 +97,7 @@ public class Stage {
     }
 
     /// <summary>
-    /// Equality ignores the cutscene flag, while the hash code includes it.
+    /// Equality and the hash code both ignore the cutscene flag.
     /// </summary>
     public override bool Equals(object obj) {
         if (obj == null)
@@ -107,7 +107,7 @@ public class Stage {
         return ch == objAsStage.ch && st == objAsStage.st;
     }
 
-    public override int GetHashCode() { return (ch * stagesInChapter + st - 1) * 2 + (cutsceneFlag - 1); }
+    public override int GetHashCode() { return ch * stagesInChapter + st - 1; }
 
     /// <summary>
     /// Mutates and returns the same instance; the flag setter also refreshes raw.
@@ -137,6 +137,6 @@ public class Stage {
     public static bool operator >(Stage op1, Stage op2) { return op1.CompareTo(op2) > 0; }
     public static bool operator <=(Stage op1, Stage op2) { return op1.CompareTo(op2) <= 0; }
     public static bool operator >=(Stage op1, Stage op2) { return op1.CompareTo(op2) >= 0; }
-    public static bool operator ==(Stage op1, Stage op2) { return op1.Equals(op2); }
-    public static bool operator !=(Stage op1, Stage op2) { return !op1.Equals(op2); }
+    public static bool operator ==(Stage op1, Stage op2) { return object.Equals(op1, op2); }
+    public static bool operator !=(Stage op1, Stage op2) { return !object.Equals(op1, op2); }
 }
