@@ -27,9 +27,9 @@ public class StopSign : MonoBehaviour
 
 	public void startPopup()
 	{
-		// Starts only from fully down; compares world y against a local-position constant with
+		// Starts only from fully down; compares local y against a local-position constant with
 		// exact equality.
-		if (stopSign.transform.position.y != down) {
+		if (stopSign.localPosition.y != down) {
 			return;
 		}
 		// Coroutines are started by name so that they can be stopped by name here.
@@ -67,7 +67,7 @@ public class StopSign : MonoBehaviour
 
 	public void startDropdown()
 	{
-		if (stopSign.transform.position.y != top) {
+		if (stopSign.localPosition.y != top) {
 			return;
 		}
 		// The hint is hidden at once, before the sign begins to fall.
