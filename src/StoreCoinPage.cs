@@ -12,6 +12,7 @@ public class StoreCoinPage : UIIcon, IStorePage {
     public SoulStoneExchangeScrollAdder soulStoneExchangeScrollAdder;
     CashItemInfoObject info;
     bool consentChecking = false;
+    Coroutine openRoutine;
 
     public void initialize(StoreDialog storeDialog)
     {
@@ -29,7 +30,7 @@ public class StoreCoinPage : UIIcon, IStorePage {
     /// </summary>
     public override void show()
     {
-        StartCoroutine(open());
+        openRoutine = StartCoroutine(open());
         base.show();
     }
 
@@ -40,10 +41,15 @@ public class StoreCoinPage : UIIcon, IStorePage {
         SystemDialog.hideConnectingSplash();
 
         soulStoneExchangeScrollAdder.updateInfo();
+        openRoutine = null;
     }
 
     public override void hide() {
-        StopAllCoroutines();
+        if (openRoutine != null) {
+            StopCoroutine(openRoutine);
+            openRoutine = null;
+            SystemDialog.hideConnectingSplash();
+        }
         base.hide(); 
     }
     
