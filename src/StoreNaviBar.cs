@@ -87,11 +87,11 @@ public class StoreNaviBar : MonoBehaviour {
 			if (!newbieMissionBtn.renderer.enabled || isIconChange) {
 				showNewbieMissionBtn();
 				newbieMissionBtn.transform.localPosition = originPos;
-				// Advances the cursor by half the button height, so the next icon's own
-				// half-height step lands it just below.
-				originPos += newbieMissionBtn.GetComponent<BoxCollider2D>().bounds.size.y * 0.5f * Vector3.down;
 				isIconChange = true;
 			}
+			// Advances the cursor by half the button height, so the next icon's own
+			// half-height step lands it just below.
+			originPos += newbieMissionBtn.GetComponent<BoxCollider2D>().bounds.size.y * 0.5f * Vector3.down;
 			newbieNotification.enabled = dbManager.missionCenter.isAnyNewbieFinished();
 		} else {
 			if (newbieMissionBtn.renderer.enabled || isIconChange) {
@@ -102,8 +102,8 @@ public class StoreNaviBar : MonoBehaviour {
 
 		// firstbuy icons
 		if (dbManager.shop.checkHasAnyFirstBuy()) {
-			// Repositions whenever something above changed, so the column closes gaps. Hiding it
-			// does not set isIconChange, so icons below keep their old place.
+			// Repositions whenever something above changed, so the column closes gaps. Showing or
+			// hiding it sets isIconChange, so icons below follow.
 			if (!firstBuyBtn.renderer.enabled || isIconChange) {
 				showFirstBuyBtn();
 				// Steps half this icon's height plus iconGap to its centre, places it, then steps
@@ -111,10 +111,15 @@ public class StoreNaviBar : MonoBehaviour {
 				originPos += firstBuyBtn.GetComponent<BoxCollider2D>().bounds.size.y * 0.5f * Vector3.down + iconGap;
 				firstBuyBtn.transform.localPosition = originPos;
 				originPos += firstBuyBtn.GetComponent<BoxCollider2D>().bounds.size.y * 0.5f * Vector3.down;
+				isIconChange = true;
+			} else {
+				originPos = firstBuyBtn.transform.localPosition + firstBuyBtn.GetComponent<BoxCollider2D>().bounds.size.y * 0.5f * Vector3.down;
 			}
 		} else {
-			if (firstBuyBtn.renderer.enabled)
+			if (firstBuyBtn.renderer.enabled) {
 				hideFirstBuyBtn();
+				isIconChange = true;
+			}
 		}
 
 		// recommand event icons
@@ -128,9 +133,8 @@ public class StoreNaviBar : MonoBehaviour {
 				isIconChange = true;
 			}
 		} else {
-			// Unlike the other icons, this one is re-placed only when it first appears, not when
-			// an icon above it changed.
-			if (!recommandEventBtn.renderer.enabled) {
+			// Re-placed when it first appears or when an icon above it changed.
+			if (!recommandEventBtn.renderer.enabled || isIconChange) {
 				recommandEventBtn.show();
 				recommandTitle.show();
 				recommandDay.show();
@@ -139,6 +143,8 @@ public class StoreNaviBar : MonoBehaviour {
 				recommandEventBtn.transform.localPosition = originPos;
 				originPos += recommandEventBtn.GetComponent<BoxCollider2D>().bounds.size.y * 0.5f * Vector3.down;
 				isIconChange = true;
+			} else {
+				originPos = recommandEventBtn.transform.localPosition + recommandEventBtn.GetComponent<BoxCollider2D>().bounds.size.y * 0.5f * Vector3.down;
 			}
 
 			// The countdown text is refreshed every frame while the event is active.
