@@ -122,7 +122,8 @@ public class StoreNavigationDisplay : UIIcon
 	
 	public override void show ()
 	{
-		setHint();
+		// setIcon also shows the level badge again with the right digits, since hide() hid it.
+		setIcon();
 		base.show ();
 	}
 
