@@ -264,6 +264,8 @@ public class StorePromotionDisplay : UIIcon
 	/// </summary>
 	private float checkProgressSituation()
 	{
+		if (storeEvent.amount >= storeEventData.condictions[storeEventData.condictions.Length - 1])
+			return 1.0f;
 		int comingGetAward = lastGotRewardNum + 1;
 		int correctIndex = lastGotRewardNum > 0 ? lastGotRewardNum : 0;
 		int condictionsCountNum = 0;
