@@ -64,6 +64,10 @@ public class TitlePage : MonoBehaviour
         yield return StartCoroutine(setStartUI());
         //version check.
         yield return StartCoroutine(versionCheck());
+        if (selectServerInfo == null)
+        {
+            yield break;
+        }
         yield return StartCoroutine(waitStartPress());
 
         yield return StartCoroutine(checkArtMemberId());
@@ -205,7 +209,7 @@ public class TitlePage : MonoBehaviour
         }
 
         yield return StartCoroutine(dbm.readGameServerInfo());
-        selectServerInfo = dbm.gameServerList.Find(x => x.realId == dbm.hostServerShowID);
+        selectServerInfo = dbm.gameServerList.Find(x => x.showId == dbm.hostServerShowID);
         // Falls back to the first server when the stored id matches none. This assumes the list
         // holds at least one entry.
         selectServerInfo = selectServerInfo == null ? dbm.gameServerList[0] : selectServerInfo;
@@ -308,7 +312,7 @@ public class TitlePage : MonoBehaviour
         serverPanel.hide();
         openServerPanelButton.hide();
 
-        if (selectServerInfo.realId != dbm.hostServerShowID)
+        if (selectServerInfo.showId != dbm.hostServerShowID)
         {
             dbm.hostServerShowID = selectServerInfo.showId;
             dbm.updateMemberData();
