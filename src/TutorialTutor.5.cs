@@ -394,6 +394,7 @@ public partial class TutorialTutor : MonoBehaviour
             yield return null;
         }
         unHighlight(exitLevelingBtn.transform);
+        backToZooBtn.enabled = true;
         hideItems(clickPointer, instructionPanel);
         windowManager.hideNaviBars();
         yield return StartCoroutine(cutscenePlayer.play(dbManager.cutscenes["Tutorial5-e-2"], new Vector3(x, 2.1f, -4f)));
