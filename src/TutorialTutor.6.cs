@@ -412,5 +412,7 @@ public partial class TutorialTutor : MonoBehaviour
 
         yield return cutscenePlayer.play(dbManager.cutscenes["Tutorial6-b-2"], new Vector3(cameraCtrl.transform.position.x, 2.1f, -4f));
         johnActor.transform.position = cameraCtrl.transform.position + new Vector3(-2f, -2f, -4f);
+
+        Destroy(stone.transform.parent.gameObject);
     }
 }
