@@ -103,6 +103,7 @@ public partial class TutorialTutor : MonoBehaviour
         hideItems(clickPointer, instructionPanel);
         cameraCtrl.hideFilter();
         unHighlight(windowManager.menuDialogs.missionDialog.transform);
+        btnBack.enabled = true;
     }
 
     /// <summary>
