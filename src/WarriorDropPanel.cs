@@ -174,9 +174,9 @@ public class WarriorDropPanel : UIIcon
 
         if (people.hasSpecialAvatarAbility)
         {
-            // Matched sprite when compatible with the soldier's own dino; the text hint below
-            // checks the dialog's dino instead.
-            specialAvatarHint.sprite = people.isCompatibleWith(people.getDino().staticDataID) ? specialAvatarMatchedSprite :  specialAvatarHintSprite;
+            // Matched sprite when compatible with the dialog's dino, the same dino the text hint
+            // below checks.
+            specialAvatarHint.sprite = people.isCompatibleWith(warriorSelectionDialog.dinoInfo.staticDataID) ? specialAvatarMatchedSprite :  specialAvatarHintSprite;
         }
         else
         {
