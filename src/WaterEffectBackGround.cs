@@ -107,6 +107,7 @@ public class WaterEffectBackGround : MonoBehaviour {
         // example, bound 10 and width 2 give 8 tiles.
         for (int i = 0; i <= (int)(banAmount + 2); i++) {
             Transform ripple = (Transform)Instantiate(ripplePrefab, new Vector3(transform.position.x - i * rippleWidth, transform.position.y, 0), Quaternion.identity);
+            ripple.SetParent(transform);
             ripplesList.Add(ripple);
         }
 
@@ -116,6 +117,7 @@ public class WaterEffectBackGround : MonoBehaviour {
 
         for (int i = 0; i <= (int)(banAmount + 2); i++) {
             Transform wave = (Transform)Instantiate(wavePrefab, new Vector3(transform.position.x - i * waveWidth, transform.position.y, 0), Quaternion.identity);
+            wave.SetParent(transform);
             waveList.Add(wave);
             wave.gameObject.SetActive(false);
         }
