@@ -462,6 +462,7 @@ public class Zoo : UIIcon {
 		curExploreDisplay = display;
 		discoverySetting = curExploreDisplay.discoverySetting;
 		dino.discoverId  = curExploreDisplay.discovery.id;
+		discovery = null;
 		// Setting the start time before switching is needed because entering Processing computes
 		// the end time from it.
 		dino.startDiscoverTime = DatabaseManager.now;
