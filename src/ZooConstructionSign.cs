@@ -38,8 +38,8 @@ public class ZooConstructionSign : MonoBehaviour
 			return -1;
 		}
 		
-		// Days are not shown here, so build times of a day or more lose their day part.
-		timeLeftLabel.text = remain.Hours.ToString("0") + ":" + remain.Minutes.ToString("00") + ":" + remain.Seconds.ToString("00");
+		// Days are not shown here, so build times of a day or more count them as hours.
+		timeLeftLabel.text = ((long)remain.TotalHours).ToString("0") + ":" + remain.Minutes.ToString("00") + ":" + remain.Seconds.ToString("00");
 		
 		int cost      = DatabaseManager.speedUpSoulGemRate(remain);
 		speedupCostLabel.text = cost.ToString ();
