@@ -46,16 +46,16 @@ public class DBCreadFriendlyPvpList : DBCommandBase {
                 FriendInfoObject friendInfoObject = dbm.socialHub.useShowIdGetFriend((int)fridendMemberId);
                 if (friendInfoObject != null) {
 
-                string fbImage = friendInfoObject.fbImageURL;
-                dbm.pvpSetInfoObject.fbId = friendInfoObject.fbId;
-                dbm.pvpSetInfoObject.isFbFriend = friendInfoObject.isFbFriend;
+                    string fbImage = friendInfoObject.fbImageURL;
+                    dbm.pvpSetInfoObject.fbId = friendInfoObject.fbId;
+                    dbm.pvpSetInfoObject.isFbFriend = friendInfoObject.isFbFriend;
 
-                // The image is only replaced when the URL contains https, keeping the server-sent
-                // image otherwise.
-                if (fbImage.Contains("https://"))
-                {
-                    dbm.pvpSetInfoObject.img = fbImage;
-                }
+                    // The image is only replaced when the URL contains https, keeping the server-sent
+                    // image otherwise.
+                    if (fbImage.Contains("https://"))
+                    {
+                        dbm.pvpSetInfoObject.img = fbImage;
+                    }
                 }
             }else{//恐竜回収の場合は取得できない
                 dbm.pvpSetInfoObject=null; 
