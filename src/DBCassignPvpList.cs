@@ -34,8 +34,10 @@ public class DBCassignPvpList : DBCommandBase {
 
                 //FriendInfoObjectからインスタンス取得
                 FriendInfoObject friendInfoObject = dbm.socialHub.useShowIdGetFriend((int)fridendMemberId);
-                dbm.pvpSetInfoObject.fbId = friendInfoObject.fbId;
-                dbm.pvpSetInfoObject.isFbFriend = friendInfoObject.isFbFriend;
+                if (friendInfoObject != null) {
+                    dbm.pvpSetInfoObject.fbId = friendInfoObject.fbId;
+                    dbm.pvpSetInfoObject.isFbFriend = friendInfoObject.isFbFriend;
+                }
             }else{//恐竜回収の場合は取得できない
                 // A missing pvpSet clears any earlier opponent so later screens can test for null
                 // instead of reusing stale data.
