@@ -90,18 +90,20 @@ public class DinoAbilityDescForCombat : UIIcon
         passiveName.setText(dbManager.localeString("abilities", dino.passiveAbilityID.ToString(), "name"));
         passiveDesc.setText(dbManager.localeString("abilities", dino.passiveAbilityID.ToString(), "desc"));
 
-        // Unlike the icon lookup above, this indexes directly, so an abilityID missing from
-        // abilitySettings throws here.
-        AbilityInfoObject abilityInfoObject = dbManager.abilitySettings[dino.abilityID];
-        abilityName.setText(dbManager.localeString("abilities", abilityInfoObject.id, "name"));
-        // The description is a format string with placeholders {0} to {2}, so parameters must hold
-        // at least three entries.
-        abilityDesc.setText(string.Format(
-                dbManager.localeString("abilities", abilityInfoObject.id, "desc"),
-                abilityInfoObject.parameters[0],
-                abilityInfoObject.parameters[1],
-                abilityInfoObject.parameters[2]
-            ));
+        // Like the icon lookup above, an abilityID missing from abilitySettings keeps the old labels.
+        if (dbManager.abilitySettings.ContainsKey(dino.abilityID))
+        {
+            AbilityInfoObject abilityInfoObject = dbManager.abilitySettings[dino.abilityID];
+            abilityName.setText(dbManager.localeString("abilities", abilityInfoObject.id, "name"));
+            // The description is a format string with placeholders {0} to {2}, so parameters must hold
+            // at least three entries.
+            abilityDesc.setText(string.Format(
+                    dbManager.localeString("abilities", abilityInfoObject.id, "desc"),
+                    abilityInfoObject.parameters[0],
+                    abilityInfoObject.parameters[1],
+                    abilityInfoObject.parameters[2]
+                ));
+        }
 
         // Soldiers are only refreshed for a dynamic dino; after the static overload the displays
         // keep whatever they showed before.
