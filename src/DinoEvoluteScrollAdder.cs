@@ -87,9 +87,9 @@ public class DinoEvoluteScrollAdder : UIScrollFieldAdder
 
     override public Vector2 snapTo(Vector2 currentPos)
     {
-        // Converts the position to pages of one viewport width; setCenter rounds it and clamps it
+        // Converts the position to pages of one item pitch; setCenter rounds it and clamps it
         // to the valid range.
-        float posX = currentPos.x / scrollField.width;
+        float posX = currentPos.x / (displayWidth + margin.x + margin.z);
 
         int zoneId = setCenter(posX);
         if (zoneId >= 0)
