@@ -61,8 +61,10 @@ public class SkinBrowserScrollAdder : UIScrollFieldAdder {
 	}
 
 	public override Vector2 snapTo(Vector2 currentPos){
-		// The position is measured in field widths, so each page is one field width.
-		float x = currentPos.x/scrollField.width;
+		// The position is measured in item pitches, so each page is one item pitch; with no item
+		// made yet, in field widths.
+		float itemStep = itemWidth+margin.x+margin.z;
+		float x = itemStep>0f ? currentPos.x/itemStep : currentPos.x/scrollField.width;
 		int index = setCenter(x);
 		if(index>=0){
 			x = (itemWidth+margin.x+margin.z)*(-index);
