@@ -43,10 +43,10 @@ public class DBCcheckmemberId:DBCommandBase {
 	}
 	
 	public override IEnumerator execute() {
-		// Sends the request to the server the player picked, matched by realId against
+		// Sends the request to the server the player picked, matched by showId against
 		// hostServerShowID. If none matches, it falls back to the first listed server, and an
 		// empty list throws here.
-		GameServerInfoObject serverInfo = dbm.gameServerList.Find( x => (x.realId == dbm.hostServerShowID) );
+		GameServerInfoObject serverInfo = dbm.gameServerList.Find( x => (x.showId == dbm.hostServerShowID) );
 		if(serverInfo == null) {
 			Debug.Log("Could Not Find Player Select Game Server !!!!!!!!!!!!!");
 			serverInfo = dbm.gameServerList[0];
