@@ -32,9 +32,9 @@ public class StaticDataFetcher : MonoBehaviour {
 		GameServerInfoObject selectServerInfo = null;
 		yield return StartCoroutine(DBCreadGameServerInfoExt.readGameServerInfo(dbm));
 		// Picks the remembered server, otherwise the first listed; an empty list throws here.
-		selectServerInfo = dbm.gameServerList.Find(x => x.realId == dbm.hostServerShowID);
+		selectServerInfo = dbm.gameServerList.Find(x => x.showId == dbm.hostServerShowID);
 		selectServerInfo = selectServerInfo == null ? dbm.gameServerList[0] : selectServerInfo;
-		dbm.hostServerShowID = selectServerInfo.realId;
+		dbm.hostServerShowID = selectServerInfo.showId;
 
 		dbm.updateMemberData();
 
