@@ -279,8 +279,8 @@ public class HouseDialogs : DialogEntries{
 
     /// <summary>
     /// Guard against running two flows at once. open() ignores every request while this is true. It
-    /// is set only in startControlFlow and cleared only in endControlFlow, so a flow that exits
-    /// without calling endControlFlow locks every building dialog.
+    /// is set when a flow begins, before its camera pan, and in startControlFlow, and cleared only in
+    /// endControlFlow, so a flow that exits without calling endControlFlow locks every building dialog.
     /// </summary>
     private bool flowControlInAction;
 
@@ -468,10 +468,9 @@ public class HouseDialogs : DialogEntries{
     /// continue, which returns to the same page without ending the flow.
     /// </summary>
     private IEnumerator totemEditDialogFlowControl(Totem target, TotemEditDialog.TotemPages defaultPage = TotemEditDialog.TotemPages.gacha){
+        flowControlInAction=true;
         purchaseGacha.reset();
         gotoShop.reset();
-        // The camera pan runs before startControlFlow, so during the pan the flow is not yet
-        // guarded against a second open().
         float eta=cameraCtrl.moveTo(target.transform.position);
         if(eta > 0){
             yield return new WaitForSeconds(eta);
@@ -831,6 +830,7 @@ public class HouseDialogs : DialogEntries{
     /// once and the final writeback is skipped.
     /// </summary>
     private IEnumerator towerEditDialogFlowControl(Tower target){
+        flowControlInAction=true;
         const int DEFAULT=-1;
         int ok;
         float eta=cameraCtrl.moveTo(target.transform.position+Vector3.right);
@@ -1197,6 +1197,7 @@ public class HouseDialogs : DialogEntries{
     /// repairTowerDone is turned on; every one of them is restored afterward.
     /// </summary>
     private IEnumerator towerRepairFlowControl(Tower target){
+        flowControlInAction=true;
         float eta=cameraCtrl.moveTo(target.transform.position+Vector3.right);
         if(eta > 0){
             yield return new WaitForSeconds(eta);
@@ -1248,6 +1249,7 @@ public class HouseDialogs : DialogEntries{
     /// the loop.
     /// </summary>
     private IEnumerator villagerCompareFlowControl(Villager newComer){
+        flowControlInAction=true;
         const int DEFAULT=-1;
         int ok;
         refillStamina.reset();
@@ -1359,6 +1361,7 @@ public class HouseDialogs : DialogEntries{
     /// other value offers a trip to the gathering camp for resources.
     /// </summary>
     private IEnumerator chooseBuildingDialogFlowControl(Tower target){
+        flowControlInAction=true;
         buy.reset();
         float eta=cameraCtrl.moveTo(target.transform.position+Vector3.right);
         if(eta>0){
@@ -1407,6 +1410,7 @@ public class HouseDialogs : DialogEntries{
     /// through next, so the editor closes before the target dialog opens.
     /// </summary>
     private IEnumerator zooEditDialogFlowControl(Zoo target){
+        flowControlInAction=true;
         const int DEFAULT=-1;
         int ok;
         {
@@ -1624,6 +1628,7 @@ public class HouseDialogs : DialogEntries{
     /// battle items. Each action also updates mission progress locally.
     /// </summary>
     private IEnumerator evoWorkshopDialogFlowControl(EvoWorkshopDialog.WorkshopPages defaultPage){
+        flowControlInAction=true;
         const int DEFAULT=-1;
         upgrade.reset();
         produceEvoItem.reset();
@@ -1901,6 +1906,7 @@ public class HouseDialogs : DialogEntries{
     /// turn into dinos or villagers are converted after the claim.
     /// </summary>
     private IEnumerator mailboxDialogFlowControl(PostOffice target){
+        flowControlInAction=true;
         const int DEFAULT=-1;
         readMail.reset();
         goToFriend.reset();
@@ -2026,6 +2032,7 @@ public class HouseDialogs : DialogEntries{
     /// Skin lab flow. Its only action queues the skin browser for the selected skin and series.
     /// </summary>
     private IEnumerator dinoLabDialogFlowControl(DinoLab target){
+        flowControlInAction=true;
         info.reset();
         float eta=cameraCtrl.moveTo(target.transform.position);
         if(eta > 0){
@@ -2161,6 +2168,7 @@ public class HouseDialogs : DialogEntries{
     /// spent. The trigger is turned on in code, so the prompt shows at once.
     /// </summary>
     private IEnumerator exploreSpeedUpFlowControl(Zoo zoo){
+        flowControlInAction=true;
         gotoShop.reset();
         float eta=cameraCtrl.moveTo(zoo.transform.position);
         if(eta > 0){
@@ -2237,6 +2245,7 @@ public class HouseDialogs : DialogEntries{
     /// Read-only view of an exploration in progress. Only back or exit leaves it.
     /// </summary>
     private IEnumerator exploreObserveFlowControl(Zoo zoo){
+        flowControlInAction=true;
         float eta=cameraCtrl.moveTo(zoo.transform.position);
         if(eta > 0){
             yield return new WaitForSeconds(eta);
@@ -2265,6 +2274,7 @@ public class HouseDialogs : DialogEntries{
     /// is set back to idle and the reward dialog is shown.
     /// </summary>
     private IEnumerator exploreCollectFlowControl(Zoo zoo){
+        flowControlInAction=true;
         float eta=cameraCtrl.moveTo(zoo.transform.position);
         if(eta > 0){
             yield return new WaitForSeconds(eta);
@@ -2294,6 +2304,7 @@ public class HouseDialogs : DialogEntries{
     /// protection display hidden; both are restored on exit with 0.6 and showProtection.
     /// </summary>
     private IEnumerator produceHouseDialogFlowControl(House target){
+        flowControlInAction=true;
         const int DEFAULT=-1;
         float eta=cameraCtrl.moveTo(target.transform.position);
         if(eta > 0){
@@ -2439,6 +2450,7 @@ public class HouseDialogs : DialogEntries{
     /// slot always costs soulgems.
     /// </summary>
     private IEnumerator healingShrineDialogFlowControl(HealingShrine target){
+        flowControlInAction=true;
         const int DEFAULT=-1;
         int ok;
         speedupHealing.reset();
@@ -2578,6 +2590,7 @@ public class HouseDialogs : DialogEntries{
     /// slots and jumping to the apiary, shrine, zoo or villager list.
     /// </summary>
     private IEnumerator barrackDialogFlowControl(House target){
+        flowControlInAction=true;
         const int DEFAULT=-1;
         float eta=cameraCtrl.moveTo(target.transform.position);
         if(eta > 0){
