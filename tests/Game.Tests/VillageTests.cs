@@ -99,11 +99,14 @@ public class VillageTests
         TribalInfoObject mine = dbm.tribeInfo;
         int coin = mine.coin;
 
-        // The expansion sign buys the next plot for coins.
+        // The expansion sign buys the next plot for coins, once when tapped again during its pan.
         GameSession.runUntil(() => Time.frameCount > 3);
+        Village.houseManager.expandSign.expand(null);
         Village.houseManager.expandSign.expand(null);
         answerYes();
         GameSession.runUntil(() => Village.houseManager.getHouseByPositionID(2) != null);
+        settle();
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<YesNoDialog>(), d => !d.isHiding());
         Tower plot = Village.houseManager.getHouseByPositionID(2);
         Assert.Equal((int)HouseType.space, plot.type);
         Assert.Equal(coin - 200, mine.coin);
