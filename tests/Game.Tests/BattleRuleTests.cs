@@ -24,4 +24,26 @@ public class BattleRuleTests
         Assert.Equal(2, stars(45f, 1, 1));
         Assert.Equal(0, stars(45f, 0, 0));
     }
+
+    // What a PvP battle's end sends as the dino's HP check (PVPDino.checkHPHaveCheat): a dino hit,
+    // healed within its max HP and hit again took no more than its max HP and its heals. Hit
+    // listeners get each hit's amount.
+    [Fact]
+    public void a_dino_healed_within_its_max_hp_passes_the_hp_check()
+    {
+        Engine.reset();
+        var hp = new GameObject("Dino").AddComponent<HPController>();
+        hp.setMaxHP(1000);
+        hp.setCurrentHP(1f);
+        var heard = new System.Collections.Generic.List<int>();
+        hp.hitDelegate += (go, value) => heard.Add(value);
+
+        hp.onHit(800, CreatHitFloatTextController.FloatTextType.SOLDIER_HIT_NORMAL);
+        hp.onHit(-500, CreatHitFloatTextController.FloatTextType.SOLDIER_HIT_NORMAL);
+        hp.onHit(500, CreatHitFloatTextController.FloatTextType.SOLDIER_HIT_NORMAL);
+
+        Assert.Equal(200f, hp.getHP(), 3);
+        Assert.False(hp.checkHPHaveCheat());
+        Assert.Equal(new[] { 800, -500, 500 }, heard);
+    }
 }
