@@ -20,6 +20,15 @@ namespace UnityEngine
         public static bool quitRequested;
         public static event Action quitting;
 
+        // Every message Debug logs (no stack trace here); the host keeps its own record from it.
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+
+        internal static void messageLogged(string condition, LogType type)
+        {
+            logMessageReceived?.Invoke(condition, string.Empty, type);
+        }
+
         static string dataDir;
 
         public static string persistentDataPath

@@ -1,13 +1,10 @@
-// Stand-in for the Unity engine: Debug, logging to the console.
+// Stand-in for the Unity engine: Debug, logging to the console and to Application.logMessageReceived.
 using System;
 
 namespace UnityEngine
 {
     public static class Debug
     {
-        // Host hook: every message logged (type, text), for the host's own record.
-        public static event Action<LogType, string> logged;
-
         public static bool isDebugBuild { get { return true; } }
 
         static void write(LogType type, object message)
@@ -27,7 +24,7 @@ namespace UnityEngine
                     Console.WriteLine(text);
                     break;
             }
-            logged?.Invoke(type, text);
+            Application.messageLogged(text, type);
         }
 
         public static void Log(object message) { write(LogType.Log, message); }

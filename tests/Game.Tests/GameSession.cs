@@ -40,7 +40,7 @@ public static class GameSession
         log.Clear();
         if (!listening)
         {
-            Debug.logged += (type, message) => { lock (log) log.Add(type + ": " + message); };
+            Application.logMessageReceived += (condition, stackTrace, type) => { lock (log) log.Add(type + ": " + condition); };
             listening = true;
         }
         if (serverUrl != null) Server.stop();

@@ -2,27 +2,15 @@
 // from BaseDownloadingURL through the engine stand-in's WWW, keeps a copy of each on disk (under the
 // data folder, "AssetBundles/") and the loaded ones in memory.
 // The manifest is the bundle named after the platform; its text lists the bundle names, one a line.
+// The engine's AssetBundleManifest (namespace UnityEngine), read from that text, is declared here too.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
-namespace AssetBundles
+namespace UnityEngine
 {
-    public static class Utility
-    {
-        public static string GetPlatformName()
-        {
-            switch (Application.platform)
-            {
-                case RuntimePlatform.Android: return "Android";
-                case RuntimePlatform.IPhonePlayer: return "iOS";
-                default: return Application.platform.ToString();
-            }
-        }
-    }
-
     /// <summary>The bundle names the server's manifest lists.</summary>
     public class AssetBundleManifest
     {
@@ -36,6 +24,22 @@ namespace AssetBundles
         public string[] GetAllAssetBundles()
         {
             return (string[])names.Clone();
+        }
+    }
+}
+
+namespace AssetBundles
+{
+    public static class Utility
+    {
+        public static string GetPlatformName()
+        {
+            switch (Application.platform)
+            {
+                case RuntimePlatform.Android: return "Android";
+                case RuntimePlatform.IPhonePlayer: return "iOS";
+                default: return Application.platform.ToString();
+            }
         }
     }
 
