@@ -50,9 +50,7 @@ namespace GameServer
 
     static class Battle
     {
-        // The game's refusal types (ResponseType.ErrorType): checkDataFailed, startPvPfailed,
-        // endPvPfailed, alreadyRevenged.
-        const int refused = 200, startFailed = 300, endFailed = 301, alreadyRevenged = 302;
+        const int refused = (int)ResponseType.ErrorType.checkDataFailed, startFailed = (int)ResponseType.ErrorType.startPvPfailed, endFailed = (int)ResponseType.ErrorType.endPvPfailed, alreadyRevenged = (int)ResponseType.ErrorType.alreadyRevenged;
         // The game's own rules: the nation war's tribe level (NationWarTower) and its points for
         // 0..3 wins of a station's three battles (DatabaseManager.nationWarScores).
         const int nationWarLevel = 15;
@@ -1044,8 +1042,7 @@ namespace GameServer
             foreach (JsonData id in kept[station])
             {
                 Member o = c.state.find(numLong(id));
-                JsonData set = pvpSet(c, m, o, PvpModeSet.nationWar);
-                infos.Add(set);
+                infos.Add(pvpSet(c, m, o, PvpModeSet.nationWar));
                 tribes.Add(o.tribe);
                 bands.Add(null);
             }

@@ -528,10 +528,10 @@ namespace GameServer
             int price = count == draw.Int("maxDrawCount") ? draw.Int("maxResourceAmount") : draw.Int("resourceAmount");
             int resourceType = c.request.Int("resourceType");
             // A coin draw may be paid in soul gems at the exchange rate.
-            if (draw.Int("resourceType") == 1 && resourceType == 2) price = s.soulGemCost(price);
+            if (draw.Int("resourceType") == (int)ResourceType.Coin && resourceType == (int)ResourceType.SoulGem) price = s.soulGemCost(price);
             else if (resourceType != draw.Int("resourceType")) throw new ApiError(DinoStore.checkDataFailed, "wrong currency for this draw");
             s.pay(DinoStore.currencyField(resourceType), price);
-            if (resourceType == 2) m.tribe["soulGemNum"] = (m.tribe.Int("soulGemNum", 0) + count) % 30;
+            if (resourceType == (int)ResourceType.SoulGem) m.tribe["soulGemNum"] = (m.tribe.Int("soulGemNum", 0) + count) % 30;
 
             JsonData pool = c.state.readData("draws.json")[draw.Int("drawId").ToString()];
             bool forceItem = c.request.Bool("forceItem");
@@ -646,7 +646,7 @@ namespace GameServer
             if (itemType >= 3510 && itemType < 4000 && DinoStore.contains(m.formulas, itemType)) throw new ApiError(DinoStore.checkDataFailed, "formula already known");
             int cost = (int)Math.Ceiling((double)((decimal)offer.Int("resourceAmount") * (1 - (decimal)offer.Float("discount", 0f))));
             int resourceType = c.request.Int("resourceType");
-            if (offer.Int("resourceType") == 1 && resourceType == 2) cost = s.soulGemCost(cost);
+            if (offer.Int("resourceType") == (int)ResourceType.Coin && resourceType == (int)ResourceType.SoulGem) cost = s.soulGemCost(cost);
             else if (resourceType != offer.Int("resourceType")) throw new ApiError(DinoStore.checkDataFailed, "wrong currency for this offer");
             s.pay(DinoStore.currencyField(resourceType), cost);
             if (itemType >= 3510 && itemType < 4000) m.formulas.Add(itemType);
@@ -796,24 +796,22 @@ namespace GameServer
     // The rules the handlers above share, on one member's tribe.
     class DinoStore
     {
-        // ResponseType.ErrorType
-        public const int checkDataFailed = 200;
-        public const int exchangeCodeInvalid = 402;
-        public const int exchangeCodeUsed = 403;
-        public const int exchangeCodeOverUsed = 404;
-        public const int leGameRepeatedOrder = 501;
-        public const int leGameItemNotFound = 502;
-        // DatabaseManager.EventType
-        public const int expCreateZoo = 5;
-        public const int expUpgradeDino = 6;
-        public const int expEvoluteDino = 7;
-        public const int expUpgradeRune = 8;
+        public const int checkDataFailed = (int)ResponseType.ErrorType.checkDataFailed;
+        public const int exchangeCodeInvalid = (int)ResponseType.ErrorType.exchangeCodeInvalid;
+        public const int exchangeCodeUsed = (int)ResponseType.ErrorType.exchangeCodeUsed;
+        public const int exchangeCodeOverUsed = (int)ResponseType.ErrorType.exchangeCodeOverUsed;
+        public const int leGameRepeatedOrder = (int)ResponseType.ErrorType.leGameRepeatedOrder;
+        public const int leGameItemNotFound = (int)ResponseType.ErrorType.leGameItemNotFound;
+        public const int expCreateZoo = (int)DatabaseManager.EventType.createZoo;
+        public const int expUpgradeDino = (int)DatabaseManager.EventType.upgradeDino;
+        public const int expEvoluteDino = (int)DatabaseManager.EventType.evoluteDino;
+        public const int expUpgradeRune = (int)DatabaseManager.EventType.upgradeRune;
         // Item types: the five relics from 11; a dino of species n is the item 2000 + n.
-        public const int firstRelic = 11;
+        public const int firstRelic = (int)DatabaseManager.ItemType.boneRelic;
         public const int dinoItemBase = 2000;
         // Pieces of species n are the item 1000 + n.
         public const int dinoPieceBase = 1000;
-        public const int dinoZooHouse = 7;
+        public const int dinoZooHouse = (int)HouseType.dinoZoo;
         public const long marketHour = 3600000;
         public const int marketRefreshCost = 10;
         public const int marketOffers = 6;
@@ -867,11 +865,11 @@ namespace GameServer
         {
             switch (resourceType)
             {
-                case 1: return "coin";
-                case 2: return "soulGem";
-                case 3: return "summonPoint";
-                case 4: return "friendlyPoint";
-                case 9: return "hocPoint";
+                case (int)DatabaseManager.ItemType.coin: return "coin";
+                case (int)DatabaseManager.ItemType.soulGem: return "soulGem";
+                case (int)DatabaseManager.ItemType.summonPoint: return "summonPoint";
+                case (int)DatabaseManager.ItemType.friendlyPoint: return "friendlyPoint";
+                case (int)DatabaseManager.ItemType.hocPoint: return "hocPoint";
                 default: throw new ApiError(checkDataFailed, "unknown currency " + resourceType);
             }
         }
@@ -937,8 +935,8 @@ namespace GameServer
         // resourceType 1: coins, 2: their worth in soul gems.
         public void payCoinOrSoulGem(int resourceType, int coins)
         {
-            if (resourceType == 1) pay("coin", coins);
-            else if (resourceType == 2) pay("soulGem", soulGemCost(coins));
+            if (resourceType == (int)ResourceType.Coin) pay("coin", coins);
+            else if (resourceType == (int)ResourceType.SoulGem) pay("soulGem", soulGemCost(coins));
             else throw new ApiError(checkDataFailed, "pay with coins or soul gems");
         }
 

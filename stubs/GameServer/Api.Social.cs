@@ -61,7 +61,7 @@ namespace GameServer
     public static class Social
     {
         // Answered as the game's checkDataFailed: the request breaks a rule of the game.
-        public const int refused = 200;
+        public const int refused = (int)ResponseType.ErrorType.checkDataFailed;
         // Game friends a member may have (SocialHub.gameFriendsUpperLimit).
         public const int friendLimit = 50;
         const int skillCount = (int)GuildSkillList.NumberOfSkills;
@@ -1103,7 +1103,7 @@ namespace GameServer
             bool invited = false;
             foreach (JsonData mail in target.mails)
             {
-                invited |= (int)mail["type"] == (int)Mailbox.MailType.addFriend && (long)JsonToValue.Long(mail, "senderId") == m.id;
+                invited |= (int)mail["type"] == (int)Mailbox.MailType.addFriend && JsonToValue.Long(mail, "senderId") == m.id;
             }
             if (!invited) sendMail(c.state, target, m, Mailbox.MailType.addFriend, string.Empty, m.id.ToString());
             return obj();

@@ -11,19 +11,17 @@ namespace GameServer
 {
     public static partial class Api
     {
-        // ResponseType.ErrorType
-        const int checkDataFailed = 200;
-        const int houseIsDamaged = 201;
+        const int checkDataFailed = (int)ResponseType.ErrorType.checkDataFailed;
+        const int houseIsDamaged = (int)ResponseType.ErrorType.houseIsDamaged;
 
-        // HouseType, DatabaseManager.ProfitType, DatabaseManager.EventType, People.Type
-        const int space = 6;
-        const int profitCoin = 1;
-        const int profitConstructing = 6;
-        const int expCreateHouse = 2;
-        const int expCreateSpace = 3;
-        const int expUpgradeHouse = 4;
-        const int workerClass = 3;
-        const int attackerClass = 1;
+        const int space = (int)HouseType.space;
+        const int profitCoin = (int)DatabaseManager.ProfitType.coin;
+        const int profitConstructing = (int)DatabaseManager.ProfitType.constructing;
+        const int expCreateHouse = (int)DatabaseManager.EventType.createHouse;
+        const int expCreateSpace = (int)DatabaseManager.EventType.createSpace;
+        const int expUpgradeHouse = (int)DatabaseManager.EventType.upgradeHouse;
+        const int workerClass = (int)People.Type.worker;
+        const int attackerClass = (int)People.Type.attacker;
 
         static readonly Random dice = new Random();
         // The candidate each member was last offered (readPeopleCandidate), until housed.
@@ -121,7 +119,7 @@ namespace GameServer
             if (house.Int("type") != space) throw new ApiError(checkDataFailed, "not a space");
             JsonData limits = row(c, "staticTribalBuildLimit", "lv", tribe.Int("tribalLevel"));
             string typeName = ((HouseType)type).ToString();
-            if (type < 1 || type > 4 || limits == null) throw new ApiError(checkDataFailed, "cannot build " + typeName);
+            if (type < (int)HouseType.voodooTower || type > (int)HouseType.wall || limits == null) throw new ApiError(checkDataFailed, "cannot build " + typeName);
             int built = 0;
             foreach (JsonData h in tribe["houses"]) if (h.Int("type") == type) built++;
             if (built >= limits.Int(typeName, 0)) throw new ApiError(checkDataFailed, "build limit reached");
@@ -158,7 +156,7 @@ namespace GameServer
             JsonData house = findHouse(tribe, c.request["house"].Int("id"));
             int type = house.Int("type");
             if (house.Bool("damaged")) throw new ApiError(houseIsDamaged, "the house is damaged");
-            if (type < 1 || type > 4 || house.Int("profitType") == profitConstructing) throw new ApiError(checkDataFailed, "cannot upgrade this house");
+            if (type < (int)HouseType.voodooTower || type > (int)HouseType.wall || house.Int("profitType") == profitConstructing) throw new ApiError(checkDataFailed, "cannot upgrade this house");
             JsonData next = houseSetting(c, type, house.Int("level") + 1, false);
             if (next == null) throw new ApiError(checkDataFailed, "highest level");
             if (tribe.Int("tribalLevel") < next.Int("requiredTribalLv", 0)) throw new ApiError(checkDataFailed, "tribal level too low");
@@ -166,7 +164,7 @@ namespace GameServer
 
             foldProfit(c, tribe, house);
             house["level"] = house.Int("level") + 1;
-            if (type == 2 || type == 3 || type == 4) house["photoID"] = c.request["house"].Int("photoID", house.Int("photoID")) + 1;
+            if (type == (int)HouseType.arrowTower || type == (int)HouseType.eggTower || type == (int)HouseType.wall) house["photoID"] = c.request["house"].Int("photoID", house.Int("photoID")) + 1;
             gainExp(c, tribe, expUpgradeHouse);
             return obj();
         }
@@ -206,7 +204,7 @@ namespace GameServer
             JsonData tribe = m.tribe;
             JsonData house = findHouse(tribe, c.request.Int("houseId"));
             int type = house.Int("type");
-            if (!house.Bool("damaged") || type < 1 || type > 4) throw new ApiError(checkDataFailed, "nothing to repair");
+            if (!house.Bool("damaged") || type < (int)HouseType.voodooTower || type > (int)HouseType.wall) throw new ApiError(checkDataFailed, "nothing to repair");
             JsonData misc = sheet(c, "staticMisc");
             int wood = 0, stone = 0;
             if (misc.ContainsKey("buildingFixResourceRate") && misc["buildingFixResourceRate"].ContainsKey(type.ToString()))
@@ -486,7 +484,7 @@ namespace GameServer
             JsonData info = findEvoItem(tribe, id);
             if (setting == null || info.Bool("producting")) throw new ApiError(checkDataFailed, "cannot produce " + id);
             if (tribe.Int("tribalLevel") < setting.Int("tribalLv", 0)) throw new ApiError(checkDataFailed, "tribal level too low");
-            if (setting.Int("resourceType") == 1) payCoinOrSoulGem(c, tribe, c.request.Int("resourceType"), setting.Int("cost"));
+            if (setting.Int("resourceType") == (int)ResourceType.Coin) payCoinOrSoulGem(c, tribe, c.request.Int("resourceType"), setting.Int("cost"));
             else pay(tribe, "soulGem", setting.Int("cost"));
             info["producting"] = true;
             info["startTime"] = now;
@@ -935,8 +933,8 @@ namespace GameServer
         // DatabaseManager.PayType: 1 coins, 2 soul gems at the exchange rate (staticExchangeRate).
         static void payCoinOrSoulGem(Call c, JsonData tribe, int payType, int coins)
         {
-            if (payType == 1) pay(tribe, "coin", coins);
-            else if (payType == 2) pay(tribe, "soulGem", (int)Math.Ceiling((double)coins / sheet(c, "staticExchangeRate")[0].Int("amount")));
+            if (payType == (int)ResourceType.Coin) pay(tribe, "coin", coins);
+            else if (payType == (int)ResourceType.SoulGem) pay(tribe, "soulGem", (int)Math.Ceiling((double)coins / sheet(c, "staticExchangeRate")[0].Int("amount")));
             else throw new ApiError(checkDataFailed, "pay with coins or soul gems");
         }
 
@@ -1024,7 +1022,7 @@ namespace GameServer
         static double currentProfit(Call c, JsonData tribe, JsonData house)
         {
             int type = house.Int("type");
-            if (type < 1 || type > 4) return 0;
+            if (type < (int)HouseType.voodooTower || type > (int)HouseType.wall) return 0;
             JsonData setting = houseSetting(c, type, house.Int("level"));
             float minutes = (now - house.Long("profitStartTime")) / 1000 / 60f;
             float defenders = 0;

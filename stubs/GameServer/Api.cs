@@ -30,8 +30,8 @@ namespace GameServer
         {
             JsonData who = request["member"];
             Member m = state.find(JsonToValue.Long(who, "id"));
-            if (m == null || !m.registered) throw new ApiError(100, "member not found");
-            if (JsonToValue.Long(who, "loginHash") != m.loginHash) throw new ApiError(101, "login hash does not match");
+            if (m == null || !m.registered) throw new ApiError((int)ResponseType.ErrorType.memberIDfailed, "member not found");
+            if (JsonToValue.Long(who, "loginHash") != m.loginHash) throw new ApiError((int)ResponseType.ErrorType.differentLoginHash, "login hash does not match");
             m.lastConnectionTime = Api.now;
             return m;
         }
@@ -39,7 +39,7 @@ namespace GameServer
 
     public static partial class Api
     {
-        public const int systemError = 998;
+        public const int systemError = (int)ResponseType.ErrorType.systemError;
 
         static readonly Dictionary<string, Func<Call, JsonData>> handlers = new Dictionary<string, Func<Call, JsonData>> {
             { "", versionCheck },
@@ -147,7 +147,7 @@ namespace GameServer
         static JsonData readGFMemberId(Call c)
         {
             string token = JsonToValue.String(c.request, "token");
-            if (string.IsNullOrEmpty(token)) throw new ApiError(100, "no sign-in token");
+            if (string.IsNullOrEmpty(token)) throw new ApiError((int)ResponseType.ErrorType.memberIDfailed, "no sign-in token");
             JsonData data = new JsonData();
             data["id"] = c.state.signIn(token).id;
             return data;
@@ -206,7 +206,7 @@ namespace GameServer
         static JsonData login(Call c)
         {
             Member m = c.state.find(JsonToValue.Long(c.request["member"], "id"));
-            if (m == null || !m.registered) throw new ApiError(100, "member not found");
+            if (m == null || !m.registered) throw new ApiError((int)ResponseType.ErrorType.memberIDfailed, "member not found");
             JsonData info = c.request["loginInfo"];
             m.pushToken = JsonToValue.String(info, "pushToken");
             m.language = JsonToValue.String(info, "language");
