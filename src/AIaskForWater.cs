@@ -211,7 +211,7 @@ public class AIaskForWater : AIbase
     {
         // Fires only for a free reward with itemID 4, and only when the player has at least one
         // friend, since startEvent picks one.
-        if (reward.itemID == 4 && reward.cost == 0)
+        if (reward.itemID == (int)DatabaseManager.ItemType.friendlyPoint && reward.cost == 0)
         {
             if (socialHub.myFriendList.Count <= 0)
             {
@@ -231,10 +231,10 @@ public class AIaskForWater : AIbase
         People dummyPeople = new People(null, null, null);
         dummyPeople.rollAName();
         dummyPeople.rollAvatar();
-        SLGpeople ia = slgPeopleManager.instantiateSLGPeople(dummyPeople, -500, friend.country).slgPeople;
-        ia.villager.attachRandomBackpack();
+        SLGpeople issuer = slgPeopleManager.instantiateSLGPeople(dummyPeople, -500, friend.country).slgPeople;
+        issuer.villager.attachRandomBackpack();
 
-        Vector3 pos = ia.villager.transform.position;
+        Vector3 pos = issuer.villager.transform.position;
         // Picks a spawn x left of the camera view, then pushes it offscreen so the visitor walks
         // in.
         if (Camera.main.transform.position.x < 0)
@@ -246,11 +246,11 @@ public class AIaskForWater : AIbase
             pos.x = Random.Range(slgTribalManager.GetComponent<TribalManager>().tribalBoundary.xMin, 0);
         }
         pos = CameraControl.nearestOffscreenPosition(pos, 7);
-        ia.villager.transform.position = pos;
+        issuer.villager.transform.position = pos;
         // Passes duration 30, the friend and a target x of 1; begin reads param[1] as a float.
-        ia.aiCtrl.setAI("AIaskForWater", 30, friend, 1f);
+        issuer.aiCtrl.setAI("AIaskForWater", 30, friend, 1f);
 
-        return ia;
+        return issuer;
     }
 
     private enum AskForWaterStages

@@ -264,7 +264,7 @@ public class AIbeeAttack : AIbase
 	{
 		// Only a free offer of item 4 can boot this event, and only when the player has at least
 		// one friend.
-		if (reward.itemID == 4 && reward.cost == 0) {
+		if (reward.itemID == (int)DatabaseManager.ItemType.friendlyPoint && reward.cost == 0) {
 			if (socialHub.myFriendList.Count <= 0) {
 				return false;
 			}

@@ -260,7 +260,7 @@ public class AIbreakTheRock : AIbase
 	public static bool isBootable(OneShotMerchant reward, SLGpeopleManager slgPeopleManager, SocialHub socialHub)
 	{
 		// Needs a reward that is not item 4 and at least one villager living in a house.
-		if (reward != null && reward.itemID != 4 && slgPeopleManager.getPeopleInHouses().Count > 0) {
+		if (reward != null && reward.itemID != (int)DatabaseManager.ItemType.friendlyPoint && slgPeopleManager.getPeopleInHouses().Count > 0) {
 			return true;
 		}
 		return false;

@@ -259,7 +259,7 @@ public class AIcleanUpA : AIbase
 	public static bool isBootable(OneShotMerchant reward, SLGpeopleManager slgPeopleManager, SocialHub socialHub)
 	{
 		// Needs a reward that is not item 4 and at least two housed villagers, one for each role.
-		if (reward != null && reward.itemID != 4 && slgPeopleManager.getPeopleInHouses().Count >= 2) {
+		if (reward != null && reward.itemID != (int)DatabaseManager.ItemType.friendlyPoint && slgPeopleManager.getPeopleInHouses().Count >= 2) {
 			return true;
 		}
 		return false;

@@ -176,7 +176,7 @@ public class AIenterTribe : AIbase
 								dbManager.localeString("dialogs", "villagerStatusBubble", "no")));
 						}
 
-						if (!isVip || response == 1)
+						if (!isVip || response == SystemDialog.SystemDialogButtonID.YES)
 						{
 							banish = true;
 							SFXspeaker.play(gameObject, "villager_drag_failed");

@@ -241,7 +241,7 @@ public class AIfirstAid : AIbase {
 	public static bool isBootable(OneShotMerchant reward, SLGpeopleManager slgPeopleManager, SocialHub socialHub) {
 		// Same gate as AIhogAttack.isBootable: reward item 4 at zero cost with at least one
 		// friend.
-		if(reward.itemID == 4 && reward.cost == 0) {
+		if(reward.itemID == (int)DatabaseManager.ItemType.friendlyPoint && reward.cost == 0) {
 			if(socialHub.myFriendList.Count <= 0) {
 				return false;
 			}

@@ -69,7 +69,7 @@ public class AIgoFavorate : AIbase {
 		// Stay length is sampled around 8 s, shaped by neuroticism.
 		float spent = AIcontroller.normalRoll(aiCtrl.neuroticism, 8f, 1.5f, 1f);	//normal distribution 평균 8초, 표준편차 1.5초
 
-		float 范围;
+		float targetBaseX;
 		float eps;	// 허용 오차
 
 		bool orgParameter = (bool)param[0];
@@ -82,14 +82,14 @@ public class AIgoFavorate : AIbase {
 		case 0:	// 마을 집
 			House house = houseManager.getHouseByPeople(slgPeople.villager.data.id);
 			if(house != null) {
-				范围 = house.getDoorPosition().x;
+				targetBaseX = house.getDoorPosition().x;
 				eps = 1.4f;
 				param[1] = house;
 				aiCtrl.addAI("AIstayAtHome", spent, this.param[1]);
 			} else {	// 집이 없으면 밖에 나가버린다. 떠남.
 				// Without a house the target is 15 units outside the tribe's left edge, and the
 				// villager fades out.
-				范围 = slgTribalManager.GetComponent<TribalManager>().tribalBoundary.xMin - 15f;
+				targetBaseX = slgTribalManager.GetComponent<TribalManager>().tribalBoundary.xMin - 15f;
 				eps = 0f;
 				aiCtrl.addAI("AIfadeout");
 			}
@@ -97,7 +97,7 @@ public class AIgoFavorate : AIbase {
 			break;
 		case 1:	// 토템
 			Totem totem = GameObject.Find("Totem(Clone)").GetComponent<Totem>();
-			范围 = 0f;	// tribal manager에 의해 clamp된다.
+			targetBaseX = 0f;	// tribal manager에 의해 clamp된다.
 			eps = 1.6f;
 			param[1] = totem;
 			slgTalker.say("emote:TotemBubble", 1.5f);
@@ -106,11 +106,11 @@ public class AIgoFavorate : AIbase {
 		default:	// 동물원
 			if(zooManager.zoos.Count == 0) {	// 동물원이 없으면 그냥 undefined
 				param[1] = null;
-				范围 = ZooManager.getPositionX(1f);
+				targetBaseX = ZooManager.getPositionX(1f);
 			} else {
 				Zoo zoo = zooManager.zoos[Random.Range(0, zooManager.zoos.Count)];
 				param[1] = zoo;
-				范围 = ZooManager.getPositionX(zoo.positionID);
+				targetBaseX = ZooManager.getPositionX(zoo.positionID);
 			}
 			eps = 4.7f;
 			slgTalker.say("emote:DinoZooBubble", 1.5f);
@@ -121,7 +121,7 @@ public class AIgoFavorate : AIbase {
 		// Sum of three uniforms gives a centre-weighted offset in -3..3; e.g. delta 1.5, eps 1.6,
 		// extraversion 5 gives 1.2 units.
 		float delta = Random.Range(-1f, 1f) + Random.Range(-1f, 1f) + Random.Range(-1f, 1f);
-		targetX = slgPeopleManager.getNearestAvailablePosition(范围 + delta * eps * this.aiCtrl.extraversion/ 10f,
+		targetX = slgPeopleManager.getNearestAvailablePosition(targetBaseX + delta * eps * this.aiCtrl.extraversion/ 10f,
 		                                                       this.villager.transform.position.x);
 		slgWalker.setTarget(targetX);
 		

@@ -51,14 +51,14 @@ public class AIgoHome : AIbase {
 
 	private void setHouse() {
 		House house = this.houseManager.getHouseByPeople(this.villager.data.id);
-		float 范围;
+		float targetBaseX;
 		if(house != null) {
-			范围 = house.getDoorPosition().x;
+			targetBaseX = house.getDoorPosition().x;
 		} else {
 			// Homeless villagers walk a full screen width plus 3.4 beyond the tribe's left edge,
 			// so they leave view before fading.
-			范围 = tribalManager.tribalBoundary.xMin - CameraControl.screenBoundary.width - 3.4f;
+			targetBaseX = tribalManager.tribalBoundary.xMin - CameraControl.screenBoundary.width - 3.4f;
 		}
-		slgWalker.setTarget(范围);
+		slgWalker.setTarget(targetBaseX);
 	}
 }

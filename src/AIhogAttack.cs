@@ -178,7 +178,7 @@ public class AIhogAttack : AIbase {
 	}
 
 	public static bool isBootable(OneShotMerchant reward, SLGpeopleManager slgPeopleManager, SocialHub socialHub) {
-		if(reward.itemID == 4 && reward.cost == 0) {
+		if(reward.itemID == (int)DatabaseManager.ItemType.friendlyPoint && reward.cost == 0) {
 			if(socialHub.myFriendList.Count <= 0) {
 				return false;
 			}
@@ -192,9 +192,9 @@ public class AIhogAttack : AIbase {
 		People people = new People(null, null, null);
 		people.rollAName();
 		people.rollAvatar();
-		SLGpeople s = slgPeopleManager.instantiateSLGPeople(people, -500f, fInfo.country).slgPeople;
-		s.villager.attachRandomBackpack();
-		Vector3 pos = s.villager.transform.position;
+		SLGpeople issuer = slgPeopleManager.instantiateSLGPeople(people, -500f, fInfo.country).slgPeople;
+		issuer.villager.attachRandomBackpack();
+		Vector3 pos = issuer.villager.transform.position;
 		
 		// Spawns left of the camera, inside the tribe's left boundary, then pushes off screen.
 		if(Camera.main.transform.position.x < 0) {
@@ -203,13 +203,13 @@ public class AIhogAttack : AIbase {
 			pos.x = Random.Range(slgTribalManager.GetComponent<TribalManager>().tribalBoundary.xMin, 0f);
 		}
 		pos = CameraControl.nearestOffscreenPosition(pos, 7f);
-		s.villager.transform.position = pos;	// x는 카메라 구석
+		issuer.villager.transform.position = pos;	// x는 카메라 구석
 		// The hog spawns 3 to 6 units further left, behind the villager.
 		Hog hog = ((Instantiate(Resources.Load<Transform>("Tribe/Hog"),
 		                        pos + Vector3.left * Random.Range(3f, 6), Quaternion.identity)) as Transform).GetComponent<Hog>();
-		hog.initialize(s);
-		s.aiCtrl.setAI("AIhogAttack", 45f, new object[3]{hog, fInfo, 1f});
-		return s;
+		hog.initialize(issuer);
+		issuer.aiCtrl.setAI("AIhogAttack", 45f, new object[3]{hog, fInfo, 1f});
+		return issuer;
 	}
 
 }

@@ -101,8 +101,7 @@ public class AIidle : AIbase
 	private static float getWinkDelay(float neuroticism)
 	{
 		float randomNumber = AIcontroller.normalRoll(0, 0, 1f, -3f);
-		float delay = baseWinkDelay + neuroticism - 2.5f + randomNumber;
-		return delay;
+		return baseWinkDelay + neuroticism - 2.5f + randomNumber;
 	}
 	
 	private static string playWinkAnim(SkeletonAnimation sAnim, string[] animNames)

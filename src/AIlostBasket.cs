@@ -299,7 +299,7 @@ public class AIlostBasket : AIbase
 	public static bool isBootable(OneShotMerchant reward, SLGpeopleManager slgPeopleManager, SocialHub socialHub)
 	{
 		// Item 4 is left to the lost pet events; at least one villager must be housed.
-		if (reward != null && reward.itemID != 4 && slgPeopleManager.getPeopleInHouses().Count > 0) {
+		if (reward != null && reward.itemID != (int)DatabaseManager.ItemType.friendlyPoint && slgPeopleManager.getPeopleInHouses().Count > 0) {
 			return true;
 		} else {
 			return false;

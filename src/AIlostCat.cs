@@ -178,7 +178,7 @@ public class AIlostCat : AIsearch
 	public static bool isBootable(OneShotMerchant reward, SLGpeopleManager slgPeopleManager, SocialHub socialHub)
 	{
 		// Needs item 4 at zero cost and at least one friend to name as the owner.
-		if (reward.itemID == 4 && reward.cost == 0) {
+		if (reward.itemID == (int)DatabaseManager.ItemType.friendlyPoint && reward.cost == 0) {
 			if (socialHub.myFriendList.Count <= 0) {
 				return false;
 			} else {
@@ -192,26 +192,26 @@ public class AIlostCat : AIsearch
 	public static SLGpeople startEvent(DatabaseManager dbManager, SLGtribalManager slgTribalManager, SLGpeopleManager slgPeopleManager, OneShotMerchant reward)
 	{
 		FriendInfoObject friend = dbManager.socialHub.myFriendList[Random.Range(0, dbManager.socialHub.myFriendList.Count)];
-		People temp = new People(null, null, null);
-		temp.rollAName();
-		temp.rollAvatar();
+		People dummyPeople = new People(null, null, null);
+		dummyPeople.rollAName();
+		dummyPeople.rollAvatar();
 		// Created far left at -500 then moved to a random offscreen point left of the camera.
-		SLGpeople slgCat = slgPeopleManager.instantiateSLGPeople(temp, -500f, friend.country).slgPeople;
-		slgCat.villager.attachRandomBackpack();
+		SLGpeople issuer = slgPeopleManager.instantiateSLGPeople(dummyPeople, -500f, friend.country).slgPeople;
+		issuer.villager.attachRandomBackpack();
 		
-		Vector3 newPos = slgCat.villager.transform.position;
+		Vector3 newPos = issuer.villager.transform.position;
 		if (Camera.main.transform.position.x < 0) {
 			newPos.x = Random.Range(slgTribalManager.GetComponent<TribalManager>().tribalBoundary.xMin, Camera.main.transform.position.x - 2);
 		} else {
 			newPos.x = Random.Range(slgTribalManager.GetComponent<TribalManager>().tribalBoundary.xMin, 0);
 		}
 		newPos = CameraControl.nearestOffscreenPosition(newPos, 7);
-		slgCat.villager.transform.position = newPos;
+		issuer.villager.transform.position = newPos;
 		
 		Cat cat = slgTribalManager.spawnCat();
-		cat.setEventIssuer(slgCat);
+		cat.setEventIssuer(issuer);
 		// setAI replaces current behaviours; the extra 1f is passed after the cat and friend.
-		slgCat.aiCtrl.setAI("AIlostCat", 30f, cat, friend, 1f);
-		return slgCat;
+		issuer.aiCtrl.setAI("AIlostCat", 30f, cat, friend, 1f);
+		return issuer;
 	}
 }

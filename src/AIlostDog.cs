@@ -177,7 +177,7 @@ public class AIlostDog : AIsearch
 	public static bool isBootable(OneShotMerchant reward, SLGpeopleManager slgPeopleManager, SocialHub socialHub)
 	{
 		// Needs item 4 at zero cost and at least one friend to name as the owner.
-		if (reward.itemID == 4 && reward.cost == 0) {
+		if (reward.itemID == (int)DatabaseManager.ItemType.friendlyPoint && reward.cost == 0) {
 			if (socialHub.myFriendList.Count <= 0) {
 				return false;
 			} else {
@@ -191,26 +191,26 @@ public class AIlostDog : AIsearch
 	public static SLGpeople startEvent(DatabaseManager dbManager, SLGtribalManager slgTribalManager, SLGpeopleManager slgPeopleManager, OneShotMerchant reward)
 	{
 		FriendInfoObject friend = dbManager.socialHub.myFriendList[Random.Range(0, dbManager.socialHub.myFriendList.Count)];
-		People temp = new People(null, null, null);
-		temp.rollAName();
-		temp.rollAvatar();
+		People dummyPeople = new People(null, null, null);
+		dummyPeople.rollAName();
+		dummyPeople.rollAvatar();
 		// Created far left at -500 then moved to a random offscreen point left of the camera.
-		SLGpeople slgDog = slgPeopleManager.instantiateSLGPeople(temp, -500f, friend.country).slgPeople;
-		slgDog.villager.attachRandomBackpack();
+		SLGpeople issuer = slgPeopleManager.instantiateSLGPeople(dummyPeople, -500f, friend.country).slgPeople;
+		issuer.villager.attachRandomBackpack();
 		
-		Vector3 newPos = slgDog.villager.transform.position;
+		Vector3 newPos = issuer.villager.transform.position;
 		if (Camera.main.transform.position.x < 0) {
 			newPos.x = Random.Range(slgTribalManager.GetComponent<TribalManager>().tribalBoundary.xMin, Camera.main.transform.position.x - 2);
 		} else {
 			newPos.x = Random.Range(slgTribalManager.GetComponent<TribalManager>().tribalBoundary.xMin, 0);
 		}
 		newPos = CameraControl.nearestOffscreenPosition(newPos, 7);
-		slgDog.villager.transform.position = newPos;
+		issuer.villager.transform.position = newPos;
 		
 		Dog dog = slgTribalManager.spawnDog();
-		dog.setEventIssuer(slgDog);
+		dog.setEventIssuer(issuer);
 		// setAI replaces current behaviours; the extra 1f is passed after the dog and friend.
-		slgDog.aiCtrl.setAI("AIlostDog", 30f, dog, friend, 1f);
-		return slgDog;
+		issuer.aiCtrl.setAI("AIlostDog", 30f, dog, friend, 1f);
+		return issuer;
 	}
 }

@@ -295,7 +295,7 @@ public class AIlostTwinsA : AIbase
     /// </summary>
     public static bool isBootable(OneShotMerchant reward, SLGpeopleManager slgPeopleManager, SocialHub socialHub)
     {
-        if (reward.itemID != 4 || reward.cost != 0)
+        if (reward.itemID != (int)DatabaseManager.ItemType.friendlyPoint || reward.cost != 0)
         {
             return false;
         }

@@ -119,7 +119,7 @@ public class AImoveHouse : AIbase
                 dialogResult = r;
             }));
         }
-        if (dialogResult == 1)
+        if (dialogResult == SystemDialog.SystemDialogButtonID.YES)
         {
             if (banish)
             {

@@ -64,8 +64,7 @@ public class AIstopFightA : AIbase
 
     public override string getGossipGroupName()
     {
-        string gossipPreName = "AIstopFightA(" + stage.ToString() + ")";
-        return gossipPreName;
+        return "AIstopFightA(" + stage.ToString() + ")";
     }
 
     IEnumerator waitForInit()
@@ -303,7 +302,7 @@ public class AIstopFightA : AIbase
             return false;
 
         // Item 4 is never offered as a reward for this event.
-        if (reward.itemID == 4)
+        if (reward.itemID == (int)DatabaseManager.ItemType.friendlyPoint)
             return false;
 
         var people = slgPeopleManager.getPeopleInHouses();

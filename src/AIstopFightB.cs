@@ -41,8 +41,7 @@ public class AIstopFightB : AIbase
 
     public override string getGossipGroupName()
     {
-        string gossipPreName = "AIstopFightB(" + stage.ToString() + ")";
-        return gossipPreName;
+        return "AIstopFightB(" + stage.ToString() + ")";
     }
 
     IEnumerator waitForInit()

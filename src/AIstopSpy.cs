@@ -327,7 +327,7 @@ public class AIstopSpy : AIbase
 	public static bool isBootable(OneShotMerchant reward, SLGpeopleManager slgPeopleManager, SocialHub socialHub)
 	{
 		// Reward item 4 is excluded here; AIstopThief.isBootable accepts only that item.
-		if (reward == null || reward.itemID == 4)
+		if (reward == null || reward.itemID == (int)DatabaseManager.ItemType.friendlyPoint)
 		{
 			return false;	
 		}

@@ -221,7 +221,7 @@ public class AIstopThief : AIbase
 	{
 		// Only a free reward of item 4 starts this event, and only if the player has at least one
 		// friend.
-		if (reward != null && reward.itemID == 4 && reward.cost == 0)
+		if (reward != null && reward.itemID == (int)DatabaseManager.ItemType.friendlyPoint && reward.cost == 0)
 		{
 			if (socialHub.myFriendList.Count <= 0)
 			{

@@ -318,7 +318,7 @@ public class AItravelingSales : AIbase
 	
 	public static bool isBootable(OneShotMerchant reward, SLGpeopleManager slgPeopleManager, SocialHub socialHub)
 	{
-		if (reward == null || reward.itemID == 4)
+		if (reward == null || reward.itemID == (int)DatabaseManager.ItemType.friendlyPoint)
 		{
 			return false;	
 		}

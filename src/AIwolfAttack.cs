@@ -188,7 +188,7 @@ public class AIwolfAttack : AIbase {
 	/// Needs at least one friend, because startEvent picks the visitor from the friend list.
 	/// </summary>
 	public static bool isBootable(OneShotMerchant reward, SLGpeopleManager slgPeopleManager, SocialHub socialHub){
-		if(reward.itemID==4 && reward.cost==0){
+		if(reward.itemID==(int)DatabaseManager.ItemType.friendlyPoint && reward.cost==0){
 			if(socialHub.myFriendList.Count<=0) return false;
 			return true;
 		}

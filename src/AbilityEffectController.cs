@@ -181,8 +181,7 @@ public class AbilityEffectController : MonoBehaviour
 					// are no targets.
 					for (int j = 0 ; j < 5 ; ++j)
 					{
-						Transform objectList = PVPGameManager.getRuntime().pvpHouseCreateManger.sceneAttackPoint.FindChild("SoldierPoint_LauncherCenter");
-						attackControllerList[i].distGameObject = objectList;
+						attackControllerList[i].distGameObject = PVPGameManager.getRuntime().pvpHouseCreateManger.sceneAttackPoint.FindChild("SoldierPoint_LauncherCenter");
 						((AttackController_Launcher)attackControllerList[i]).createEmptyProjectile();
 					}
 				}

@@ -118,7 +118,7 @@ public class AnimationC_PVPHouse : MonoBehaviour,IAminationController {
 		sAnim.timeScale = 1;
 		// Only towers of type 3 have an attack clip. The name is compared exactly here, not as a
 		// substring.
-		if (houseInfo.type == 3 && sAnim.state.ToString()!="attack") {
+		if (houseInfo.type == (int)HouseType.eggTower && sAnim.state.ToString()!="attack") {
 			sAnim.state.SetAnimation (0, "attack", false);
 		}
 	}

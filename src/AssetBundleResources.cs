@@ -403,16 +403,14 @@ public class AssetBundleResources : MonoBehaviour
     {
         string assetName = soldierID + "_Material (Default)";
         string assetBundleName = "soldier/soldier_all";
-        Material mat = AssetBundleManager.GetLoadedAsset<Material>(assetBundleName, assetName);
-        return mat;
+        return AssetBundleManager.GetLoadedAsset<Material>(assetBundleName, assetName);
     }
 
     public static Material loadSoldierCutoffMaterial(string soldierID)
     {
         string assetName = soldierID + "_Material (Cutoff)";
         string assetBundleName = "soldier/soldier_all";
-        Material mat = AssetBundleManager.GetLoadedAsset<Material>(assetBundleName, assetName);
-        return mat;
+        return AssetBundleManager.GetLoadedAsset<Material>(assetBundleName, assetName);
     }
 
     public IEnumerator loadPvpBuffData()

@@ -184,7 +184,7 @@ public class BattleItemSelectDialog : UIDialog {
 				} else {
 					// An item already in the slot goes back to the backpack before the new one is
 					// taken out.
-					if (items[slot] > -1)
+					if (items[slot] > BattleItemDisplay.emptySlot)
 						addItem(items[slot]);
 					reduceItem(dragItem.type);
 					items[slot] = dragItem.type;
@@ -196,7 +196,7 @@ public class BattleItemSelectDialog : UIDialog {
 			//存到背包
 			if (slot != dragFrom) {
 				addItem(dragItem.type);
-				items[dragFrom] = -1;
+				items[dragFrom] = BattleItemDisplay.emptySlot;
 			}
 		}
 		isDragging = false;
@@ -255,7 +255,7 @@ public class BattleItemSelectDialog : UIDialog {
 		// Returns 3 when the mouse is over no slot; locked slots (-2) are never hit.
 		int slot = 3;
 		for (int i = 0; i < 3; ++i) {
-			if (items[i] > -2 && slotColliders[i].OverlapPoint(CameraControl.convertMousePositionToWorld(Input.mousePosition)) ){ 
+			if (items[i] > BattleItemDisplay.lockedSlot && slotColliders[i].OverlapPoint(CameraControl.convertMousePositionToWorld(Input.mousePosition)) ){ 
 				slot = i;
 				break;
 			}
@@ -274,7 +274,7 @@ public class BattleItemSelectDialog : UIDialog {
 			}
 		}
 		//如果已经解锁，直接返回
-		if (items[slot] != -2)
+		if (items[slot] != BattleItemDisplay.lockedSlot)
 			return;
 		//打开购买道具栏界面
 		dinoDialogs.purchaseSlot.turnOn();
@@ -285,8 +285,8 @@ public class BattleItemSelectDialog : UIDialog {
 		//将第一个未解锁的道具栏解锁
 		for (int i = 0; i < 3; ++i) {
 			// Unlocks only the first locked slot, turning -2 into -1 (empty).
-			if (items[i] == -2) {
-				items[i] = -1;
+			if (items[i] == BattleItemDisplay.lockedSlot) {
+				items[i] = BattleItemDisplay.emptySlot;
 				break;
 			}
 		}

@@ -33,8 +33,7 @@ public class BattleItemSoldierEffect : AbilityEffectController
 
 
 
-        Vector3 position2 = new Vector3(flowTarget.position.x + offset.x, flowTarget.position.y + offset.y, GameObject.Find("SoldierGlowEffectLayer").transform.position.z);
-        transform.position = position2;
+        transform.position = new Vector3(flowTarget.position.x + offset.x, flowTarget.position.y + offset.y, GameObject.Find("SoldierGlowEffectLayer").transform.position.z);
 
 
         transform.parent =GameObject.Find("SoldierGlowEffectLayer").transform;

@@ -26,7 +26,7 @@ public class BtBuff : BtTrigger.ICondition {
 
 	public BtBuffKeeper origin;
 	public BtBuff originBuff;
-	public int buffExecuteState = 0;
+	public int buffExecuteState = BUFF_STARTED;
 
 	BtTrigger buffTrigger;
 	private List<EnchantInfo> enchantList;

@@ -131,7 +131,7 @@ public class BtBuffKeeper
 		{
 			// Only a buff that is not marked for removal counts as the old buff, so a buff being
 			// removed this frame can be replaced by a new one of the same key.
-			old = buffTable[buff.key].Find( x=>(x.buffExecuteState!=2 && x.buffExecuteState!=3) );
+			old = buffTable[buff.key].Find( x=>(x.buffExecuteState!=BtBuff.BUFF_REMOVED && x.buffExecuteState!=BtBuff.BUFF_DESTROYED) );
 		}
 
 		bool added = false;
@@ -200,7 +200,7 @@ public class BtBuffKeeper
 			if( isNotify )
 				buff.onBuffAdded();
 
-			buff.buffExecuteState = 1;
+			buff.buffExecuteState = BtBuff.BUFF_UPDATE;
 		}
 	}
 
@@ -217,9 +217,9 @@ public class BtBuffKeeper
 			for( int i=0; i<buffTable[buffKey].Count; ++i )
 			{
 				BtBuff buff = buffTable[ buffKey ][ i ];
-				if( buff.buffExecuteState!=2  && buff.buffExecuteState!=3 )
+				if( buff.buffExecuteState!=BtBuff.BUFF_REMOVED  && buff.buffExecuteState!=BtBuff.BUFF_DESTROYED )
 				{
-					buff.buffExecuteState = 2;
+					buff.buffExecuteState = BtBuff.BUFF_REMOVED;
 					// Only the first buff of this key that is not already marked is marked, so one
 					// call removes one coexisting copy. The actual deletion waits for
 					// updateKeeper.
@@ -234,7 +234,7 @@ public class BtBuffKeeper
 		{
 			BtBuff buff = buffTable[ buffObj.key ].Find( x=>(x==buffObj) );
 			if( buff!=null )
-				buff.buffExecuteState = 2;
+				buff.buffExecuteState = BtBuff.BUFF_REMOVED;
 		}
 	}
 	public void removeBuffsByAbility( enumAbility ability )
@@ -271,8 +271,8 @@ public class BtBuffKeeper
 		{
 			for( int i=0; i<list.Count; ++i )
 			{
-				if( list[i].buffExecuteState!=2 && list[i].buffExecuteState!=3 )
-					list[i].buffExecuteState = 2;
+				if( list[i].buffExecuteState!=BtBuff.BUFF_REMOVED && list[i].buffExecuteState!=BtBuff.BUFF_DESTROYED )
+					list[i].buffExecuteState = BtBuff.BUFF_REMOVED;
 			}
 		}
 	}
@@ -294,7 +294,7 @@ public class BtBuffKeeper
 	public BtBuff getBuff( string buffKey )
 	{
 		if( buffTable.ContainsKey( buffKey ) )
-			return buffTable[ buffKey ].Find( x=>(x.buffExecuteState!=2 && x.buffExecuteState!=3) );
+			return buffTable[ buffKey ].Find( x=>(x.buffExecuteState!=BtBuff.BUFF_REMOVED && x.buffExecuteState!=BtBuff.BUFF_DESTROYED) );
 		return null;
 	}
 	public BtBuff[] getBuffs( string buffKey )
@@ -308,7 +308,7 @@ public class BtBuffKeeper
 		List<BtBuff> temp = new List<BtBuff>();
 		for( int i=0; i<list.Count; ++i )
 		{
-			if( list[i].buffExecuteState!=2 && list[i].buffExecuteState!=3 )
+			if( list[i].buffExecuteState!=BtBuff.BUFF_REMOVED && list[i].buffExecuteState!=BtBuff.BUFF_DESTROYED )
 				temp.Add( list[ i ] );
 		}
 		return temp.ToArray();
@@ -323,7 +323,7 @@ public class BtBuffKeeper
 		int count = 0;
 		for( int i=0; i<buffTable[buffKey].Count; ++i )
 		{
-			if( buffTable[buffKey][i].buffExecuteState!=2 && buffTable[buffKey][i].buffExecuteState!=3 )
+			if( buffTable[buffKey][i].buffExecuteState!=BtBuff.BUFF_REMOVED && buffTable[buffKey][i].buffExecuteState!=BtBuff.BUFF_DESTROYED )
 				count++;
 		}
 		return count;
@@ -425,7 +425,7 @@ public class BtBuffKeeper
 		for( int i=0; i<buffTable[buffObj.key].Count; ++i )
 		{
 			BtBuff buff = buffTable[buffObj.key][ i ];
-			if( buff==buffObj && buff.buffExecuteState!=2 && buff.buffExecuteState!=3 )
+			if( buff==buffObj && buff.buffExecuteState!=BtBuff.BUFF_REMOVED && buff.buffExecuteState!=BtBuff.BUFF_DESTROYED )
 				return true;
 		}
 		return false;
@@ -585,9 +585,9 @@ public class BtBuffKeeper
 				this.updateBuff( list, list[j], deltaFrame );
 
 				// 處理被動時間
-				if( list[j].buffExecuteState==1  &&  list[j].data.duration>=0  &&  list[j].remainFrames<=0 )
+				if( list[j].buffExecuteState==BtBuff.BUFF_UPDATE  &&  list[j].data.duration>=0  &&  list[j].remainFrames<=0 )
 				{
-					list[j].buffExecuteState = 2;
+					list[j].buffExecuteState = BtBuff.BUFF_REMOVED;
 					this.updateBuff( list, list[j], deltaFrame );
 				}
 			}
@@ -612,17 +612,17 @@ public class BtBuffKeeper
 	{
 		switch( buff.buffExecuteState )
 		{
-			case 1:
+			case BtBuff.BUFF_UPDATE:
 				buff.onBuffUpdate( deltaFrame );
 				break;
-			case 2:
+			case BtBuff.BUFF_REMOVED:
 				this.removeTemp.Add( buff );
 
 				// count "not deleted" buff
 				int notDeletedAmount = 0;
 				for( int i=0; i<currentList.Count; ++i )
 				{
-					if( currentList[ i ].buffExecuteState != 3 )
+					if( currentList[ i ].buffExecuteState != BtBuff.BUFF_DESTROYED )
 						notDeletedAmount++;
 				}
 
@@ -630,7 +630,7 @@ public class BtBuffKeeper
 				// Caution: Duplicated buff object is not support
 				if( notDeletedAmount <= 1 )
 					buff.onBuffRemoved();
-				buff.buffExecuteState = 3;
+				buff.buffExecuteState = BtBuff.BUFF_DESTROYED;
 				break;
 		}
 	}
@@ -698,7 +698,7 @@ public class BtBuffKeeper
 		}
 
 		// return 
-		buff.effectRange = 1f - Mathf.Min( (float)sum, 1f );
+		buff.effectRange = 1f - Mathf.Min( sum, 1f );
 		return buff.effectRange;
 	}
 

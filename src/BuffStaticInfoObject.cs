@@ -667,16 +667,16 @@ public class BuffStaticInfoObject
 			json = CreateArrayJson( root, "order_category" );
 			for ( int i = 0; i < orders.Length; i++ )
 			{
-                string tmp = string.Empty;
+                string categoriesText = string.Empty;
                 for(int j = 0; j < orders[i].orderCategories.Count; j++)
                 {
-                    tmp += orders[i].orderCategories[j];
+                    categoriesText += orders[i].orderCategories[j];
                     if(j < (orders[i].orderCategories.Count - 1))
                     {
-                        tmp += ",";
+                        categoriesText += ",";
                     }
                 }
-                json.Add( tmp );
+                json.Add( categoriesText );
 			}
 			json = CreateArrayJson( root, "order_target" );
 			for ( int i = 0; i < orders.Length; i++ )

@@ -78,8 +78,8 @@ public class BuildZooSign : MonoBehaviour
 
 		// The zoo build cost is always read from houseSettings[7][1]. buildZoo uses the same
 		// entry.
-		var requireWood = dbManager.houseSettings[7][1].requiredWood;
-		var requireStone = dbManager.houseSettings[7][1].requiredStone;
+		var requireWood = dbManager.houseSettings[(int)HouseType.dinoZoo][1].requiredWood;
+		var requireStone = dbManager.houseSettings[(int)HouseType.dinoZoo][1].requiredStone;
 
 		// Hidden only when the current limit is reached and no higher level raises it.
 		if (currZoo == currZooLimit && nextZooLimitLv < 0) {
@@ -169,20 +169,20 @@ public class BuildZooSign : MonoBehaviour
 		// The camera pans to the sign first, and the dialog waits until it arrives.
 		float eta = tribalManager.cameraCtrl.moveTo(transform.position);
 		if (eta > 0) yield return new WaitForSeconds(eta);
-		int requiredWood = dbManager.houseSettings[7][1].requiredWood;
-		int requiredStone= dbManager.houseSettings[7][1].requiredStone;
+		int requiredWood = dbManager.houseSettings[(int)HouseType.dinoZoo][1].requiredWood;
+		int requiredStone= dbManager.houseSettings[(int)HouseType.dinoZoo][1].requiredStone;
 		int dialogResult = -1;
 		if (dbManager.tribeInfo.wood < requiredWood || dbManager.tribeInfo.stone < requiredStone) {
 			yield return StartCoroutine(SystemDialog.yesNoDialog(dbManager.localeString("dialogs", "tower", "repair", "notEnough"), (int x) => { dialogResult = x; }));
 			// A result of 1 means yes: the gathering camp dialog opens so the player can get more
 			// resources.
-			if (dialogResult == 1) {
+			if (dialogResult == SystemDialog.SystemDialogButtonID.YES) {
 				windowManager.open("houseDialogs", new object[]{tribalManager.houseManager.gatheringCamp});
 			}
 			yield break;
 		}
 		yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString("dialogs", "tribel", "confirmExpansionZoo"), requiredWood, requiredStone), (int x) => { dialogResult = x; }));
-		if (dialogResult != 1) yield break;
+		if (dialogResult != SystemDialog.SystemDialogButtonID.YES) yield break;
 
 		yield return StartCoroutine(zooManager.startBuilding());
 

@@ -106,11 +106,11 @@ public class ChatNaviBar : MonoBehaviour
 
             // Text up to the first ']' and the one character after it is dropped, so only the
             // message body remains.
-            int tmp = str.IndexOf(']');
+            int bracketIndex = str.IndexOf(']');
 
-            if (tmp > 0)
+            if (bracketIndex > 0)
             {
-                str = str.Substring(Mathf.Min(tmp + 2, str.Length));
+                str = str.Substring(Mathf.Min(bracketIndex + 2, str.Length));
             }
 
             // Longer messages are trimmed to 30 bytes and given " ..." so the total stays near 32
@@ -119,8 +119,7 @@ public class ChatNaviBar : MonoBehaviour
 
             if (UIInputBox.getByteLength(str) > tmpLimit)
             {
-                string str2 = UIInputBox.trimToByte(str, tmpLimit - 2);
-                str = str2 + " ...";
+                str = UIInputBox.trimToByte(str, tmpLimit - 2) + " ...";
             }
         }
 

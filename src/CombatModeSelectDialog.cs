@@ -373,7 +373,7 @@ public class CombatModeSelectDialog : UIDialog
             yield return StartCoroutine(SystemDialog.yesNoDialog(dbManager.localeString(new string[]{"dialogs", "confirmBreakingRaidProtection"}), (x)=>ok=x));
             // Only an explicit 0 cancels. Any other reply, including an untouched -1, goes on and
             // gives up the shield.
-            if(ok == 0)
+            if(ok == SystemDialog.SystemDialogButtonID.NO)
             {
                 yield break;
             }
@@ -407,7 +407,7 @@ public class CombatModeSelectDialog : UIDialog
         {
             int ok = -1;
             yield return StartCoroutine(SystemDialog.yesNoDialog(dbManager.localeString(new string[]{"dialogs", "confirmBreakingRankProtection"}), (x)=>ok=x));
-            if(ok == 0)
+            if(ok == SystemDialog.SystemDialogButtonID.NO)
             {
                 yield break;
             }
@@ -460,7 +460,7 @@ public class CombatModeSelectDialog : UIDialog
 				yield return StartCoroutine(SystemDialog.yesNoDialog(
 					string.Format(dbManager.localeString(new string[]{"dialogs", "notEnoughCoinNorSoulgem"}), soulgemCost, dbManager.tribeInfo.soulGem),
 					(x)=>ok=x));
-				if(ok == 1)
+				if(ok == SystemDialog.SystemDialogButtonID.YES)
 				{
 					pvpDialogs.gotoShop.turnOn();
 				}
@@ -471,7 +471,7 @@ public class CombatModeSelectDialog : UIDialog
 				if(ok==1){
 					// Gems are taken only after an opponent is found, so a failed search costs
 					// nothing.
-					yield return StartCoroutine(pvpDialogs.refreshOpponent(2));
+					yield return StartCoroutine(pvpDialogs.refreshOpponent((int)ResourceType.SoulGem));
 					if (dbManager.pvpSetInfoObject == null)
 					{
 						yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString(new string[]{"dialogs", "pvp", "opponentNotFound"}), string.Empty));
@@ -485,7 +485,7 @@ public class CombatModeSelectDialog : UIDialog
 		}
 		else
         {
-            yield return StartCoroutine(pvpDialogs.refreshOpponent(1));
+            yield return StartCoroutine(pvpDialogs.refreshOpponent((int)ResourceType.Coin));
             if(dbManager.pvpSetInfoObject == null)
             {
                 yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString(new string[]{"dialogs", "pvp", "opponentNotFound"}), string.Empty));
