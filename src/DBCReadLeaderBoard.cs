@@ -29,7 +29,7 @@ public class DBCReadLeaderBoard : DBCommandBase {
 	private int type;
 
 	public DBCReadLeaderBoard(DatabaseManager dbm, int rankingType) : base(dbm) {
-		priority = (int)Priority.High;
+		priority = Priority.High;
 		targetAPI = "TribalAction/readLeaderboard";
 		apiDebugCode = "RDLB";
 		data["type"] = rankingType;
@@ -47,17 +47,17 @@ public class DBCReadLeaderBoard : DBCommandBase {
 			if (type == 1) {
 				dbm.allPlayerRankingList.Clear();
 				dbm.allPlayerRankingList.Add(playerInfo);
-				dbm.allPlayerRankingList.AddRange(parserCashItemList(result.data["Leaderboard"]));
+				dbm.allPlayerRankingList.AddRange(parseRankingList(result.data["Leaderboard"]));
 			}
 			else if(type == 2) {
 				dbm.countryRankingList.Clear();
 				dbm.countryRankingList.Add(playerInfo);
-				dbm.countryRankingList.AddRange(parserCashItemList(result.data["Leaderboard"]));
+				dbm.countryRankingList.AddRange(parseRankingList(result.data["Leaderboard"]));
 			}
 			else if(type == 3) {
 				dbm.friendsRankingList.Clear();
 				dbm.friendsRankingList.Add(playerInfo);
-				dbm.friendsRankingList.AddRange(parserCashItemList(result.data["Leaderboard"]));
+				dbm.friendsRankingList.AddRange(parseRankingList(result.data["Leaderboard"]));
 			}
 
 		}
@@ -67,7 +67,7 @@ public class DBCReadLeaderBoard : DBCommandBase {
 	/// <summary>
 	/// Sorts ascending by standingsPoint; points 300, 120, 500 come out as 120, 300, 500.
 	/// </summary>
-	private List<RankingInfoObject> parserCashItemList(JsonData json) {
+	private List<RankingInfoObject> parseRankingList(JsonData json) {
 		List<RankingInfoObject> list = new List<RankingInfoObject>();
 		for (int i = 0; i < json.Count; ++i) {
 			list.Add(new RankingInfoObject(json[i]));

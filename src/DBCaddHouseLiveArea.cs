@@ -14,7 +14,7 @@ public static class DBCaddHouseLiveAreaExt {
 
 public class DBCaddHouseLiveArea : DBCommandBase {
 	public DBCaddHouseLiveArea(DatabaseManager dbm, int houseId) : base(dbm) {
-		priority = (int)Priority.High;
+		priority = Priority.High;
 		targetAPI = "TribalAction/addHouseLiveArea";
 		apiDebugCode = "AHLA";
 

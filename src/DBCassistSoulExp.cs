@@ -17,7 +17,7 @@ public static class DBCassistSoulExpDinoExt {
 public class DBCassistSoulExp : DBCommandBase {
 
 	public DBCassistSoulExp(DatabaseManager dbm, int targetMemberId, int targetDinoId) : base(dbm) {
-		priority = (int)Priority.High;
+		priority = Priority.High;
 		targetAPI = "TribalAction/assistSoulExp";
 		apiDebugCode = "HOCA";
 		data["assistMemberId"] = targetMemberId;

@@ -16,7 +16,7 @@ public static class DBCbuyBlessingExt {
 public class DBCbuyBlessing : DBCommandBase {
 
 	public DBCbuyBlessing(DatabaseManager dbm, int blessingTypeID) : base(dbm) {
-		priority = (int)Priority.High;
+		priority = Priority.High;
 		targetAPI = "TribalAction/buyBlessing";
 		apiDebugCode = "BYBL";
 		data["blessing"] = new LitJson.JsonData();

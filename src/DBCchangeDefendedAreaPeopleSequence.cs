@@ -6,14 +6,14 @@ using LitJson;
 [APItype.InformServerWithoutACK]
 public static class DBCchangeDefendedAreaPeopleSequenceExt {
     public static IEnumerator changeDefendedAreaPeopleSequence(this DatabaseManager dbm, Tower tower, Action<ResponseType> setResult) {
-        DBCchangeDefendedAreaPeopleSequence changeHouseSkill = new DBCchangeDefendedAreaPeopleSequence(dbm, tower);
-        dbm.commandQueue.push(changeHouseSkill);
+        DBCchangeDefendedAreaPeopleSequence changeDefendedAreaPeopleSequence = new DBCchangeDefendedAreaPeopleSequence(dbm, tower);
+        dbm.commandQueue.push(changeDefendedAreaPeopleSequence);
 
-        while(changeHouseSkill.executing != DBCommandBase.Status.completed) {
+        while(changeDefendedAreaPeopleSequence.executing != DBCommandBase.Status.completed) {
             yield return null;
         }
         // The raw response goes to the caller, which decides what to do on failure.
-        setResult(changeHouseSkill.result);
+        setResult(changeDefendedAreaPeopleSequence.result);
     }
 }
 

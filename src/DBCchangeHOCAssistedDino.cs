@@ -14,7 +14,7 @@ public static class DBCchangeHOCAssistedDinoExt {
 public class DBCchangeHOCAssistedDino : DBCommandBase {
 
 	public DBCchangeHOCAssistedDino(DatabaseManager dbm, int dinoID) : base(dbm) {
-		priority = (int)Priority.High;
+		priority = Priority.High;
 		targetAPI = "TribalAction/changeHOCAssistedDino";
 		apiDebugCode = "HOCC";
 		data["dinoId"] = dinoID;

@@ -21,7 +21,7 @@ public class DBCcheckRankPvp : DBCommandBase {
 	public int status;
 
 	public DBCcheckRankPvp(DatabaseManager dbm) : base(dbm) {
-		priority = (int)Priority.High;
+		priority = Priority.High;
 		targetAPI = "PvpAction/checkRankPvp";
 		apiDebugCode = "PACR";
 	}

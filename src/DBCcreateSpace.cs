@@ -19,7 +19,7 @@ public class DBCcreateSpace : DBCommandBase {
 	private HouseDynamicInfoObject targetHouse;
 
 	public DBCcreateSpace(DatabaseManager dbm, HouseDynamicInfoObject targetSpace, int resourceType) : base(dbm) {
-		priority = (int)Priority.High;
+		priority = Priority.High;
 		targetAPI = "TribalAction/createSpace";
 		apiDebugCode = "CTSP";
 

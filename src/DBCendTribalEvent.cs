@@ -9,9 +9,9 @@ public class DBCendTribalEvent : DBCommandBase {
 		targetAPI = "TribalAction/endTribalEvent";
 		apiDebugCode = "ETEV";
 
-		data["accept"] = (bool)acceptBuying;
-		data["memberId"] = (int)friendID;
-		data["eventId"] = (int)eventType;
-		data["resourceType"] = (int)resourceType;
+		data["accept"] = acceptBuying;
+		data["memberId"] = friendID;
+		data["eventId"] = eventType;
+		data["resourceType"] = resourceType;
 	}
 }

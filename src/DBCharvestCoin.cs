@@ -31,6 +31,6 @@ public class DBCharvestCoin : DBCommandBase {
         data["harvest"] = new JsonData();
         data["harvest"]["houseId"] = houseID;
         // The client states the profit amount; the server is expected to accept or reject it.
-        data["harvest"]["harvestCoin"] = (int)profit;
+        data["harvest"]["harvestCoin"] = profit;
     }
 }

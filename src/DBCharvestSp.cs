@@ -19,6 +19,6 @@ public class DBCharvestSp : DBCommandBase {
         apiDebugCode = "THVS";
 
         // Sent as a plain amount with no house id; this returns one frame after queuing.
-        data["harvestSp"] = (int)profit;
+        data["harvestSp"] = profit;
     }
 }

@@ -69,10 +69,10 @@ public class DBCommandBase {
         // priority에 따라, 후처리 진행
         if (priority < loginOptPriority) {	// Class 0: 로그인관련 이전에 실행되는 함수들
             if (result.type == (int)ResponseType.ErrorType.systemError
-                || result.type == 100
+                || result.type == (int)ResponseType.ErrorType.memberIDfailed
                 || result.type == (int)ResponseType.ErrorType.loginAgain
-                || result.type == 101
-                || result.type == 1000) {
+                || result.type == (int)ResponseType.ErrorType.differentLoginHash
+                || result.type == (int)ResponseType.ErrorType.maintenance) {
 
                 // Fatal Error Handle
                 yield return dbm.StartCoroutine(SystemDialog.confirmDialog(getErrorMessage(), string.Empty));
@@ -82,8 +82,8 @@ public class DBCommandBase {
         } else if (priority < chattingPriority) {	// Class 1: 로그인 및 게임 초기화
 
             if (result.type == (int)ResponseType.ErrorType.systemError
-                || result.type == 100
-                || result.type == 101) {
+                || result.type == (int)ResponseType.ErrorType.memberIDfailed
+                || result.type == (int)ResponseType.ErrorType.differentLoginHash) {
 
                 // Fatal Error Handle
                 yield return dbm.StartCoroutine(SystemDialog.confirmDialog(getErrorMessage(), string.Empty));
@@ -171,7 +171,7 @@ public class DBCommandBase {
         // 에러 있을시 에러에 맞는 처리
         if (_isTimeOut) {    // Fake timeout error
             result = new ResponseType(false
-                , 999
+                , (int)ResponseType.ErrorType.timeout
                 , dbm.localeString("connection", "timeout")
                 , null
             );

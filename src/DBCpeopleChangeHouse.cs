@@ -14,7 +14,7 @@ public static class DBCpeopleChangeHouseExt
 
 		// Any failure except type 201 shows the error and then soft-restarts. A 201 result skips
 		// the dialog and goes straight to setResult.
-		if (!peopleChangeHouse.result.isSuccess && peopleChangeHouse.result.type != 201) {
+		if (!peopleChangeHouse.result.isSuccess && peopleChangeHouse.result.type != (int)ResponseType.ErrorType.houseIsDamaged) {
 			yield return dbm.StartCoroutine (SystemDialog.confirmDialog(peopleChangeHouse.getErrorMessage (), string.Empty));
 			DatabaseManager.softRestart ();
 		}

@@ -39,8 +39,7 @@ public class DBCreadArtMemberId : DBCommandBase {
         yield return dbm.StartCoroutine(send());
         // The id is read from the top level of the reply, not from a member object as in login.
         if (result.isSuccess && result.data != null) {
-            long id = JsonToValue.Long(result.data , "id");
-            dbm.id = id;
+            dbm.id = JsonToValue.Long(result.data , "id");
         }
         executing = Status.completed;
     }

@@ -34,8 +34,7 @@ public class DBCreadGFMemberId : DBCommandBase {
 		executing = Status.executing;
 		yield return dbm.StartCoroutine(send());
 		if (result.isSuccess && result.data != null) {
-			long id = JsonToValue.Long(result.data , "id");
-			dbm.id = id;
+			dbm.id = JsonToValue.Long(result.data , "id");
 		}
 		executing = Status.completed;
 	}

@@ -32,14 +32,14 @@ public class DBCreadNationWarLeaderLoard : DBCommandBase{
                 // Placeholder for the current player: only the member id is set, every other field
                 // is empty or zero.
                 dbm.nationWarRankingList [i].Add (new RankingInfoObject (dbm.userInfo.memberId, string.Empty, string.Empty, string.Empty, string.Empty, 0, 0, 0, 0, 0, false, string.Empty, string.Empty, string.Empty));
-                dbm.nationWarRankingList [i].AddRange (parserCashItemList (result.data ["leaderboards"] [i]));
+                dbm.nationWarRankingList [i].AddRange (parseRankingList (result.data ["leaderboards"] [i]));
             }
         }
         executing = Status.completed;
         yield break;
     }
 
-    List<RankingInfoObject> parserCashItemList (JsonData json) {
+    List<RankingInfoObject> parseRankingList (JsonData json) {
         List<RankingInfoObject> memberList = new List<RankingInfoObject>();
         for(int i = 0; i < json.Count; ++i){
             memberList.Add (new RankingInfoObject (json [i]));

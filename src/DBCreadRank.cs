@@ -15,7 +15,7 @@ public static class DBCreadRankExt {
 public class DBCreadRank : DBCommandBase {
 
 	public DBCreadRank(DatabaseManager dbm) : base(dbm) {
-		priority = (int)Priority.High;
+		priority = Priority.High;
 		targetAPI = "TribalAction/readRank";
 		apiDebugCode = "TARR";
 	}

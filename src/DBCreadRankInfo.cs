@@ -15,7 +15,7 @@ public static class DBCreadRankInfoExt {
 public class DBCreadRankInfo : DBCommandBase {
 
 	public DBCreadRankInfo(DatabaseManager dbm) : base(dbm) {
-		priority = (int)Priority.High;
+		priority = Priority.High;
 		targetAPI = "TribalAction/readRankInfo";
 		apiDebugCode = "RDRI";
 	}

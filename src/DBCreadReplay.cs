@@ -38,7 +38,7 @@ public class DBCreadReplay : DBCommandBase{
                 dbm.replayInfo.pvpid = activatedLogInfo.pvpID;
                 // Opponent built from the log and replay result, with the same value for both
                 // paired reward fields and empty item arrays.
-                dbm.pvpSetInfoObject = new PvPSetInfoObject (-1, 9, activatedLogInfo.opponentName, activatedLogInfo.opponentImage, pvpprocess.result.rank, pvpprocess.result.rank, pvpprocess.result.exp, pvpprocess.result.exp, pvpprocess.result.coin, pvpprocess.result.coin, pvpprocess.result.summonPoint, pvpprocess.result.summonPoint, activatedLogInfo.opponentCountryName, pvpprocess.result.houseCoin.ToArray (), new ItemInfoObject[0], new ItemInfoObject[0], new ItemInfoObject[0], new ItemInfoObject[0],false); 
+                dbm.pvpSetInfoObject = new PvPSetInfoObject (-1, (int)PvpModeSet.replay, activatedLogInfo.opponentName, activatedLogInfo.opponentImage, pvpprocess.result.rank, pvpprocess.result.rank, pvpprocess.result.exp, pvpprocess.result.exp, pvpprocess.result.coin, pvpprocess.result.coin, pvpprocess.result.summonPoint, pvpprocess.result.summonPoint, activatedLogInfo.opponentCountryName, pvpprocess.result.houseCoin.ToArray (), new ItemInfoObject[0], new ItemInfoObject[0], new ItemInfoObject[0], new ItemInfoObject[0],false); 
                 // Set last, so it is true only when every step above succeeded.
                 activatedLogInfo.isLoadReplayCorrect = true;
             }catch{

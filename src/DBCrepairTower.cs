@@ -22,6 +22,6 @@ public class DBCrepairTower : DBCommandBase {
 		targetAPI = "TribalAction/fixHouse";
 		apiDebugCode = "FH";
 
-		data["houseId"] = (int)houseId;
+		data["houseId"] = houseId;
 	}
 }

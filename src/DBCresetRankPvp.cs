@@ -11,7 +11,7 @@ public class DBCresetRankPvp : DBCommandBase {
 	private long pvpRankCandidataTimeOut;
 
 	public DBCresetRankPvp(DatabaseManager dbm, bool isTest) : base(dbm) {
-		priority = (int)Priority.High;
+		priority = Priority.High;
 		// The test flag only swaps the endpoint; the response is parsed the same way either way.
 		if (isTest) {
 			targetAPI = "PvpAction/readPvpListTest";

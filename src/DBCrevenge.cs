@@ -25,7 +25,7 @@ public class DBCrevenge : DBCommandBase {
 	private PvPlogSummaryInfoObject pvplogSummyInfo;
 
 	public DBCrevenge(DatabaseManager dbm, PvPlogSummaryInfoObject pvplogSummyInfo) : base(dbm) {
-		priority = (int)Priority.High;
+		priority = Priority.High;
 		targetAPI = "PvpAction/revenge";
 		apiDebugCode = "PRVG";
 

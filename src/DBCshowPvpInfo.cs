@@ -18,7 +18,7 @@ public static class DBCshowPvpInfoExt {
 public class DBCshowPvpInfo : DBCommandBase {
 
 	public DBCshowPvpInfo(DatabaseManager dbm, long opponentID, int dinoID) : base(dbm) {
-		priority = (int)Priority.High;
+		priority = Priority.High;
 		targetAPI = "PvpAction/showPvpInfo";
 		apiDebugCode = "PSPI";
 

@@ -29,6 +29,6 @@ public class DBCspeedUpCreateHouse : DBCommandBase {
         data["house"]["id"] = tower.id;
         
         // The gem amount is computed by the client; the server checks it against its own price.
-        data["soulGem"] = (int)soulGem;
+        data["soulGem"] = soulGem;
     }
 }

@@ -25,6 +25,6 @@ public class DBCspeedUpHarvestEvoItem : DBCommandBase {
         // profitType goes out as "evoItemId", matching the produce and harvest commands.
         data["evoItemId"] = profitType;
         // The gem amount comes from the caller and is sent unchanged.
-        data["soulGem"] = (int)soulGem;
+        data["soulGem"] = soulGem;
     }
 }

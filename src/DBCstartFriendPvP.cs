@@ -20,7 +20,7 @@ public static class DBCstartFriendPvPExt {
 
 public class DBCstartFriendPvP : DBCommandBase {
 	public DBCstartFriendPvP (DatabaseManager dbm, int dinoID) : base(dbm) {
-		priority = (int)Priority.High;
+		priority = Priority.High;
 		targetAPI = "PvpAction/startFriendPvp";
 		apiDebugCode = "PSFP";
 

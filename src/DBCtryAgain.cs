@@ -24,7 +24,7 @@ public class DBCtryAgain : DBCommandBase {
 	private PvPlogSummaryInfoObject pvplogSummyInfo;
 
 	public DBCtryAgain(DatabaseManager dbm, PvPlogSummaryInfoObject pvplogSummyInfo) : base(dbm) {
-		priority = (int)Priority.High;
+		priority = Priority.High;
 		targetAPI = "PvpAction/tryAgain";
 		apiDebugCode = "PATA";
 

@@ -23,6 +23,6 @@ public class DBCupTotem : DBCommandBase {
 
 		data["tribe"] = new JsonData();
 		// The totem id is read from tribeInfo when the command is built, not when it is sent.
-		data["tribe"]["totem"] = (int)dbm.tribeInfo.photoID_Totem;
+		data["tribe"]["totem"] = dbm.tribeInfo.photoID_Totem;
 	}
 }

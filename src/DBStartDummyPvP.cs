@@ -5,9 +5,9 @@ using System.Collections;
 public static class DBStartDummyPvPExt {
 
 	public static IEnumerator startDummyPvP(this DatabaseManager dbm, int dinoIDm) {
-		DBStartDummyPvP readEnemyTribal = new DBStartDummyPvP(dbm, dinoIDm);
-		dbm.commandQueue.push(readEnemyTribal);
-		while (readEnemyTribal.executing != DBCommandBase.Status.completed) {
+		DBStartDummyPvP startDummyPvP = new DBStartDummyPvP(dbm, dinoIDm);
+		dbm.commandQueue.push(startDummyPvP);
+		while (startDummyPvP.executing != DBCommandBase.Status.completed) {
 			yield return null;
 		}
 	}

@@ -332,7 +332,7 @@ public partial class DatabaseManager : MonoBehaviour {
         if(currentRuntime == null) {
             GameObject database = GameObject.Find("Database");
             if(database != null) {
-                currentRuntime = database.GetComponent<DatabaseManager>() as DatabaseManager;
+                currentRuntime = database.GetComponent<DatabaseManager>();
             }
         }
         return currentRuntime;
@@ -360,27 +360,27 @@ public partial class DatabaseManager : MonoBehaviour {
 
         // supposed to tweak to common load module later
         if (GetComponents<Mailbox>().Length == 0) {
-            mailbox = gameObject.AddComponent<Mailbox>() as Mailbox;
+            mailbox = gameObject.AddComponent<Mailbox>();
             mailbox.initialize(this);
         }
         if(GetComponents<MissionCenter>().Length == 0) {
-            missionCenter = gameObject.AddComponent<MissionCenter>() as MissionCenter;
+            missionCenter = gameObject.AddComponent<MissionCenter>();
             missionCenter.initiailze(this);
         }
         if(GetComponents<Notifier>().Length == 0) {
-            notifier = gameObject.AddComponent<Notifier>() as Notifier;
+            notifier = gameObject.AddComponent<Notifier>();
             notifier.initialize(this);
         }
         if(GetComponents<SocialHub>().Length == 0) {
-            socialHub = gameObject.AddComponent<SocialHub>() as SocialHub;
+            socialHub = gameObject.AddComponent<SocialHub>();
             socialHub.initialize();
         }
         if(GetComponents<Shop>().Length == 0) {
-            shop = gameObject.AddComponent<Shop>() as Shop;
+            shop = gameObject.AddComponent<Shop>();
             shop.initialize(this);
         }
         if(GetComponents<ChatRoom>().Length == 0) {
-            chatRoom = gameObject.AddComponent<ChatRoom>() as ChatRoom;
+            chatRoom = gameObject.AddComponent<ChatRoom>();
             chatRoom.initialize(this);
         }
     }
@@ -397,7 +397,7 @@ public partial class DatabaseManager : MonoBehaviour {
         while (true) {
             DBCommandBase cmd = commandQueue.firstWaitingCommand();
             if(cmd != null) {
-                if(cmd.priority < 100) {
+                if(cmd.priority < DBCommandBase.tribalOptPriority) {
                     StartCoroutine(cmd.execute());
                 } else if(commandQueue.countExecutingCommand() < maxConnection) {
                     StartCoroutine(cmd.execute());

@@ -21,7 +21,7 @@ public partial class DatabaseManager
         if(socialHub != null) {
             Destroy(socialHub);
         }
-        socialHub = gameObject.AddComponent<SocialHub>() as SocialHub;
+        socialHub = gameObject.AddComponent<SocialHub>();
         socialHub.initialize();
     }
 }

@@ -213,8 +213,8 @@ public class Dino : MonoBehaviour {
 				if (dynamicData.runeID[j] < 0)
 					continue;
 				
-				int i = dbManager.itemSettings[dynamicData.runeID[j]].type;
-				if (i == (int)ItemStaticInfoObject.ItemType.HPRune )
+				int runeType = dbManager.itemSettings[dynamicData.runeID[j]].type;
+				if (runeType == (int)ItemStaticInfoObject.ItemType.HPRune )
 				{
 					// Flat rune and skin bonuses are added before the guild multiplier, so that
 					// factor scales them as well.
@@ -240,7 +240,7 @@ public class Dino : MonoBehaviour {
 	                         TribalInfoObject tribalInfo,
 	                         GuildSummaryInfoObject guildSummaryInfoObject)
 	{
-		float attack = Mathf.Lerp((float)staticData.baseATK, (float)staticData.maxATK, (dynamicData.level - 1f) / (staticData.maxLevel - 1f)) * (float)dynamicData.ivDps; 
+		float attack = Mathf.Lerp((float)staticData.baseATK, (float)staticData.maxATK, (dynamicData.level - 1f) / (staticData.maxLevel - 1f)) * dynamicData.ivDps; 
 
 		attack *= 1f + 0.05f * dynamicData.soulLevel;
 		for (int j = 0; j < dynamicData.runeID.Count; j++)
@@ -248,8 +248,8 @@ public class Dino : MonoBehaviour {
 			if (dynamicData.runeID[j] < 0)
 				continue;
 			
-			int i = dbManager.itemSettings[dynamicData.runeID[j]].type;
-			if (i == (int)ItemStaticInfoObject.ItemType.AttackRune)
+			int runeType = dbManager.itemSettings[dynamicData.runeID[j]].type;
+			if (runeType == (int)ItemStaticInfoObject.ItemType.AttackRune)
 			{
 				attack += dbManager.itemSettings[dynamicData.runeID[j]].parameter;
 			}
@@ -452,25 +452,25 @@ public class Dino : MonoBehaviour {
         
         int rareA = dbManager.dinoSettings[staticIDa].starLevel;
         int rareB = dbManager.dinoSettings[staticIDb].starLevel;
-        DinoStaticInfoObject high;
+        DinoStaticInfoObject cursor;
         // Switches the arguments so the walk starts at the species with the lower star level and
         // looks for the other one along its evoID chain.
         if (rareA >= rareB)
         {
-            high = dbManager.dinoSettings[staticIDb];
+            cursor = dbManager.dinoSettings[staticIDb];
         }
         else
         {
-            high = dbManager.dinoSettings[staticIDa];
+            cursor = dbManager.dinoSettings[staticIDa];
             staticIDa = staticIDb;
         }
 
         bool isSameGroup = false;
-        while (high.evoID > 0)
+        while (cursor.evoID > 0)
         {
-            high = dbManager.dinoSettings[high.evoID];
+            cursor = dbManager.dinoSettings[cursor.evoID];
 
-            if (staticIDa == high.id)
+            if (staticIDa == cursor.id)
             {
                 isSameGroup = true;
                 break;

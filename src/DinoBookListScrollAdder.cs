@@ -85,11 +85,11 @@ public class DinoBookListScrollAdder : UIScrollFieldAdder
 		
 		// Pages are zero-based: page p covers staticIDs[p*30 .. p*30+29].
 		int targetPage = dinoBookListDialog.currentPage;
-		int countCount = elementPerPage;
+		int countOnPage = elementPerPage;
 		
-		if (targetPage*elementPerPage + countCount > staticIDs.Count)
-			countCount = staticIDs.Count%elementPerPage;
-		data.AddRange(staticIDs.GetRange(dinoBookListDialog.currentPage*elementPerPage, countCount));
+		if (targetPage*elementPerPage + countOnPage > staticIDs.Count)
+			countOnPage = staticIDs.Count%elementPerPage;
+		data.AddRange(staticIDs.GetRange(dinoBookListDialog.currentPage*elementPerPage, countOnPage));
 	}
 	
 	//-------------------------------------------------------------

@@ -318,10 +318,10 @@ public class DinoDialogs : DialogEntries
                     next.turnOn();
                     break;
                 }
-                Tower worker = houseManager.getHouseBySoul(dio.id);
-                if (worker != null)
+                Tower house = houseManager.getHouseBySoul(dio.id);
+                if (house != null)
                 {
-                    windowManager.Add("houseDialogs", worker);
+                    windowManager.Add("houseDialogs", house);
                     next.turnOn();
                     break;
                 }
@@ -329,13 +329,13 @@ public class DinoDialogs : DialogEntries
                 DinoDynamicInfoObject parent = null;
                 // The inner break leaves only the inner loop. If several dinos list this id, the
                 // last one found wins.
-                foreach (DinoDynamicInfoObject child in tribalManager.tribe.dinos)
+                foreach (DinoDynamicInfoObject candidate in tribalManager.tribe.dinos)
                 {
-                    foreach (int childID in child.equipDinoIds)
+                    foreach (int childID in candidate.equipDinoIds)
                     {
                         if (childID == dio.id)
                         {
-                            parent = child;
+                            parent = candidate;
                             break;
                         }
                     }
@@ -556,14 +556,14 @@ public class DinoDialogs : DialogEntries
 
                 int cost = dinoLevelingDialog.cost;
                 int soulgemCost = dbManager.getSoulgemCost(cost);
-                int purchaseType = 1;
+                int purchaseType = (int)DatabaseManager.PayType.Coin;
 
                 // Coins are used when they cover the cost (purchaseType 1). Otherwise the cost is
                 // converted to gems and the player is asked to pay with gems (purchaseType 2), or
                 // is offered the store if gems are also short.
                 if (dbManager.tribeInfo.coin >= cost)
                 {
-                    purchaseType = 1;
+                    purchaseType = (int)DatabaseManager.PayType.Coin;
                 }
                 else if (dbManager.tribeInfo.soulGem < soulgemCost)
                 {
@@ -585,7 +585,7 @@ public class DinoDialogs : DialogEntries
                     yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(dbManager.localeString("dialogs", "confirmDinoLevelingWithSoulgem"), soulgemCost, (x) => { result = x; }, string.Empty));
                     if (result == 1)
                     {
-                        purchaseType = 2;
+                        purchaseType = (int)DatabaseManager.PayType.Soulgem;
                     }
                     else
                     {
@@ -611,7 +611,7 @@ public class DinoDialogs : DialogEntries
 
                 // The balance is charged only after the animation, so the display keeps the old
                 // value during the animation.
-                if (purchaseType == 1)
+                if (purchaseType == (int)DatabaseManager.PayType.Coin)
                 {
                     dbManager.tribeInfo.coin -= cost;
                 }
@@ -623,7 +623,7 @@ public class DinoDialogs : DialogEntries
                 }
 
                 // Tribe experience is awarded per tribute, using eventExp index 6.
-                dbManager.tribeInfo.tribalExp += dbManager.eventExp[6] * tributeDinoIDs.Length;
+                dbManager.tribeInfo.tribalExp += dbManager.eventExp[(int)DatabaseManager.EventType.upgradeDino] * tributeDinoIDs.Length;
 
                 int vectorPos = dbManager.tribeInfo.dinos.FindIndex(x => x == targetDinoInfo);
                 // Replaces the target's entry in place with the leveled result. The target must be
@@ -793,13 +793,13 @@ public class DinoDialogs : DialogEntries
                 DinoEvoluteRequirement requirements = dbManager.dinoEvoluteRequirements[target.dino.starLevel];
                 // Five relic kinds are stored as item types 11 to 15. Each required amount is
                 // taken from the backpack, and an entry is removed once it reaches 0 or below.
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < (int)EvoluteItemType.enumMax; i++)
                 {
                     if (requirements.relics[i] > 0)
                     {
                         // Assumes the backpack holds every required relic type. A missing one
                         // leaves item null.
-                        ItemInfoObject item = dbManager.tribeInfo.backpack.Find(x => { return x.type == i + 11; });
+                        ItemInfoObject item = dbManager.tribeInfo.backpack.Find(x => { return x.type == (int)DatabaseManager.ItemType.boneRelic + i; });
                         item.amount -= requirements.relics[i]; 
                         if (item.amount <= 0)
                         {

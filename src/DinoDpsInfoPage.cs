@@ -146,7 +146,7 @@ public class DinoDpsInfoPage : UIIcon
 
         // The total is floored, while each part label is rounded by ToString("0"), so the parts
         // shown may not add up exactly to the total.
-        subTotal = (float)Mathf.Floor(subTotal + blessingDps + guildDps);
+        subTotal = Mathf.Floor(subTotal + blessingDps + guildDps);
 
         totalLabel.text = subTotal.ToString("0");
 

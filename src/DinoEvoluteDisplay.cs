@@ -127,7 +127,7 @@ public class DinoEvoluteDisplay : UIIcon
 
         dpsB.text = "DPS:" + Dino.getAtk(dynamicData, beforeEvoluteDinoStaticData, dbManager, dbManager.tribeInfo, dbManager.guildSummary).ToString("0.#");
         // Soul level 6 or above is shown as MAX.
-        soulLevelB.setText(dbManager.localeString(new object[] { "dialogs", "soulLevel" }) + ":" + dynamicData.soulLevel + (dynamicData.soulLevel >= 6 ? "MAX" : string.Empty));
+        soulLevelB.setText(dbManager.localeString(new object[] { "dialogs", "soulLevel" }) + ":" + dynamicData.soulLevel + (dynamicData.soulLevel >= Dino.maxSoulLevel ? "MAX" : string.Empty));
 
         dinoAbilityB.setDino(beforeEvoluteDinoStaticData);
         starsB.show(beforeEvoluteDinoStaticData.starLevel, Dino.getMaxStarLevel(beforeEvoluteDinoStaticData.id, dbManager) - beforeEvoluteDinoStaticData.starLevel);
@@ -147,7 +147,7 @@ public class DinoEvoluteDisplay : UIIcon
                 dbManager.tribeInfo, dbManager.guildSummary);
 
         dpsA.text = "DPS:" + Dino.getAtk(dynamicData, afterEvoluteDinoStaticData, dbManager, dbManager.tribeInfo, dbManager.guildSummary).ToString("0.#");
-        soulLevelA.setText(dbManager.localeString(new object[] { "dialogs", "soulLevel" }) + ":" + dynamicData.soulLevel + (dynamicData.soulLevel >= 6 ? "MAX" : string.Empty));
+        soulLevelA.setText(dbManager.localeString(new object[] { "dialogs", "soulLevel" }) + ":" + dynamicData.soulLevel + (dynamicData.soulLevel >= Dino.maxSoulLevel ? "MAX" : string.Empty));
 
         dinoAbilityA.setDino(afterEvoluteDinoStaticData);
         starsA.show(afterEvoluteDinoStaticData.starLevel, Dino.getMaxStarLevel(afterEvoluteDinoStaticData.id, dbManager) - afterEvoluteDinoStaticData.starLevel);
@@ -158,11 +158,11 @@ public class DinoEvoluteDisplay : UIIcon
             DinoEvoluteRequirement requirement = dbManager.dinoEvoluteRequirements[afterEvoluteDinoStaticData.starLevel];
 
             bool meetAllRequirement = true;
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < (int)EvoluteItemType.enumMax; i++)
             {
                 // Relic slot i matches backpack item type i + 11; with no such item the amount
                 // counts as 0.
-                ItemInfoObject evoItem = dbManager.tribeInfo.backpack.Find(x => x.type == i + 11);
+                ItemInfoObject evoItem = dbManager.tribeInfo.backpack.Find(x => x.type == (int)DatabaseManager.ItemType.boneRelic + i);
                 int itemAmount = evoItem != null ? evoItem.amount : 0;
                 int requirementAmount = requirement.relics[i];
 

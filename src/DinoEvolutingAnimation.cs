@@ -92,8 +92,7 @@ public class DinoEvolutingAnimation : MonoBehaviour {
         while (timer < 2.5f) {
             // Light pulses with the first icon's blinker alpha, ranging the original intensity
             // from -0.1 to +0.1.
-            float alpha = evoItems[0].blinker.color.a * 0.2f - 0.1f + originIntensity;
-            mainLight.intensity = alpha;
+            mainLight.intensity = evoItems[0].blinker.color.a * 0.2f - 0.1f + originIntensity;
             timer += Time.deltaTime;
             yield return null;
         }

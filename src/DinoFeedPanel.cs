@@ -324,7 +324,7 @@ public class DinoFeedPanel : UIIcon
             foreach (Mail m in dbManager.mailbox.mails.Values)
             {
                 // Mail type 9 is treated as a clover-collection mail.
-                if (m.type == 9)
+                if (m.type == (int)Mailbox.MailType.returnClover)
                 {
                     hasCollectCloverMail = true;
                     break;

@@ -53,7 +53,7 @@ public class DinoGrowingAnimation : MonoBehaviour {
         // Subscribed only while the victory animation plays; removed before the sequence ends.
         targetDino.sAnim.state.Event += onSpineEvent;
         // Zoo type 3 uses the village variants of the victory and idle animations.
-        if (targetDino.dinoZooType == 3) {
+        if (targetDino.dinoZooType == (int)Constant.Dinos.DINO_TYPE.MUTATION) {
             targetDino.sAnim.state.SetAnimation(0, "victory_village", false);
             // Negative delay queues idle to start 0.1s before victory ends.
             targetDino.sAnim.state.AddAnimation(0, "idle_village", true, -0.1f);

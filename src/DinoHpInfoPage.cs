@@ -104,12 +104,11 @@ public class DinoHpInfoPage : UIIcon
 			if (dynamicData.runeID[i] < 0)
 				continue;
 			var itemInfo = dbManager.itemSettings [dynamicData.runeID [i]];
-			int id = itemInfo.type;
-			switch (id) 
+			switch (itemInfo.type) 
 			{
 			// Only items of type 110 contribute a flat max-HP bonus here; other rune types are
 			// ignored on this page.
-			case 110:
+			case (int)ItemStaticInfoObject.ItemType.HPRune:
 				runeMaxHPBonus += itemInfo.parameter;
 				break;
 			}

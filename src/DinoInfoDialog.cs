@@ -215,7 +215,7 @@ public class DinoInfoDialog : UIDialog
 		int curCap = (dinoInfo.getSoulLevelLimit() < dinoInfo.curLevelCap) ? dinoInfo.getSoulLevelLimit() : dinoInfo.curLevelCap;
 		curCap = (curCap <= 0) ? 1 : curCap;
 		soulLv.setText (dbManager.localeString (new object[] {"dialogs", "soulLevel"}) + ":" + dinoInfo.soulLevel + 
-						((dinoInfo.soulLevel >= 6) ? "(MAX)" : "/" + curCap.ToString ()));
+						((dinoInfo.soulLevel >= Dino.maxSoulLevel) ? "(MAX)" : "/" + curCap.ToString ()));
         
         // Ability
         dinoAbilityDesc.setDino(dinoInfo);

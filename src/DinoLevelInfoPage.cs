@@ -101,7 +101,7 @@ public class DinoLevelInfoPage : UIIcon
 
         //// 個體突破 ////
         int curCap = dynamicData.curLevelCap; // 當前的成長上限
-		int starLvlTyp = staticData.dinoZooType; // 種類 (水、火、erath、wind)
+		int zooType = staticData.dinoZooType; // 種類 (水、火、erath、wind)
         
         // 顯示足夠的升級道具, 若同一物件有多個破界機會就多次添加該物件
         for (int i = 0; i < 5; i++)
@@ -112,7 +112,7 @@ public class DinoLevelInfoPage : UIIcon
             {
                 // Item ID is 500 + (type - 1) × 10 + slot number from 1; type 2, slot index 0
                 // gives 511.
-                int growLvledItemID = 500 + (starLvlTyp - 1) * 10 + i + 1; 
+                int growLvledItemID = 500 + (zooType - 1) * 10 + i + 1; 
                 growthItems[i].setItem(new ItemInfoObject(growLvledItemID, 1, 1.0f));
 				growthItems[i].show ();
             }

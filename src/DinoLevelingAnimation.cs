@@ -156,7 +156,7 @@ public class DinoLevelingAnimation : MonoBehaviour
         }
 
         //Target dino "victory" animation.
-        if (targetDino.dinoZooType == 3) {
+        if (targetDino.dinoZooType == (int)Constant.Dinos.DINO_TYPE.MUTATION) {
             targetDino.sAnim.state.SetAnimation(0, "victory_village", false);
             targetDino.sAnim.state.AddAnimation(0, "idle_village", true, -0.1f);
         } else {

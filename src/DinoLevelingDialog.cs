@@ -129,9 +129,9 @@ public class DinoLevelingDialog : UIDialog {
         int maxStarLevel = Dino.getMaxStarLevel(targetDino.staticDataID, dbManager);
         // The level cap is the lower of the tribe level and the creature's own cap. For example,
         // tribe level 30 with a cap of 25 locks experience at level 25.
-        int tribeLevel = dbManager.tribeInfo.tribalLevel;
-        if(targetDino.curLevelCap < tribeLevel) {
-            tribeLevel = targetDino.curLevelCap;
+        int levelCap = dbManager.tribeInfo.tribalLevel;
+        if(targetDino.curLevelCap < levelCap) {
+            levelCap = targetDino.curLevelCap;
         }
 
         nameB.setText(dbManager.localeString("dinos", soB.id, "name"));
@@ -141,7 +141,7 @@ public class DinoLevelingDialog : UIDialog {
         if(targetDino.level >= soB.maxLevel) {
             xpB.text = "XP:MAX";
             xpbarB.setHPimmed(1f);
-        } else if(targetDino.level >= tribeLevel) {
+        } else if(targetDino.level >= levelCap) {
             xpB.text = "XP:LOCKED";
             xpbarB.setHPimmed(0f);
         } else {
@@ -210,7 +210,7 @@ public class DinoLevelingDialog : UIDialog {
         if(alteredDino.level >= soB.maxLevel) {
             xpA.text = "XP:MAX";
             xpbarA.setHPimmed(1);
-        } else if(alteredDino.level >= tribeLevel) {
+        } else if(alteredDino.level >= levelCap) {
             xpA.text = "XP:LOCKED";
             xpbarA.setHPimmed(0f);
         } else {
