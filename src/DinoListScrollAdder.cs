@@ -120,7 +120,7 @@ public class DinoListScrollAdder : UIScrollFieldAdder
         int x, y;
         x = i % itemInRow;
         // Grid cell from index, e.g. i = 8 with 6 per row gives column 2, row 1.
-        y = (int)(i / itemInRow);
+        y = i / itemInRow;
 
 
         if (x  == 0)

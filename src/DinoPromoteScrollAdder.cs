@@ -103,9 +103,7 @@ public class DinoPromoteScrollAdder : UIScrollFieldAdder {
         // Every item is taken to share one width; the last created sets it for all layout maths.
         itemWidth = adderItem.GetComponent<UIComponent>().width;
 
-        int x;
-        x = i;
-        if (x == 0)
+        if (i == 0)
         {
             // The first item sits at the field's centre, so offset zero centres stage 0.
             newPos.x = scrollField.width / 2f;

@@ -72,7 +72,7 @@ public class DinoSoulAnimeIcon : MonoBehaviour
     public void fadeOut(CCCallFunc callback)
     {
 		// Sequence 6 is used for suits, 2 otherwise, before the icon hides.
-		int prepareIdx = isSuits == true ? 6 : 2;
+		int prepareIdx = isSuits == true ? DinoSoulAnimeSystem.ANIME_SUITS_END : DinoSoulAnimeSystem.ANIME_PERSONAL_END;
 
 		// Order matters: the casting fires fade and turn off, soulFire's loop stops, then the
 		// prepare animation plays, then the object hides and the callback runs.
@@ -105,7 +105,7 @@ public class DinoSoulAnimeIcon : MonoBehaviour
         castingFire.gameObject.SetActive(false);
         castingFlashFire.gameObject.SetActive(false);
 
-        int idx = isSuits == true ? 4 : 0;
+        int idx = isSuits == true ? DinoSoulAnimeSystem.ANIME_SUITS_START : DinoSoulAnimeSystem.ANIME_PERSONAL_START;
         // Shows the first frame at once so no old sprite appears before the action starts.
         soulFire.sprite = animeSystem.getAnimeSequence( idx )[0];
 
@@ -135,7 +135,7 @@ public class DinoSoulAnimeIcon : MonoBehaviour
     void nextLoop()
     {
         // Intro sequence 0 or 4 plays once, then its loop 1 or 5 repeats.
-        int idx = isSuits == true ? 5 : 1;
+        int idx = isSuits == true ? DinoSoulAnimeSystem.ANIME_SUITS_LOOP : DinoSoulAnimeSystem.ANIME_PERSONAL_LOOP;
 
         CocosAction.RunAction(soulFire.gameObject, CCRepeatForever.Create(
             animeSystem.createPlayAction(idx, soulFire)));
@@ -175,7 +175,7 @@ public class DinoSoulAnimeIcon : MonoBehaviour
 			}
 
 			// Personal (3) takes priority over suits (7) whenever both flags are set.
-			int animeIdx = personalPlay == 1 ? 3 : 7;
+			int animeIdx = personalPlay == 1 ? DinoSoulAnimeSystem.ANIME_PERSONAL_CASTING : DinoSoulAnimeSystem.ANIME_SUITS_CASTING;
 			
 			castingFire.gameObject.SetActive(true);
 			setSpriteRendererAlpha(castingFire, 1);
@@ -186,10 +186,10 @@ public class DinoSoulAnimeIcon : MonoBehaviour
 			
 			castingFlashFire.gameObject.SetActive(true);
 			setSpriteRendererAlpha(castingFlashFire, 1);
-			castingFlashFire.sprite = animeSystem.getAnimeSequence(11)[0];
+			castingFlashFire.sprite = animeSystem.getAnimeSequence(DinoSoulAnimeSystem.ANIME_CASTING_START)[0];
 			
 			CCActionInterval cast_anim = 
-						CCSequence.Create(animeSystem.createPlayAction(11, castingFlashFire),
+						CCSequence.Create(animeSystem.createPlayAction(DinoSoulAnimeSystem.ANIME_CASTING_START, castingFlashFire),
 			                                   CCSetActive.Create(castingFlashFire.gameObject, false));
 
 			// soulFire fades out at the same time as the flash plays.
@@ -226,9 +226,9 @@ public class DinoSoulAnimeIcon : MonoBehaviour
 			// 전체 선계 버프가 밑에 깔려 있기때문에 선계 버프가 끝나고 해당 캐스팅으로 변경해야 합니다.
 			if( suitsPlay == 1 )
 			{
-				castingFire.sprite = animeSystem.getAnimeSequence(7)[0];
+				castingFire.sprite = animeSystem.getAnimeSequence(DinoSoulAnimeSystem.ANIME_SUITS_CASTING)[0];
 				CocosAction.StopAllActions( castingFire.gameObject );
-				CocosAction.RunAction( castingFire.gameObject, CCRepeatForever.Create(animeSystem.createPlayAction( 7, castingFire ) ) );
+				CocosAction.RunAction( castingFire.gameObject, CCRepeatForever.Create(animeSystem.createPlayAction( DinoSoulAnimeSystem.ANIME_SUITS_CASTING, castingFire ) ) );
 			}
 			else
 			{

@@ -319,8 +319,7 @@ public class DummyPVPManager : MonoBehaviour
         // Expects a TextAsset at Resources/PVP/Replay; if none exists, binAsset is null and
         // reading text throws.
         TextAsset binAsset = Resources.Load("PVP/Replay") as TextAsset;
-        string logString = binAsset.text;
-        return logString;
+        return binAsset.text;
     }
 
     void setGamepalyWithString(string listString)

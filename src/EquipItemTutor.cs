@@ -85,7 +85,7 @@ public class EquipItemTutor : MissionState
 				DrawData egg = null;
 				foreach (DrawData draw in this.dbManager.drawSettings.Values) 
 				{
-					if (draw.resourceType == 1)
+					if (draw.resourceType == (int)DatabaseManager.ItemType.coin)
 					{
 						egg = draw;
 						break;

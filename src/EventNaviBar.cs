@@ -52,7 +52,7 @@ public class EventNaviBar : MonoBehaviour
 
     Tower upgradeTower;
     Tower newConstructedTower;
-    Zoo isAnyExploreDone;
+    Zoo exploreDoneZoo;
     Zoo newConstructedZoo;
     Villager backpacker;
 
@@ -217,8 +217,8 @@ public class EventNaviBar : MonoBehaviour
             this.newConstructedZooAudioPlay = false;
         }
 
-        isAnyExploreDone = slgHouseManager.isAnyExploreDone();
-        if(count < maxIconCnt && isAnyExploreDone != null)
+        exploreDoneZoo = slgHouseManager.isAnyExploreDone();
+        if(count < maxIconCnt && exploreDoneZoo != null)
         {
             isAnyExploreDoneBtn.transform.localPosition = new Vector3(-0.45f +  (-0.9f*count), 0.45f, 0);
             isAnyExploreDoneBtn.show();
@@ -321,7 +321,7 @@ public class EventNaviBar : MonoBehaviour
         if(count < maxIconCnt && slgTribalManager.eventIssuer != null)
         {
             // itemID 4 selects the friend icon; any other reward shows the sales icon.
-            if(slgTribalManager.currentEventReward.itemID != 4)
+            if(slgTribalManager.currentEventReward.itemID != (int)DatabaseManager.ItemType.friendlyPoint)
             {
                 tribalEventBtn.renderer.sprite = salesEventIcon;
             }
@@ -490,9 +490,9 @@ public class EventNaviBar : MonoBehaviour
 
     public void goIsAnyExploreDone()
     {
-        if(isAnyExploreDone != null)
+        if(exploreDoneZoo != null)
         {
-            cameraCtrl.moveTo(isAnyExploreDone.transform.position);
+            cameraCtrl.moveTo(exploreDoneZoo.transform.position);
         }
     }
 

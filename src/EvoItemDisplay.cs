@@ -19,7 +19,7 @@ public class EvoItemDisplay : UIIcon {
 	HealthBar progressBar;
 	UILabel hintLabel;
 	public UIButton confirmBtn;
-	UIIcon resourceType;
+	UIIcon resourceIcon;
 	UILabel costLabel;
 	public Sprite coinSprite, soulgemSprite;
 	public Color nameColorA, nameColorB;
@@ -50,7 +50,7 @@ public class EvoItemDisplay : UIIcon {
 		hintLabel		= transform.Find("HintLabel")		.GetComponent<UILabel>();
 			
 		confirmBtn		= transform.Find("Button")			.GetComponent<UIButton>();
-		resourceType	= transform.Find("Button/ResourceIcon").GetComponent<UIIcon>();
+		resourceIcon	= transform.Find("Button/ResourceIcon").GetComponent<UIIcon>();
 		costLabel		= transform.Find("Button/CostLabel")	.GetComponent<UILabel>();
 
 		UIEventListener confirmBtnListener = confirmBtn.GetComponent<UIEventListener>();
@@ -132,11 +132,11 @@ public class EvoItemDisplay : UIIcon {
 				// The coin or soul gem price after any guild discount; resourceType 1 means coins,
 				// anything else soul gems.
 				costLabel.text = getDiscount().ToString();
-				costLabel.color = (evoItemData.resourceType == 1? new Color(1f, 0.78f, 0f, 1f) : new Color(0.7f, 0.39f, 1f, 1f));
+				costLabel.color = (evoItemData.resourceType == (int)DatabaseManager.ItemType.coin? new Color(1f, 0.78f, 0f, 1f) : new Color(0.7f, 0.39f, 1f, 1f));
 
-				(resourceType.renderer as SpriteRenderer).sprite = (evoItemData.resourceType == 1? coinSprite : soulgemSprite);
-				(resourceType.renderer as SpriteRenderer).color = new Color(1f, 1f, 1f, 1f);
-				UILabel.centerWithIcon(resourceType, costLabel, confirmBtn.transform.position + Vector3.back * 0.1f, 0.08f);
+				(resourceIcon.renderer as SpriteRenderer).sprite = (evoItemData.resourceType == (int)DatabaseManager.ItemType.coin? coinSprite : soulgemSprite);
+				(resourceIcon.renderer as SpriteRenderer).color = new Color(1f, 1f, 1f, 1f);
+				UILabel.centerWithIcon(resourceIcon, costLabel, confirmBtn.transform.position + Vector3.back * 0.1f, 0.08f);
 
 				timeInfo		.show();
 				timeInfoComplete.hide();
@@ -164,9 +164,9 @@ public class EvoItemDisplay : UIIcon {
 				costLabel.text = soulGemRefund.ToString();
 				costLabel.color = new Color(0.7f, 0.39f, 1f, 1f);
 
-				(resourceType.renderer as SpriteRenderer).sprite = soulgemSprite;
-				(resourceType.renderer as SpriteRenderer).color = new Color(1f, 1f, 1f, 1f);
-				UILabel.centerWithIcon(resourceType, costLabel, confirmBtn.transform.position + Vector3.back * 0.1f, 0.08f);
+				(resourceIcon.renderer as SpriteRenderer).sprite = soulgemSprite;
+				(resourceIcon.renderer as SpriteRenderer).color = new Color(1f, 1f, 1f, 1f);
+				UILabel.centerWithIcon(resourceIcon, costLabel, confirmBtn.transform.position + Vector3.back * 0.1f, 0.08f);
 
 				timeInfo		.show();
 				timeInfoComplete.hide();
@@ -186,7 +186,7 @@ public class EvoItemDisplay : UIIcon {
 				// Moves the label to the middle because the icon sprite is cleared; states 0, 1
 				// and 3 put it back through centerWithIcon.
 				costLabel.transform.localPosition = new Vector3(0, 0, -0.1f);
-				(resourceType.renderer as SpriteRenderer).sprite = null;
+				(resourceIcon.renderer as SpriteRenderer).sprite = null;
 
 				timeInfo		.hide();
 				timeInfoComplete.show();
@@ -204,14 +204,14 @@ public class EvoItemDisplay : UIIcon {
 				hintLabel.show();
 
 				costLabel.text = getDiscount().ToString();
-				(resourceType.renderer as SpriteRenderer).sprite = (evoItemData.resourceType == 1? coinSprite : soulgemSprite);
-				UILabel.centerWithIcon(resourceType, costLabel, confirmBtn.transform.position + Vector3.back * 0.1f, 0.08f);
+				(resourceIcon.renderer as SpriteRenderer).sprite = (evoItemData.resourceType == (int)DatabaseManager.ItemType.coin? coinSprite : soulgemSprite);
+				UILabel.centerWithIcon(resourceIcon, costLabel, confirmBtn.transform.position + Vector3.back * 0.1f, 0.08f);
 
 				// The button is turned off but still shows the price, with text and icon faded to
 				// 0.75 alpha.
 				confirmBtn.enabled = false;
-				costLabel.color = (evoItemData.resourceType == 1? new Color(1f, 0.78f, 0f, 0.75f) : new Color(0.7f, 0.39f, 1f, 0.75f));
-				(resourceType.renderer as SpriteRenderer).color = new Color(1f, 1f, 1f, 0.75f);
+				costLabel.color = (evoItemData.resourceType == (int)DatabaseManager.ItemType.coin? new Color(1f, 0.78f, 0f, 0.75f) : new Color(0.7f, 0.39f, 1f, 0.75f));
+				(resourceIcon.renderer as SpriteRenderer).color = new Color(1f, 1f, 1f, 0.75f);
 
 				timeInfo		.show();
 				timeInfoComplete.hide();
@@ -238,7 +238,7 @@ public class EvoItemDisplay : UIIcon {
 	public	static	long	getProductionTime(EvoItemProductionInfo info, DatabaseManager dbManager)
 	{
 		EvoItemStaticInfoObject evoItemData = dbManager.evoItemSettings[info.id];
-		return (info.startProductionTime + evoItemData.productTime - DatabaseManager.now) * 10000;
+		return (info.startProductionTime + evoItemData.productTime - DatabaseManager.now) * System.TimeSpan.TicksPerMillisecond;
 	}
 
 	public	void	setItemInfo(int itemId)	// used every time page parent dialog turned on

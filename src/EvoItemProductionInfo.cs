@@ -43,7 +43,6 @@ public class EvoItemProductionInfo
         obj.Add("startTime", startProductionTime);
         // The dictionary is turned into a JSON string and parsed again, because that gives a
         // JsonData tree with the same keys the JsonData constructor reads.
-        JsonData output = JsonMapper.ToObject(new JsonReader(JsonMapper.ToJson(obj)));
-        return output;
+        return JsonMapper.ToObject(new JsonReader(JsonMapper.ToJson(obj)));
     }
 }

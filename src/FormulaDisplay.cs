@@ -98,10 +98,10 @@ public class FormulaDisplay : UIIcon {
 		if(dbManager.formulaList.Contains(target.formulaId)){
 
 			// amountChecker counts down each held stack as slots use it, so a recipe needing the
-			// same item twice with only one held greys the second slot; calcister counts how many
+			// same item twice with only one held greys the second slot; neededPerType counts how many
 			// slots need each type.
 			Dictionary<int, int> amountChecker = new Dictionary<int, int>();
-			Dictionary<int, int> calcister = new Dictionary<int, int>();
+			Dictionary<int, int> neededPerType = new Dictionary<int, int>();
 			
 			ItemInfoObject temp = new ItemInfoObject();
 			
@@ -117,9 +117,9 @@ public class FormulaDisplay : UIIcon {
 
 					if(!amountChecker.ContainsKey(type)){
 						amountChecker.Add(type, temp != null ? temp.amount : 0);
-						calcister.Add(type, 1);
+						neededPerType.Add(type, 1);
 					}else{
-						calcister[type] ++;
+						neededPerType[type] ++;
 					}
 
 					if(amountChecker[type] <= 0){
@@ -143,7 +143,7 @@ public class FormulaDisplay : UIIcon {
 			// types, e.g. holding 5 of an item needed twice gives 2.
 			if(count > 0){
 
-				foreach(KeyValuePair<int, int> item in calcister){
+				foreach(KeyValuePair<int, int> item in neededPerType){
 					temp = backpack.Find(x => x.type == item.Key);
 					// Integer division already floors, so FloorToInt only converts the value.
 					calc = Mathf.FloorToInt(temp != null ? temp.amount / item.Value : 0);

@@ -258,7 +258,7 @@ public class FriendDisplay : UIIcon
 	//--------------
 	public string getLastOnlineSTR(long time)
 	{
-		TimeSpan spanTime = new TimeSpan((DatabaseManager.now - time) * 10000);
+		TimeSpan spanTime = new TimeSpan((DatabaseManager.now - time) * TimeSpan.TicksPerMillisecond);
 		
 		string buffer = string.Empty;
 		if (spanTime.TotalDays > 1)

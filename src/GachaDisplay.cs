@@ -149,9 +149,9 @@ public class GachaDisplay : UIIcon {
 		// one.
 		if(data.iconID > 0){
 			background.sprite = specialBG;
-		}else if(data.resourceType == 2){
+		}else if(data.resourceType == (int)DatabaseManager.ItemType.soulGem){
 			background.sprite = soulgemBG;
-		}else if(data.resourceType == 1){
+		}else if(data.resourceType == (int)DatabaseManager.ItemType.coin){
 			background.sprite = coinBG;
 		}else{
 			background.sprite = friendPtBG;

@@ -24,18 +24,18 @@ public class GachaponCollection : MonoBehaviour
 
         label.setText(dbManager.localeString("dialogs", "dinoBook", "newCollection"));
 
-        // remaining counts dinoBookList entries whose value is true, so the text reads collected
+        // collected counts dinoBookList entries whose value is true, so the text reads collected
         // over total, for example 12/40.
         int total = dbManager.dinoSettings.Count;
-        int remaining = 0;
+        int collected = 0;
         foreach (KeyValuePair<int, bool> dinoInfo in dbManager.dinoBookList)
         {
             if (dinoInfo.Value)
             {
-                ++remaining;
+                ++collected;
             }
         }
-        number.text = remaining.ToString() + "/" + total.ToString();
+        number.text = collected.ToString() + "/" + total.ToString();
 
         float labelWidth = label.renderer.bounds.size.x;
         // The 0.12 is the gap between label and number.

@@ -62,8 +62,7 @@ public class GameIllustrationScrollAdder : UIScrollFieldAdder {
 	}
 
 	IllustrationList getIllustrationList(string type){
-		IllustrationList list = new IllustrationList(type);
-		return list;
+		return new IllustrationList(type);
 	}
 	
 	protected override void createNewElement(int i) {

@@ -133,7 +133,7 @@ public class GuildAltarDialog : UIDialog
 	void onLoopUpcoming()
 	{
 		//更新剩餘時間
-		var time = new TimeSpan(altarFSM.getUpcomingLeftTime() * 10000);
+		var time = new TimeSpan(altarFSM.getUpcomingLeftTime() * TimeSpan.TicksPerMillisecond);
 		// Day wording is used only from 2 full days; at exactly 1 day the clock text is shown.
 		if (time.Days > 1) {
 			bottomTimeText.setText(string.Format(dbManager.localeString("dialogs", "nationWar", "towerCountdown"), time.Days));
@@ -158,7 +158,7 @@ public class GuildAltarDialog : UIDialog
 	void onLoopProcessing()
 	{
 		//更新剩餘時間
-		var time = new TimeSpan(altarFSM.getProcessingLeftTime() * 10000);
+		var time = new TimeSpan(altarFSM.getProcessingLeftTime() * TimeSpan.TicksPerMillisecond);
 		if (time.Days > 1) {
 			topTimeText.setText(string.Format(dbManager.localeString("dialogs", "nationWar", "towerCountdown"), time.Days));
 		}

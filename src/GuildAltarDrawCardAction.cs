@@ -58,7 +58,7 @@ public class GuildAltarDrawCardAction : UIDialog
 		}
 
 		//回傳結果,關閉視窗
-		status((int)result);
+		status(result);
 		close();
 	}
 

@@ -19,7 +19,7 @@ public class GuildCloseBoxActionDialog : UIDialog {
 	
 	private ResponseResult result;
 	
-	private CoroutineUtility.Trigger getGACHADion = new CoroutineUtility.Trigger ();
+	private CoroutineUtility.Trigger drawRequested = new CoroutineUtility.Trigger ();
 	private CoroutineUtility.Trigger exit = new CoroutineUtility.Trigger ();
 
 	private UIButton gachaButton;
@@ -188,7 +188,7 @@ public class GuildCloseBoxActionDialog : UIDialog {
 			if(exit.isOn()) {
 				break;
 			}
-			if (getGACHADion.isOn()) {
+			if (drawRequested.isOn()) {
 				// if don't have space for the lottery, buy dino space or jump to shop
 				if (dbManager.tribeInfo.dinos.Count >= dbManager.tribeInfo.dinoLimit
 				    && dbManager.tribeInfo.dinoLimit >= dbManager.dinoSpaceUpperLimit) {
@@ -338,6 +338,6 @@ public class GuildCloseBoxActionDialog : UIDialog {
 		}else{
 			chooseLotteryType = 10;
 		}
-		getGACHADion.turnOn ();
+		drawRequested.turnOn ();
 	}
 }

@@ -184,7 +184,7 @@ public class GuildCreateDialog : UIDialog
                 bool succeed = false;
                 int bandID = -1;
                 int ok = -1;
-				if(resourceType == 1)
+				if(resourceType == (int)DatabaseManager.PayType.Coin)
 				{
 					// Short of coins: offer soul gems if enough, otherwise ask whether to leave
 					// with result 2.
@@ -203,7 +203,7 @@ public class GuildCreateDialog : UIDialog
                             {
 								// Switches payment so the soul gem block below runs in this same
 								// pass.
-								resourceType = 2;
+								resourceType = (int)DatabaseManager.PayType.Soulgem;
                             }
                             else
                             {
@@ -253,7 +253,7 @@ public class GuildCreateDialog : UIDialog
 						}
 					}
 				}
-                if(resourceType == 2)
+                if(resourceType == (int)DatabaseManager.PayType.Soulgem)
                 {
                     // Soul gems may come straight from the button or from the coin shortage switch
                     // above.
@@ -309,11 +309,11 @@ public class GuildCreateDialog : UIDialog
                     {
 						yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "createGuild", "createSucceed"), string.Empty));
 						// Local balances are reduced only after the server reports success.
-						if(resourceType == 1)
+						if(resourceType == (int)DatabaseManager.PayType.Coin)
 						{
 							dbManager.tribeInfo.coin -= dbManager.guildSettings.createGuildCoin;
 						}
-                        else if(resourceType == 2)
+                        else if(resourceType == (int)DatabaseManager.PayType.Soulgem)
                         {
                             dbManager.tribeInfo.soulGem -= dbManager.guildSettings.createGuildSoulgem;
                             // The store event is told about the soul gems spent.
@@ -321,7 +321,7 @@ public class GuildCreateDialog : UIDialog
                         }
                         // Local summary of the new guild, built from the confirmed name, tag and
                         // returned ID, so no refetch is needed before joining chat.
-                        dbManager.guildSummary = new GuildSummaryInfoObject(bandID, string.Empty, bandContent, tagContent, 1, 0, 0, 0, 1, false, new int[19]);
+                        dbManager.guildSummary = new GuildSummaryInfoObject(bandID, string.Empty, bandContent, tagContent, 1, 0, 0, 0, 1, false, new int[(int)GuildSkillList.NumberOfSkills]);
                         dbManager.chatRoom.joinGuild();
                         dbManager.prvGuildName = bandContent;
                         dbManager.updateMemberData();
@@ -353,13 +353,13 @@ public class GuildCreateDialog : UIDialog
 
     private void createByCoin(GameObject go)
     {
-		resourceType = 1;
+		resourceType = (int)DatabaseManager.PayType.Coin;
 		result = 1;
 	}
 
     private void createBySoulGem(GameObject go)
     {
-        resourceType = 2;
+        resourceType = (int)DatabaseManager.PayType.Soulgem;
         result = 1;
     }
 

@@ -314,7 +314,7 @@ public class GuildHallDialog : UIDialog
 		guildLevelLabel.text = guildSummary.level.ToString();
 		// The population cap comes from skill group 1. The guild's level in that skill selects the
 		// row, and that row's effect value is the member limit.
-		guildPopulationLabel.text = dbManager.guildDetail.members.Count.ToString() + "/" + dbManager.guildSettings.skillInfo[1][guildSummary.skillInfo[1]].effect.ToString();
+		guildPopulationLabel.text = dbManager.guildDetail.members.Count.ToString() + "/" + dbManager.guildSettings.skillInfo[(int)GuildSkillList.Population][guildSummary.skillInfo[(int)GuildSkillList.Population]].effect.ToString();
 		guildXpLabel.text = currentTotalXp.ToString();
 		guildBulletboard.setText(guildDetail.bulletin);
         guildMemberScrollAdder.updateInfo();

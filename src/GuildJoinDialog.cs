@@ -193,7 +193,7 @@ public class GuildJoinDialog : UIDialog {
         // The keyboard limits input to 4 characters; the callback writes the result straight into
         // searchText.
         yield return StartCoroutine(SystemDialog.inputDialog(dbManager.localeString("dialogs", "guildRecommand", "inputGuildTag"), string.Empty,
-                             TouchScreenKeyboardType.Default, 4, (System.Action<string>)(r => searchText = r)));
+                             TouchScreenKeyboardType.Default, 4, r => searchText = r));
         // Nothing is searched when the input is empty or matches the text already on the label.
         if(searchLabel.text != searchText && !string.IsNullOrEmpty(searchText)) {
             StartCoroutine(getSearchBandData());
@@ -233,7 +233,7 @@ public class GuildJoinDialog : UIDialog {
         // Population shows as "current/max", where max is the effect of skill 1 at the guild's
         // level for that skill, e.g. 12 members with an effect of 20 shows "12/20".
         bandPopulation.text = currentSelectedDisplay.target.population.ToString() 
-                            + "/" + dbManager.guildSettings.skillInfo[1][currentSelectedDisplay.target.skillInfo[1]].effect.ToString();
+                            + "/" + dbManager.guildSettings.skillInfo[(int)GuildSkillList.Population][currentSelectedDisplay.target.skillInfo[(int)GuildSkillList.Population]].effect.ToString();
     }
 
     private void create(GameObject go) {
@@ -301,7 +301,7 @@ public class GuildJoinDialog : UIDialog {
         
         // 19 entries, one per skill index, so lookups by skill id in the guild scene stay in
         // range.
-        GuildDetailSkillInfoObject[] skillsInfo = new GuildDetailSkillInfoObject[19];
+        GuildDetailSkillInfoObject[] skillsInfo = new GuildDetailSkillInfoObject[(int)GuildSkillList.NumberOfSkills];
         for(int i = 0; i < skillsInfo.Length; ++i){
             skillsInfo[i] = new GuildDetailSkillInfoObject(i, 0, false);
         }

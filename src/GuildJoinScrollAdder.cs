@@ -49,7 +49,7 @@ public class GuildJoinDisplay : UIIcon {
             applyButton.enabled = false;
             applyButtonLabel.setText(dbManager.localeString("dialogs", "guildRecommand", "isApplied"));
             applyButtonLabel.color = new Color(0.5f, 0.5f, 0.5f);
-        }else if(target.population < dbManager.guildSettings.skillInfo[1][target.skillInfo[1]].effect){
+        }else if(target.population < dbManager.guildSettings.skillInfo[(int)GuildSkillList.Population][target.skillInfo[(int)GuildSkillList.Population]].effect){
             applyButton.enabled = true;
             applyButtonLabel.setText(dbManager.localeString("dialogs", "guildRecommand", "apply"));
             applyButtonLabel.color = new Color(1f, 1f, 1f);

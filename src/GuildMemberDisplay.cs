@@ -109,7 +109,7 @@ public class GuildMemberDisplay : UIIcon
         }
 
         // connection time
-        TimeSpan lastOnlineTimeSpan = new TimeSpan((DatabaseManager.now - data.lastConnectionTime) * 10000);
+        TimeSpan lastOnlineTimeSpan = new TimeSpan((DatabaseManager.now - data.lastConnectionTime) * TimeSpan.TicksPerMillisecond);
 		string timeSpanText = string.Empty;
 
 		// More than one day shows whole days only, e.g. 2.7 days gives "2D AGO"; otherwise hours

@@ -23,7 +23,7 @@ public class GuildRallyBuilding : MonoBehaviour
     {
         // Only the first skill flagged as recommended is used; with none, the bubble is hidden and
         // the method stops.
-        GuildDetailSkillInfoObject recommandSkillInfo = dbManager.guildDetail.skillInfo.Find(item => {bool recommend = true; return item.recommend == recommend;});
+        GuildDetailSkillInfoObject recommandSkillInfo = dbManager.guildDetail.skillInfo.Find(item => item.recommend);
 
         if(recommandSkillInfo == null)
         {

@@ -75,7 +75,7 @@ public class GuildRankDisplay : UIIcon
         // Population is shown as current over capacity, where the capacity is the effect of skill
         // group 1 at this guild's level of skill 1, e.g. "12/20". data.skillInfo must have at
         // least two entries.
-        guildPopulation.text = data.population.ToString() + "/" + dbManager.guildSettings.skillInfo[1][data.skillInfo[1]].effect.ToString();
+        guildPopulation.text = data.population.ToString() + "/" + dbManager.guildSettings.skillInfo[(int)GuildSkillList.Population][data.skillInfo[(int)GuildSkillList.Population]].effect.ToString();
         // index is zero-based, so the first row displays rank 1.
         guildRanking.text = (index+1).ToString();
         // Indexes 0 to 2 get the gold, silver and bronze medals; every later rank shares one icon.

@@ -85,7 +85,7 @@ public class GuildRecruitDialog : UIDialog
     {
         // total member population
         populationLabel.text = dbManager.guildDetail.members.Count.ToString() + "/" +
-                               dbManager.guildSettings.skillInfo[1][dbManager.guildSummary.skillInfo[1]].effect;
+                               dbManager.guildSettings.skillInfo[(int)GuildSkillList.Population][dbManager.guildSummary.skillInfo[(int)GuildSkillList.Population]].effect;
 
         if (dbManager.guildCandidates.Count == 0)
         {
@@ -163,7 +163,7 @@ public class GuildRecruitDialog : UIDialog
         }
         else
         {
-            if (dbManager.guildDetail.members.Count < dbManager.guildSettings.skillInfo[1][dbManager.guildSummary.skillInfo[1]].effect)
+            if (dbManager.guildDetail.members.Count < dbManager.guildSettings.skillInfo[(int)GuildSkillList.Population][dbManager.guildSummary.skillInfo[(int)GuildSkillList.Population]].effect)
             {
                 // The server request is started without waiting, and the local lists change at
                 // once, so the screen updates before the server replies.

@@ -82,7 +82,7 @@ public class GuildRecruitDisplay : UIIcon
         }
 
         // connection time
-        TimeSpan lastOnlineTimeSpan = new TimeSpan((DatabaseManager.now - data.lastConnectionTime) * 10000);
+        TimeSpan lastOnlineTimeSpan = new TimeSpan((DatabaseManager.now - data.lastConnectionTime) * TimeSpan.TicksPerMillisecond);
 		string timeSpanText = string.Empty;
 
 		if (lastOnlineTimeSpan.TotalDays > 1) 

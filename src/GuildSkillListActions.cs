@@ -324,8 +324,8 @@ public class GuildSkillListActions : UIDialog
 
         // Effect bonus uses the level of the skill with id 2 from the guild summary, whatever
         // skill is being donated to.
-        int skillLv = dbManager.guildSummary.skillInfo[2];
-        float effectRate = dbManager.guildSettings.skillInfo[2][skillLv].effect;
+        int skillLv = dbManager.guildSummary.skillInfo[(int)GuildSkillList.InvestEffect];
+        float effectRate = dbManager.guildSettings.skillInfo[(int)GuildSkillList.InvestEffect][skillLv].effect;
         if (effectRate > 0f)
         {
             investEffectPercentDescription.renderer.enabled = true;

@@ -315,9 +315,9 @@ public class GuildTribalSkillDisplay : UIIcon
 
             // Skills 1 and 17 use their own next-level wording; every other skill shows the next
             // effect as a percentage.
-            if (skillId == 1) //增加同時參戰人數
+            if (skillId == (int)GuildSkillList.Population) //增加同時參戰人數
                 skillEffectDescription.setText(string.Format(strSkillEffectDescription, skillEffect) + string.Format(dbManager.localeString("guildSkills", "description", "member"), nextEffect));
-            else if (skillId == 17)
+            else if (skillId == (int)GuildSkillList.Redball)
                 skillEffectDescription.setText(string.Format(strSkillEffectDescription, skillEffect) + string.Format(dbManager.localeString("guildSkills", "description", "orbs"), nextEffect));
             else
                 skillEffectDescription.setText(string.Format(strSkillEffectDescription, skillEffect) + string.Format(dbManager.localeString("guildSkills", "description", "percentage"), nextEffect));

@@ -28,7 +28,7 @@ public class HarvestCoinBubble : MonoBehaviour {
 		slgTower = transform.parent.GetComponent<SLGTower>();
 		
 		// Type 6 towers never show a coin bubble and get no tap handlers.
-		if (slgTower.tower.type != 6)
+		if (slgTower.tower.type != (int)HouseType.space)
 		{
 			// A profitLimit of zero would give an infinite or NaN ratio.
 			progressBar.initialize(currentProfit / slgTower.tower.profitLimit);

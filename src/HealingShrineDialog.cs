@@ -43,7 +43,7 @@ public class HealingShrineDialog : UIDialog
             slotDisplays[i].initialize(houseDialogs, this);
             dropAreaCollider[i] = slotDisplays[i].dropArea;
         }
-        houseType = 14;
+        houseType = (int)HouseType.HealingShrine;
 
         dbManager.GetComponent<NPCatlasManager>().applyCutoffSkin("Nix", npc.GetComponent<SkeletonAnimation>());
         transform.Find("TitleBar/Title").GetComponent<TextMeshEx>().setText(dbManager.localeString("dialogs", "healingShrine", "title"));
@@ -87,7 +87,7 @@ public class HealingShrineDialog : UIDialog
     {
         // Find returns null if tribeInfo has no house of type 14, and reading livingAreaSize then
         // throws.
-        int limit = dbManager.tribeInfo.houses.Find(x => x.type == 14).livingAreaSize;
+        int limit = dbManager.tribeInfo.houses.Find(x => x.type == (int)HouseType.HealingShrine).livingAreaSize;
         LivingAreaRequirement unlockRequirement = null;
         for (int i = 0; i < slotDisplays.Length; i++) {
             // Slot IDs join the house type and the 1-based slot number as digits, so with
@@ -215,8 +215,7 @@ public class HealingShrineDialog : UIDialog
     private int getMouseSlotPos()
     {
         int curSlotPos = slotDisplays.Length;
-        int test = slotDisplays.Length;
-        for (int i = 0; i < test; i++) {
+        for (int i = 0; i < slotDisplays.Length; i++) {
             // The point is converted at depth 0f, while the dragger is placed using depth -8f.
             if (slotDisplays[i].isIdling() && dropAreaCollider[i].OverlapPoint(CameraControl.convertMousePositionToWorld(Input.mousePosition, 0f))) {
                 curSlotPos = i;
@@ -331,7 +330,7 @@ public class HealingShrineDialog : UIDialog
 
             // resourceType 1 means coins and 2 means soul gems; the same value is sent to
             // startProduceResource.
-            int resourceType = 1;
+            int resourceType = (int)DatabaseManager.PayType.Coin;
             int cost = curSlotDisplay.produceCost;
             int soulgemCost = dbManager.getSoulgemCost(cost);
             int ok = -1;
@@ -350,7 +349,7 @@ public class HealingShrineDialog : UIDialog
                             dbManager.localeString("dialogs", "healingShrine", "confirmSpeedUpWithSoulgem"), 
                             cost, (int x) => ok = x));
                 if ( ok == 1) {
-                    resourceType = 2;
+                    resourceType = (int)DatabaseManager.PayType.Soulgem;
                     isSuccess = true;
                 }
             } else {
@@ -358,7 +357,7 @@ public class HealingShrineDialog : UIDialog
             }
 
             if (isSuccess) {
-                if (resourceType == 1) {
+                if (resourceType == (int)DatabaseManager.PayType.Coin) {
                     dbManager.tribeInfo.coin -= cost;
                 } else {
                     dbManager.tribeInfo.soulGem -= soulgemCost;

@@ -116,8 +116,7 @@ public class HealingShrineScrollAdder : UIScrollFieldAdder
         // set local position
         Vector3 localPosition = new Vector3(0f, - padding.y - margin.y, -0.1f);
         float width = item.GetComponent<HealingShrineDisplay>().width;
-        int index = i;
-        if (index == 0) {
+        if (i == 0) {
             localPosition.x = padding.x + margin.x;
         } else {
             // Each item sits one width plus both side margins to the right of the one before, so

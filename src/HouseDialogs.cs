@@ -399,7 +399,7 @@ public class HouseDialogs : DialogEntries{
             Tower tower=param[0] as Tower;
             // Profit type 6 routes to the speed-up purchase instead of the editor. That flow never
             // calls startControlFlow, so the guard flag stays clear while it runs.
-            if(tower.profitType==6){
+            if(tower.profitType==(int)DatabaseManager.ProfitType.constructing){
                 StartCoroutine(speedupBuildingDialogFlowControl(tower));
             }else{
                 // Tower types missing from this switch start no flow at all. A damaged defensive
@@ -499,7 +499,7 @@ public class HouseDialogs : DialogEntries{
                 ok=DEFAULT;
                 // Resource type 1 is coin. When coin falls short, the same draw can be paid in
                 // soulgems at the converted price from getSoulgemCost.
-                if(resourceType==1 && tribe.coin<resourceAmount){
+                if(resourceType==(int)DatabaseManager.ItemType.coin && tribe.coin<resourceAmount){
                     int soulgemCost=dbManager.getSoulgemCost(resourceAmount);
                     if(tribe.soulGem<soulgemCost){
                         yield return StartCoroutine(SystemDialog.yesNoDialog(
@@ -534,7 +534,7 @@ public class HouseDialogs : DialogEntries{
                             // After the player accepts, the rest of the pass treats the draw as a
                             // soulgem draw. That pass includes the type-2 balance check below, the
                             // second confirm, and the soulgem bookkeeping.
-                            resourceType=2;
+                            resourceType=(int)DatabaseManager.ItemType.soulGem;
                             resourceAmount=soulgemCost;
                         }else{
                             continue;
@@ -543,7 +543,7 @@ public class HouseDialogs : DialogEntries{
                 }
                 // Type 2 is soulgem. Agreeing here only turns gotoShop on, and the next loop pass
                 // takes the shop branch.
-                if(resourceType==2 && tribe.soulGem<resourceAmount){
+                if(resourceType==(int)DatabaseManager.ItemType.soulGem && tribe.soulGem<resourceAmount){
                     yield return StartCoroutine(SystemDialog.yesNoDialog(
                             string.Format(
                                 dbManager.localeString("dialogs","notEnoughSoulGem"),
@@ -564,13 +564,13 @@ public class HouseDialogs : DialogEntries{
                 }
                 // Types 3 and 4 are summon points and friendly points. Neither can be bought from
                 // here, so the player only gets a notice.
-                if(resourceType==3 && tribe.summonPoint<resourceAmount){
+                if(resourceType==(int)DatabaseManager.ItemType.summonPoint && tribe.summonPoint<resourceAmount){
                     yield return StartCoroutine(SystemDialog.confirmDialog(
                             dbManager.localeString("dialogs","notEnoughSP"),""
                         ));
                     continue; //回到同一頁
                 }
-                if(resourceType==4 && tribe.friendlyPoint<resourceAmount){
+                if(resourceType==(int)DatabaseManager.ItemType.friendlyPoint && tribe.friendlyPoint<resourceAmount){
                     yield return StartCoroutine(SystemDialog.confirmDialog(
                             dbManager.localeString("dialogs","notEnoughFP"),""
                         ));
@@ -634,7 +634,7 @@ public class HouseDialogs : DialogEntries{
                 
                 // Every soulgem draw gets an explicit spend confirmation, including a coin draw
                 // converted above. The converted case is therefore asked twice.
-                if(resourceType==2){
+                if(resourceType==(int)DatabaseManager.ItemType.soulGem){
                     ok=DEFAULT;
                     yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(
                             dbManager.localeString("dialogs","gacha","confirm"),
@@ -682,13 +682,13 @@ public class HouseDialogs : DialogEntries{
 
                 // Costs are deducted only after the draw succeeds, using resourceType and
                 // resourceAmount as they were finalized by the fund checks.
-                if(resourceType==1){
+                if(resourceType==(int)DatabaseManager.ItemType.coin){
                     dbManager.tribeInfo.coin-=resourceAmount;
                     dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.coinGacha,drawCount);
                     if(drawCount==10)
                         dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.newbieTenCoinGacha, 1);
 
-                }else if(resourceType==2){
+                }else if(resourceType==(int)DatabaseManager.ItemType.soulGem){
                     dbManager.tribeInfo.soulGem-=resourceAmount;
                     // Counts soulgem draws on a cycle of 30. A single subtraction keeps it in
                     // range only when drawCount is at most 30. For example, 25 + 10 = 35 becomes
@@ -703,9 +703,9 @@ public class HouseDialogs : DialogEntries{
                     else if(drawCount==10)
                         dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.newbieTenSoulgemGacha,1);
 
-                }else if(resourceType==3){
+                }else if(resourceType==(int)DatabaseManager.ItemType.summonPoint){
                     dbManager.tribeInfo.summonPoint-=resourceAmount;
-                } else if (resourceType == 4) {
+                } else if (resourceType == (int)DatabaseManager.ItemType.friendlyPoint) {
                     dbManager.tribeInfo.friendlyPoint-=resourceAmount;
                     dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.friendlyPointGacha,drawCount);
                     if (drawCount == 1)
@@ -745,7 +745,7 @@ public class HouseDialogs : DialogEntries{
                     ));
                 }
 
-                if(resourceType==2){
+                if(resourceType==(int)DatabaseManager.ItemType.soulGem){
                     yield return StartCoroutine(dbManager.shop.updateStoreEventWithUI(false, resourceAmount));
                 }
 
@@ -1663,10 +1663,10 @@ public class HouseDialogs : DialogEntries{
                         }
                         // A coin-priced item also gets a soulgem price, for paying by conversion.
                         // An item already priced in soulgems keeps its cost.
-                        int soulgemCost=staticInfoObject.resourceType==1?dbManager.getSoulgemCost(cost):cost;
+                        int soulgemCost=staticInfoObject.resourceType==(int)DatabaseManager.PayType.Coin?dbManager.getSoulgemCost(cost):cost;
                         int resourceType=staticInfoObject.resourceType;
                         ok=DEFAULT;
-                        if(resourceType==1){
+                        if(resourceType==(int)DatabaseManager.PayType.Coin){
                             if(tribeInfo.coin>=cost || tribeInfo.soulGem>=soulgemCost){
                                 if(tribeInfo.coin<cost){
                                     yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(
@@ -1676,7 +1676,7 @@ public class HouseDialogs : DialogEntries{
                                     ));
                                     if(ok==SystemDialog.SystemDialogButtonID.YES){
                                         cost=soulgemCost;
-                                        resourceType=2;
+                                        resourceType=(int)DatabaseManager.PayType.Soulgem;
                                     }
                                 }else{
                                     // With enough coin, the coin purchase needs no confirmation.
@@ -1704,7 +1704,7 @@ public class HouseDialogs : DialogEntries{
                             SystemDialog.showConnectingSplash(0.1f);
                             yield return StartCoroutine(dbManager.produceEvoItem(activatedEvoItemType,resourceType));
                             SystemDialog.hideConnectingSplash();
-                            if(resourceType==1){
+                            if(resourceType==(int)DatabaseManager.PayType.Coin){
                                 dbManager.tribeInfo.coin-=cost;
                             }else{
                                 dbManager.tribeInfo.soulGem-=soulgemCost;
@@ -1719,7 +1719,7 @@ public class HouseDialogs : DialogEntries{
                         // Time values are in milliseconds. Multiplying by 10000 turns them into
                         // TimeSpan ticks. For example, 60000 ms left becomes 600000000 ticks,
                         // which is one minute.
-                        System.TimeSpan leftTime=new System.TimeSpan((productionInfo.startProductionTime+staticInfoObject.productTime-DatabaseManager.now)*10000);
+                        System.TimeSpan leftTime=new System.TimeSpan((productionInfo.startProductionTime+staticInfoObject.productTime-DatabaseManager.now)*System.TimeSpan.TicksPerMillisecond);
                         cost=DatabaseManager.speedUpSoulGemRate(leftTime);
                         if(tribeInfo.soulGem<cost){
                             yield return StartCoroutine(SystemDialog.yesNoDialog(
@@ -1781,7 +1781,7 @@ public class HouseDialogs : DialogEntries{
                 //進化符文.
                 TribalInfoObject tribe=dbManager.tribeInfo;
                 ItemStaticInfoObject runeStaticInfo=evoWorkshopDlg.craftRunePage.currentRecipe;
-                int resourceType=1;    //預設使用資源強化.
+                int resourceType=(int)DatabaseManager.PayType.Coin;    //預設使用資源強化.
                 // Rune upgrade cost is indexed by rune level and reduced by the guild discount,
                 // then floored.
                 int resourceCost=Mathf.FloorToInt(dbManager.runeCraftingCosts[runeStaticInfo.level]
@@ -1811,7 +1811,7 @@ public class HouseDialogs : DialogEntries{
                         delegate(int x){requestResource=x;}
                     ));
                     if(requestResource==SystemDialog.SystemDialogButtonID.YES){ //鑚石確認要支付.
-                        resourceType=2;
+                        resourceType=(int)DatabaseManager.PayType.Soulgem;
                     }else{
                         continue; //主flow尚未結束, 所以應該回到強化符文畫面, 而不應該交由這個點讓強化符文的flow結束,拋回強化符文創造畫面
                     }
@@ -1822,7 +1822,7 @@ public class HouseDialogs : DialogEntries{
                 // crafting missions advance either way.
                 yield return StartCoroutine(dbManager.levelingRune(runeStaticInfo.id,resourceType,delegate(bool x){ levelUpSuccess=x;}));
                 SystemDialog.hideConnectingSplash();
-                if(resourceType==1){
+                if(resourceType==(int)DatabaseManager.PayType.Coin){
                     tribe.coin-=resourceCost;
                 }else{
                     tribe.soulGem-=soulGemCost;
@@ -1853,7 +1853,7 @@ public class HouseDialogs : DialogEntries{
                 dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.craftRune, 1);
                 dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.newbieCraftRune, 1);
                 // Only soulgem payments report a store event. Coin upgrades are not reported.
-                if(resourceType==2){    //若使用鑚石才進行雲端的同步
+                if(resourceType==(int)DatabaseManager.PayType.Soulgem){    //若使用鑚石才進行雲端的同步
                     yield return StartCoroutine(dbManager.shop.updateStoreEventWithUI(false, soulGemCost));
                 }
                 tribalManager.gainExp(DatabaseManager.EventType.upgradeRune);
@@ -1924,7 +1924,7 @@ public class HouseDialogs : DialogEntries{
                 if(ok==SystemDialog.SystemDialogButtonID.YES){  //receive mail gift.
                     // Mail type 10 has no gift entry. Claiming it deletes the mail and grants the
                     // fixed friend-event points locally.
-                    if(mailbox.mails[mailboxDlg.mailID].type == 10) {
+                    if(mailbox.mails[mailboxDlg.mailID].type == (int)Mailbox.MailType.helpEvent) {
                         mailbox.deleteMail(mailboxDlg.mailID);
                         dbManager.tribeInfo.addFriendlyPoint(dbManager.friendFinishYourEventFriendPoint);
                     } else {
@@ -2184,7 +2184,7 @@ public class HouseDialogs : DialogEntries{
         long endTime=dino.startDiscoverTime + Mathf.FloorToInt(data.productTime * (1 - GuildStaticSkillInfoObject.getGuildStaticSkillInfo(GuildSkillList.Exploring,dbManager,dbManager.guildSummary).effect));
         // Milliseconds left times 10000 gives ticks. Thirty seconds left is 30000 ms, which is
         // 300000000 ticks.
-        System.TimeSpan timeSpan = new System.TimeSpan((endTime-DatabaseManager.now)*10000);
+        System.TimeSpan timeSpan = new System.TimeSpan((endTime-DatabaseManager.now)*System.TimeSpan.TicksPerMillisecond);
         int cost=DatabaseManager.speedUpSoulGemRate(timeSpan);
         int result=DEFAULT;
 
@@ -2475,7 +2475,7 @@ public class HouseDialogs : DialogEntries{
                 // Remaining time is the produce time minus the time elapsed since the start, all
                 // in milliseconds.
                 time=dbManager.produceSetting[id].produceTime-(DatabaseManager.now-data.startProduceTime);
-                int resultSoulGem=DatabaseManager.speedUpSoulGemRate(new System.TimeSpan(time*10000));
+                int resultSoulGem=DatabaseManager.speedUpSoulGemRate(new System.TimeSpan(time*System.TimeSpan.TicksPerMillisecond));
                 ok=DEFAULT;
 
                 if(dbManager.tribeInfo.soulGem<resultSoulGem){
@@ -2552,7 +2552,7 @@ public class HouseDialogs : DialogEntries{
                         // The shrine record is looked up by house type 14 and must exist in the
                         // tribe's houses.
                         HouseDynamicInfoObject houseInfo=dbManager.tribeInfo.houses.Find(
-                            delegate (HouseDynamicInfoObject x) { return x.type == 14; }
+                            delegate (HouseDynamicInfoObject x) { return x.type == (int)HouseType.HealingShrine; }
                         );
                         StartCoroutine(dbManager.addHouseLiveArea(houseInfo.id));
                         healingShrineDialog.activatedSlotDisplay.switchToIdle();

@@ -335,7 +335,7 @@ public class HouseManager : MonoBehaviour
 	UnityEngine.Transform createSpace(Vector3 position, HouseDynamicInfoObject hi = null)
 	{
 		if (hi == null)
-			hi = new HouseDynamicInfoObject(0, 6, 1, -1, 7, -1L, 0, 1, 0, new int[]{}, new int[]{}, new int[]{}, false, -1);
+			hi = new HouseDynamicInfoObject(0, (int)HouseType.space, 1, -1, (int)DatabaseManager.ProfitType.nothing, -1L, 0, 1, 0, new int[]{}, new int[]{}, new int[]{}, false, -1);
 
 		var space = new GameObject().transform;
 		space.position = position;

@@ -112,7 +112,7 @@ public class HouseMiniMapIconCreater : UIContent {
 		}
 
 		// Type 8 at position 0 marks the centre slot.
-		setHouseIconTypeWithProstionID(8, 0, Element.none);
+		setHouseIconTypeWithProstionID((int)HouseType.totem, 0, Element.none);
 	}
 
 	/// <summary>
@@ -239,7 +239,7 @@ public class HouseMiniMapIconCreater : UIContent {
 	private void creatHouseIcon (int houseID)
 	{
 		// Type 6 maps to the empty icon; every new slot starts as empty space.
-		HouseMiniMapIcon obj =creatIcon (getHouseIconName (6));
+		HouseMiniMapIcon obj =creatIcon (getHouseIconName ((int)HouseType.space));
 		obj.houseID = houseID;
 		houseMiniMapIcons.Add (obj);
 		obj.hoseType = HouseType.space;

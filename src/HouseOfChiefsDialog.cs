@@ -220,7 +220,7 @@ public class HouseOfChiefsDialog : UIDialog
         string msg;
         // leftTime is in milliseconds; for example 3 days is 259,200,000 ms, which shows as "3"
         // plus the days label.
-        TimeSpan s = new TimeSpan(leftTime * (long)System.TimeSpan.TicksPerMillisecond);
+        TimeSpan s = new TimeSpan(leftTime * System.TimeSpan.TicksPerMillisecond);
         // Over two days only whole days are shown; at two days or less the finer countdown string
         // is used.
         if (s.TotalDays > 2)

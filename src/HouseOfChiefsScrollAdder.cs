@@ -120,8 +120,7 @@ public class HouseOfChiefsScrollAdder : UIScrollFieldAdder
     /// </summary>
     private void setItemPosition( int i, bool showCategory, string categoryText )
     {
-        Vector3 ROOT_POSITION = new Vector3( 0f, 0f, -0.01f );
-        Vector3 newPosition = ROOT_POSITION;
+        Vector3 newPosition = new Vector3(0f, 0f, -0.01f);
         float itemHeight = this.items[i].GetComponent<UIComponent>().height;
         if (i == 0)
         {

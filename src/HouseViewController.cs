@@ -920,8 +920,8 @@ public class ProductionMultiplesSetting
     {
         // With no server data, the window runs from five hours before now to five hours after: 5h
         // = 18,000,000 ms on each side, with house type 13 at rate 1.5.
-        long milliOfN = (long) TimeSpan.FromHours(5).TotalMilliseconds;
-        init((long) (DatabaseManager.now - milliOfN), (long) (DatabaseManager.now + milliOfN), 13, 1.5f);
+        long fiveHoursMs = (long) TimeSpan.FromHours(5).TotalMilliseconds;
+        init(DatabaseManager.now - fiveHoursMs, DatabaseManager.now + fiveHoursMs, 13, 1.5f);
     }
 
     private void init(long startTime, long endTime, int houseType, float rate)

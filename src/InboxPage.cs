@@ -28,7 +28,7 @@ public class InboxPage : UIIcon
 		mailbox = dbManager.mailbox;
 		// The page must sit directly under the MailboxDialog object; otherwise this is null and
 		// the scroll adder gets no dialog.
-		mailboxDialog = transform.parent.GetComponent<MailboxDialog>() as MailboxDialog;
+		mailboxDialog = transform.parent.GetComponent<MailboxDialog>();
 		
 		mailScrollAdder.initializingAdder(mailboxDialog, mailbox);
 		

@@ -211,7 +211,7 @@ public class LevelUpDialogScrollAdder : UIScrollFieldAdder
 
     private void checkExploreUnlockZone()
     {
-        string analyzomString = string.Empty;
+        string watchTowerString = string.Empty;
 
         foreach (KeyValuePair<int, Dictionary<int, DiscoveryStaticInfoObject>> setting in dbManager.discoverStaticInfoObject)
         {
@@ -219,8 +219,8 @@ public class LevelUpDialogScrollAdder : UIScrollFieldAdder
             {
                 if (area.Value.requireTribalLV == dbManager.tribeInfo.tribalLevel)
                 {
-                    analyzomString = getUnlockItemDes(dbManager.localeString("dialogs", "watchTower", "title"));
-                    unlockList.Add(new UnlockInfo(-1, levelUnlockSprites.get("icon_NewMap"), string.Format(dbManager.localeString("dialogs", "tribelLevelUp", "explore"), analyzomString)));
+                    watchTowerString = getUnlockItemDes(dbManager.localeString("dialogs", "watchTower", "title"));
+                    unlockList.Add(new UnlockInfo(-1, levelUnlockSprites.get("icon_NewMap"), string.Format(dbManager.localeString("dialogs", "tribelLevelUp", "explore"), watchTowerString)));
                     // The break only leaves the inner loop, so each discovery group with a
                     // matching area adds its own row.
                     break;
@@ -243,7 +243,7 @@ public class LevelUpDialogScrollAdder : UIScrollFieldAdder
 
                 houseString = getUnlockItemDes(dbManager.localeString("houseNames", "evoWorkshop", "1"));
                 string itemString = dbManager.localeString("items", id.ToString(), "name");
-                unlockList.Add(new UnlockInfo(5, levelUnlockSprites.get("icon_LVupItem_" + lv.ToString("00")), string.Format(dbManager.localeString("dialogs", "tribelLevelUp", "evoItem"), houseString, itemString)));
+                unlockList.Add(new UnlockInfo((int)HouseType.evoWorkshop, levelUnlockSprites.get("icon_LVupItem_" + lv.ToString("00")), string.Format(dbManager.localeString("dialogs", "tribelLevelUp", "evoItem"), houseString, itemString)));
                 // At most one evo item row per level, even if several items unlock at it.
                 break;
             }

@@ -179,7 +179,7 @@ public class MailDisplay : UIIcon
                     this.giftIcon.hide();
 
                     // Clover mails always display a fixed item of one.
-                    ItemInfoObject item = new ItemInfoObject(6, 1, 1f);
+                    ItemInfoObject item = new ItemInfoObject((int)DatabaseManager.ItemType.clover, 1, 1f);
                     this.itemDisplay.setItem(item);
                     this.itemDisplay.show();
                     
@@ -194,7 +194,7 @@ public class MailDisplay : UIIcon
 
                     // The displayed amount comes from the configured friend-point reward, not from
                     // the mail itself.
-                    ItemInfoObject item = new ItemInfoObject(4, this.dbManager.friendFinishYourEventFriendPoint, 1f);
+                    ItemInfoObject item = new ItemInfoObject((int)DatabaseManager.ItemType.friendlyPoint, this.dbManager.friendFinishYourEventFriendPoint, 1f);
                     this.itemDisplay.setItem(item);
                     this.itemDisplay.show();
                     

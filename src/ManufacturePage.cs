@@ -218,7 +218,7 @@ public class ManufacturePage : UIIcon {
 		);
 
 		// With no category chosen the list shows the empty hint instead of recipes.
-		if (sortingOption == 0) {
+		if (sortingOption == SortingCatalog.none) {
 			emptyHint.show();
 		} else {
 			emptyHint.hide();
