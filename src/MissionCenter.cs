@@ -97,8 +97,7 @@ public class MissionCenter : MonoBehaviour
 		soulEquipTutor,
 		evoItemMakingTutor,
 		/// <summary>
-		/// Its value is 513, the group ID that isHOCconstructionCompleted searches for as a
-		/// literal.
+		/// Its value is 513, the group ID that isHOCconstructionCompleted searches for.
 		/// </summary>
 		HOCconstruction,
 		HOCtour = 516,
@@ -153,7 +152,7 @@ public class MissionCenter : MonoBehaviour
 	public const int pvpSoldierTutorial = 1025;
 
 	/// <summary>
-	/// The literal 1032 in isAnythingFinished is the same value as this constant.
+	/// The one task that isAnythingFinished counts besides group types 1, 2 and 3.
 	/// </summary>
 	public const int newbieGetGoulgem = 1032;
 
@@ -442,25 +441,25 @@ public class MissionCenter : MonoBehaviour
 		List<MissionDynamicInfoObject> list = findMissionsByGroup(MissionGroup.haveRankVillager);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item.finished = checkHaveRankVillager(item);
+				mission.finished = checkHaveRankVillager(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.haveStaminaVillager);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item2 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item2.finished = checkHaveStaminaVillager(item2);
+				mission.finished = checkHaveStaminaVillager(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.haveProfessionVillager);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item3 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item3.finished = checkHaveProfessionVillager(item3);
+				mission.finished = checkHaveProfessionVillager(mission);
 			}
 		}
 		// The order of this sort decides which mission findSequentialMissionByGroup returns next.
@@ -482,168 +481,168 @@ public class MissionCenter : MonoBehaviour
 		List<MissionDynamicInfoObject> list = findMissionsByGroup(MissionGroup.newbieTribeLevelup);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item.finished = checkTribeLevelup(item);
+				mission.finished = checkTribeLevelup(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieCompleteStoryMode);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item2 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
 				// Finished only when all 5 stages of the configured chapter have progress value 4.
 				// See getPerfectComplete.
-				item2.finished = getPerfectComplete(item2) == 5;
+				mission.finished = getPerfectComplete(mission) == 5;
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieTenSoulgemGacha);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item3 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item3.finished = checkPurchaseGacha(item3);
+				mission.finished = checkPurchaseGacha(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieBandExpContribution);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item4 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item4.finished = checkBandExpContribution(item4);
+				mission.finished = checkBandExpContribution(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieExecuteRaidPVP);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item5 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item5.finished = checkExecuteRaidPVP(item5);
+				mission.finished = checkExecuteRaidPVP(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieOneFriendlyGacha);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item6 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item6.finished = checkFriendlyPointGacha(item6);
+				mission.finished = checkFriendlyPointGacha(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieDinoLevelReach);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item7 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item7.finished = checkUpgradeDino(item7);
+				mission.finished = checkUpgradeDino(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieDinoExplore);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item8 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item8.finished = checkDinoExplore(item8);
+				mission.finished = checkDinoExplore(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieTenCoinGacha);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item9 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item9.finished = checkCoinGacha(item9);
+				mission.finished = checkCoinGacha(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieAddFriend);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item10 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item10.finished = checkAddFriend(item10);
+				mission.finished = checkAddFriend(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieCraftEvoItem);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item11 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item11.finished = checkCraftItem(item11);
+				mission.finished = checkCraftItem(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieCraftBattleItem);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item12 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item12.finished = checkCraftBattleItem(item12);
+				mission.finished = checkCraftBattleItem(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieHaveVillager);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item13 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item13.finished = checkHaveVillager(item13);
+				mission.finished = checkHaveVillager(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieCraftRune);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item14 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item14.finished = checkCraftRune(item14);
+				mission.finished = checkCraftRune(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieDinoEquipSoul);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item15 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item15.finished = checkDinoEquipSoul(item15);
+				mission.finished = checkDinoEquipSoul(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieUpgradeEggTower);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item16 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item16.finished = checkUpgradeEggTower(item16);
+				mission.finished = checkUpgradeEggTower(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieUseBattleItem);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item17 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item17.finished = checkUseBattleItem(item17);
+				mission.finished = checkUseBattleItem(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieHealingVillager);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item18 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item18.finished = checkHealingVillager(item18);
+				mission.finished = checkHealingVillager(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieExecuteRankPVP);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item19 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item19.finished = checkExecuteRankPVP(item19);
+				mission.finished = checkExecuteRankPVP(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieOneSoulgemGacha);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item20 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item20.finished = checkPurchaseGacha(item20);
+				mission.finished = checkPurchaseGacha(mission);
 			}
 		}
 		// Login and discount days use the first mission of each group only. One mission per day
 		// group is expected.
-		MissionGroup[] array = new MissionGroup[7]
+		MissionGroup[] loginDayGroups = new MissionGroup[7]
 		{
 			MissionGroup.newbieLoginDay1,
 			MissionGroup.newbieLoginDay2,
@@ -653,15 +652,15 @@ public class MissionCenter : MonoBehaviour
 			MissionGroup.newbieLoginDay6,
 			MissionGroup.newbieLoginDay7
 		};
-		foreach (MissionGroup value in array)
+		foreach (MissionGroup group in loginDayGroups)
 		{
-			MissionDynamicInfoObject missionDynamicInfoObject = findSequentialMissionByGroup(value);
-			if (missionDynamicInfoObject != null)
+			MissionDynamicInfoObject mission = findSequentialMissionByGroup(group);
+			if (mission != null)
 			{
-				missionDynamicInfoObject.finished = checkNewbieLogin(missionDynamicInfoObject);
+				mission.finished = checkNewbieLogin(mission);
 			}
 		}
-		MissionGroup[] array2 = new MissionGroup[7]
+		MissionGroup[] discountDayGroups = new MissionGroup[7]
 		{
 			MissionGroup.newbieDiscountPurchaseDay1,
 			MissionGroup.newbieDiscountPurchaseDay2,
@@ -671,20 +670,20 @@ public class MissionCenter : MonoBehaviour
 			MissionGroup.newbieDiscountPurchaseDay6,
 			MissionGroup.newbieDiscountPurchaseDay7
 		};
-		foreach (MissionGroup value2 in array2)
+		foreach (MissionGroup group in discountDayGroups)
 		{
-			MissionDynamicInfoObject missionDynamicInfoObject2 = findSequentialMissionByGroup(value2);
-			if (missionDynamicInfoObject2 != null)
+			MissionDynamicInfoObject mission = findSequentialMissionByGroup(group);
+			if (mission != null)
 			{
-				missionDynamicInfoObject2.finished = checkNewbieDiscountPurchase(missionDynamicInfoObject2);
+				mission.finished = checkNewbieDiscountPurchase(mission);
 			}
 		}
 		list = findMissionsByGroup(MissionGroup.newbieDinoSoulExp);
 		if (list != null)
 		{
-			foreach (MissionDynamicInfoObject item21 in list)
+			foreach (MissionDynamicInfoObject mission in list)
 			{
-				item21.finished = checkNewbieDinoSoulExp(item21);
+				mission.finished = checkNewbieDinoSoulExp(mission);
 			}
 		}
 	}
@@ -705,13 +704,13 @@ public class MissionCenter : MonoBehaviour
 		case MissionGroup.newbieDiscountPurchaseDay6:
 		case MissionGroup.newbieDiscountPurchaseDay7:
 		{
-			MissionDynamicInfoObject missionDynamicInfoObject2 = findSequentialMissionByGroup(group);
+			MissionDynamicInfoObject mission = findSequentialMissionByGroup(group);
 			// A discount-day purchase counts only when counterAdd exactly equals the configured
 			// maxCount. The count is then set to 1, not increased. For example, maxCount 3 with
 			// counterAdd 2 changes nothing.
-			if (missionDynamicInfoObject2 != null && settings[missionDynamicInfoObject2.taskID].maxCount == counterAdd)
+			if (mission != null && settings[mission.taskID].maxCount == counterAdd)
 			{
-				missionDynamicInfoObject2.count = 1;
+				mission.count = 1;
 			}
 			break;
 		}
@@ -872,7 +871,7 @@ public class MissionCenter : MonoBehaviour
 		}
 		// Counts only group types 1, 2 and 3, plus the single task 1032. Newbie missions in the
 		// 100s are otherwise left out here.
-		return missions.Find((MissionDynamicInfoObject x) => x.finished && (settings[x.taskID].groupType == 1 || settings[x.taskID].groupType == 2 || settings[x.taskID].groupType == 3 || x.taskID == 1032)) != null;
+		return missions.Find((MissionDynamicInfoObject x) => x.finished && (settings[x.taskID].groupType == 1 || settings[x.taskID].groupType == 2 || settings[x.taskID].groupType == 3 || x.taskID == newbieGetGoulgem)) != null;
 	}
 
 	public bool isAnyDailyFinished()
@@ -982,106 +981,106 @@ public class MissionCenter : MonoBehaviour
 	/// </summary>
 	public MissionProgress getMissionProgress(MissionDynamicInfoObject mission)
 	{
-		int num = 0;
-		int num2 = 0;
+		int current = 0;
+		int target = 0;
 		switch ((MissionGroup)mission.groupID)
 		{
 		case MissionGroup.buildZoo:
-			num = getZooCount();
-			num2 = settings[mission.taskID].maxCount;
+			current = getZooCount();
+			target = settings[mission.taskID].maxCount;
 			break;
 		case MissionGroup.purchaseSpace:
-			num = getSpaceCount();
-			num2 = settings[mission.taskID].maxCount;
+			current = getSpaceCount();
+			target = settings[mission.taskID].maxCount;
 			break;
 		case MissionGroup.addFriend:
 		case MissionGroup.newbieAddFriend:
-			num = getFriend();
-			num2 = settings[mission.taskID].maxCount;
+			current = getFriend();
+			target = settings[mission.taskID].maxCount;
 			break;
 		case MissionGroup.tribeLevelup:
 		case MissionGroup.newbieTribeLevelup:
-			num = getTribeLevel();
-			num2 = settings[mission.taskID].maxCount;
+			current = getTribeLevel();
+			target = settings[mission.taskID].maxCount;
 			break;
 		case MissionGroup.upgradeWall:
-			num = (checkUpgradeWall(mission) ? 1 : 0);
-			num2 = 1;
+			current = (checkUpgradeWall(mission) ? 1 : 0);
+			target = 1;
 			break;
 		case MissionGroup.upgradeArrowTower:
-			num = (checkUpgradeArrowTower(mission) ? 1 : 0);
-			num2 = 1;
+			current = (checkUpgradeArrowTower(mission) ? 1 : 0);
+			target = 1;
 			break;
 		case MissionGroup.upgradeEggTower:
 		case MissionGroup.newbieUpgradeEggTower:
-			num = (checkUpgradeEggTower(mission) ? 1 : 0);
-			num2 = 1;
+			current = (checkUpgradeEggTower(mission) ? 1 : 0);
+			target = 1;
 			break;
 		case MissionGroup.upgradeDino:
-			num = (checkUpgradeDino(mission) ? 1 : 0);
-			num2 = 1;
+			current = (checkUpgradeDino(mission) ? 1 : 0);
+			target = 1;
 			break;
 		case MissionGroup.newbieDinoLevelReach:
-			num = getHighestLevelDino();
-			num2 = settings[mission.taskID].maxCount;
+			current = getHighestLevelDino();
+			target = settings[mission.taskID].maxCount;
 			break;
 		case MissionGroup.upgradeVoodooTower:
-			num = (checkUpgradeVoodooTower(mission) ? 1 : 0);
-			num2 = 1;
+			current = (checkUpgradeVoodooTower(mission) ? 1 : 0);
+			target = 1;
 			break;
 		case MissionGroup.completeStoryMode:
-			num = (checkCompleteStoryMode(mission) ? 1 : 0);
-			num2 = 1;
+			current = (checkCompleteStoryMode(mission) ? 1 : 0);
+			target = 1;
 			break;
 		case MissionGroup.newbieCompleteStoryMode:
-			num = getPerfectComplete(mission);
-			num2 = 5;
+			current = getPerfectComplete(mission);
+			target = 5;
 			break;
 		case MissionGroup.upgradeLevelTenRune:
-			num = (checkHadLevelTenRune(mission) ? 1 : 0);
-			num2 = 1;
+			current = (checkHadLevelTenRune(mission) ? 1 : 0);
+			target = 1;
 			break;
 		case MissionGroup.dinoCollection:
-			num = getDinoBookSize();
-			num2 = settings[mission.taskID].maxCount;
+			current = getDinoBookSize();
+			target = settings[mission.taskID].maxCount;
 			break;
 		case MissionGroup.dinoSkinCollection:
-			num = getDinoSkinCount();
-			num2 = settings[mission.taskID].maxCount;
+			current = getDinoSkinCount();
+			target = settings[mission.taskID].maxCount;
 			break;
 		case MissionGroup.dinoEquipSoul:
 		case MissionGroup.newbieDinoEquipSoul:
-			num = getDinoEquipSoulCount();
-			num2 = settings[mission.taskID].maxCount;
+			current = getDinoEquipSoulCount();
+			target = settings[mission.taskID].maxCount;
 			break;
 		case MissionGroup.towerEquipSoul:
-			num = getTowerEquipSoulCount();
-			num2 = settings[mission.taskID].maxCount;
+			current = getTowerEquipSoulCount();
+			target = settings[mission.taskID].maxCount;
 			break;
 		case MissionGroup.haveVillager:
 		case MissionGroup.newbieHaveVillager:
-			num = getVillagerCount();
-			num2 = settings[mission.taskID].maxCount;
+			current = getVillagerCount();
+			target = settings[mission.taskID].maxCount;
 			break;
 		case MissionGroup.bindAccount:
-			num = (checkBindAccount(mission) ? 1 : 0);
-			num2 = 1;
+			current = (checkBindAccount(mission) ? 1 : 0);
+			target = 1;
 			break;
 		case MissionGroup.depositCash:
-			num = (checkDepositCash(mission) ? 1 : 0);
-			num2 = 1;
+			current = (checkDepositCash(mission) ? 1 : 0);
+			target = 1;
 			break;
 		case MissionGroup.haveRankVillager:
-			num = (checkHaveRankVillager(mission) ? 1 : 0);
-			num2 = 1;
+			current = (checkHaveRankVillager(mission) ? 1 : 0);
+			target = 1;
 			break;
 		case MissionGroup.haveStaminaVillager:
-			num = (checkHaveStaminaVillager(mission) ? 1 : 0);
-			num2 = 1;
+			current = (checkHaveStaminaVillager(mission) ? 1 : 0);
+			target = 1;
 			break;
 		case MissionGroup.haveProfessionVillager:
-			num = (checkHaveProfessionVillager(mission) ? 1 : 0);
-			num2 = 1;
+			current = (checkHaveProfessionVillager(mission) ? 1 : 0);
+			target = 1;
 			break;
 		case MissionGroup.newbieLoginDay1:
 		case MissionGroup.newbieLoginDay2:
@@ -1090,8 +1089,8 @@ public class MissionCenter : MonoBehaviour
 		case MissionGroup.newbieLoginDay5:
 		case MissionGroup.newbieLoginDay6:
 		case MissionGroup.newbieLoginDay7:
-			num = (checkNewbieLogin(mission) ? 1 : 0);
-			num2 = 1;
+			current = (checkNewbieLogin(mission) ? 1 : 0);
+			target = 1;
 			break;
 		case MissionGroup.newbieDiscountPurchaseDay1:
 		case MissionGroup.newbieDiscountPurchaseDay2:
@@ -1100,8 +1099,8 @@ public class MissionCenter : MonoBehaviour
 		case MissionGroup.newbieDiscountPurchaseDay5:
 		case MissionGroup.newbieDiscountPurchaseDay6:
 		case MissionGroup.newbieDiscountPurchaseDay7:
-			num = (checkNewbieDiscountPurchase(mission) ? 1 : 0);
-			num2 = 1;
+			current = (checkNewbieDiscountPurchase(mission) ? 1 : 0);
+			target = 1;
 			break;
 		case MissionGroup.craftItem:
 		case MissionGroup.purchaseGacha:
@@ -1146,17 +1145,17 @@ public class MissionCenter : MonoBehaviour
 		case MissionGroup.dailyOrderHarvestGathering:
 		case MissionGroup.dailyOrderHarvestHoney:
 		case MissionGroup.tutorial:
-			num = mission.count;
-			num2 = settings[mission.taskID].maxCount;
+			current = mission.count;
+			target = settings[mission.taskID].maxCount;
 			break;
 		default:
-			num = 0;
-			num2 = 1;
+			current = 0;
+			target = 1;
 			break;
 		}
 		// Float division, so a target of 0 gives Infinity or NaN rather than an exception.
-		float value = (float)num / (float)num2;
-		string progressString = num + "/" + num2;
+		float value = (float)current / (float)target;
+		string progressString = current + "/" + target;
 		return new MissionProgress(value, progressString);
 	}
 
@@ -1167,7 +1166,7 @@ public class MissionCenter : MonoBehaviour
 	{
 		foreach (HouseDynamicInfoObject house in dbManager.tribeInfo.houses)
 		{
-			if (house.type == 4 && house.profitType != 6 && house.level >= settings[mission.taskID].maxCount)
+			if (house.type == (int)HouseType.wall && house.profitType != (int)DatabaseManager.ProfitType.constructing && house.level >= settings[mission.taskID].maxCount)
 			{
 				return true;
 			}
@@ -1179,7 +1178,7 @@ public class MissionCenter : MonoBehaviour
 	{
 		foreach (HouseDynamicInfoObject house in dbManager.tribeInfo.houses)
 		{
-			if (house.type == 2 && house.profitType != 6 && house.level >= settings[mission.taskID].maxCount)
+			if (house.type == (int)HouseType.arrowTower && house.profitType != (int)DatabaseManager.ProfitType.constructing && house.level >= settings[mission.taskID].maxCount)
 			{
 				return true;
 			}
@@ -1191,7 +1190,7 @@ public class MissionCenter : MonoBehaviour
 	{
 		foreach (HouseDynamicInfoObject house in dbManager.tribeInfo.houses)
 		{
-			if (house.type == 3 && house.profitType != 6 && house.level >= settings[mission.taskID].maxCount)
+			if (house.type == (int)HouseType.eggTower && house.profitType != (int)DatabaseManager.ProfitType.constructing && house.level >= settings[mission.taskID].maxCount)
 			{
 				return true;
 			}
@@ -1303,17 +1302,17 @@ public class MissionCenter : MonoBehaviour
 	/// </summary>
 	private int getPerfectComplete(MissionDynamicInfoObject mission)
 	{
-		int num = settings[mission.taskID].maxCount;
-		int num2 = 0;
-		int num3 = (num - 1) * 5;
-		for (int i = num3; i < num3 + 5; i++)
+		int chapter = settings[mission.taskID].maxCount;
+		int perfectCount = 0;
+		int firstIndex = (chapter - 1) * 5;
+		for (int i = firstIndex; i < firstIndex + 5; i++)
 		{
 			if (dbManager.tribeInfo.pveProgress[i] == 4)
 			{
-				num2++;
+				perfectCount++;
 			}
 		}
-		return num2;
+		return perfectCount;
 	}
 
 	private bool checkTribeLevelup(MissionDynamicInfoObject mission)
@@ -1331,7 +1330,7 @@ public class MissionCenter : MonoBehaviour
 	{
 		foreach (HouseDynamicInfoObject house in dbManager.tribeInfo.houses)
 		{
-			if (house.type == 1 && house.profitType != 6 && house.level >= settings[mission.taskID].maxCount)
+			if (house.type == (int)HouseType.voodooTower && house.profitType != (int)DatabaseManager.ProfitType.constructing && house.level >= settings[mission.taskID].maxCount)
 			{
 				return true;
 			}
@@ -1494,7 +1493,7 @@ public class MissionCenter : MonoBehaviour
 		int num = 0;
 		foreach (HouseDynamicInfoObject house in dbManager.tribeInfo.houses)
 		{
-			if (house.type != 1 && house.type != 2 && house.type != 3 && house.type != 4)
+			if (house.type != (int)HouseType.voodooTower && house.type != (int)HouseType.arrowTower && house.type != (int)HouseType.eggTower && house.type != (int)HouseType.wall)
 			{
 				continue;
 			}
@@ -1617,7 +1616,7 @@ public class MissionCenter : MonoBehaviour
 
 	public bool isTutorialFinished()
 	{
-		return getTutorialStage() == 1034;
+		return getTutorialStage() == tutorialEnded;
 	}
 
 	/// <summary>
@@ -1665,9 +1664,8 @@ public class MissionCenter : MonoBehaviour
 	/// </summary>
 	public bool isHOCconstructionCompleted()
 	{
-		MissionDynamicInfoObject[] array = missions.FindAll((MissionDynamicInfoObject x) => x.groupID == 513).ToArray();
-		MissionDynamicInfoObject[] array2 = array;
-		foreach (MissionDynamicInfoObject missionDynamicInfoObject in array2)
+		MissionDynamicInfoObject[] array = missions.FindAll((MissionDynamicInfoObject x) => x.groupID == (int)MissionGroup.HOCconstruction).ToArray();
+		foreach (MissionDynamicInfoObject missionDynamicInfoObject in array)
 		{
 			if (!missionDynamicInfoObject.finished)
 			{
@@ -1686,7 +1684,7 @@ public class MissionCenter : MonoBehaviour
 		MissionDynamicInfoObject missionDynamicInfoObject = findSequentialMissionByGroup(MissionGroup.tutorial);
 		if (missionDynamicInfoObject == null || (missionDynamicInfoObject.taskID == 1033 && missionDynamicInfoObject.finished))
 		{
-			return 1034;
+			return tutorialEnded;
 		}
 		return missionDynamicInfoObject.taskID;
 	}
@@ -1779,7 +1777,7 @@ public class MissionCenter : MonoBehaviour
 	{
 		get
 		{
-			MissionDynamicInfoObject missionDynamicInfoObject = missions.Find((MissionDynamicInfoObject x) => x.taskID == 3999);
+			MissionDynamicInfoObject missionDynamicInfoObject = missions.Find((MissionDynamicInfoObject x) => x.taskID == newbieMissionTimeRef);
 			if (missionDynamicInfoObject == null)
 			{
 				return -1L;
@@ -1792,7 +1790,7 @@ public class MissionCenter : MonoBehaviour
 	{
 		get
 		{
-			MissionDynamicInfoObject missionDynamicInfoObject = missions.Find((MissionDynamicInfoObject x) => x.taskID == 3999);
+			MissionDynamicInfoObject missionDynamicInfoObject = missions.Find((MissionDynamicInfoObject x) => x.taskID == newbieMissionTimeRef);
 			if (missionDynamicInfoObject == null)
 			{
 				return -1L;
@@ -1805,7 +1803,7 @@ public class MissionCenter : MonoBehaviour
 	{
 		get
 		{
-			MissionDynamicInfoObject missionDynamicInfoObject = missions.Find((MissionDynamicInfoObject x) => x.taskID == 3999);
+			MissionDynamicInfoObject missionDynamicInfoObject = missions.Find((MissionDynamicInfoObject x) => x.taskID == newbieMissionTimeRef);
 			if (missionDynamicInfoObject == null)
 			{
 				return -1L;

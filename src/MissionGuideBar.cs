@@ -110,36 +110,36 @@ public class MissionGuideBar : MonoBehaviour
                 // does nothing else.
                 switch (currentMission.groupID)
                 {
-                    case 4:
+                    case (int)MissionCenter.MissionGroup.upgradeWall:
                         findAndGoToHouse(HouseType.wall);
                         break;
-                    case 2:
+                    case (int)MissionCenter.MissionGroup.upgradeArrowTower:
                         findAndGoToHouse(HouseType.arrowTower);
                         break;
-                    case 3:
-                    case 2026:
+                    case (int)MissionCenter.MissionGroup.upgradeEggTower:
+                    case (int)MissionCenter.MissionGroup.newbieUpgradeEggTower:
                         findAndGoToHouse(HouseType.eggTower);
                         break;
-                    case 7:
+                    case (int)MissionCenter.MissionGroup.purchaseSpace:
                         // Aims at the next free house slot after the last one, shifted right by
                         // 1.36 units.
                         Vector3 position = tribalManager.houseManager.getPosition(tribalManager.houseManager.getLastHousePositionID() + 1)
                             + new Vector3(1.36f, 0, 0);
                         cameraMoveTo(position);
                         break;
-                    case 12:
-                    case 2001:
+                    case (int)MissionCenter.MissionGroup.tribeLevelup:
+                    case (int)MissionCenter.MissionGroup.newbieTribeLevelup:
                         windowManager.open("pvpDialogs", new object[]{PvPDialogs.PvPDialogEntry.selectMode});
                         break;
-                    case 1:
+                    case (int)MissionCenter.MissionGroup.upgradeVoodooTower:
                         findAndGoToHouse(HouseType.voodooTower);
                         break;
-                    case 513:
+                    case (int)MissionCenter.MissionGroup.HOCconstruction:
                         HouseOfChiefs hoc = tribalManager.houseManager.houseOfChiefs;
                         cameraMoveTo(hoc.transform.position);
                         (hoc as HOCconstruction).startMission.turnOn();
                         break;
-                    case 1000:
+                    case (int)MissionCenter.MissionGroup.tutorial:
                         GameObject tutorialTutor = GameObject.Find("TutorialTutor(Clone)");
                         if (tutorialTutor != null)
                             tutorialTutor.GetComponent<TutorialTutor>().acceptTutorialMission.turnOn();

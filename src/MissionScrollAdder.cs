@@ -120,7 +120,7 @@ public class MissionScrollAdder : UIScrollFieldAdder
 				foreach(MissionDynamicInfoObject mission in missionCenter.missions)
 				{
 					// Task 1032 is listed under ordinary even if its groupType is not 2.
-					if( mission.taskID == 1032 // is diamond mission, is ordinary mission temporarily
+					if( mission.taskID == MissionCenter.newbieGetGoulgem // is diamond mission, is ordinary mission temporarily
 					 || missionCenter.settings[mission.taskID].groupType == 2 )
 					{
 						missionList.Add(mission);

@@ -60,7 +60,7 @@ public class OneShotMerchantDialog : UIDialog {
 
         label.setText( punchline );
         itemDisplay.setItem( new ItemInfoObject( item.itemID, item.amount, 1.0f ) );
-        resourceIcon.sprite = dbManager.getItemIcon( (int)item.resourceType );
+        resourceIcon.sprite = dbManager.getItemIcon( item.resourceType );
         costLabel.text = item.cost.ToString();
         Color color = dbManager.getCurrencyColor( (DatabaseManager.ItemType)item.resourceType );
         bool isAffordable = true;

@@ -61,18 +61,15 @@ public class PVEScorerController : MonoBehaviour
 
         if (startType < 1)
         {
-            ChallengeInfoObject tmp_levelFinished = new ChallengeInfoObject(0, 0, 0, true);
-            challengeList.Add(0, tmp_levelFinished);
+            challengeList.Add(0, new ChallengeInfoObject(0, 0, 0, true));
         }
         if (startType != 2)
         {
-            ChallengeInfoObject tmp_tmpTimer  = new ChallengeInfoObject(1, timerTarget, 0, true);
-            challengeList.Add(1, tmp_tmpTimer);
+            challengeList.Add(1, new ChallengeInfoObject(1, timerTarget, 0, true));
         }
         if (startType != 3)
         {
-            ChallengeInfoObject tmp_soldierLiveNum = new ChallengeInfoObject(2, soldierNum, 0, true);
-            challengeList.Add(2, tmp_soldierLiveNum);
+            challengeList.Add(2, new ChallengeInfoObject(2, soldierNum, 0, true));
         }
     }
     /// <summary>
@@ -146,7 +143,7 @@ public class PVEScorerController : MonoBehaviour
 
         if (challengeList.ContainsKey(0))
         {
-             tmp_challengeInfo = challengeList[(int)(0)];
+             tmp_challengeInfo = challengeList[0];
             starNum = (tmp_challengeInfo.finished) ? 1 : 0;
 
             // Failing the level yields zero stars whatever the other challenges say.
@@ -162,7 +159,7 @@ public class PVEScorerController : MonoBehaviour
 
         if (challengeList.ContainsKey(1))
         {
-            tmp_challengeInfo = challengeList[(int)(1)];
+            tmp_challengeInfo = challengeList[1];
             starNum += tmp_challengeInfo.finished ? 1 : 0;
         }
         else
@@ -172,7 +169,7 @@ public class PVEScorerController : MonoBehaviour
 
         if (challengeList.ContainsKey(2))
         {
-            tmp_challengeInfo = challengeList[(int)(2)];
+            tmp_challengeInfo = challengeList[2];
             starNum += tmp_challengeInfo.finished ? 2 : 0;
         }
         else

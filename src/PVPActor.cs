@@ -49,7 +49,7 @@ public class PVPActor : MonoBehaviour, BtBuffKeeper.IActor, BtEvent.ISender
         }
     }
 
-    private int testname;
+    private int effectCount;
     /// <summary>
     /// Sets up the actor for the given type. Projectiles get no skeleton, Spine event hooks or
     /// animation controller, so sAnim and aminationC stay null for them and code that uses those
@@ -403,18 +403,18 @@ public class PVPActor : MonoBehaviour, BtBuffKeeper.IActor, BtEvent.ISender
     private Dictionary<string, AbilityEffectController> effectDictionary = new Dictionary<string, AbilityEffectController>();
     /// <summary>
     /// At most one effect instance exists per buff key, and a repeated key is ignored. The instance
-    /// is only destroyed through onBuffRemoved. testname only makes the names of instances unique.
+    /// is only destroyed through onBuffRemoved. effectCount only makes the names of instances unique.
     /// </summary>
     private void makeDamageHitEffect(string key, Transform damageEffect)
     {
         if (!effectDictionary.ContainsKey(key))
         {
             Transform temp = Instantiate(damageEffect, Vector3.zero, Quaternion.identity) as Transform;
-            temp.name = "Effect_" + testname;
+            temp.name = "Effect_" + effectCount;
             AbilityEffectController tempAC = temp.GetComponent<AbilityEffectController>();
             tempAC.setHitTarget(gameObject.transform);
             effectDictionary.Add(key, tempAC);
-            testname++;
+            effectCount++;
         }
     }
 

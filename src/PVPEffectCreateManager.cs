@@ -72,21 +72,21 @@ public class PVPEffectCreateManager : MonoBehaviour
 	{
 		// Loops over copies, because destroyAbliltyEffect triggers effectDestroy, which removes
 		// entries from the lists.
-		var nellCollection = new List<AbilityEffectController>(effectList);
+		var effectsCopy = new List<AbilityEffectController>(effectList);
 
-		for (int i = 0; i < nellCollection.Count; i++)
+		for (int i = 0; i < effectsCopy.Count; i++)
 		{
-			nellCollection[i].destroyAbliltyEffect();
+			effectsCopy[i].destroyAbliltyEffect();
 		}
-		nellCollection.Clear();
+		effectsCopy.Clear();
 
-		nellCollection.AddRange(dinoAbilityEffectList);
-		for (int i = 0; i < nellCollection.Count; i++)
+		effectsCopy.AddRange(dinoAbilityEffectList);
+		for (int i = 0; i < effectsCopy.Count; i++)
 		{
-			nellCollection[i].destroyAbliltyEffect();
+			effectsCopy[i].destroyAbliltyEffect();
 		}
-		nellCollection.Clear();
-		nellCollection = null;
+		effectsCopy.Clear();
+		effectsCopy = null;
 	}
 
 	void effectDestroy(GameObject p)

@@ -46,11 +46,11 @@ public class PVPEnemyPeopleCreateManager : MonoBehaviour
 		Tower totemHouse = null;
 		for (int i = 0; i < houseManager.towers.Count; i++)
 		{
-			if (houseManager.towers[i].type == 1)
+			if (houseManager.towers[i].type == (int)HouseType.voodooTower)
 			{
 				housesCopy.Add(houseManager.towers[i]);
 			}
-			if (houseManager.towers[i].type == 8)
+			if (houseManager.towers[i].type == (int)HouseType.totem)
 			{
 				totemHouse = houseManager.towers[i];
 			}

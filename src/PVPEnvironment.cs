@@ -182,8 +182,7 @@ public class PVPEnvironment : BtConst.IAgent
 		{
 			// Raising the seed per pick makes each draw read a different random entry in the same
 			// frame.
-			PVPActor PVPHouse = getAttackTargetToHouse(seed,actor);
-			attackList.Add(PVPHouse);
+			attackList.Add(getAttackTargetToHouse(seed,actor));
 			seed++;
 		}
 		return attackList;

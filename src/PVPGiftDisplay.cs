@@ -28,7 +28,7 @@ public class PVPGiftDisplay : PvEGiftDisplay
 		numberAddAnimation.setNumber(gift.amount);
 		// A negative amount of item type 91 is drawn in a fixed red instead of the currency
 		// colour.
-		if (gift.type == 91 && gift.amount < 0)
+		if (gift.type == (int)DatabaseManager.ItemType.rank && gift.amount < 0)
 		{
 			giftAmount.color = new Color(1f, 0.003921569f, 0.16862746f);
 			textColor = giftAmount.color;

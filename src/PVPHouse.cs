@@ -231,7 +231,7 @@ public class PVPHouse : PVPActor, IHitTarget
         // Only type 3 fires from the Spine "attack" event; type 2 fires from the frame timer in
         // attack(). The lists are copied so the attack controller never holds this house's own
         // lists.
-        if (houseInfo.type == 3)
+        if (houseInfo.type == (int)HouseType.eggTower)
         {
             if (e.ToString().Contains("attack") && this.state != DefenserState.dead)
             {
@@ -283,7 +283,7 @@ public class PVPHouse : PVPActor, IHitTarget
     void attack()
     {
         sendAnimationType(AttackerAnimationState.attack);
-        if (!isStunned && houseInfo.type == 2)
+        if (!isStunned && houseInfo.type == (int)HouseType.arrowTower)
         {
             atkTimer++;
             // The interval is getAnimationSpeedRate(atkSpeed) * gameFrame frames, truncated.
@@ -312,7 +312,7 @@ public class PVPHouse : PVPActor, IHitTarget
         if (!isFirstAttack)
         {
             isFirstAttack = true;
-            if (houseInfo.type == 1 && attackDamageBuff != null)
+            if (houseInfo.type == (int)HouseType.voodooTower && attackDamageBuff != null)
             {
                 buffKeeper.addBuff(attackDamageBuff);
             }
@@ -392,7 +392,7 @@ public class PVPHouse : PVPActor, IHitTarget
             if (coinEffect)
             {
                 creatCoinController.targetEruptCoin(coin);
-                if (houseInfo.type == 8)
+                if (houseInfo.type == (int)HouseType.totem)
                 {
                     gameObject.BroadcastMessage("eruptTreasure", SendMessageOptions.DontRequireReceiver);
                 }
@@ -428,7 +428,7 @@ public class PVPHouse : PVPActor, IHitTarget
         {
             // A type 8 house without a Flag child sends the flag state to its own children, using
             // 0 as the threshold.
-            if (houseInfo.type == 8)
+            if (houseInfo.type == (int)HouseType.totem)
             {
                 if (houseFlow.position.y < 0)
                 {
@@ -537,7 +537,7 @@ public class PVPHouse : PVPActor, IHitTarget
     {
         // Only hits above 100 damage shake the sprite, and never on a dead house or a type 3
         // house.
-        if (_damge > 100 && state != DefenserState.dead && houseInfo.type != 3)
+        if (_damge > 100 && state != DefenserState.dead && houseInfo.type != (int)HouseType.eggTower)
         {
             sAnim.state.SetAnimation(0, "shake", false);
         }
@@ -550,7 +550,7 @@ public class PVPHouse : PVPActor, IHitTarget
     /// </summary>
     public void houseShake(int shakeLevel)
     {
-        if (houseInfo.type == 8)
+        if (houseInfo.type == (int)HouseType.totem)
         {
             return;
         }
@@ -562,7 +562,7 @@ public class PVPHouse : PVPActor, IHitTarget
     {
         // Type 3 scales its attack by atkSpeed, because it fires from animation events rather than
         // from the frame timer.
-        if (houseInfo.type == 3)
+        if (houseInfo.type == (int)HouseType.eggTower)
         {
             return dps * atkSpeed;
         }

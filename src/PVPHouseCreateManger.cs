@@ -180,17 +180,17 @@ public class PVPHouseCreateManger : MonoBehaviour
         // Integer share of the totem coin per counted building; buildingCount excludes wells and
         // voodoo towers, and if it is zero this division throws. Example: 100 coin over 3
         // buildings gives 33 each.
-        int tmpTotemCoin = _totemCoin / buildingCount;
+        int coinPerBuilding = _totemCoin / buildingCount;
         // The totem keeps the remainder so the shares add back to the full amount. Example: 100 -
         // 33 * 2 = 34.
-        int tmpTotemCoin2 = _totemCoin - tmpTotemCoin * (buildingCount - 1);
+        int totemCoinShare = _totemCoin - coinPerBuilding * (buildingCount - 1);
         for (int i = 0; i < hm.towers.Count; i++)
         {
             Tower tower = hm.towers[i];
             if (checkDefenceTowerType((HouseType)tower.type) || tower.type == (int)HouseType.totem)
             {
                 PvPHouseCoinInfoObject pvpCoinInfoObject = findHouseCoinInfo(tower.id);
-                int tmp = tower.type == (int)HouseType.totem ? tmpTotemCoin2 : tmpTotemCoin;
+                int coinShare = tower.type == (int)HouseType.totem ? totemCoinShare : coinPerBuilding;
                 // The totem has no entry in houseStatusDown or houseDamageLevel, so it gets fixed
                 // values. Every other defence tower must have an entry keyed by its id string, or
                 // the lookup throws.
@@ -199,7 +199,7 @@ public class PVPHouseCreateManger : MonoBehaviour
 
                 // Wells and voodoo towers receive no totem coin share, which matches their
                 // exclusion from buildingCount.
-                instantiateTower(tower, pvpCoinInfoObject, tower.type == (int)HouseType.well || tower.type == (int)HouseType.voodooTower ? 0 : tmp, statusDown, damageLevel);
+                instantiateTower(tower, pvpCoinInfoObject, tower.type == (int)HouseType.well || tower.type == (int)HouseType.voodooTower ? 0 : coinShare, statusDown, damageLevel);
 
                 if (hm.towers[i].type == (int)HouseType.totem)
                 {
@@ -1047,8 +1047,7 @@ public class PVPHouseCreateManger : MonoBehaviour
 
     public string creatActionJsonString()
     {
-        string creatActionJsonString = JsonMapper.ToJson(atkTargetName);
-        return creatActionJsonString;
+        return JsonMapper.ToJson(atkTargetName);
     }
 
     public void houseGetHit(GameObject go,int hitHp)
@@ -1156,15 +1155,14 @@ public class PVPHouseCreateManger : MonoBehaviour
 
     private List<int> getTotalFightPointList(List<int> pointList)
     {
-        List<int> tmpList = new List<int>();
-        int tmpInt = 0;
+        List<int> totals = new List<int>();
+        int runningTotal = 0;
         for (int i = 0; i < pointList.Count; i++)
         {
-            tmpInt += pointList[i];
-            int point = tmpInt;
-            tmpList.Add(point);
+            runningTotal += pointList[i];
+            totals.Add(runningTotal);
         }
-        return tmpList;
+        return totals;
     }
 
     private List<int> getFightPointList(List<int> maxList, List<int> minList, int listCount, int seed)
@@ -1193,23 +1191,23 @@ public class PVPHouseCreateManger : MonoBehaviour
 
     public int getTotalCreateChaemPoint()
     {
-        int tmp = 0;
+        int total = 0;
         foreach (KeyValuePair<int, PVPHouseForDinoFightintPoint> entry in fightintPointDictionary)
         {
-            tmp = tmp + entry.Value.getLevelTotalCharmPointNumber;
+            total = total + entry.Value.getLevelTotalCharmPointNumber;
         }
         // Each charm point is worth oneCharmPointGetPoint.
-        return tmp * pvpGameManager.oneCharmPointGetPoint;
+        return total * pvpGameManager.oneCharmPointGetPoint;
     }
 
     public int getTotalCreateAngerPoint()
     {
-        int tmp = 0;
+        int total = 0;
         foreach (KeyValuePair<int, PVPHouseForDinoFightintPoint> entry in fightintPointDictionary)
         {
-            tmp = tmp + entry.Value.getLevelTotalAngerPointNumber;
+            total = total + entry.Value.getLevelTotalAngerPointNumber;
         }
-        return tmp * pvpGameManager.oneAngryPointGetPoint;
+        return total * pvpGameManager.oneAngryPointGetPoint;
     }
 
     public void setFirstHouseRobberCoinAtLose()

@@ -398,7 +398,7 @@ public class PvPOpponentSelectDialog : UIDialog
 		Pair<int, int> stoneWood = new Pair<int, int>(0, 0);
 		foreach(HouseDynamicInfoObject obj in dbManager.enemyTribeInfo.houses)
 		{
-			if(obj.type==4 || obj.type==2 || obj.type==3 || obj.type==1)
+			if(obj.type==(int)HouseType.wall || obj.type==(int)HouseType.arrowTower || obj.type==(int)HouseType.eggTower || obj.type==(int)HouseType.voodooTower)
 			{
 				PVPDestoryTowerReward towerReward = dbManager.destoryTowerRewards[obj.type-1];
 				if(towerReward.rewardType == DatabaseManager.ItemType.stone)

@@ -169,7 +169,7 @@ public class PVPSkillUI : MonoBehaviour {
         // Any other case shows them, with retreat starting unusable.
         int stageID = dbManager.missionCenter.getTutorialStage();
 
-        if(  dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.PvE && stageID < 1025)
+        if(  dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.PvE && stageID < MissionCenter.pvpSoldierTutorial)
         {
             soldier_01_btn.gameObject.SetActive(false);
             soldier_02_btn.gameObject.SetActive(false);
@@ -182,8 +182,7 @@ public class PVPSkillUI : MonoBehaviour {
             soldier_retreat_btn.setButtonUseful(false);
         }
 
-        int skill                           = skillID;
-        skill_btn.setSkillIcon(skill);
+        skill_btn.setSkillIcon(skillID);
         skill_btn.show();
         return;
     }

@@ -380,7 +380,7 @@ public class PVPSoldierCreateManager : MonoBehaviour
     int currentStageID = dbManager.missionCenter.getTutorialStage();
 
     // Early tutorial PvE stages hide the HP icons.
-    if (dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.PvE && currentStageID < 1025) {
+    if (dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.PvE && currentStageID < MissionCenter.pvpSoldierTutorial) {
       soldierHPIconCreater.gameObject.SetActive(false);
     }
   }
@@ -490,44 +490,44 @@ public class PVPSoldierCreateManager : MonoBehaviour
     Transform latestActor = Instantiate(protopyte, new Vector3(creatPoint.transform.position.x + soldierOffSet, 0, 0), Quaternion.identity) as Transform;
     latestActor.gameObject.name = "Soldier_" + peopleID.ToString();
 
-    var eb = latestActor.gameObject.AddComponent<Soldier>();
-    eb.init(ActorType.Soldier);
-    eb.state = Soldier.AttackerState.action;
-    eb.creatPoint = creatPoint;
-    eb.soldierID = soldierID;
-    eb.summon = summon;
-    eb.attackerMark = new AttackerMark(ActorType.Soldier, eb);
-    eb.onDestroyDelegateList += soldierDestroy;
-    eb.onDeadDelegateList += soldierDead;
-    eb.onHitDelegateList += soldierHit;
-    eb.soldierRetreatStartDelegate += soldierRetreatStart;
+    var soldier = latestActor.gameObject.AddComponent<Soldier>();
+    soldier.init(ActorType.Soldier);
+    soldier.state = Soldier.AttackerState.action;
+    soldier.creatPoint = creatPoint;
+    soldier.soldierID = soldierID;
+    soldier.summon = summon;
+    soldier.attackerMark = new AttackerMark(ActorType.Soldier, soldier);
+    soldier.onDestroyDelegateList += soldierDestroy;
+    soldier.onDeadDelegateList += soldierDead;
+    soldier.onHitDelegateList += soldierHit;
+    soldier.soldierRetreatStartDelegate += soldierRetreatStart;
     // Retreat-over and the summon removal are assigned rather than added, so each soldier reports
     // them only to this manager.
-    eb.soldierRetreatOverDelegate = soldierRetreatOver;
-    eb.activeSoldierRemoveDelegate += activeSoldierRemove;
-    eb.removePlayerSummonSoldierDelegate = removePlayerSummonSoldier;
-    eb.soldierTypeID = (enumTarget)creatDetla.soldierInfo.type;
-    eb._soldier = creatDetla.soldierInfo.attackType == 1 ? Soldier.SoldierState.melee : Soldier.SoldierState.launcher;
+    soldier.soldierRetreatOverDelegate = soldierRetreatOver;
+    soldier.activeSoldierRemoveDelegate += activeSoldierRemove;
+    soldier.removePlayerSummonSoldierDelegate = removePlayerSummonSoldier;
+    soldier.soldierTypeID = (enumTarget)creatDetla.soldierInfo.type;
+    soldier._soldier = creatDetla.soldierInfo.attackType == 1 ? Soldier.SoldierState.melee : Soldier.SoldierState.launcher;
     if (counteractShow)
     {
       if (creatDetla.soldierInfo.attackType == 1)
-        eb.counteractShow = meleeSoldierHitShowObject.GetComponent<CreatHitFloatTextController>();
+        soldier.counteractShow = meleeSoldierHitShowObject.GetComponent<CreatHitFloatTextController>();
       else
-        eb.counteractShow = launcherSoldierHitShowObject.GetComponent<CreatHitFloatTextController>();
+        soldier.counteractShow = launcherSoldierHitShowObject.GetComponent<CreatHitFloatTextController>();
     }
-    eb.dps = creatDetla.soldierInfo.attackBuff;
+    soldier.dps = creatDetla.soldierInfo.attackBuff;
     HPController hpController = latestActor.gameObject.AddComponent<HPController>();
     hpController.setMaxHP((int)creatDetla.soldierInfo.hpBuff);
-    eb.counteractShowTraget = eb.gameObject;
-    eb.setStartElement(creatDetla.element);
+    soldier.counteractShowTraget = soldier.gameObject;
+    soldier.setStartElement(creatDetla.element);
     // The seed is taken from the same list position as the depth jitter below, so both use one
     // random value.
-    eb.offSetSeed = randomList[(framNumber + soldiersNumber) % randomList.Count];
-    eb.setAttackTarget(attackTarget);
+    soldier.offSetSeed = randomList[(framNumber + soldiersNumber) % randomList.Count];
+    soldier.setAttackTarget(attackTarget);
 
-    soldiersList.Add(eb);
-    activeSoldierList.Add(eb);
-    soldierDic[eb.soldierTypeID].Add(eb);
+    soldiersList.Add(soldier);
+    activeSoldierList.Add(soldier);
+    soldierDic[soldier.soldierTypeID].Add(soldier);
     // Only charm-slot spawns spend a charm and join the slot lists that retreat and the cooldown
     // UI use.
     if (!isBattleItemCreate)
@@ -536,29 +536,29 @@ public class PVPSoldierCreateManager : MonoBehaviour
 
       if (soldierID == 1)
       {
-        soldier01List.Add(eb);
+        soldier01List.Add(soldier);
       }
       else if (soldierID == 2)
       {
-        soldier02List.Add(eb);
+        soldier02List.Add(soldier);
       }
     }
     else
     {
-      soldier03List.Add(eb);
+      soldier03List.Add(soldier);
     }
-    if (eb._soldier == Soldier.SoldierState.melee)
+    if (soldier._soldier == Soldier.SoldierState.melee)
     {
-      meleeSoldiersList.Add(eb);
+      meleeSoldiersList.Add(soldier);
     }
     else
     {
-      launcherSoldiersList.Add(eb);
+      launcherSoldiersList.Add(soldier);
     }
     // Soul-link soldiers are kept out of the pool that can be chosen as a link partner.
-    if (eb.soldierTypeID != enumTarget.Soullink)
+    if (soldier.soldierTypeID != enumTarget.Soullink)
     {
-      notSoulLinkSoldier.Add(eb);
+      notSoulLinkSoldier.Add(soldier);
     }
 
 
@@ -566,14 +566,14 @@ public class PVPSoldierCreateManager : MonoBehaviour
     Transform soldierBody = latestActor.Find("Soldier");
     isWaterSoldier = soldierBody.GetComponent<WaterSoldierMove>() != null;
     float waterWaveStartY = isWaterSoldier ? PVPGameManager.getRuntime().waterEffectManger.waterWaveStartY : 0;
-    HPController ab = latestActor.gameObject.GetComponent<HPController>();
+    HPController soldierHp = latestActor.gameObject.GetComponent<HPController>();
     // Full health, assuming setCurrentHP takes a ratio as the 1f suggests.
-    ab.setCurrentHP(1f);
-    eb.hpController = ab;
-    ab.targetActor = eb;
-    MoveController_Soldier ef = latestActor.gameObject.AddComponent<MoveController_Soldier>();
-    ef.moveSpeedMax = 2.5f;
-    eb.moveController = ef;
+    soldierHp.setCurrentHP(1f);
+    soldier.hpController = soldierHp;
+    soldierHp.targetActor = soldier;
+    MoveController_Soldier moveController = latestActor.gameObject.AddComponent<MoveController_Soldier>();
+    moveController.moveSpeedMax = 2.5f;
+    soldier.moveController = moveController;
     latestActor.localScale = new Vector3(1, 1, 1);
 
     Transform Aspot = (Transform)Instantiate(aimingSpot);
@@ -587,9 +587,9 @@ public class PVPSoldierCreateManager : MonoBehaviour
 
     // Type IDs above 1000 drop the 1000 so that variants share their base type's depth band; each
     // later spawn (peopleID) sits 0.01 nearer.
-    int soldierOrder = (int)eb.soldierTypeID;
+    int soldierOrder = (int)soldier.soldierTypeID;
     SoldierHPIcon hpIcon = soldierHPIconCreater.cereatSoldierIcon(creatDetla.creatSoldierID, 1);
-    eb.soldierHPIcon = hpIcon;
+    soldier.soldierHPIcon = hpIcon;
 
     Transform summonTemp = isBattleItemCreate ? propsSummon : summon;
     Vector3 offset = isBattleItemCreate ? Vector3.zero : new Vector3(0, 0.45f, 0);
@@ -605,10 +605,10 @@ public class PVPSoldierCreateManager : MonoBehaviour
       BattleItemSoldierEffect _scripts = _propsGlowEffect.GetComponent<BattleItemSoldierEffect>();
       // The glow effect is removed on destroy, death or retreat start, so it never outlives the
       // soldier.
-      eb.onDestroyDelegateList += _scripts.removeBattleItemSoldierEffect;
-      eb.onDeadDelegateList += _scripts.removeBattleItemSoldierEffect;
+      soldier.onDestroyDelegateList += _scripts.removeBattleItemSoldierEffect;
+      soldier.onDeadDelegateList += _scripts.removeBattleItemSoldierEffect;
 
-      eb.soldierRetreatStartDelegate += _scripts.removeBattleItemSoldierEffect;
+      soldier.soldierRetreatStartDelegate += _scripts.removeBattleItemSoldierEffect;
       _scripts.setHitTarget(latestActor);
 
       latestActor.parent = GameObject.Find("PropsMeleeSoldierLayer").transform;
@@ -628,15 +628,15 @@ public class PVPSoldierCreateManager : MonoBehaviour
       WaterEffectController controller = WaterEffect.GetComponent<WaterEffectController>();
       controller.followTransForm = latestActor.FindChild("GhostFireMaker");
 
-      eb.onDestroyDelegateList += controller.removeWaterEffect;
-      eb.onDeadDelegateList += controller.removeWaterEffect;
-      eb.soldierRetreatStartDelegate += controller.removeWaterEffect;
+      soldier.onDestroyDelegateList += controller.removeWaterEffect;
+      soldier.onDeadDelegateList += controller.removeWaterEffect;
+      soldier.soldierRetreatStartDelegate += controller.removeWaterEffect;
     }
 
-    Transform BattleIteamPoint = eb.transform.FindChild("HPBarFlower/HPBarPoint").transform;
+    Transform hpBarPoint = soldier.transform.FindChild("HPBarFlower/HPBarPoint").transform;
     GameObject StatusPoint = new GameObject();
-    StatusPoint.transform.position = BattleIteamPoint.transform.position;
-    StatusPoint.transform.parent = eb.transform;
+    StatusPoint.transform.position = hpBarPoint.transform.position;
+    StatusPoint.transform.parent = soldier.transform;
     StatusPoint.name = "BattleIteamPoint";
 
     // Status Box Controller
@@ -650,29 +650,29 @@ public class PVPSoldierCreateManager : MonoBehaviour
       AbilityInfoObject ability = dbManager.abilitySettings[creatDetla.soldierInfo.activeSkills[i]];
       if (ability.isBuff)
       {
-        eb.attackSkillBuff.Add(new BtBuff(ability.buffId, 1));
+        soldier.attackSkillBuff.Add(new BtBuff(ability.buffId, 1));
       }
       else
       {
-        eb.attackSkillOrder.AddRange(dbManager.buffDataTable[ability.buffId].orders);
+        soldier.attackSkillOrder.AddRange(dbManager.buffDataTable[ability.buffId].orders);
       }
     }
     for (int i = 0; i < creatDetla.soldierInfo.passiveSkills.Length; i++)
     {
       AbilityInfoObject ability = dbManager.abilitySettings[creatDetla.soldierInfo.passiveSkills[i]];
-      eb.buffKeeper.addBuff(new BtBuff(ability.buffId, 1));
+      soldier.buffKeeper.addBuff(new BtBuff(ability.buffId, 1));
     }
 
     // 添加護盾
     Transform _protectingMask = (Instantiate(protectingMaskEffect, new Vector3(0, 0, 0), Quaternion.identity)) as Transform;
-    _protectingMask.parent = eb.transform;
+    _protectingMask.parent = soldier.transform;
 
-    Transform _soldier = eb.transform.Find("Soldier");
-    SkeletonAnimation DinoAnimation = _soldier.GetComponent<SkeletonAnimation>();
+    Transform _soldier = soldier.transform.Find("Soldier");
+    SkeletonAnimation soldierAnimation = _soldier.GetComponent<SkeletonAnimation>();
     _protectingMask.localPosition = new Vector3(0, 0, -0.1f);
     ProtectingMaskAnimation _maskScripts = _protectingMask.GetComponent<ProtectingMaskAnimation>();
-    _maskScripts.setAnimationPostion(DinoAnimation);
-    eb.protectingMask = _maskScripts;
+    _maskScripts.setAnimationPostion(soldierAnimation);
+    soldier.protectingMask = _maskScripts;
 
     // Incremented last, so the soldier's name and depth use the number from before this spawn.
     peopleID++;
@@ -757,33 +757,33 @@ public class PVPSoldierCreateManager : MonoBehaviour
 
   public void soldierDead(GameObject soldierGameObject)
   {
-    Soldier ef = soldierGameObject.GetComponent<Soldier>();
-    if (ef == null)
+    Soldier deadSoldier = soldierGameObject.GetComponent<Soldier>();
+    if (deadSoldier == null)
     {
       return;
     }
     // Breaks soul links that point at the dead soldier before it leaves the lists.
     foreach (Soldier item in soldiersList)
     {
-      if (ef == item.soulLinkMaster)
+      if (deadSoldier == item.soulLinkMaster)
       {
         item.soulLinkMaster = null;
       }
     }
 
-    soldiersList.Remove(ef);
-    soldier01List.Remove(ef);
-    soldier02List.Remove(ef);
-    launcherSoldiersList.Remove(ef);
-    meleeSoldiersList.Remove(ef);
-    soldierDic[ef.soldierTypeID].Remove(ef);
-    notSoulLinkSoldier.Remove(ef);
+    soldiersList.Remove(deadSoldier);
+    soldier01List.Remove(deadSoldier);
+    soldier02List.Remove(deadSoldier);
+    launcherSoldiersList.Remove(deadSoldier);
+    meleeSoldiersList.Remove(deadSoldier);
+    soldierDic[deadSoldier.soldierTypeID].Remove(deadSoldier);
+    notSoulLinkSoldier.Remove(deadSoldier);
     // Dead soldiers keep ticking through deadSoldiersList until they are destroyed.
-    deadSoldiersList.Add(ef);
-    if (ef.ghostFirePostion != 0 && this.GetComponent<SaveGamePlay>() != null)
+    deadSoldiersList.Add(deadSoldier);
+    if (deadSoldier.ghostFirePostion != 0 && this.GetComponent<SaveGamePlay>() != null)
     {
       SaveGamePlay record = this.GetComponent<SaveGamePlay>();
-      record.ghostFiePostionMake(ef.ghostFirePostion);
+      record.ghostFiePostionMake(deadSoldier.ghostFirePostion);
       record.recordSoldierTime(soldierGameObject.name, framNumber);
     }
   }
@@ -980,8 +980,7 @@ public class PVPSoldierCreateManager : MonoBehaviour
     {
       return null;
     }
-    Soldier temp = setOneSoldierFromList(soldiersList);
-    return temp;
+    return setOneSoldierFromList(soldiersList);
   }
 
   public int getSoldierCount()

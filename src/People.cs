@@ -1084,10 +1084,10 @@ public class People
 			// Only these house types have defended areas; a person listed in another house type is
 			// never reported as defending.
 			if (house != null)
-				if ((int) house.type == (int) HouseType.arrowTower ||
-					(int) house.type == (int) HouseType.wall ||
-					(int) house.type == (int) HouseType.eggTower ||
-					(int) house.type == (int) HouseType.voodooTower)
+				if (house.type == (int) HouseType.arrowTower ||
+					house.type == (int) HouseType.wall ||
+					house.type == (int) HouseType.eggTower ||
+					house.type == (int) HouseType.voodooTower)
 					for (int i = 0; i < house.defendedAreaPeopleSequence.Count; ++i)
 						if (id == house.defendedAreaPeopleSequence[i]) {
 							index = i;

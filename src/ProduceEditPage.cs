@@ -359,19 +359,19 @@ public class ProduceEditPage : UIIcon {
 
 		// The stock counters of the open house type are pushed to the current tribe values every
 		// frame, with zero duration. Changes made elsewhere then appear right away.
-		if(houseType == 11)
+		if(houseType == (int)HouseType.farmhouse)
 		{
 			meatNumberAdder.changeTargetNumber(dbManager.tribeInfo.meat, 0);
 			grassNumberAdder.changeTargetNumber(dbManager.tribeInfo.grass, 0);
 			fishNumberAdder.changeTargetNumber(dbManager.tribeInfo.fish, 0);
 			shellNumberAdder.changeTargetNumber(dbManager.tribeInfo.shell, 0);
 		}
-		else if(houseType == 12)
+		else if(houseType == (int)HouseType.gatheringCamp)
 		{
 			woodNumberAdder.changeTargetNumber(dbManager.tribeInfo.wood, 0);
 			stoneNumberAdder.changeTargetNumber(dbManager.tribeInfo.stone, 0);
 		}
-		else if(houseType == 13)
+		else if(houseType == (int)HouseType.apiary)
 		{
 			honeyCanNumberAdder.changeTargetNumber(dbManager.tribeInfo.honey / dbManager.peopleFullStaminaHoneyCost, 0);
 			honeyNumberAdder.changeTargetNumber(dbManager.tribeInfo.honey % dbManager.peopleFullStaminaHoneyCost, 0);
@@ -497,7 +497,7 @@ public class ProduceEditPage : UIIcon {
 	{
 		// The time values are in milliseconds. Multiplying by 10000 turns them into TimeSpan ticks
 		// of 100 ns each.
-		var spanTime = new TimeSpan(((long)(multiplesSetting.endTime - DatabaseManager.now)) * 10000);
+		var spanTime = new TimeSpan((multiplesSetting.endTime - DatabaseManager.now) * 10000);
 		// Days are folded into the hour field so long bonuses don't wrap. For example, 1 day 2 h 5
 		// min 9 s shows as "26:05:09".
 		bonusTimeLabel.text = (spanTime.Hours + (spanTime.Days * 24)).ToString("0") + ":" + spanTime.Minutes.ToString("00") + ":" + spanTime.Seconds.ToString("00");
@@ -513,7 +513,7 @@ public class ProduceEditPage : UIIcon {
 	{
 		// The comparison is strict, so the bonus stays active through the exact end moment. It
 		// switches to Idle on the first update after that moment.
-		if((long)multiplesSetting.endTime < DatabaseManager.now)
+		if(multiplesSetting.endTime < DatabaseManager.now)
 		{
 			bonusHourFSM.switchState(FSMStateID.Idle);
 		}

@@ -58,15 +58,15 @@ public class ProduceHouseDialog : UIDialog
     public void updateInfo()
     {
         // 調整背景
-        if (houseType == 13)
+        if (houseType == (int)HouseType.apiary)
         {
             apiaryBg.show();
         }
-        else if (houseType == 12)
+        else if (houseType == (int)HouseType.gatheringCamp)
         {
             gatheringCampBg.show();
         }
-        else if (houseType == 11)
+        else if (houseType == (int)HouseType.farmhouse)
         {
             farmHouseBg.show();
         }

@@ -439,8 +439,8 @@ public class Projectile : PVPActor
     void makeDamageHitEffect(Transform distObject, Transform effectDemo, Vector2 hitPoint, AttackerMark actor)
     {
         // The hit effect turns with the projectile only when hitEffectSpinning is set.
-        Quaternion donotRotate = hitEffectSpinning ? transform.rotation : Quaternion.identity;
-        Transform effectTrans = Instantiate(effectDemo, new Vector3(hitPoint.x, hitPoint.y), donotRotate) as Transform;
+        Quaternion hitEffectRotation = hitEffectSpinning ? transform.rotation : Quaternion.identity;
+        Transform effectTrans = Instantiate(effectDemo, new Vector3(hitPoint.x, hitPoint.y), hitEffectRotation) as Transform;
         AttackController ac = effectTrans.gameObject.GetComponent<AttackController>();
         if (ac != null)
         {

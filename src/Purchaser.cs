@@ -161,8 +161,7 @@ public class Purchaser : IStoreListener
     public Product getProduct(string productId) {
         if (IsInitialized())
         {
-            Product product = m_StoreController.products.WithID(productId);
-            return product;
+            return m_StoreController.products.WithID(productId);
         }
         return null;
     }

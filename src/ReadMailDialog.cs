@@ -81,7 +81,7 @@ public class ReadMailDialog : UIDialog {
 	public void updateInfo() {
 		// createTime is in milliseconds since the Unix epoch; multiplying by 10000 gives 100 ns
 		// ticks, e.g. 1000 ms becomes 10,000,000 ticks, which is 1 s.
-		System.DateTime time = new System.DateTime(1970,1,1,0,0,0,System.DateTimeKind.Utc) + new System.TimeSpan((long)mail.createTime * 10000);
+		System.DateTime time = new System.DateTime(1970,1,1,0,0,0,System.DateTimeKind.Utc) + new System.TimeSpan(mail.createTime * 10000);
 
 		senderName.setText (mail.senderName);
 		// Shown as year/MM/DD in UTC, e.g. 2020/03/07.
