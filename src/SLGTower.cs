@@ -85,7 +85,7 @@ public class SLGTower : MonoBehaviour
 		harvestCoinBubble.updateProfit(getCurrentProfit());
 		// Profit type 6 shows the bubble and bars only once construction time has run out;
 		// finishBuilding is then called again on every frame after that.
-		if (tower.profitType == 6) {
+		if (tower.profitType == (int)DatabaseManager.ProfitType.constructing) {
 			//SLG塔
 			if (false == isConstructing) {
 				slgHouseManager.finishBuilding (this);
@@ -203,7 +203,7 @@ public class SLGTower : MonoBehaviour
 	/// </summary>
 	public float getCurrentProfit ()
 	{
-		if (tower.type != 1 && tower.type != 2 && tower.type != 3 && tower.type != 4) {
+		if (tower.type != (int)HouseType.voodooTower && tower.type != (int)HouseType.arrowTower && tower.type != (int)HouseType.eggTower && tower.type != (int)HouseType.wall) {
 			return 0;
 		}
 
@@ -294,7 +294,7 @@ public class SLGTower : MonoBehaviour
 
 	public void showPeopleNumberBar()
 	{
-		if (tower.profitType != 6) {
+		if (tower.profitType != (int)DatabaseManager.ProfitType.constructing) {
 			soulNumberBar.show ();
 			peopleNumberBar.show ();
 			updateCapacityBars ();

@@ -361,7 +361,7 @@ public class SLGgameManager : MonoBehaviour
 		yield return StartCoroutine(SystemDialog.yesNoDialog(dbManager.localeString("dialogs", "logoutSreen", "confirm"),
 		                                          		     r => {result = r;}));
 
-		if (result == 1)
+		if (result == SystemDialog.SystemDialogButtonID.YES)
 		{
 			// Logout is started but not awaited before the quit call.
 			StartCoroutine(dbManager.logout());

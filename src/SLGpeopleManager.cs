@@ -197,7 +197,7 @@ public class SLGpeopleManager : MonoBehaviour {
 
         // Six plus one per eight people, never more than the population. For example, 40 people
         // give 11, and 4 people give 4.
-        int maxNumber = 6 + (int)(peopleManager.people.Count / 8);
+        int maxNumber = 6 + peopleManager.people.Count / 8;
 
         if(maxNumber > peopleManager.people.Count) {
             return peopleManager.people.Count;

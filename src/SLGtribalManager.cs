@@ -471,7 +471,7 @@ public class SLGtribalManager : MonoBehaviour
         yield return StartCoroutine(dbManager.startTribalEvent(x => currentEventReward = x));
         
         // select an event by event type, then let the event takes over the procedures.
-        currentEventType = (int)selectEventType(currentEventReward);
+        currentEventType = selectEventType(currentEventReward);
         // When no event is bootable, the reward is cleared so a later event can still be issued.
         if (currentEventType < 0)
         {
@@ -641,7 +641,7 @@ public class SLGtribalManager : MonoBehaviour
                     Transform bgfTrans = Instantiate(bigGhostfirePrefab, new Vector3(posX, tribalManager.ground, -3), Quaternion.identity) as Transform;
                     SLGBigGhostFire bgFire = bgfTrans.GetComponent<SLGBigGhostFire>();
                     // Any result other than Win shows as Lose.
-                    bgFire.initialize(pvpInfoObject.result == (int)SLGBigGhostFire.BattleResult.Win ? SLGBigGhostFire.BattleResult.Win : SLGBigGhostFire.BattleResult.Lose) ;
+                    bgFire.initialize(pvpInfoObject.result == SLGBigGhostFire.BattleResult.Win ? SLGBigGhostFire.BattleResult.Win : SLGBigGhostFire.BattleResult.Lose) ;
                     
                     // Load battle opponent's photo from server, stored in the battle log.
                     if (pvpInfoObject.opponentImage.Contains("https://"))

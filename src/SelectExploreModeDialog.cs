@@ -245,7 +245,7 @@ public class SelectExploreModeDialog : UIDialog
 
         // productTime is in milliseconds; 10000 ticks per ms. Only the Hours component is used, so
         // 90 minutes gives 1 and a 25 h time gives 1 too.
-        TimeSpan productTime = new TimeSpan(((long)discoverSetting.productTime) * 10000);
+        TimeSpan productTime = new TimeSpan(discoverSetting.productTime * 10000);
         costStamina = dbManager.getExploreStaminaCost(productTime.Hours);
         costStaminaLabel.setText(dbManager.getExploreStaminaDes(costStamina));
 

@@ -192,7 +192,7 @@ public class SkinBrowserDisplay : UIIcon {
 		setDinoCutoff();
 
 		int dinoType = dbManager.dinoSettings[dinoStaticID].dinoZooType;
-		if(dinoType==3){///village dino
+		if(dinoType==(int)Constant.Dinos.DINO_TYPE.MUTATION){///village dino
 			dino.GetComponent<SkeletonAnimation>().state.SetAnimation(0,"idle_village",true);
 		}
 		updateBG();

@@ -112,7 +112,7 @@ public class SkinEquipScrollAdder : UIScrollFieldAdder
     {
         // Content moves left as pages advance, so the rounded offset is negated; out-of-range
         // pages clamp to the ends.
-        int id = (int)Mathf.RoundToInt(x) * -1;
+        int id = Mathf.RoundToInt(x) * -1;
         // With no skins nothing is centred and the dialog is not notified.
         if (skinList.Count == 0)
         {
@@ -147,8 +147,7 @@ public class SkinEquipScrollAdder : UIScrollFieldAdder
 
         itemWidth = t.GetComponent<UIComponent>().width;
 
-        int itemID = i;
-        if (itemID == 0)
+        if (i == 0)
         {
             pos.x = scrollField.width / 2;
         }

@@ -98,8 +98,8 @@ public class SoldierHPIconCreater : UIContent
 		// The first position uses the running iconID; resetIconPostion below moves it into its
 		// grid slot.
 		Vector3 iconPos = getIconPostion (iconID);
-		Transform temMedian = (Transform)Instantiate(soldierHpItem,iconPos,Quaternion.identity);
-		SoldierHPIcon temIcon = temMedian.GetComponent<SoldierHPIcon>();
+		Transform iconTransform = (Transform)Instantiate(soldierHpItem,iconPos,Quaternion.identity);
+		SoldierHPIcon temIcon = iconTransform.GetComponent<SoldierHPIcon>();
 		temIcon.name ="Icon_"+iconID;
 		temIcon.setSoldierHPIcons (getSoldierSprites(soldierID));
 		temIcon.soldierID = soldierID;
@@ -213,13 +213,13 @@ public class SoldierHPIconCreater : UIContent
 		}
 
 		// Icons fill rows left to right; e.g. index 9 with 7 per row is column 2 of row 1.
-		int temLine = soldierIndex % lineTypeSize;
-		int temCul = soldierIndex / lineTypeSize;
+		int column = soldierIndex % lineTypeSize;
+		int row = soldierIndex / lineTypeSize;
 
 		// Positions are icon centers from the top-left, spaced by padding.x across and margin.y
 		// down; y is negated so rows grow downward.
-		float iconPosX = (iconTypeWidth / 2f) + (iconTypeWidth + padding.x)*temLine;
-		float iconPosY = (iconTypeHeight / 2f) + (iconTypeHeight + margin.y)*temCul;
+		float iconPosX = (iconTypeWidth / 2f) + (iconTypeWidth + padding.x)*column;
+		float iconPosY = (iconTypeHeight / 2f) + (iconTypeHeight + margin.y)*row;
 
 		Vector3 now_pos = new Vector3(iconPosX,-iconPosY,0);
 		return now_pos;
@@ -238,8 +238,7 @@ public class SoldierHPIconCreater : UIContent
 		});
 		// An icon's slot is the count of all icons of earlier soldier types plus its place in its
 		// own sorted list.
-		int indexsize  = getSoldiersNumberBeforeIconList (soldierListIndex)+myIndex;
-		return indexsize;
+		return getSoldiersNumberBeforeIconList (soldierListIndex)+myIndex;
 	}
 
 	private int getSoldiersNumberBeforeIconList(int listIndex){

@@ -142,7 +142,7 @@ public class SoulNumberBar : MonoBehaviour
 
 		isHiding = false;
 
-		if ((tower.type == 1) || (tower.type == 2) || (tower.type == 3) || (tower.type == 4)) {
+		if ((tower.type == (int)HouseType.voodooTower) || (tower.type == (int)HouseType.arrowTower) || (tower.type == (int)HouseType.eggTower) || (tower.type == (int)HouseType.wall)) {
 			dnbar.gameObject.SetActive(true);
 		}
 

@@ -24,7 +24,7 @@ public class SpecialAttackController_Dino : MonoBehaviour {
 	/// </summary>
 	public void setSpecialType(DinoSpecialAttackType _type) {
 		if (therapyAbilityPrefab == null) {			 
-			AbilityInfoObject abilitySetting = DatabaseManager.getRuntime().abilitySettings[ (int)_type] as AbilityInfoObject;
+			AbilityInfoObject abilitySetting = DatabaseManager.getRuntime().abilitySettings[ (int)_type];
 
 			// componentID is zero-padded to three digits, e.g. 7 gives "Ability_007".
 			therapyAbilityPrefab = AssetBundleResources.getAbilityPrefab("Ability_" + abilitySetting.componentID.ToString("000"));
@@ -36,7 +36,7 @@ public class SpecialAttackController_Dino : MonoBehaviour {
 		Transform attacker;
 
 		// 어빌리티 정보 가지고 오기.
-		AbilityInfoObject abilitySetting = DatabaseManager.getRuntime().abilitySettings[(int)_type] as AbilityInfoObject;
+		AbilityInfoObject abilitySetting = DatabaseManager.getRuntime().abilitySettings[(int)_type];
 
 		// Fallback load for when setSpecialType was never called; same caching rule, so the first
 		// type used wins.

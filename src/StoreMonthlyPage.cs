@@ -94,7 +94,7 @@ public class StoreMonthlyPage : UIIcon, IStorePage
 	{
 		// Times are in milliseconds. TimeSpan uses 100 ns ticks, hence the factor of 10000. The
 		// value goes negative once the pass has expired.
-		long countTime = (long)(dbManager.tribeInfo.hocMemberInfo.endTime - DatabaseManager.now);
+		long countTime = dbManager.tribeInfo.hocMemberInfo.endTime - DatabaseManager.now;
 		
 		string timeString = "";
 		TimeSpan remainTime = new TimeSpan(countTime * 10000);

@@ -17,13 +17,9 @@ public class StringSplit {
 
         }
 
-        string returnString;
-
         string[] splitString = targetString.Split(delimit);
 
-        returnString = splitString[0];
-        
-        return returnString;
+        return splitString[0];
 
 
     }

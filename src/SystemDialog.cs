@@ -427,7 +427,7 @@ public class SystemDialog : MonoBehaviour
     yield return dbManager.StartCoroutine(SystemDialog.yesNoDialog(message,
         (r) => result = r, dbManager.localeString("dialogs", "goToBuy"), dbManager.localeString("dialogs", "nextTime")));
     hideCameraFilter();
-    if (result == 1)
+    if (result == SystemDialog.SystemDialogButtonID.YES)
     {
       WindowManager.getRuntime().open("storeDialogs", StoreDialogs.StoreDialogEntry.hocStore);
     }

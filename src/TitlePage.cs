@@ -173,8 +173,7 @@ public class TitlePage : MonoBehaviour
         // Linear in the camera's orthographic size. For example, 3.2 gives r = 0 and a scale of
         // 0.86, and 3.84 gives r = 1 and a scale of 1.0.
         float r = (h - 3.2f) / 0.63999987f;
-        float h2 = 0.86f + 0.13999999f * r;
-        titleBG.localScale = Vector3.one * h2;
+        titleBG.localScale = Vector3.one * (0.86f + 0.13999999f * r);
 
         //回復設定
         Camera.main.farClipPlane = clip;

@@ -221,7 +221,7 @@ public class Tower : House
 			
 			if(dbManager.isShowHouseUnlockHint(id))
 			{
-				(newSpaceHint.GetComponent<SpriteRenderer>() as Renderer).enabled = true;
+				newSpaceHint.GetComponent<SpriteRenderer>().enabled = true;
 				// The hint bobs by 0.1 up and then down, each move taking one second, and repeats
 				// forever until hideNewSpaceHint stops it.
 				CocosAction.RunAction(
@@ -235,7 +235,7 @@ public class Tower : House
 					);
 			}
 			else
-				(newSpaceHint.GetComponent<SpriteRenderer>() as Renderer).enabled = false;
+				newSpaceHint.GetComponent<SpriteRenderer>().enabled = false;
 		}
 		
 		// Advancing the Spine animation by one frame makes the avatar show the refreshed data
@@ -245,7 +245,7 @@ public class Tower : House
 	
 	public void hideNewSpaceHint()
 	{
-		(newSpaceHint.GetComponent<SpriteRenderer>() as Renderer).enabled = false;
+		newSpaceHint.GetComponent<SpriteRenderer>().enabled = false;
 		CocosAction.StopAllActions(newSpaceHint.gameObject);
 	}
 	

@@ -154,7 +154,7 @@ public class TowerDrager : MonoBehaviour
 			rotationDegree = swingThres;
 		else if(rotationDegree < -1f * swingThres)
 			rotationDegree = -1f * swingThres;
-		tower.transform.rotation = Quaternion.Euler(0, 0, ((rotationDegree / (float)Mathf.PI) * 180f));
+		tower.transform.rotation = Quaternion.Euler(0, 0, ((rotationDegree / Mathf.PI) * 180f));
 		
 		
 		// Raising or lowering the tower by doorOffset·sin(angle) makes it tilt around the door

@@ -154,7 +154,7 @@ public class TowerRepairDialog : MonoBehaviour {
 				// A result of 1 leaves repair mode and sends the player to the gathering camp. Any
 				// other answer goes back to tower picking.
 				yield return StartCoroutine(SystemDialog.yesNoDialog(dbManager.localeString("dialogs", "tower", "repair", "notEnough"), res => result = res));
-				if (result == 1) {
+				if (result == SystemDialog.SystemDialogButtonID.YES) {
 					houseDialogs.towerMoveToGatheringCamp.turnOn();
 					break;
 				}

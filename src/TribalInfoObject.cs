@@ -487,8 +487,7 @@ public class TribalInfoObject
 
 		// An empty list is written as a parsed "[]" so the key holds a real empty JSON array. A
 		// bare new JsonData with nothing added has no array type and does not serialise as [].
-		List<int> tmp = new List<int>();
-		string emptyArrayJson = JsonMapper.ToJson(tmp);
+		string emptyArrayJson = JsonMapper.ToJson(new List<int>());
 		if (people.Count == 0) {
 			json["people"] = JsonMapper.ToObject(new JsonReader(emptyArrayJson));
 		} else {
@@ -554,8 +553,7 @@ public class TribalInfoObject
 
 		// pveProgress goes through a JSON string for the same reason: an empty list still comes
 		// out as [].
-		string tmp2 = JsonMapper.ToJson(pveProgress);
-		json["pveStages"] = JsonMapper.ToObject(new JsonReader(tmp2));
+		json["pveStages"] = JsonMapper.ToObject(new JsonReader(JsonMapper.ToJson(pveProgress)));
 
 		json["lastRaidDefTime"]	= lastRaidDefTime;
 		json["lastRankDefTime"]	= lastRankDefTime;
@@ -574,7 +572,7 @@ public class TribalInfoObject
 		int count = 0;
 
 		foreach(HouseDynamicInfoObject house in target.houses) {
-			if(house.type != 6 && house.type != 5 && house.type != 9 && house.profitType != 6 ) {
+			if(house.type != 6 && house.type != 5 && house.type != 9 && house.profitType != (int)DatabaseManager.ProfitType.constructing ) {
 				count ++;
 			}
 		}
@@ -590,7 +588,7 @@ public class TribalInfoObject
 		int count = 0;
 
 		foreach(HouseDynamicInfoObject house in target.houses) {
-			if(house.type == 2 || house.type == 3 || house.type == 1 || house.type == 4) {
+			if(house.type == (int)HouseType.arrowTower || house.type == (int)HouseType.eggTower || house.type == (int)HouseType.voodooTower || house.type == (int)HouseType.wall) {
 				count ++;
 			}
 		}

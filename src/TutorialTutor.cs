@@ -471,7 +471,7 @@ public partial class TutorialTutor : MonoBehaviour
 			UIButton houseConstructBtn;
 
 			//		arrowtower
-			houseConstructBtn = ((UIButton)windowManager.houseDialogs.chooseBuildingDlg.transform.Find("ChooseArrowTower/Button").GetComponent<UIButton>());
+			houseConstructBtn = windowManager.houseDialogs.chooseBuildingDlg.transform.Find("ChooseArrowTower/Button").GetComponent<UIButton>();
 			highlight(houseConstructBtn.transform,-8);
 			instructionText.setText(dbManager.localeString(new object[]{"tutorial","ins2-a-4"}));
 			clickPointer.position = houseConstructBtn.transform.position + new Vector3(0.7f,-0.48f,-0.1f);

@@ -241,9 +241,8 @@ public class UIScrollField : UIComponent {
 	}
 
 	Vector2 getMousePosition() {
-		Vector2 textureSize = (Vector2)CameraControl.convertMousePositionToWorld (Input.mousePosition);
-		Vector2 v2 = textureSize - (Vector2)transform.position;
-		return v2;
+		Vector2 mouseWorldPos = (Vector2)CameraControl.convertMousePositionToWorld (Input.mousePosition);
+		return mouseWorldPos - (Vector2)transform.position;
 	}
 
 	Vector2 adjustSpeedToSnap(Vector2 speed) {

@@ -23,7 +23,7 @@ public class UIScrolledInputBox : UIInputBox
 		float w = width * scale.x;
 		float h = height * scale.y;
 		// World-space box as (minX, minY, maxX, maxY); the box extends downward from its position.
-		cutoffArea = new Vector4((float)transform.position.x, (float)transform.position.y - h, transform.position.x + w, (float)transform.position.y);
+		cutoffArea = new Vector4(transform.position.x, transform.position.y - h, transform.position.x + w, transform.position.y);
 		foreach (UIComponent uc in children){
 			uc.setCutoff(true, cutoffArea);
 		}

@@ -93,12 +93,12 @@ public class WarriorSelectionScrollAdder : UIScrollFieldAdder
     /// profession: profession 1 with iv 18 gives 28 and sorts before profession 2 with iv 5, which
     /// gives 25.
     /// </summary>
-    static System.Comparison<People> bcc = delegate(People x, People y)
+    static System.Comparison<People> byProfessionThenIvDescending = delegate(People x, People y)
     {
         return ((int)y.profession * 10f + y.ivTotal).CompareTo((int)x.profession * 10f + x.ivTotal);
     };
 
-    // Update the collection passage according to the bcc.
+    // Update the collection passage according to the byProfessionThenIvDescending.
     void getPeopleList()
     {
         data.Clear();
@@ -112,7 +112,7 @@ public class WarriorSelectionScrollAdder : UIScrollFieldAdder
                 data.Add(p);
             }
         }
-        data.Sort(bcc);
+        data.Sort(byProfessionThenIvDescending);
     }
 
     bool isEquippedByTargetDino(int peopleID)

@@ -68,13 +68,13 @@ public class YesNoDialog : UIDialog
 
   public void yes(GameObject go)
   {
-    result = 1;
+    result = SystemDialog.SystemDialogButtonID.YES;
     hide();
   }
 
   public void no(GameObject go)
   {
-    result = 0;
+    result = SystemDialog.SystemDialogButtonID.NO;
     hide();
   }
 }

@@ -267,7 +267,7 @@ public class Zoo : UIIcon {
 		}
 		// Zoo type 3 uses its own village animation pair; the idle loop is queued so it blends in
 		// just before the victory animation ends.
-		if (dino.dinoZooType == 3){
+		if (dino.dinoZooType == (int)Constant.Dinos.DINO_TYPE.MUTATION){
 			dino.GetComponent<SkeletonAnimation>().state.SetAnimation(0, "victory_village", false);
 			dino.GetComponent<SkeletonAnimation>().state.AddAnimation(0, "idle_village", true, -0.1f);
 		}
