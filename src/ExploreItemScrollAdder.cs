@@ -73,11 +73,15 @@ public class ExploreItemScrollAdder : UIScrollFieldAdder {
         newElement.initialize(true);
         items.Add(newElement);        
         content.addChild(newElement);
+        placeElement(i);
+    }
+
+    private void placeElement(int i) {
         Vector3 newPos = new Vector3(0, 0, -0.1f);    
-        float width = newElement.width * itemSize;
-        float height = newElement.height * itemSize;    
-        // Each entry is placed from its left and upper neighbours, so entries must be created in
-        // index order. Positions use the item size at creation time and are recomputed in updateInfo.
+        float width = items[i].width * itemSize;
+        float height = items[i].height * itemSize;    
+        // Each entry is placed from its left and upper neighbours, so entries must be placed in
+        // index order. Positions use the current item size.
         int col = i % itemInRow ;
         int row = i / itemInRow ;
         if (col == 0) {
@@ -96,17 +100,6 @@ public class ExploreItemScrollAdder : UIScrollFieldAdder {
             newPos.y -= (height + margin.w + margin.y);
         }
 
-        newElement.transform.localPosition = newPos;
-    }
-
-    private void placeElement(int i) {
-        Vector3 newPos = new Vector3(0, 0, -0.1f);
-        float width = items[i].width * itemSize;
-        float height = items[i].height * itemSize;
-        int col = i % itemInRow;
-        int row = i / itemInRow;
-        newPos.x = col == 0 ? padding.x + margin.x + width / 2 : items[i - 1].transform.localPosition.x + width + margin.z + margin.x;
-        newPos.y = row == 0 ? -(padding.y + margin.y + height / 2) : items[i - itemInRow].transform.localPosition.y - (height + margin.w + margin.y);
         items[i].transform.localPosition = newPos;
     }
 }
