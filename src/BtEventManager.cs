@@ -630,9 +630,8 @@ public class BtEventManager
                     BtEvent.AbilityEffectInfo resist = checkResist(target, eventCache);
                     //*生成忽略能力的判斷，判斷事件是否會被忽略 對守方判定
                     BtEvent.AbilityEffectInfo ignore = checkIgnore(target, eventCache);
-                    // Here resist blocks only when its probability reaches 1, unlike AddBuff,
-                    // which looks at resistResultRate.
-                    if (resist == null || resist.resistProbability < 1)
+                    //*判斷抗性 可抵銷事件
+                    if (resist == null || resist.resistResultRate > 0)
                     {
                         //*判斷忽略 可取消 抗性判斷
                         if (ignore == null)
@@ -922,7 +921,7 @@ public class BtEventManager
                     {
                         // An EnchantRoot target fits when the buff has no enchant root or when the
                         // hit sender is its root master.
-                        if (increaseBuffs[r].enchantRoot == null || (object)increaseBuffs[r].enchantRoot.master == (object)hit)
+                        if (increaseBuffs[r].enchantRoot == null || BtConst.ActorToSender(increaseBuffs[r].enchantRoot.master.actor) == hit)
                         {
                             adaptTarget = true;
                         }

@@ -578,9 +578,8 @@ public class BtTrigger {
 						string hasBuffSerial = BtConst.ToString(data.arg02);
 						string[] hasBuffCategories = BtConst.ToString(data.arg03).Split(',');
 						for (int i = 0; i < hasBuffTargets.Count; i++) {
-							// An empty serial counts as a match by itself, so only the categories
-							// narrow the check when a serial is given.
-							bool buffSerialMatch = string.IsNullOrEmpty(hasBuffSerial) ? true : hasBuffTargets[i].hasBuff(hasBuffSerial);
+							// An empty serial matches nothing, so then only the categories decide.
+							bool buffSerialMatch = string.IsNullOrEmpty(hasBuffSerial) ? false : hasBuffTargets[i].hasBuff(hasBuffSerial);
 							bool buffCategoryMatch = false;
 							for (int j = 0; j < hasBuffCategories.Length; j++) {
 								if (hasBuffCategories[j] == enumBuffCategory.None.ToString() || hasBuffTargets[i].hasCategory(hasBuffCategories[j])) {

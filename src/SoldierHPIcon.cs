@@ -68,13 +68,12 @@ public class SoldierHPIcon : MonoBehaviour {
 		if (spriteRenderer == null) {
 			spriteRenderer = GetComponent<SpriteRenderer>();
 		}
-		// Only HP at or above threshold1 uses the first band; with the default 1.0 any damage
-		// moves to the next band, and threshold4 is never read.
-		if (this.soldierHp >= threshold1) {
+		// Each threshold is a band's upper edge, so a band holds HP down to the next threshold.
+		if (this.soldierHp >= threshold2) {
 			this.spriteRenderer.sprite = iconSprites[iconSize];
-		} else if (this.soldierHp < threshold1 && this.soldierHp >= threshold2) {
-			this.spriteRenderer.sprite = iconSprites[iconSize + 4];
 		} else if (this.soldierHp < threshold2 && this.soldierHp >= threshold3) {
+			this.spriteRenderer.sprite = iconSprites[iconSize + 4];
+		} else if (this.soldierHp < threshold3 && this.soldierHp >= threshold4) {
 			this.spriteRenderer.sprite = iconSprites[iconSize + 8];
 		} else{
 			this.spriteRenderer.sprite = iconSprites[iconSize + 12];
