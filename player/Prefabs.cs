@@ -433,7 +433,7 @@ namespace Player
             });
             // Towers get their avatar from BuildingAvatar (HouseManager.appendAvatar).
             foreach (string tower in new[] { "voodooTower_001", "arrowTower_001", "arrowTower_002" }) part<Tower>("Houses/" + tower, "-");
-            part<SLGTower>("Houses/SLGHouseItem/SLGTower", ".:HouseBumper");
+            part<SLGTower>("Houses/SLGHouseItem/SLGTower", ".:HouseBumper", "constructionSign/soulgemIcon:UIIcon");
             Resources.registerPrefab("Houses/SLGHouseItem/TowerGlow", () =>
             {
                 GameObject go = Engine.createPrefab("TowerGlow");

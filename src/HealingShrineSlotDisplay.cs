@@ -225,20 +225,23 @@ public class HealingShrineSlotDisplay : UIIcon
     }
     void collectBtnPressed(GameObject go) 
     {
-        // The harvest coroutine's callbacks are empty. The stamina refill, the removal from
-        // produceDataList and the state switch below therefore run straight away, not after the
-        // harvest result comes back.
-        StartCoroutine(DBCharvestProduceResourceExt.harvestProduceResource(dbManager,produceId,x => {},y => {},z => {}));
-        people.refillStamina();
-        SFXspeaker.play(gameObject,"villager_stamina_refill",0.5f);            
-        dbManager.tribeInfo.produceDataList.Remove(produceId);
+        // The stamina refill, the removal from produceDataList and the state switch below run
+        // once the harvest result comes back, and only when it succeeded: a failed harvest brings
+        // no item and leaves the slot collecting.
+        StartCoroutine(DBCharvestProduceResourceExt.harvestProduceResource(dbManager,produceId,x => {},y => {
+            if(y == null)
+                return;
+            people.refillStamina();
+            SFXspeaker.play(gameObject,"villager_stamina_refill",0.5f);            
+            dbManager.tribeInfo.produceDataList.Remove(produceId);
 
-        // Switching to Idle before updateInfo lets the dialog see this slot as idle when it
-        // refreshes.
-        produceFSM.switchState(FSMStateID.Idle);
-        healingShriceDialog.updateInfo();
-        dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.healingVillager,1);
-        dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.newbieHealingVillager,1);
+            // Switching to Idle before updateInfo lets the dialog see this slot as idle when it
+            // refreshes.
+            produceFSM.switchState(FSMStateID.Idle);
+            healingShriceDialog.updateInfo();
+            dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.healingVillager,1);
+            dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.newbieHealingVillager,1);
+        },z => {}));
     }
 
     void unLockBtnPressed(GameObject go) 

@@ -331,9 +331,7 @@ public class MailDisplay : UIIcon
 		}
 
 		SystemDialog.showConnectingSplash(0.1f);
-		// This request is started without waiting, so the splash closes at once. The clover count
-		// and mail removal happen locally, whatever the request returns.
-		StartCoroutine(this.dbManager.convertClover(new int[] {this.mail.id}, result == 1));
+		yield return StartCoroutine(this.dbManager.convertClover(new int[] {this.mail.id}, result == 1));
 		SystemDialog.hideConnectingSplash();
 
 		this.dbManager.tribeInfo.clover++;

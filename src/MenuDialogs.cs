@@ -1738,9 +1738,9 @@ public class MenuDialogs : DialogEntries
 					continue;
 				}
 
-				// Every item ID from 3510 upward counts as a formula. It is added once; a
-				// duplicate is not added again.
-				if (3510 <= item.itemID)
+				// Item IDs 3510 to 3999 count as formulas. One is added once; a duplicate is not
+				// added again.
+				if (3510 <= item.itemID && item.itemID < 4000)
 				{
 					if (this.dbManager.formulaList.FindIndex((x)=>{return x == item.itemID;}) < 0)
 					{
@@ -1830,9 +1830,8 @@ public class MenuDialogs : DialogEntries
 			if (oldDinoInHoc != null && newDinoInHoc != null) {
 
 				if (oldDinoInHoc.soulLevel == newDinoInHoc.soulLevel) {
-					// If the level is unchanged, this passes the sum of both exp values, not their
-					// difference.
-					dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.newbieDinoSoulExp, newDinoInHoc.soulExp + oldDinoInHoc.soulExp);
+					// If the level is unchanged, the exp gained is the difference of both values.
+					dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.newbieDinoSoulExp, newDinoInHoc.soulExp - oldDinoInHoc.soulExp);
 				} else {
 					// The soul level went up between refreshes, so the exp gained is counted in
 					// three parts. Top is what the old level still needed, center is the full

@@ -536,7 +536,7 @@ public class People
 			      LitJson.JsonToValue.Float  (json, "ivProd"         , -1),
 			      LitJson.JsonToValue.Float  (json, "ivLuck"         , -1),
 			      LitJson.JsonToValue.Int    (json, "equipmentLevel" , 1 ),
-			      LitJson.JsonToValue.IntArray (json, "equipments"   , new int [equipSlotCnt]),
+			      LitJson.JsonToValue.IntArray (json, "equipments"   , new int [0]),
 			      new Avatar (LitJson.JsonToValue.Raw (json, "avatar"))
 			);
 		}

@@ -250,7 +250,7 @@ public class SLGHouseManager : MonoBehaviour {
 	}
 
 	public int getSpeedupBuildingCost(Tower target) {
-		long endTime = DatabaseManager.now;
+		long endTime = target.profitStartTime;
 		TimeSpan remainTime = new TimeSpan((endTime - DatabaseManager.now) * System.TimeSpan.TicksPerMillisecond);
 
 		// The gem cost is never below 1.

@@ -829,8 +829,8 @@ namespace GameServer
                     cost = (int)Math.Ceiling((double)cost / sheet(c, "staticExchangeRate")[0].Int("amount"));
                 else if (payType != reward.Int("resourceType")) throw new ApiError(checkDataFailed, "pay in the offer's currency");
                 pay(tribe, ((DatabaseManager.ItemType)payType).ToString(), cost);
-                // Recipes (3510 up) are learnt once.
-                if (item < 3510) m.give(item, reward.Int("amount"));
+                // Recipes (3510 to 3999) are learnt once.
+                if (item < 3510 || item >= 4000) m.give(item, reward.Int("amount"));
                 else if (!new List<int>(m.formulas.IntArray()).Contains(item)) m.formulas.Add(item);
             }
             events["reward"] = null;

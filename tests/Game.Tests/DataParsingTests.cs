@@ -45,6 +45,13 @@ public class DataParsingTests
         Assert.Equal(-1, new DinoDynamicInfoObject(JsonMapper.ToObject("{}")).battleItems[0]);
     }
 
+    // A villager whose JSON has no equipments has its slots empty, as a new villager's.
+    [Fact]
+    public void villager_from_server_json_without_equipments_has_empty_slots()
+    {
+        Assert.Equal(new[] { -1, -1, -1 }, new People.Data(JsonMapper.ToObject("{\"id\":3,\"profession\":1}")).equipments);
+    }
+
     [Fact]
     public void house_from_server_json_is_written_back_with_its_lists_even_when_empty()
     {

@@ -434,6 +434,35 @@ public class SocialTests
         renewal.no(null);
     }
 
+    // A member of the House of Chiefs opens the house after its placed dino gained soul
+    // experience there, without a new soul level: the newbie soul experience mission counts the
+    // gain.
+    [Fact]
+    public void a_house_of_chiefs_members_dino_gain_counts_for_the_soul_exp_mission()
+    {
+        Prefabs.part<HouseOfChiefsDialog>("UI/MenuDialog/HouseOfChiefsDialog", d =>
+            d.hocScrollAdder = Prefabs.scrollField("ScrollField", d.transform, 8f, 4f).gameObject.AddComponent<HouseOfChiefsScrollAdder>());
+        const int task = 20281;
+        JsonData served = null;
+        Village.start(m =>
+        {
+            GameSession.dbm.missionCenter.settings[task] = new MissionStaticInfoObject(task, (int)MissionCenter.MissionGroup.newbieDinoSoulExp, 1, 101, 0, 1, 0, 1000, new ItemInfoObject[0]);
+            m.tribe["tasks"].Add(JsonMapper.ToObject("{\"taskId\":" + task + ",\"groupId\":" + (int)MissionCenter.MissionGroup.newbieDinoSoulExp + ",\"number\":0,\"finished\":false}"));
+            m.tribe["plusInfo"] = JsonMapper.ToObject("{\"endTime\":" + (Api.now + DatabaseManager.millisecondsPerDay) + "}");
+            served = m.tribe["dinos"][0];
+            served["isInHOC"] = true;
+            served["soulExp"] = 20;
+        });
+        // It gains 30 in the House before the member opens it.
+        DatabaseManager dbm = GameSession.dbm;
+        dbm.hocPlaceDino = dbm.tribeInfo.dinos[0];
+        served["soulExp"] = 50;
+        MenuDialogs menu = Village.menuDialogs();
+        WindowManager.getRuntime().open("menuDialogs", MenuDialogs.MenuDialogEntry.houseOfChiefs);
+        GameSession.runUntil(() => !menu.houseOfChiefsDialog.isHiding());
+        Assert.Equal(30, dbm.missionCenter.missions.Find(x => x.taskID == task).count);
+    }
+
     // ---- account and settings ----
 
     // The village's menu layer as the scene holds it, with the option and rename dialogs' prefabs.
@@ -590,6 +619,25 @@ public class SocialTests
         Assert.Equal(me.name, (string)mailOf(beta, Mailbox.MailType.giveClover)["senderName"]);
         GameSession.run(dbm.readFriendList());
         Assert.True(dbm.socialHub.myFriendList.Single().lastSendCloverTime > 0);
+
+        // Beta gives me a clover; I accept it in the inbox and send one back: it counts once the
+        // server holds it.
+        call(beta, "FriendAction/giveClover", "{\"friendIds\":[" + me.id + "]}");
+        GameSession.run(dbm.mailbox.fetchMail());
+        Prefabs.part<MailDisplay>("UI/MailDisplay", "SenderIcon:SpriteRenderer", "SenderName:TextMeshEx", "SendTimeLabel:UILabel", "Title:TextMeshEx",
+            "GiftIcon:UIIcon", "Confirm:UIButton", "Confirm/Label:TextMeshEx", "Cancel:UIButton", "Cancel/Label:TextMeshEx", "ItemDisplay:ItemDisplay");
+        InboxPage inbox = Prefabs.sceneObject<MailboxDialog>("MailboxDialog", null, "inboxPage/refreshBtn/Label:TextMeshEx", "inboxPage/mailScrollAdder:UIScrollField").inboxPage;
+        inbox.mailScrollAdder.mailDisplayPrefab = Resources.Load<Transform>("UI/MailDisplay");
+        inbox.initialize();
+        inbox.updateInfo();
+        int clover = dbm.tribeInfo.clover;
+        tap(inbox.mailScrollAdder.GetComponentInChildren<MailDisplay>().transform.Find("Confirm"));
+        answer("Beta" + dbm.localeString("dialogs", "mail", "confirmPaybackClover"));
+        answer(dbm.localeString("dialogs", "mail", "paybackCloverSended"));
+        GameSession.runUntil(() => dbm.tribeInfo.clover > clover);
+        Assert.Equal(clover + 1, (int)me.tribe["clover"]);
+        Assert.NotNull(mailOf(beta, Mailbox.MailType.returnClover));
+        Assert.Null(mailOf(me, Mailbox.MailType.giveClover));
 
         // Beta takes the clover and sends one back; a gift waits for me too.
         call(beta, "FriendAction/convertClover", "{\"messageIds\":[" + mailOf(beta, Mailbox.MailType.giveClover)["id"] + "],\"returnClover\":true}");

@@ -66,6 +66,21 @@ static class Village
         GameSession.runUntil(() => arrivals.newPeople == null);
         return newcomer;
     }
+
+    // Once the village has faded in (past the dialogs it opens on entry), the window layer gets
+    // its menu dialogs, as the scene holds them.
+    public static MenuDialogs menuDialogs()
+    {
+        Collider2D fader = CameraControl.getRuntime().GetComponentInChildren<CameraFader>().GetComponent<Collider2D>();
+        GameSession.runUntil(() => !fader.enabled);
+        WindowManager windows = WindowManager.getRuntime();
+        GameObject menu = Build.obj("MenuDialogs", windows.transform);
+        menu.AddComponent<BoxCollider2D>();
+        menu.AddComponent<UIEventListener>();
+        windows.menuDialogs = menu.AddComponent<MenuDialogs>();
+        windows.menuDialogs.initialize();
+        return windows.menuDialogs;
+    }
 }
 
 public class VillageTests
@@ -140,6 +155,19 @@ public class VillageTests
         Assert.Equal(mine.wood, (int)tribe["wood"]);
         Assert.Equal(mine.stone, (int)tribe["stone"]);
         Assert.Equal((int)built["photoID"], upgraded.photoID);
+
+        // A tower whose building ends half an hour from now (on both sides) is finished at once
+        // for the soul gems of its time left, the price the server asks too.
+        long end = DatabaseManager.now + 30 * 60 * 1000;
+        upgraded.profitType = (int)DatabaseManager.ProfitType.constructing;
+        upgraded.profitStartTime = end;
+        built["profitType"] = (int)DatabaseManager.ProfitType.constructing;
+        built["profitStartTime"] = end;
+        int soulGem = mine.soulGem;
+        GameSession.run(Village.slgHouseManager.speedUpBuilding(Village.slgHouseManager.getSLGTower(upgraded)));
+        Assert.Equal(soulGem - 5, mine.soulGem);
+        Assert.Equal(soulGem - 5, (int)tribe["soulGem"]);
+        Assert.Equal((int)DatabaseManager.ProfitType.coin, (int)built["profitType"]);
     }
 
     // A tower's defenders as TowerEditPage.dataWriteback saves them: only the slots the tribe
@@ -298,6 +326,36 @@ public class VillageTests
         Assert.Equal((int)people[0]["maxStamina"], (int)people[0]["stamina"]);
         GameSession.run(dbm.readTribal());
         Assert.Equal(dbm.tribeInfo.people[0].maxStamina, dbm.tribeInfo.people[0].stamina);
+
+        // Collected in the shrine dialog's slot: while the server still heals him (begun now
+        // there, done here as after a refused speed-up) the harvest is refused and he stays
+        // exhausted in the slot; once done there too, he gets his stamina back.
+        Prefabs.village();
+        Prefabs.part<HealingShrineDialog>("UI/HouseDialog/HealingShrineDialog", d =>
+        {
+            d.patientList = Prefabs.scrollField("patientList", d.transform, 8f, 2f).gameObject.AddComponent<HealingShrineScrollAdder>();
+            d.slotDisplays = new[] { Prefabs.sceneObject<HealingShrineSlotDisplay>("slot", d.transform,
+                s => s.patient = UnityEngine.Object.Instantiate(Resources.Load<Transform>("People/People")).GetComponent<Villager>()) };
+        }, "TitleBar/Title:TextMeshEx", "ButtonCancel:UIEventListener", "ButtonBack:UIEventListener", "npc:SkeletonAnimation", "npc:BoxCollider2D");
+        HealingShrineDialog shrine = new GameObject("HouseDialogs").AddComponent<HouseDialogs>().healingShrineDialog;
+        HealingShrineSlotDisplay display = shrine.slotDisplays[0];
+        People grunt = dbm.tribeInfo.people[0];
+        people[0]["stamina"] = 0;
+        grunt.consumeStamina(grunt.stamina);
+        GameSession.run(dbm.startProduceResource(141, grunt.id, (int)ResourceType.Coin));
+        dbm.tribeInfo.produceDataList.Add(141, new ProduceData(141, grunt.id, 0));
+        shrine.open(false);
+        foreach (bool done in new[] { false, true })
+        {
+            if (done) tribe["produceResource"][0]["startProduceTime"] = DatabaseManager.now - dbm.produceSetting[141].produceTime - 1000;
+            display.collectCollider.OnTap();
+            settle();
+            int frame = Time.frameCount;
+            GameSession.runUntil(() => Time.frameCount > frame + 1);
+            Assert.Equal(done ? grunt.maxStamina : 0, grunt.stamina);
+            Assert.Equal(done, display.isIdling());
+            Assert.Equal(!done, dbm.tribeInfo.produceDataList.ContainsKey(141));
+        }
     }
 
     [Fact]
@@ -692,6 +750,35 @@ public class VillageTests
         // Deleting it gives the friend the event's friendly points, as the friend's client counts them.
         GameServer.Api.answer("MessageAction/delMessage", "{\"member\":{\"id\":" + friend.id + ",\"loginHash\":\"" + friend.loginHash + "\"},\"delId\":[" + mail["id"] + "]}", GameServer.Server.state, GameSession.serverUrl);
         Assert.Equal(dbm.friendFinishYourEventFriendPoint, (int)friend.tribe["receiveFriendlyPoint"]);
+    }
+
+    [Fact]
+    public void village_event_a_travelling_merchants_equipment_is_bought_into_the_backpack()
+    {
+        Prefabs.part<OneShotMerchantDialog>("UI/MenuDialog/OneShotMerchantDialog", d =>
+            d.avatar = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("People/People"), d.transform).GetComponent<Villager>(),
+            "resourceIcon:UIIcon");
+        Village.start();
+        Village.menuDialogs();
+        GameSession.run(dbm.startTribalEvent(x => { })); // the server's next offer: wood for coins
+        SLGtribalManager events = Village.tribalManager.GetComponent<SLGtribalManager>();
+        GameSession.run(events.issueTribalEvent(SLGtribalManager.TribalEventType.travelingSales));
+        // The merchant offers a piece of villager equipment (staticPeopleEquipment), an id above
+        // the formulas'.
+        OneShotMerchant offer = events.currentEventReward;
+        offer.itemID = 4311;
+        offer.amount = 1;
+        // The player taps the merchant once it walks in.
+        OneShotMerchantDialog dialog = null;
+        GameSession.runUntil(() =>
+        {
+            ((AItravelingSales)events.eventIssuer.aiCtrl.getCurrentAI()).onTap(null);
+            return (dialog = UnityEngine.Object.FindObjectOfType<OneShotMerchantDialog>()) != null && !dialog.isHiding();
+        });
+        dialog.yes(null);
+        GameSession.runUntil(() => dialog.isHiding());
+        Assert.Contains(dbm.tribeInfo.backpack, x => x.type == offer.itemID && x.amount == 1);
+        Assert.DoesNotContain(offer.itemID, dbm.formulaList);
     }
 
     [Fact]
