@@ -73,13 +73,7 @@ static class Village
     {
         Collider2D fader = CameraControl.getRuntime().GetComponentInChildren<CameraFader>().GetComponent<Collider2D>();
         GameSession.runUntil(() => !fader.enabled);
-        WindowManager windows = WindowManager.getRuntime();
-        GameObject menu = Build.obj("MenuDialogs", windows.transform);
-        menu.AddComponent<BoxCollider2D>();
-        menu.AddComponent<UIEventListener>();
-        windows.menuDialogs = menu.AddComponent<MenuDialogs>();
-        windows.menuDialogs.initialize();
-        return windows.menuDialogs;
+        return DinoScene.menu();
     }
 }
 
